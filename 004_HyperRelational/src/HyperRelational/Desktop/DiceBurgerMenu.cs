@@ -1,0 +1,248 @@
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Platform_3D;
+using SOLLALIX.Axis_Flatland;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Platform_2D;
+using SOLLALIX.Axis_Data.RDBMS;
+using System;
+using System.Threading.Tasks;
+using SOLLALIX.View_Control;
+using SOLLALIX.View_Task;
+using SOLLALIX.Platform_Render;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Markup_Core;
+using SOLLALIX.Markup_WPF;
+using SOLLALIX.Axis_Data.Website;
+using SOLLALIX.Axis_Data.mySql;
+using SOLLALIX.Axis_Data.Relational;
+
+namespace HyperRelational.Desktop
+{
+	/// <summary>
+	/// Side menu built from the "MainMenu" tree. It hosts content in its scroll area and sends any
+	/// item it does not handle itself to the scene.
+	/// </summary>
+	public class DiceBurgerMenu : FlatControlArea
+	{
+		const string Name = "DiceBurgerMenu";
+
+		HyperApplication ndHyperApp => this.ndLandApp as HyperApplication;
+
+		LandScene ndLandScene => ndHyperApp.ndLandScene;
+
+		LandScreen ndScreen => ndLandScene.ndScreen;
+
+		HyperRelationalScene ndScene => ndLandScene.ndInteract as HyperRelationalScene;
+
+		private HyperRelational.HyperApp.RackUserApp rcUserApp => ndScene.rcUserApp;
+
+		RawTreeView ndTreeView { get; set; }
+
+		DiceDatabase ndDatabase => this.ndScene.ndDatabase;
+
+		protected override RawStateMessage ndStateMessage => ndScreen.ndStateMessage;
+
+		/// <summary>
+		/// Only the "tbiDbTableAsync" action has a completion step; other actions return false.
+		/// </summary>
+		protected override bool ActProgressComplete(AsyncCommand parCommand)
+		{
+			bool okSts = false;
+			try
+			{
+				switch (parCommand.atAction)
+				{
+					case "tbiDbTableAsync":
+						okSts = tbiDbTableComplete(parCommand);
+						break;
+				}
+
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "ActProgressComplete");
+			}
+			return okSts;
+		}
+
+		bool tbiDbTableComplete(AsyncCommand parCommand)
+		{
+			bool okSts = false;
+
+			try
+			{
+				RDBMSTable dbTable = parCommand.ParamFindByType<RDBMSTable>();
+
+				DiceEdit dtForm = dbTable.ndDiceEdit;
+
+				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
+				// The grid's exit action runs before the grid is shown, so it is shown unfiltered.
+				dtGrid.ActionButton(hcFormButton.exit);
+				okSts = SetFlat(dtGrid);
+
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "tbiDbTableComplete");
+			}
+			return okSts;
+		}
+
+		async Task<bool> tbiDbTableAsync(AsyncCommand parCommand)
+		{
+			bool okSts = false;
+
+			try
+			{
+				RDBMSTable dbTable = null;
+
+				// Only MySQL creates a table. The other types leave dbTable null, and the call
+				// below then throws; that is caught and the task returns false.
+				switch (this.ndDatabase.atType)
+				{
+					case HdrData.Mysql:
+						dbTable = new MysqlTable(ndDatabase);
+						break;
+
+					case HdrData.MicrosoftSQL:
+						break;
+
+					case HdrData.Oracle:
+						break;
+
+					case HdrData.Fidelity:
+						break;
+
+					case HdrData.Infofax:
+						break;
+				}
+
+				await dbTable.LoadDataAsync();
+
+				// The loaded table travels to tbiDbTableComplete through the command, so a failed
+				// ParamAdd means no grid is shown.
+				if (parCommand.ParamAdd(dbTable))
+				{
+					ndProgressAsync.ActStatus(1);
+					okSts = true;
+				}
+
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "tbiDbTableAsync");
+			}
+			return okSts;
+		}
+
+		bool BurgerMenuAction(DiceCommand parCommand)
+		{
+			bool okSts = false;
+
+			try
+			{
+				switch (parCommand.atAction)
+				{
+					case "mnuAppObjectMan":
+					case "mnuDataMan":
+						// Both items clear the menu's content area.
+						okSts = SetFlat(null);
+						break;
+
+					case "tbiDatabaseTable":
+
+						// Without a database no background load starts and the action returns
+						// false.
+						if(this.ndDatabase == null) { break; }
+						parCommand = new AsyncCommand("tbiDbTableAsync");
+						okSts = this.CreateProgressAsync(tbiDbTableAsync, parCommand);
+						break;
+
+					default:
+						// The menu is attached to the command so scene handlers such as ActConfig
+						// can show their result inside the menu.
+						parCommand.SetFlat(this);
+						okSts = ndScene.SceneCommand(parCommand);
+						break;
+				}
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "BurgerMenuAction");
+			}
+
+			return okSts;
+		}
+
+		/// <summary>
+		/// Key presses go only to the hosted content; with nothing hosted they are not handled.
+		/// </summary>
+		public override bool KeyDown(DiceCommand parCommand)
+		{
+			bool okSts = false;
+
+			if(ndCurrent != null)
+			{
+				okSts = ndCurrent.KeyDown(parCommand);
+			}
+
+			return okSts;
+		}
+
+		/// <summary>
+		/// Content is placed only after it has been accepted as current.
+		/// </summary>
+		public bool SetFlat(DiceFlat parFlat)
+		{
+			bool okSts = false;
+
+			try
+			{
+				if(SetCurrentFlat(parFlat))
+				{
+					okSts = SetContent(parFlat);
+				}
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "SetFlat");
+			}
+			return okSts;
+		}
+
+		internal bool SelectItem(int parIndex)
+		{
+			return ndTreeView.SelectItem(parIndex);
+		}
+
+		public bool FlatElement(XamlGrid parMenuTree)
+		{
+			bool okSts = false;
+
+			try
+			{
+				((RawMarkup)((RawMarkup)parMenuTree).XamlAdd<XamlScroll>("", sollalix_MarkupTag.Element, "MainMenuArea")).GridCell(0, 1);
+				RawGrid grdParse = ndRender.Parse<RawGrid>((RawMarkup)parMenuTree);
+				RawScrollArea scParse = grdParse.FindByName<RawScrollArea>("MainMenuArea");
+				okSts = base.FlatElement("", sollalix_Flat.gridCanvas, grdParse, scParse);
+
+				ndTreeView = ndGrid.FindByName<RawTreeView>("MainMenu");
+				// Item selection is routed to Execute, which goes on to BurgerMenuAction. Only
+				// this result is returned, so a failed base.FlatElement is not reported.
+				okSts = ndTreeView.SelectAction(Execute);
+			}
+			catch (Exception exc)
+			{
+				this.ndScreen.ShowException(exc, Name, "FlatElement");
+			}
+			return okSts;
+		}
+
+		public DiceBurgerMenu(DiceRender parRender) : base(parRender)
+		{
+			InitAction(this, BurgerMenuAction);
+		}
+	}
+}

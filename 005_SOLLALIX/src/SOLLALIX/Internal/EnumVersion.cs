@@ -1,0 +1,11 @@
+namespace SOLLALIX.Internal {
+    /// <summary>
+    /// Result of comparing two versions.
+    /// </summary>
+    internal enum EnumVersion {
+        None,
+        Same,
+        Newer,
+        Older
+    }
+}
