@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Data;
 using SOLLALIX.Model_Xml;
 
 namespace SOLLALIX.Axis_Data {

@@ -6,7 +6,6 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Data;
 using SOLLALIX.Model_Xml;
 
 namespace SOLLALIX.Axis_Data {

@@ -172,10 +172,54 @@ namespace SOLLALIX.Axis_Data
             return await Task.Run(() => { return true; });
         }
 
+        /// <summary>
+        /// The lake is in memory: there is no connection to open.
+        /// </summary>
+        public bool Init(NodeEdgeSql parNodeSql, string parFileName)
+        {
+            return scRawTable != null;
+        }
+
+        public Task<int> ExecuteAsync(string parCommand)
+        {
+            return Task.Run(() => Execute(parCommand));
+        }
+
+        public Task<int> ExecuteAsync(string parCommand, bool parIdentity)
+        {
+            return Task.Run(() => Execute(parCommand, parIdentity));
+        }
+
+        public Task<RawTable> ExecuteSelectAsync(string parCommand, bool parSetSchema)
+        {
+            return Task.Run(() => ExecuteSelect(parCommand, parSetSchema));
+        }
+
+        public RawTable[] ArrayExecute(string parCommand, bool parSetSchema)
+        {
+            RawTable qrTable = ExecuteSelect(parCommand, parSetSchema);
+            return qrTable == null ? null : new RawTable[] { qrTable };
+        }
+
+        public Task<RawTable[]> ArrayExecuteAsync(string parCommand, bool parSetSchema)
+        {
+            return Task.Run(() => ArrayExecute(parCommand, parSetSchema));
+        }
+
+        public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parDbSchema, int parMaxRecords)
+        {
+            return Task.Run(() => ArrayTable(parDbSchema, parMaxRecords));
+        }
+
+        public Task<RawTable> DbSchemaAsync(sollalix_DbSchema parDbSchema, string parSchemaTable, string[] parRestrictions)
+        {
+            return Task.Run(() => DbSchema(parDbSchema, parSchemaTable, parRestrictions));
+        }
+
         public Task<RawTable> SelectCommandAsync(string parFieldList, string parTable, string parWhere,
                                                string parOrderBy, int parMaxRows, bool parSetSchema)
         {
-            return GearAsync.WaitT(SelectCommand(parFieldList, parTable, parWhere, parOrderBy, parMaxRows, parSetSchema));
+            return GearAsync.WaitT<RawTable>(SelectCommand(parFieldList, parTable, parWhere, parOrderBy, parMaxRows, parSetSchema));
         }
 
         // ------------------------------------------------

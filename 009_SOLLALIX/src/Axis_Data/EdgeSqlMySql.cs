@@ -186,6 +186,21 @@ namespace SOLLALIX.Axis_Data {
             return retValue;
         }
         /// <inheritdoc/>
+        public async Task<int> ExecuteAsync(string parCommand) {
+            return await ndSqlConn.ExecuteAsync(parCommand, "");
+        }
+        /// <inheritdoc/>
+        public async Task<int> ExecuteAsync(string parCommand, bool parIdentity) {
+            int                                       retValue          = -1;
+            try {
+                retValue = await ndSqlConn.ExecuteAsync(parCommand, parIdentity ? "SELECT LAST_INSERT_ID()" : string.Empty);
+            }catch(Exception e) {
+                retValue = -1;
+                GearModelCore.ShowException(e, Name, "ExecuteAsync");
+            }
+            return retValue;
+        }
+        /// <inheritdoc/>
         public object ExecuteScalar(string parCommand) {
             return ndSqlConn.ExecuteScalar(parCommand);
         }
@@ -238,6 +253,14 @@ namespace SOLLALIX.Axis_Data {
         /// <inheritdoc/>
         public RawTable[] ArrayExecute(string parCommand, bool parSetSchema) {
             return ndSqlConn.ArraySelect(parCommand, parSetSchema);
+        }
+        /// <inheritdoc/>
+        public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parSchema, int parMaxRecords) {
+            return Task.Run(() => ArrayTable(parSchema, parMaxRecords));
+        }
+        /// <inheritdoc/>
+        public Task<RawTable[]> ArrayExecuteAsync(string parCommand, bool parSetSchema) {
+            return Task.Run(() => ArrayExecute(parCommand, parSetSchema));
         }
         /// <inheritdoc/>
         public string ParseBlob(string parString) {
@@ -374,7 +397,7 @@ namespace SOLLALIX.Axis_Data {
                 // Each call replaces the connection with a new MySQL one from the given file; the
                 // result is whether the connection test passed, and false on any error.
                 ndSqlConn = new EdgeSqlConnection(this, new MySqlClientFactory());
-                ndSqlConn.CreateConnection(parFileName, "");
+                ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName);
                 retValue = await ndSqlConn.TestAsync(); ;
             }catch(Exception e) {
                 GearModelCore.ShowException(e, Name, "InitAsync");
@@ -385,7 +408,7 @@ namespace SOLLALIX.Axis_Data {
             bool                                      retValue          = false;
             try {
                 ndSqlConn = new EdgeSqlConnection(this, new MySqlClientFactory());
-                ndSqlConn.CreateConnection(parFileName, "");
+                ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName);
                 retValue = ndSqlConn.Test();
             }catch(Exception e) {
                 GearModelCore.ShowException(e, Name, "Init");

@@ -1,6 +1,5 @@
 using System;
 
-using SOLLALIX.Model_Axis;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;

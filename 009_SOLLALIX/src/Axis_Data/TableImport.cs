@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 
-using SOLLALIX.Model_Axis;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;

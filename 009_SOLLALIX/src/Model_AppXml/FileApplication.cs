@@ -4,7 +4,6 @@ using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Exception;
-using SOLLALIX.Model_Message;
 
 namespace SOLLALIX.Model_AppXml
 {

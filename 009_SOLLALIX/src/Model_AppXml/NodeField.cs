@@ -421,7 +421,7 @@ namespace SOLLALIX.Model_AppXml
                 string[] larFields = atComboList.Split(';');
                 string[] larFieldsKeyValue = larFields[0].Split(',');
                 // An empty source table is loaded on demand before options are built.
-                if (ndComboTable.scRow.ndCount == 0) { ndComboTable.ReloadData(); }
+                if (ndComboTable.scRow.ndCount == 0) { ndComboTable.ReloadData("", ""); }
                 if (larFields.Length > 2) { lsWhereField = larFields[2].Trim(); }
                 if (larFields.Length > 3) { lsOrderByField = larFields[3].Trim(); }
 

@@ -1,6 +1,5 @@
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Model_Unit;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using System;

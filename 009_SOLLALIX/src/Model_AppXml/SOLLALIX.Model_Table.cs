@@ -2,14 +2,10 @@ using System;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Handler;
-using SOLLALIX.Model_Field;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 using System.Xml;
 using System.Linq;
-using SOLLALIX.Model_Content;
-using Model_Collection;
 using CollInnerHTML = System.Collections.Generic.KeyValuePair<string ,string>;
 
 namespace SOLLALIX.Model_AppXml

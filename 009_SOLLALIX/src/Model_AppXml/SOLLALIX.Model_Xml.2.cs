@@ -1,7 +1,5 @@
 using System.Data.SqlClient;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Handler;
-using SOLLALIX.Model_Field;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 

@@ -1,12 +1,9 @@
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Expression;
 using System.Diagnostics.Contracts;
 
 using System.Runtime.CompilerServices;
 using System.Data.SqlClient;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Handler;
-using SOLLALIX.Model_Field;
 using SOLLALIX.Model_Collection;
 
 namespace SOLLALIX.Model_AppXml

@@ -2,12 +2,9 @@ using System;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Handler;
-using SOLLALIX.Model_Field;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 using CollInnerHTML = System.Collections.Generic.KeyValuePair<string ,string>;
-using Model_Collection;
 
 namespace SOLLALIX.Model_AppXml
 {

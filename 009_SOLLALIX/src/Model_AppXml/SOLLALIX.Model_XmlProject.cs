@@ -1,18 +1,11 @@
 using System.IO.Compression;
 using System.Net.Http;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Table;
-using SOLLALIX.Model_Field;
-using SOLLALIX.Model_Handler;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Content;
-using SOLLALIX.Model_Expression;
 
 using SectorScene = SOLLALIX.Model_Collection.SectorNode;
 using SectorContentScene = SOLLALIX.Model_Collection.SectorNode;
-using CollScene = SOLLALIX.Model_Collection.CollNode;
-using Model_Collection;
 using LibCrypto;
 
 namespace SOLLALIX.Model_AppXml

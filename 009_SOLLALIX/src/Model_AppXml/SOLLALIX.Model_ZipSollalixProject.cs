@@ -2,21 +2,13 @@ using System.IO;
 using System.IO.Compression;
 using System.Net.Http;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Table;
-using SOLLALIX.Model_Field;
-using SOLLALIX.Model_Handler;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Content;
-using SOLLALIX.Model_Expression;
 using System.Runtime.Remoting;
 
 using SectorScene = SOLLALIX.Model_Collection.SectorNode;
 using SectorContentScene = SOLLALIX.Model_Collection.SectorNode;
-using CollScene = SOLLALIX.Model_Collection.CollNode;
-using Model_Collection;
 using LibCrypto;
-using SOLLALIX.Model_Interface;
 
 namespace SOLLALIX.Model_AppXml
 {

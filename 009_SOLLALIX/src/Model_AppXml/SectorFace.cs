@@ -1,3 +1,4 @@
+using System.Linq;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;

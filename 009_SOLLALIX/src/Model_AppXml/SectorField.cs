@@ -1,7 +1,6 @@
 using System;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Model_Unit;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Exception;
@@ -185,7 +184,7 @@ namespace SOLLALIX.Model_AppXml
                         // read-only text fields, so both members of each pair give the same set.
                         switch(parInput){
                     case sollalix_Input.ComboBox:
-                    case sollalix_Input.ComboEditable:
+                    case sollalix_Input.ComboColor:
                         ndKeyList = new RawIndex(ArrayKey(sollalix_Input.ComboBox));
                         ndKeyList.AddArray(ArrayKey(sollalix_Input.ComboColor));
                         break;

@@ -1,7 +1,6 @@
 using System;
 //
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Message;
 using SOLLALIX.Model_Core;
 
 namespace SOLLALIX.Model_AppXml

@@ -1,7 +1,6 @@
 using System;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Model_Unit;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;

@@ -91,7 +91,7 @@ namespace SOLLALIX.Model_Core
 		/// Always formats with en-US, giving a '.' decimal separator and no grouping, with at most
 		/// four decimals. For example 1234.56789 becomes "1234.5679" and 2.0 becomes "2".
 		/// </summary>
-		public static string FormatUS(float parFloat)
+		public static string FormatUS(this float parFloat)
 		{
 			string result;
 			try
@@ -107,7 +107,7 @@ namespace SOLLALIX.Model_Core
 			return result;
 		}
 
-		public static string FormatUS(double parDouble)
+		public static string FormatUS(this double parDouble)
 		{
 			string result;
 			try
@@ -132,7 +132,7 @@ namespace SOLLALIX.Model_Core
 		/// Each character in the list, including the space, becomes '_'. For example "a b.c"
 		/// becomes "a_b_c". A null input returns an empty string.
 		/// </summary>
-		public static string RemoveSpecial(string parText)
+		public static string RemoveSpecial(this string parText)
 		{
 			try
 			{
@@ -325,7 +325,7 @@ namespace SOLLALIX.Model_Core
 		/// An int is true when it is nonzero. Any other non-empty value must be "True" or "False"
 		/// in any letter case, or bool.Parse throws. Null and empty values give false.
 		/// </summary>
-		public static bool ParseBool(object parValue)
+		public static bool ParseBool(this object parValue)
 		{
 			bool result = false;
 			if (parValue is bool)
@@ -351,7 +351,7 @@ namespace SOLLALIX.Model_Core
 		/// Null and empty values give DateTime.MinValue, which is the default of new DateTime().
 		/// Other text is parsed in the current culture and throws if it is invalid.
 		/// </summary>
-		public static DateTime ParseDateTime(object parValue)
+		public static DateTime ParseDateTime(this object parValue)
 		{
 			DateTime result;
 			result = new DateTime();
@@ -362,23 +362,23 @@ namespace SOLLALIX.Model_Core
 			return result;
 		}
 
-		public static double ParseDbl(object parValue)
+		public static double ParseDbl(this object parValue)
 		{
 			return ParseDbl(parValue, Thread.CurrentThread.CurrentCulture, -1);
 		}
 
-		public static double ParseDbl(object parValue, int parDecimal)
+		public static double ParseDbl(this object parValue, int parDecimal)
 		{
 			return ParseDbl(parValue, Thread.CurrentThread.CurrentCulture, parDecimal);
 		}
 
-		public static double ParseDbl(object parValue, bool parNeutral)
+		public static double ParseDbl(this object parValue, bool parNeutral)
 		{
 			var curCulture=parNeutral?new CultureInfo("en-US"): Thread.CurrentThread.CurrentCulture;
 			return ParseDbl(parValue, curCulture, -1);
 		}
 
-		public static double ParseDbl(object parValue, string parCulture)
+		public static double ParseDbl(this object parValue, string parCulture)
 		{
 			return ParseDbl(parValue, new CultureInfo(parCulture), -1);
 		}
@@ -388,7 +388,7 @@ namespace SOLLALIX.Model_Core
 		/// so "12,5%" under a comma-decimal culture gives 0.125. Group separators are stripped
 		/// before parsing, so "1,234.5" in en-US gives 1234.5. Null and empty input give 0.
 		/// </summary>
-		public static double ParseDbl(object parValue, CultureInfo parCulture, int parDecimal)
+		public static double ParseDbl(this object parValue, CultureInfo parCulture, int parDecimal)
 		{
 			bool isPercent = false;
 			double result;
@@ -512,7 +512,7 @@ namespace SOLLALIX.Model_Core
 		/// rounding, so "2.5" gives 2. A value outside the int range makes the cast produce an
 		/// unspecified result.
 		/// </summary>
-		public static int ParseInt(object parValue)
+		public static int ParseInt(this object parValue)
 		{
 			return (int)GearBase.ParseDbl(parValue, 0);
 		}
@@ -522,7 +522,7 @@ namespace SOLLALIX.Model_Core
 			return (long)GearBase.ParseDbl(parValue, 0);
 		}
 
-		public static string ParseStr(object parValue)
+		public static string ParseStr(this object parValue)
 		{
 			string result = "";
 			if (parValue != null)
@@ -536,7 +536,7 @@ namespace SOLLALIX.Model_Core
 		/// Null and empty values give default(T). The name must match an enum member with the same
 		/// letter case, otherwise Enum.Parse throws.
 		/// </summary>
-		public static T ParseEnum<T>(object parValue)
+		public static T ParseEnum<T>(this object parValue)
 		{
 			T result = default(T);
 			try

@@ -1,9 +1,7 @@
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_DataBase;
 using SOLLALIX.Model_Exception;
 using SOLLALIX.Model_Platform;
-using SOLLALIX.Model_Template;
 using System;
 
 namespace SOLLALIX.Model_Core
@@ -66,7 +64,7 @@ namespace SOLLALIX.Model_Core
 		#endregion
 		#region Exception
 
-        public static void ShowException(Exception parErr, string parClass, string parMethod)
+        public static void ShowException(this Exception parErr, string parClass, string parMethod)
         {
             ShowException(parErr, parClass, parMethod, "");
         }
@@ -77,7 +75,7 @@ namespace SOLLALIX.Model_Core
         /// rethrown as is. Otherwise the model reports the error and execution continues, so
         /// callers fall back to their default results.
         /// </summary>
-        public static void ShowException(Exception parErr, string parClass, string parMethod, string parExtraInfo)
+        public static void ShowException(this Exception parErr, string parClass, string parMethod, string parExtraInfo)
         {
 			bool thowEx=(axModel==null);
 			if(!thowEx)

@@ -567,7 +567,7 @@ namespace SOLLALIX.Model_Core
         {
             return parString.Split(new string[] { ", ", "," }, parRemoveEmpty ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
         }
-        public static string[] SyntaxSplit(string parString, bool parRemoveEmpty)
+        public static string[] SyntaxSplit(this string parString, bool parRemoveEmpty = false)
         {
             if (parString == null)
                 parString = string.Empty;
@@ -644,7 +644,7 @@ namespace SOLLALIX.Model_Core
             }
             return retValue;
         }
-        public static bool IsEqualStr(string parStr1, string parStr2)
+        public static bool IsEqualStr(this string parStr1, string parStr2)
         {
             return parStr1.Equals(parStr2, StringComparison.InvariantCultureIgnoreCase);
         }
@@ -682,11 +682,11 @@ namespace SOLLALIX.Model_Core
         {
             return ParseHexa(GearPath.OpenBinary(parFileName));
         }
-        public static string ParseHexa(string parText)
+        public static string ParseHexa(this string parText)
         {
             return ParseHexa(UTF8Bytes(parText));
         }
-        public static string ParseHexa(byte[] parByte)
+        public static string ParseHexa(this byte[] parByte)
         {
             string strReturn;
             try
@@ -712,11 +712,11 @@ namespace SOLLALIX.Model_Core
             // The BLOB holds hex digits as ASCII text, which are decoded back to raw bytes.
             return ParseByte(System.Text.Encoding.ASCII.GetString(parByte));
         }
-        public static string ParseHexa(int parInt)
+        public static string ParseHexa(this int parInt)
         {
             return parInt.ToString("X2");
         }
-        public static byte[] UTF8Bytes(string parText)
+        public static byte[] UTF8Bytes(this string parText)
         {
             return System.Text.Encoding.UTF8.GetBytes(parText);
         }
@@ -833,8 +833,8 @@ namespace SOLLALIX.Model_Core
             string retValue;
             switch (parField.atComboType)
             {
-                case sollalix_ComboType.Bytable:
-                case sollalix_ComboType.Indexed:
+                case sollalix_ComboType.ComboTable:
+                case sollalix_ComboType.ComboFixed:
                     parValue = parField.ComboDisplay(parValue);
                     retValue = GearBase.ParseStr(parValue);
                     break;

@@ -94,7 +94,7 @@ namespace SOLLALIX.Model_Core {
         /// </summary>
         /// <param name="parField">xmldoc.field</param>
         internal static string MapDefault(
-                SqlSyntax parSyntax, NodeField parField) {
+                this SqlSyntax parSyntax, NodeField parField) {
             sollalix_DataType itype;
             string ivalue;
 
@@ -181,7 +181,7 @@ namespace SOLLALIX.Model_Core {
         /// <param name="parSyntax">db syntax</param>
         /// <param name="parOwner">table owner</param>
         /// <param name="parTable">table name</param>
-        internal static string GetDbTable(SqlSyntax parSyntax,
+        internal static string GetDbTable(this SqlSyntax parSyntax,
                 string parOwner, string parTable) {
 
             // A null owner throws here; only an empty owner leaves the table name unqualified.
@@ -205,7 +205,7 @@ namespace SOLLALIX.Model_Core {
         /// <param name="parScField">sectory field</param>
         /// <returns>field list in the form of: {holder}1, {holder}2,..{holder} + {atFieldKey}</returns>
         internal static string GetFieldList(
-                SqlSyntax parSyntax, SectorField parScField) {
+                this SqlSyntax parSyntax, SectorField parScField) {
 
             string result;
 
@@ -231,7 +231,7 @@ namespace SOLLALIX.Model_Core {
         /// prepare formatting for syntax,
         /// </summary>
         /// <returns>Rdm ClauseName & existing value syntax</returns>
-        internal static RawKeyValue FormatSql(SqlSyntax parSqlSyntax,
+        internal static RawKeyValue FormatSql(this SqlSyntax parSqlSyntax,
                 SectorField parScField, IKeyValue parKeyValue) {
 
             NodeField[] ifields;

@@ -176,12 +176,12 @@ namespace SOLLALIX.Model_Core
 			return CreateTypeT<T>(parRow);
 		}
 
-		internal static T CreateRawXml<T>(XmlNode parXmlNode)
+		internal static T CreateRawXml<T>(this XmlNode parXmlNode)
 		{
 			return CreateRawXml<T>(null, parXmlNode);
 		}
 
-		internal static T CreateRawXml<T>(RawXml parParent, XmlNode parXmlNode)
+		internal static T CreateRawXml<T>(this RawXml parParent, XmlNode parXmlNode)
 		{
 			T result;
 			result = default(T);
@@ -192,7 +192,7 @@ namespace SOLLALIX.Model_Core
 			return result;
 		}
 
-		internal static T CreateRawXml<T>(RawXml parRawXml)
+		internal static T CreateRawXml<T>(this RawXml parRawXml)
 		{
 			return CreateTypeT<T>(parRawXml);
 		}
@@ -212,7 +212,7 @@ namespace SOLLALIX.Model_Core
 			return CreateTypeT<T>(new object[] { });
 		}
 
-		public static T CreateTypeT<T>(object parObject)
+		public static T CreateTypeT<T>(this object parObject)
 		{
 			return CreateTypeT<T>(new[] { parObject });
 		}
@@ -221,7 +221,7 @@ namespace SOLLALIX.Model_Core
 		/// Rules as above. The array is filled by index with a pre-increment counter that starts at
 		/// -1, so the first argument lands at index 0.
 		/// </summary>
-		public static T CreateTypeT<T>(object[] parParam)
+		public static T CreateTypeT<T>(this object[] parParam)
 		{
 			int i = -1;
 			T result;

@@ -40,7 +40,7 @@ namespace SOLLALIX.Model_Socket
             }
             catch(Exception err)
             {
-                ShowException(err, Name, "BroadcastMessage");
+                err.ShowException(Name, "BroadcastMessage");
             }
             return retValue;
         }
@@ -76,7 +76,7 @@ namespace SOLLALIX.Model_Socket
             }
             catch (Exception err)
             {
-                ShowException(err, Name, "UserLeft");
+                err.ShowException(Name, "UserLeft");
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Command;
-using SOLLALIX.Model_SocketExtension;
 using static SOLLALIX.Model_Core.GearModelCore;
 
 namespace SOLLALIX.Model_Socket
@@ -37,7 +36,7 @@ namespace SOLLALIX.Model_Socket
             catch (Exception err)
             {
                 retValue = null;
-                ShowException(err, Name, "GetHello");
+                err.ShowException(Name, "GetHello");
             }
             return retValue;
         }

@@ -56,7 +56,7 @@ namespace SOLLALIX.Model_Socket
         {
             try
             {
-                byte[] buffer = UTF8Bytes(parMessage);
+                byte[] buffer = parMessage.UTF8Bytes();
                 fwSocket.Send(buffer);
             }
             catch (SocketException err)
@@ -115,7 +115,7 @@ namespace SOLLALIX.Model_Socket
 
         protected ArraySegment<byte> ParseSegByte(string parMessage)
         {
-            return new ArraySegment<byte>(UTF8Bytes(parMessage));
+            return new ArraySegment<byte>(parMessage.UTF8Bytes());
         }
 
         protected ArraySegment<byte> ParseSegByte(int parLength)

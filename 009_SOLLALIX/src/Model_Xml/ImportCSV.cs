@@ -75,7 +75,7 @@ namespace SOLLALIX.Model_Xml {
 				// Example: "a""b" becomes "a&quot;&quot;b" before the quote match.
 				atContent = atContent.Replace(c_dblquote, c_dblescapequote); // Replace Double Quote...
 				foreach (string csvRow in ContentSplit()) {
-					RawCol matchCol = GearRegExp.ExtractQuote(csvRow);
+					RawRegExp matchCol = GearRegExp.ExtractQuote(csvRow);
 					foreach (MatchRegExp matchStr in matchCol.ArrayNode()) {
 						string value = matchStr.atContent;
 						// A value already replaced by an earlier, identical match is no longer in

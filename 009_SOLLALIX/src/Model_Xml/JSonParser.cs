@@ -182,7 +182,7 @@ namespace SOLLALIX.Model_Xml {
 			try {
 				retValue = RemFirstLast(RemCrLf(parContent));
 				if (retValue.IndexOf('[') < 0) { return retValue; }
-				RawCol regexMatch = GearRegExp.MultiLine(retValue, c_ptrn_array);
+				RawRegExp regexMatch = GearRegExp.MultiLine(retValue, c_ptrn_array);
 				foreach (MatchRegExp mask in regexMatch.ArrayNode()) {
 					string value = mask.atContent;
 					// Commas inside a bracketed run become semicolons, so the comma split in

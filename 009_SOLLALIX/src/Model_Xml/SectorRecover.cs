@@ -1,4 +1,3 @@
-using SOLLALIX.Model_Axis;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
