@@ -90,7 +90,7 @@ namespace SOLLALIX.Axis_Data
         {
             // Copies only the rows the current filter lets through, in the current sort order,
             // with a copy of the field list.
-            return ParseTable(fwDataView.ToTable(), ndRawTable.scField.Duplicate()) ;
+            return ParseTable(fwDataView.ToTable(), ndRawTable.scField?.Duplicate()) ;
         }
         public RawTable ParseTable(Boolean parDistinct, String parKeyList)
         {

@@ -1079,6 +1079,7 @@ namespace SOLLALIX.Axis_Data
         internal RawTable(DataTable parDataTable)
         {
             Init(parDataTable);
+            CreateKeyValue(null);
         }
 
         protected RawTable(RawTable parRawTable, SectorField parScField)
