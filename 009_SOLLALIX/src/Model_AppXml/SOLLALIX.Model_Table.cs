@@ -338,6 +338,11 @@ namespace SOLLALIX.Model_AppXml
 		{
 			try
 			{
+				// Text content is a JSON string; it has no attributes or children.
+				if (fwXmlNode is XmlCharacterData)
+				{
+					return "\"" + fwXmlNode.Value + "\"";
+				}
 				var scJson = new RawIndex();
 				// Attributes come first as "name": "value" pairs; for example, id=3 and code=A
 				// give "id": "3", "code": "A".

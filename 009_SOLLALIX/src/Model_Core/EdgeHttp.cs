@@ -877,9 +877,8 @@ namespace SOLLALIX.Model_Core
         #region Constructor, Destructor y Utilidades
         public EdgeHttp(string parBaseUrl, string parLang, FileUser parUser)
         {
-            // Seteo para la conectividad en la red .Net 4.5 habla solo SSL3 por defecto, hay que habilitarle TLS
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3 |
-                System.Net.SecurityProtocolType.Tls | 
+            // Enable TLS (.NET refuses SSL3)
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | 
                 System.Net.SecurityProtocolType.Tls11 | 
                 System.Net.SecurityProtocolType.Tls12;
 
@@ -913,8 +912,7 @@ namespace SOLLALIX.Model_Core
                 if (!GearAux.IsEqualStr(strValue, "(defaultproxy)"))
                     System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(strValue);
 
-                // Set Credentials Policy
-                System.Net.AuthenticationManager.CredentialPolicy = new ProxyCredentials();
+                // Set Credentials (.NET has no credential policy: the proxy always gets them)
                 System.Net.WebRequest.DefaultWebProxy.Credentials = new System.Net.NetworkCredential(parUser.atProxyUser, parUser.atProxyPass);
                 retValue = true;
             }

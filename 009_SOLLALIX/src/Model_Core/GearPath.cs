@@ -120,8 +120,9 @@ namespace SOLLALIX.Model_Core
                     // A root that begins with the separator (for example "\data\x.txt") is treated
                     // as relative to the launcher path: the leading separator is dropped so
                     // Combine does not discard the launcher path. Example: "\data\x.txt" becomes
-                    // launcher path + "data\x.txt".
-                    if (objRoot.StartsWith(Path.DirectorySeparatorChar.ToString()))
+                    // launcher path + "data\x.txt". A fully qualified path ("/tmp/x" on Linux)
+                    // stays as it is.
+                    if (objRoot.StartsWith(Path.DirectorySeparatorChar.ToString()) && !Path.IsPathFullyQualified(strReturn))
                     {
                         strReturn = strReturn.Substring(1);
                         blnPath = true;

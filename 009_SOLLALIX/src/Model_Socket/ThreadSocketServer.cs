@@ -43,8 +43,8 @@ namespace SOLLALIX.Model_Socket
                     plReceived = client.Receive();
                     if (plReceived == 0)
                     {
-                        // After Close, scRemoteClient is null, so the thread only exits.
-                        if (scRemoteClient == null) break;
+                        // After Close (scRemoteClient is null) or Stop, the thread only exits.
+                        if (scRemoteClient == null || !atServerUp) break;
                         scRemoteClient.UserLeft(client);
                         break;
                     }
@@ -98,7 +98,7 @@ namespace SOLLALIX.Model_Socket
 
         /// <summary>
         /// Order matters here. Clearing the flag stops the loops, closing the clients unblocks
-        /// their reads, and closing the listener unblocks Accept before the thread is aborted.
+        /// their reads, and closing the listener unblocks Accept, so the listening thread ends.
         /// </summary>
         public bool Stop()
         {
@@ -108,10 +108,11 @@ namespace SOLLALIX.Model_Socket
                 atServerUp = false;
                 scRemoteClient?.Close();
                 fwSocket?.Close();
-                fwMainThread?.Abort();
+                fwMainThread?.Join();
 
                 // ndStatus is still set here because Stop does not call base Close.
                 ndStatus((new SocketCommand(sollalix_SocketStatus.Log) { atParamString = "Server stopped" }));
+                retValue = true;
             }
             catch (Exception err)
             {

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Socket;
+using SOLLALIX.Model_Xml;
+using Xunit;
+
+namespace Model.Tests
+{
+    /// <summary>
+    /// A small HTTP server on 127.0.0.1 that answers by path and keeps each request body.
+    /// </summary>
+    public sealed class LocalHttp : IDisposable
+    {
+        private readonly HttpListener fwListener = new HttpListener();
+        public readonly ConcurrentDictionary<string, string> scBody = new ConcurrentDictionary<string, string>();
+        public string atUrl { get; }
+
+        public LocalHttp()
+        {
+            int iPort = FreePort();
+            atUrl = $"http://127.0.0.1:{iPort}/";
+            fwListener.Prefixes.Add(atUrl);
+            fwListener.Start();
+            Task.Run(Serve);
+        }
+
+        internal static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int iPort = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return iPort;
+        }
+
+        private async Task Serve()
+        {
+            while (fwListener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = await fwListener.GetContextAsync(); } catch { return; }
+                string sPath = ctx.Request.Url.AbsolutePath;
+                scBody[sPath] = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                string sType = "text/xml", sAnswer;
+                if (sPath == "/data.json") { sType = "application/json"; sAnswer = "{\"Title\":\"Remote\",\"Count\":3}"; }
+                else if (sPath == "/data.xml") sAnswer = "<SectorFile><NodeFile id=\"a.xlsx\"/></SectorFile>";
+                else if (sPath == "/file.bin") { sType = "application/octet-stream"; sAnswer = new string('x', 20000); }
+                else if (sPath.StartsWith("/rest/")) sAnswer = $"<Answer path=\"{sPath}\"/>";
+                else if (sPath == "/fail.xml") sAnswer = "<Err Message=\"refused\"/>";
+                else sAnswer = "ok";
+                byte[] b = Encoding.UTF8.GetBytes(sAnswer);
+                ctx.Response.ContentType = sType;
+                ctx.Response.ContentLength64 = b.Length;
+                ctx.Response.OutputStream.Write(b, 0, b.Length);
+                ctx.Response.Close();
+            }
+        }
+
+        public void Dispose() { fwListener.Stop(); }
+    }
+
+    public class NetworkTests
+    {
+        private static FileUser User()
+        {
+            FileUser ndUser = new FileUser(new RawXml("<LauncherUser/>", sollalix_NodeType.XmlContent));
+            ndUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
+            return ndUser;
+        }
+
+        [Fact]
+        public async Task Http_RestJsonXmlDownloadUpload()
+        {
+            using LocalHttp srv = new LocalHttp();
+            EdgeHttp ndHttp = new EdgeHttp(srv.atUrl, "en", User());
+
+            RawXml ndAnswer = ndHttp.RestAction<RawXml>(sollalix_WebAction.version);
+            Assert.Equal("/rest/en/version", ndAnswer.ValueStr("path"));
+
+            Assert.Equal("Remote", ndHttp.GetJSon(srv.atUrl + "data.json").ValueStr("Title"));
+            Assert.Equal(3, (await ndHttp.GetJSonAsync(srv.atUrl + "data.json")).ValueInt("Count"));
+            Assert.Equal("a.xlsx", (await ndHttp.GetXmlUrlAsync<RawXml>(srv.atUrl + "data.xml"))[0].ValueStr("id"));
+
+            string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Assert.True(await ndHttp.DownloadFile(srv.atUrl + "file.bin", sFile));
+            Assert.Equal(20000, new FileInfo(sFile).Length);
+
+            SOLLALIX.Model_Collection.RawKeyValue ndForm = new SOLLALIX.Model_Collection.RawKeyValue();
+            ndForm.Add("owner", "me");
+            Assert.True(await ndHttp.MultipartFormUpload(srv.atUrl + "upload", ndForm, "doc", sFile));
+            Assert.Contains("name=owner", srv.scBody["/upload"]);
+            Assert.Contains("xxxxxxxx", srv.scBody["/upload"]);
+        }
+
+        [Fact]
+        public async Task Http_ErrorAnswerAndRefusedServer()
+        {
+            using LocalHttp srv = new LocalHttp();
+            EdgeHttp ndHttp = new EdgeHttp(srv.atUrl, "en", User());
+            await Assert.ThrowsAsync<SOLLALIX.Model_Exception.NodeException>(() => ndHttp.GetXmlUrlAsync<RawXml>(srv.atUrl + "fail.xml"));
+
+            EdgeHttp ndDown = new EdgeHttp($"http://127.0.0.1:{LocalHttp.FreePort()}/", "en", User());
+            await Assert.ThrowsAsync<SOLLALIX.Model_Exception.NodeException>(() => ndDown.DownloadFile(ndDown.atBaseUrl + "x", Path.GetTempFileName()));
+        }
+
+        [Fact]
+        public void Socket_MessageAnswerAndStop()
+        {
+            int iPort = LocalHttp.FreePort();
+            ThreadSocketServer ndServer = new ThreadSocketServer(cmd => 
+                cmd.atAction == sollalix_SocketStatus.Received.ToString() ? "{\"Action\":\"ServerOK\",\"param\":\"" + SocketCommand.Parse(cmd.atParamString).atParam + "\"}" : "");
+            Assert.True(ndServer.Init("127.0.0.1", iPort));
+
+            BlockingCollection<SocketCommand> scGot = new BlockingCollection<SocketCommand>();
+            ThreadSocketClient ndClient = new ThreadSocketClient(cmd => { scGot.Add(cmd); return ""; });
+            Assert.True(ndClient.Init("127.0.0.1", iPort));
+            ndClient.SendString("{\"Action\":\"ClientCommand\",\"param\":\"open sollalix://a\"}");
+
+            Assert.True(scGot.TryTake(out SocketCommand ndAnswer, 10000));
+            Assert.Equal("ServerOK", ndAnswer.atAction);
+            Assert.Equal("open sollalix://a", ndAnswer.atParam);
+
+            Assert.True(ndServer.Stop());
+            Assert.Throws<SocketException>(() => new TcpClient().Connect("127.0.0.1", iPort));
+        }
+
+        [Fact]
+        public void Crypto_RoundTripAndLogin()
+        {
+            string sSecret = GearCrypto.EncryptUTF8("pässword");
+            Assert.EndsWith("==", sSecret);
+            Assert.Equal("pässword", GearCrypto.DecryptUTF8(sSecret, ""));
+            Assert.Equal("text", GearCrypto.DecryptUTF8(GearCrypto.EncryptUTF8("text", "k1"), "k1"));
+            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => GearCrypto.DecryptUTF8(GearCrypto.EncryptUTF8("text", "k1"), "k2"));
+
+            FileApplication ndApp = new FileApplication(new RawXml("<HyperApplication><SectorSecurity><SectorRole>"
+                + $"<NodeRole Name=\"anna\" RoleType=\"User\" UserPass=\"{sSecret}\"/><NodeRole Name=\"bob\" RoleType=\"User\" UserPass=\"plain\"/>"
+                + "</SectorRole></SectorSecurity></HyperApplication>", sollalix_NodeType.XmlContent), true);
+            Assert.Equal("pässword", ndApp.scSecurity["anna"].atUserPass);
+            Assert.Equal("plain", ndApp.scSecurity["bob"].atUserPass);
+            Assert.NotEqual("wrong", ndApp.scSecurity["anna"].atUserPass);
+        }
+
+        [Fact]
+        public void Xml_ToJsonWithTextContent()
+        {
+            RawXml ndXml = new RawXml("<Book id=\"7\"><Title>Eco</Title><Tag n=\"a\"/><Tag n=\"b\"/></Book>", sollalix_NodeType.XmlContent);
+            Assert.Equal("{\"id\": \"7\", \"Title\": {\"#text\": \"Eco\"}, \"Tag\": [{\"n\": \"a\"}, {\"n\": \"b\"}]}", ndXml.ParseJSon());
+        }
+    }
+}
