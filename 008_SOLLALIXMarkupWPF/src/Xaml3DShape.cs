@@ -82,8 +82,8 @@ namespace SOLLALIX.Markup_WPF {
             return rsFix;
         }
 
-        public Xaml3DShape(string parXName) : base(XamlConstant.MarkupTag(sollalix_MarkupTag.Shape3D, parXName), "") { }
-        public Xaml3DShape() : base(sollalix_MarkupTag.Shape3D, "") { }
+        public Xaml3DShape(string parXName) : base(XamlConstant.MarkupTag(sollalix_MarkupTag.GeometryModel3D, parXName), "") { }
+        public Xaml3DShape() : base(sollalix_MarkupTag.GeometryModel3D, "") { }
     }
 
     static class GearXaml3D {

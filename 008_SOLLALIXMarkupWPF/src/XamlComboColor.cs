@@ -7,7 +7,6 @@ using SOLLALIX;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Axis;
 using SOLLALIX.Model_Collection;
 
 using SOLLALIX.Markup_Core;

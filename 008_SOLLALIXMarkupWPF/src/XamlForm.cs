@@ -26,7 +26,7 @@ public class XamlForm : RawMarkup
                                    {Init();}
 
     //--------------------------------------------------------------------------
-    public XamlForm(string parId) : base(sollalix_MarkupTag.Form, parId) 
+    public XamlForm(string parId) : base(sollalix_MarkupTag.Grid, parId) 
                                    {Init();}
 }
 

@@ -33,7 +33,7 @@ namespace SOLLALIX.Markup_WPF
 
     internal XamlStyle Add(sollalix_MarkupTag parTargetTag, string parKey)
     {
-      var nd = XamlAdd<XamlStyle>(parKey, sollalix_MarkupTag.style, "");
+      var nd = XamlAdd<XamlStyle>(parKey, sollalix_MarkupTag.Style, "");
       nd.Init(parTargetTag, parKey);
       return nd;
     }
@@ -100,7 +100,7 @@ namespace SOLLALIX.Markup_WPF
       bool bIs = false;
       try
       {
-        var nd = Add(sollalix_MarkupTag.model, parStyle.atId+parZebraId);
+        var nd = Add(sollalix_MarkupTag.Control, parStyle.atId+parZebraId);
 
         // Every style here inherits from the GridLine resource, which must be defined before this
         // one in the markup for StaticResource to resolve.
@@ -178,10 +178,10 @@ namespace SOLLALIX.Markup_WPF
       Init(parTargetTag, parStyle.atId);
       switch (parTargetTag)
       {
-        case sollalix_MarkupTag.border:
-        case sollalix_MarkupTag.model:
-        case sollalix_MarkupTag.label:
-        case sollalix_MarkupTag.text:
+        case sollalix_MarkupTag.Border:
+        case sollalix_MarkupTag.Control:
+        case sollalix_MarkupTag.Label:
+        case sollalix_MarkupTag.TextBox:
           if (parStyle.atFontColor.Length > 0)
             AddSetter("Foreground", parStyle.atFontColor);
           if (parStyle.atFontFamily.Length > 0)
@@ -218,7 +218,7 @@ namespace SOLLALIX.Markup_WPF
     }
 
     public XamlStyle(sollalix_MarkupTag parTargetTag, string parKey) 
-      : base(sollalix_MarkupTag.style, "")
+      : base(sollalix_MarkupTag.Style, "")
     {
       Init(parTargetTag, parKey);
     }

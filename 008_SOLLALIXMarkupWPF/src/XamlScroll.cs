@@ -17,7 +17,7 @@ public class XamlScroll : XamlBorder
     private const string Name = "XamlScroll";
 
     //--------------------------------------------------------------------------
-    public XamlScroll(string parId) : base(sollalix_MarkupTag.Scroll, parId) {}
+    public XamlScroll(string parId) : base(sollalix_MarkupTag.ScrollViewer, parId) {}
 
     //--------------------------------------------------------------------------
     public XamlScroll(RawXml parXml): base(parXml) {}

@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Axis_Value;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Model_Collection;
@@ -161,7 +160,7 @@ namespace SOLLALIX.Markup_WPF {
                 switch (parField.atInputType) {
                     // A colour cell shows the colour text in a very small font and paints the
                     // label background with that colour; an empty value gets no styling.
-                    case sollalix_Input.Color:
+                    case sollalix_Input.ComboColor:
                         if (!parIsHeader) { 
                             XamlSpan vSpan = AddSpan(rsFix, parValue);
                             if (parValue.Length > 0) {

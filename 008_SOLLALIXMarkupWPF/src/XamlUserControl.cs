@@ -44,7 +44,7 @@ namespace SOLLALIX.Markup_WPF
 
     public XamlGrid SetGrid(string parId)
     {
-      var nd = XamlAdd<XamlGrid>(sollalix_MarkupTag.grid, parId);
+      var nd = XamlAdd<XamlGrid>(sollalix_MarkupTag.Grid, parId);
 
       return nd;
     }
@@ -54,7 +54,7 @@ namespace SOLLALIX.Markup_WPF
       XamlTable nd;
       try
       {
-        nd = XamlAdd<XamlTable>(sollalix_MarkupTag.grid, parId);
+        nd = XamlAdd<XamlTable>(sollalix_MarkupTag.Grid, parId);
         nd.Init(scStyle);
       }
       catch (Exception err)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Exception;
 
@@ -81,6 +82,11 @@ namespace SOLLALIX.Model_Collection
     return arrayResult;
    }
    
+   /// <summary>
+   /// Nodes of the keys listed one by one.
+   /// </summary>
+   public T[] ArrayOf<T>(string parKey, params string[] parKeyMore) => ArrayOf<T>(new[] { parKey }.Concat(parKeyMore).ToArray());
+
    /// <summary>
    /// Missing keys throw NodeException, which is reported, and the method returns null for the
    /// whole call.

@@ -141,6 +141,16 @@ namespace SOLLALIX.Model_Const
         Startup,
     }
 
+    /// <summary>
+    /// Horizontal alignment; the names are those of the WPF alignment it is parsed to and from.
+    /// </summary>
+    public enum sollalix_Alignment
+    {
+        Left,
+        Center,
+        Right,
+        Stretch
+    }
     public enum sollalix_ComboType
     {
         None,

@@ -137,10 +137,10 @@ namespace SOLLALIX.Model_Socket
                 fwSocket.Bind(fwIPAddress);
                 fwSocket.Listen(100);
                 
+                // Up before the accepting thread starts, or its loop may end at once.
+                retValue = atServerUp = true;
                 fwMainThread = new Thread(AcceptClient);
                 fwMainThread.Start();
-
-                retValue = atServerUp = true;
             }
             catch (Exception err)
             {

@@ -68,11 +68,11 @@ namespace SOLLALIX.Markup_Core
     {
       switch (parMarkupModel)
       {
-        case sollalix_MarkupLang.avalonia:
+        case sollalix_MarkupLang.Avalonia:
           return new Markup_Avalonia.AvaloniaCore();
-        case sollalix_MarkupLang.html:
+        case sollalix_MarkupLang.HTML:
           return new Markup_HTML.HTMLCore();
-        case sollalix_MarkupLang.wpf:
+        case sollalix_MarkupLang.WPF:
         default:
           return new Markup_WPF.WPFCore();
       }
@@ -242,7 +242,7 @@ namespace SOLLALIX.Markup_Core
     }
     public XamlGrid AddGrid(string parId, int parRow, int parCol)
     {
-      var nd = XamlAdd<XamlGrid>(parId, sollalix_MarkupTag.grid, parId);
+      var nd = XamlAdd<XamlGrid>(parId, sollalix_MarkupTag.Grid, parId);
       nd.GridCell(parRow, parCol);
       return nd;
     }
@@ -392,13 +392,13 @@ namespace SOLLALIX.Markup_Core
     }
 
     public RawMarkup(string parTag, string parId)
-      : base(parTag, sollalix_NodeType.element)
+      : base(parTag, sollalix_NodeType.XmlNodeName)
     {
       Init(parId);
     }
 
     protected RawMarkup(string parContent)
-      : base(parContent, sollalix_NodeType.file)
+      : base(parContent, sollalix_NodeType.XmlContent)
     {
       Init("");
     }
@@ -450,13 +450,13 @@ namespace SOLLALIX.Markup_Core
       {
         switch (parMarkupLang)
         {
-          case sollalix_MarkupLang.avalonia:
+          case sollalix_MarkupLang.Avalonia:
             axMarkup = new Markup_Avalonia.AvaloniaCore();
             break;
-          case sollalix_MarkupLang.html:
+          case sollalix_MarkupLang.HTML:
             axMarkup = new Markup_HTML.HTMLCore();
             break;
-          case sollalix_MarkupLang.wpf:
+          case sollalix_MarkupLang.WPF:
           default:
             axMarkup = new Markup_WPF.WPFCore();
             break;
