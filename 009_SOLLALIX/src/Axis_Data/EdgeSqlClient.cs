@@ -52,7 +52,7 @@ namespace SOLLALIX.Axis_Data
         // ... ClauseInsert
         public String ClauseInsert(String parName, SectorField parScField, IKeyValue[] parKeyValue)
         {
-            return String.Empty ;
+            return ndSqlSyntax.ClauseInsert(parName, parScField, parKeyValue) ;
         }
         // ... ClauseSelect
         public String ClauseSelect(String parFieldList, String parFrom, String parWhere)
@@ -267,7 +267,7 @@ namespace SOLLALIX.Axis_Data
             Boolean retValue = false ;
             try
             {
-                ndSqlConn = new EdgeSqlConnection(this, parNodeSql.atProvider) ;
+                ndSqlConn = new EdgeSqlConnection(this, SqlClientFactory.Instance) ;
                 ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName) ;
                 // Gives true only when the connection test passes; creation errors give false.
                 retValue = await ndSqlConn.TestAsync() ;
@@ -278,6 +278,28 @@ namespace SOLLALIX.Axis_Data
             }
             return retValue ;
         }
+        public Boolean Init(NodeEdgeSql parNodeSql, String parFileName)
+        {
+            Boolean retValue = false ;
+            try
+            {
+                ndSqlConn = new EdgeSqlConnection(this, SqlClientFactory.Instance) ;
+                ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName) ;
+                retValue = ndSqlConn.Test() ;
+            }
+            catch (Exception uhOh)
+            {
+                GearModelCore.ShowException(uhOh, Name, "Init") ;
+            }
+            return retValue ;
+        }
+        public Task<Int32> ExecuteAsync(String parCommand) { return Task.Run(() => Execute(parCommand)) ; }
+        public Task<Int32> ExecuteAsync(String parCommand, Boolean parIdentity) { return Task.Run(() => Execute(parCommand, parIdentity)) ; }
+        public Task<RawTable> ExecuteSelectAsync(String parCommand, Boolean parSetSchema) { return ndSqlConn.ExecuteSelectAsync(parCommand, parSetSchema) ; }
+        public Task<RawTable> SelectCommandAsync(String parFieldList, String parTable, String parWhere, String parOrderBy, Int32 parMaxRows, Boolean parSetSchema) { return Task.Run(() => SelectCommand(parFieldList, parTable, parWhere, parOrderBy, parMaxRows, parSetSchema)) ; }
+        public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parDbSchema, Int32 parMaxRecords) { return Task.Run(() => ArrayTable(parDbSchema, parMaxRecords)) ; }
+        public Task<RawTable[]> ArrayExecuteAsync(String parDbCommand, Boolean parSetSchema) { return Task.Run(() => ArrayExecute(parDbCommand, parSetSchema)) ; }
+        public Task<RawTable> DbSchemaAsync(sollalix_DbSchema parDbSchema, String parSchemaTable, String[] parRestrictions) { return Task.Run(() => DbSchema(parDbSchema, parSchemaTable, parRestrictions)) ; }
         // SqlClient.Internal _ DefaultValue
         private String DefaultValue(NodeField parField)
         {

@@ -32,9 +32,8 @@ namespace SOLLALIX.Axis_Data {
         #endregion
         #region Private Methods
         private string DefaultValue(NodeField parField) {
-            // Auto-numbered fields get an AUTO_INCREMENT clause built from the field's step
-            // instead of a mapped default, e.g. a step of 1 gives "AUTO_INCREMENT = 1".
-            if (parField.atIsAutoInc) return string.Format("AUTO_INCREMENT = {0}", parField.atIncStep);
+            // Auto-numbered fields get the AUTO_INCREMENT attribute instead of a mapped default.
+            if (parField.atIsAutoInc) return "AUTO_INCREMENT";
             return ndSqlSyntax.MapDefault(parField);
         }
         /// <summary>

@@ -63,7 +63,7 @@ namespace SOLLALIX.Axis_Data
 
         public string ClauseInsert(string parName, SectorField parScField, IKeyValue[] parKeyValue)
         {
-            return string.Empty;
+            return ndSqlSyntax.ClauseInsert(parName, parScField, parKeyValue);
         }
 
         public string ClauseSelect(string parFieldList, string parFrom, string parWhere)
@@ -389,7 +389,7 @@ namespace SOLLALIX.Axis_Data
             bool retValue = false;
             try
             {
-                ndSqlConn = new EdgeSqlConnection(this, parNodeSql.atProvider);
+                ndSqlConn = new EdgeSqlConnection(this, OleDbFactory.Instance);
                 ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName);
                 retValue = await ndSqlConn.TestAsync();
             }
@@ -509,6 +509,27 @@ namespace SOLLALIX.Axis_Data
         /// The syntax is closed before the connection is disposed. Both are nulled, so calling
         /// Close again does nothing.
         /// </summary>
+        public bool Init(NodeEdgeSql parNodeSql, string parFileName)
+        {
+            bool retValue = false;
+            try
+            {
+                ndSqlConn = new EdgeSqlConnection(this, OleDbFactory.Instance);
+                ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName);
+                retValue = ndSqlConn.Test();
+            }
+            catch (Exception err)
+            {
+                GearModelCore.ShowException(err, Name, "Init");
+            }
+            return retValue;
+        }
+        public Task<int> ExecuteAsync(string parCommand) { return Task.Run(() => Execute(parCommand)); }
+        public Task<int> ExecuteAsync(string parCommand, bool parIdentity) { return Task.Run(() => Execute(parCommand, parIdentity)); }
+        public Task<RawTable> ExecuteSelectAsync(string parCommand, bool parSetSchema) { return ndSqlConn.ExecuteSelectAsync(parCommand, parSetSchema); }
+        public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parDbSchema, int parMaxRecords) { return Task.Run(() => ArrayTable(parDbSchema, parMaxRecords)); }
+        public Task<RawTable[]> ArrayExecuteAsync(string parDbCommand, bool parSetSchema) { return Task.Run(() => ArrayExecute(parDbCommand, parSetSchema)); }
+
         public virtual void Close()
         {
             ndSqlSyntax?.Close();

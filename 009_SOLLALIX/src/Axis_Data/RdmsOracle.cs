@@ -5,6 +5,7 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using LibCrypto;
 using System;
+using Oracle.ManagedDataAccess.Client;
 
 namespace SOLLALIX.Axis_Data {
   /// <summary>
@@ -16,7 +17,7 @@ namespace SOLLALIX.Axis_Data {
   /// Type de données utilisés par le SGBD Oracle
   /// https://docs.oracle.com/en/database/oracle/oracle-database/18/sqlrf/Data-Types.html#GUID-A3C0D836-BADB-44E5-A5D4-265BA5968483
   /// </remarks>
-  public class RdmsOracle : IEdgeSql {
+  public class RdmsOracle : EdgeSqlRdms, IEdgeSql {
     // ** Constantes privées 
     private const string Name = "RdmsOracle";
 
@@ -136,15 +137,15 @@ namespace SOLLALIX.Axis_Data {
     /// <returns>La phrase select comprenant l'ordre appelé</returns>
     public string ClauseSelect(string parFieldList, string parFrom, string parWhere, string parGroupBy, string parHaving, string parOrderBy, int parLimitRows) {
       // Clauses are kept in insertion order, which fixes the SQL keyword order SELECT, FROM,
-      // WHERE, ROWNUM, GROUP BY, HAVING, ORDER BY.
+      // WHERE, GROUP BY, HAVING, ORDER BY.
       RawKeyValue wStatement = new RawKeyValue();
       wStatement.Add("SELECT", parFieldList);
       // Without a FROM part only "SELECT list" is emitted, and every other clause is ignored.
       if (!string.IsNullOrWhiteSpace(parFrom)) {
         wStatement.Add("FROM", parFrom);
+        // A row limit of zero or more is a ROWNUM condition of the WHERE clause.
+        if (parLimitRows > -1) { parWhere = (parWhere.Length > 0 ? "(" + parWhere + ") AND " : "") + "ROWNUM <= " + parLimitRows; }
         wStatement.Add("WHERE", parWhere);
-        // The row limit is always added here, and a limit of -1 produces "ROWNUM <= -1".
-        wStatement.Add("ROWNUM", "<= " + parLimitRows.ToString());
         wStatement.Add("GROUP BY", parGroupBy);
         wStatement.Add("HAVING", parHaving);
         wStatement.Add("ORDER BY", parOrderBy);
@@ -273,7 +274,7 @@ namespace SOLLALIX.Axis_Data {
     /// <summary>
     /// Constructeur de la classe
     /// </summary>
-    public RdmsOracle() {
+    public RdmsOracle() : base(OracleClientFactory.Instance, "SELECT {0}_seq.currval FROM dual") {
       ndSqlSyntax = GearRdms.CreateSyntax(this, c_typebinary, c_typedatetime, c_typedouble, c_typefloat, c_typeint, c_typelogical);
       ndSqlSyntax.atLikeCard = "%";
       ndSqlSyntax.atDateMsk = "yyyy-MM-dd";
@@ -287,6 +288,7 @@ namespace SOLLALIX.Axis_Data {
     }
 
     public virtual void Close() {
+      CloseConn();
       // Close can be called twice, because after the first call the syntax reference is null.
       if(ndSqlSyntax != null) {
         ndSqlSyntax.Close();

@@ -5,10 +5,11 @@ using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using System;
+using Npgsql;
 
 namespace SOLLALIX.Axis_Data {
     /// This class provided SQL syntax for PostGreSQL Database Management Systems (http://postgresql.org/)
-    public class RdmsPostGres : IEdgeSql {
+    public class RdmsPostGres : EdgeSqlRdms, IEdgeSql {
         private const string Name = "RdmsPostGres";
         #region Constants
         private const string c_curdate    = "CURRENT_DATE";        ///< default value for current date
@@ -32,9 +33,9 @@ namespace SOLLALIX.Axis_Data {
             if ( parField.atIsAutoInc ) {
                 parSequence = true;
                 // Auto-numbered fields take their default from a sequence named after the table,
-                // e.g. table "Orders" uses NEXTVAL('Orders_seq'), and the flag tells CreateTable
-                // to create that sequence.
-                return $"NEXTVAL('{parName}_seq')";
+                // e.g. table "Orders" uses DEFAULT NEXTVAL('Orders_seq'), and the flag tells
+                // CreateTable to create that sequence.
+                return $"DEFAULT NEXTVAL('{parName}_seq')";
             }
             return ndSqlSyntax.MapDefault(parField);
         }
@@ -84,8 +85,8 @@ namespace SOLLALIX.Axis_Data {
                 rawSelStatement.Add("GROUP BY", parGroupBy);
                 rawSelStatement.Add("HAVING", parHaving);
                 rawSelStatement.Add("ORDER BY", parOrderBy);
-                // LIMIT is added whatever its value, including the -1 the shorter overloads pass.
-                rawSelStatement.Add("LIMIT", parLimitRows);
+                // LIMIT is added for values of zero or more; the shorter overloads pass -1.
+                if ( parLimitRows > -1 ) rawSelStatement.Add("LIMIT", parLimitRows);
             }
             return rawSelStatement.FormatList("{0} {1}", " ");
         }
@@ -137,7 +138,7 @@ namespace SOLLALIX.Axis_Data {
             return $"DROP TABLE {parName}";
         }
         // Default constructor
-        public RdmsPostGres() {
+        public RdmsPostGres() : base(NpgsqlFactory.Instance, "SELECT lastval()") {
             // PostgreSQL identifiers are quoted with double quotes and the current-date default is
             // CURRENT_DATE.
             ndSqlSyntax = GearRdms.CreateSyntax(this, c_typebinary, c_typedatetime, c_typedouble, c_typefloat, c_typeint, c_typelogical);
@@ -152,6 +153,7 @@ namespace SOLLALIX.Axis_Data {
         /// After Close the syntax object is null, so any further call that uses it throws.
         /// </summary>
         public virtual void Close() {
+            CloseConn();
             ndSqlSyntax?.Close();
             ndSqlSyntax = null;
         }

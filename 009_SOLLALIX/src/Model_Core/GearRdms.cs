@@ -368,6 +368,19 @@ namespace SOLLALIX.Model_Core {
                 string.Join(", ", parKey), string.Join(", ", parValue));
         }
         /// <summary>
+        /// insert clauses, one per key/value set, each formatted against the field definitions
+        /// and joined with ";\n"
+        /// </summary>
+        internal static string ClauseInsert(this SqlSyntax parSyntax,
+                string parName, SectorField parScField, IKeyValue[] parKeyValue) {
+            RawIndex rawStmtList = new RawIndex();
+            foreach (IKeyValue itmKeyValue in parKeyValue) {
+                RawKeyValue itmFormatValue = parSyntax.FormatSql(parScField, itmKeyValue);
+                rawStmtList.Add(ClauseInsert(parName, itmFormatValue.ArrayKey(), itmFormatValue.ArrayOf<string>()));
+            }
+            return rawStmtList.Join(";\n");
+        }
+        /// <summary>
         /// Update clause
         /// </summary>
         /// <param name="parKeyValueSql"></param>
@@ -406,9 +419,8 @@ namespace SOLLALIX.Model_Core {
         internal static string ConstraintPrimaryKey(SectorField parScField) {
             string result = string.Empty;
             if (parScField.ValueLength("PrimaryKey") > 0) {
-                // The keyword is written as one word, PRIMARYKEY, followed by the key list in
-                // brackets.
-                result = string.Format("PRIMARYKEY({0})",
+                // PRIMARY KEY followed by the key list in brackets.
+                result = string.Format("PRIMARY KEY({0})",
                     parScField.ValueStr("PrimaryKey"));
             }
             return result;
