@@ -43,7 +43,7 @@ namespace SOLLALIX.Axis_Data {
     #region SQL
 
     public string ClauseInsert(string parName, SectorField parScField, IKeyValue[] parKeyValue) {
-      return string.Empty;
+      return ndEdgeSql.ClauseInsert(parName, parScField, parKeyValue);
     }
 
     public string ClauseSelect(string parFieldList, string parFrom, string parWhere) {
@@ -71,6 +71,13 @@ namespace SOLLALIX.Axis_Data {
         throw new Exception("");
       }
       return ClauseSelect(parFieldList, parFrom, parWhere, parGroupBy, parHaving, parOrderBy, -1);
+    }
+
+    /// <summary>
+    /// The statement is built in the remote database's dialect.
+    /// </summary>
+    public string ClauseSelect(string parFieldList, string parFrom, string parWhere, string parGroupBy, string parHaving, string parOrderBy, int parLimitRows) {
+      return ndEdgeSql.ClauseSelect(parFieldList, parFrom, parWhere, parGroupBy, parHaving, parOrderBy, parLimitRows);
     }
 
     #endregion
@@ -278,7 +285,7 @@ namespace SOLLALIX.Axis_Data {
     #region CreateTable
 
     public string CreateTable(string parName, SectorField parScField) {
-      return string.Empty;
+      return ndEdgeSql.CreateTable(parName, parScField);
     }
 
     #endregion
@@ -320,12 +327,28 @@ namespace SOLLALIX.Axis_Data {
       try {
         ndEdgeHttp = new EdgeHttp(parFileName, "pt", scLauncher.ndDefaultUser);
         ndEdgeSql  = GearReflection.CreateEdgeSql(parNodeSql.atEdgeClass);
+        ndSqlSyntax = ndEdgeSql.ndSqlSyntax;
         retValue   = await ndEdgeHttp.TestConnAsync();
       } catch (Exception x) {
         GearModelCore.ShowException(x, Name, "InitAsync");
       }
       return retValue;
     }
+
+    public bool Init(NodeEdgeSql parNodeSql, string parFileName) {
+      return Task.Run(() => InitAsync(parNodeSql, parFileName)).Result;
+    }
+
+    #endregion
+    #region Async
+
+    public Task<int> ExecuteAsync(string parCommand) { return Task.Run(() => Execute(parCommand)); }
+    public Task<int> ExecuteAsync(string parCommand, bool parIdentity) { return Task.Run(() => Execute(parCommand, parIdentity)); }
+    public Task<RawTable> ExecuteSelectAsync(string parCommand, bool parSetSchema) { return Task.Run(() => ExecuteSelect(parCommand, parSetSchema)); }
+    public Task<RawTable> SelectCommandAsync(string parFieldList, string parTable, string parWhere, string parOrderBy, int parMaxRows, bool parSetSchema) { return Task.Run(() => SelectCommand(parFieldList, parTable, parWhere, parOrderBy, parMaxRows, parSetSchema)); }
+    public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parDbSchema, int parMaxRecords) { return Task.Run(() => ArrayTable(parDbSchema, parMaxRecords)); }
+    public Task<RawTable[]> ArrayExecuteAsync(string parDbCommand, bool parSetSchema) { return Task.Run(() => ArrayExecute(parDbCommand, parSetSchema)); }
+    public Task<RawTable> DbSchemaAsync(sollalix_DbSchema parDbSchema, string parSchemaTable, string[] parRestrictions) { return Task.Run(() => DbSchema(parDbSchema, parSchemaTable, parRestrictions)); }
 
     #endregion
     #region Close

@@ -706,7 +706,9 @@ namespace SOLLALIX.Model_Core
         // Test connection
         internal async Task<bool> TestConnAsync()
         {
-            return await Task.Run(() => { return true; });
+            HttpKeyValue objKeyValue = new HttpKeyValue();
+            objKeyValue.Init(sollalix_Controller.app, atLang, sollalix_WebAction.ready);
+            return (await PostDataAsync(objKeyValue))?.IsSuccessStatusCode == true;
         }
 
         // ---------------------------  Private Async Functions

@@ -44,8 +44,9 @@ namespace SOLLALIX.Model_Core {
                     result.Add(key, g.Address.ToString());
                 }
                 foreach (var a in activeadapter.GetIPProperties().UnicastAddresses) {
-                    // Addresses that are not DNS eligible, such as link-local ones, are skipped.
-                    if (a.IsDnsEligible == false) continue;
+                    // Addresses that are not DNS eligible, such as link-local ones, are skipped
+                    // (only Windows tells).
+                    if (OperatingSystem.IsWindows() && a.IsDnsEligible == false) continue;
 
                     key = (
                         (a.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
