@@ -517,7 +517,8 @@ namespace SOLLALIX.Model_Const
         Style,
         Custom,
         GeometryModel3D,
-        MeshGeometry3D
+        MeshGeometry3D,
+        PasswordBox
     }
     public enum sollalix_MouseAction
     {
@@ -540,7 +541,10 @@ namespace SOLLALIX.Model_Const
     {
         None,
         LandScape,
-        Portrait
+        Portrait,
+        PortraitInverse,
+        Plan,
+        Section
     }
     public enum sollalix_Protocol
     {

@@ -23,3 +23,21 @@ namespace NetFwTypeLib
 		}
 	}
 }
+
+namespace NetFwTypeLib
+{
+	/// <summary>
+	/// The firewall's rules, read through IDispatch: their count and each rule in turn.
+	/// </summary>
+	[ComImport]
+	[Guid("9C4C6277-5027-441E-AFAE-CA1F542DA009")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+	public interface INetFwRules : System.Collections.IEnumerable
+	{
+		[DispId(1)]
+		int Count { get; }
+
+		[DispId(-4)]
+		new System.Collections.IEnumerator GetEnumerator();
+	}
+}

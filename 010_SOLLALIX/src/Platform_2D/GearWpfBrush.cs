@@ -126,7 +126,7 @@ namespace SOLLALIX.Platform_2D
             return (parElement.Background != null);
         }
 
-        public static System.Windows.Media.SolidColorBrush SolidColor(string parColor, double parOpacity)
+        public static System.Windows.Media.SolidColorBrush SolidColor(string parColor, double parOpacity = 1)
         {
             System.Windows.Media.SolidColorBrush vrReturn;
 
@@ -150,7 +150,7 @@ namespace SOLLALIX.Platform_2D
             return vrReturn;
         }
 
-        public static System.Windows.Media.SolidColorBrush SolidColor(System.Windows.Media.Color parColor, double parOpacity)
+        public static System.Windows.Media.SolidColorBrush SolidColor(System.Windows.Media.Color parColor, double parOpacity = 1)
         {
             System.Windows.Media.SolidColorBrush vrReturn;
 

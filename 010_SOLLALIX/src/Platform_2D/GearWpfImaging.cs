@@ -101,7 +101,7 @@ namespace SOLLALIX.Platform_2D
                 vrBitmap = GearWpfImaging.RenderImage(vrBorder, vrSize, 1, 1);
 
 
-                DiceFace vrFace = parRcFace.Add(parRawTable.atName, sollalix_Texture.Bitmap);
+                DiceFace vrFace = parRcFace.Add(parRawTable.atName, sollalix_Texture.Static);
                 vrFace.Init(vrBitmap, 0, parSerieWidth.Length, parLastUpdate);
 
                 vrFace.atScaleX = vrScaleX;

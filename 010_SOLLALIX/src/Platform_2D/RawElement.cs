@@ -826,7 +826,7 @@ namespace SOLLALIX.Platform_2D {
         // New content is shown scrolled to its top-left.
         ValueAs<System.Windows.Controls.ScrollViewer>().ScrollToHome();
         break;
-      case sollalix_MarkupTag.Stack:
+      case sollalix_MarkupTag.StackPanel:
         // A Stack appends content, while the other types replace it.
         ValueAs<System.Windows.Controls.StackPanel>().Children.Add(parElement);
         break;

@@ -185,6 +185,57 @@ namespace SOLLALIX.Platform_2D
             return GearBase.ParseStr(Value(parIndex));
         }
 
+        public string FormatValue(NodeField parField)
+        {
+            return GearAux.FormatValue(Value(parField.atName), parField);
+        }
+
+        public bool IsEqualStr(string parKey, object parValue)
+        {
+            return GearAux.IsEqualStr(ValueStr(parKey), GearBase.ParseStr(parValue));
+        }
+
+        public bool ValueEquals(int parIndex, object parValue)
+        {
+            return Equals(Value(parIndex), parValue);
+        }
+
+        public int ValueLength(int parIndex)
+        {
+            return GearAux.Length(Value(parIndex));
+        }
+
+        public int ValueLength(string parKey)
+        {
+            return GearAux.Length(Value(parKey));
+        }
+
+        public string RemoveSpecial(int parIndex)
+        {
+            return GearBase.RemoveSpecial(ValueStr(parIndex));
+        }
+
+        public string RemoveSpecial(string parKey)
+        {
+            return GearBase.RemoveSpecial(ValueStr(parKey));
+        }
+
+        public void SetValue(int parIndex, object parValue)
+        {
+            ParseInput(parIndex).SetValue(parValue);
+        }
+
+        /// <summary>
+        /// The panel's inputs named in parKeyValue take its values; other keys are left out.
+        /// </summary>
+        public void Update(IKeyValue parKeyValue)
+        {
+            foreach (string sKey in parKeyValue.ArrayKey())
+            {
+                if (ExistKey(sKey)) { SetValue(sKey, parKeyValue.Value(sKey)); }
+            }
+        }
+
         public virtual void Close()
         {
             ndPanel.Close();

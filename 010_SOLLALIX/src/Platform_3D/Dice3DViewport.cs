@@ -1,7 +1,6 @@
 using System;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Null;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using System.Windows;

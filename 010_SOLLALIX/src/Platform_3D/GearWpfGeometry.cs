@@ -79,7 +79,7 @@ namespace SOLLALIX.Platform_3D
             // Horizontal faces are turned -90 degrees about Z and shifted up by half the face
             // space; vertical faces are shifted down by the same half, so the two orientations sit
             // apart by the full space.
-            if (parOrientation == sollalix_Orientation.Horizontal)
+            if (parOrientation == sollalix_Orientation.LandScape)
             {
                 GearWpf3D.RotateAxis(Result).Axis = new Vector3D(0, 0, 1);
                 GearWpf3D.RotateAxis(Result).Angle = -90;

@@ -1,4 +1,3 @@
-using SOLLALIX.Model_2D;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Platform_Core;
 using System;

@@ -242,7 +242,7 @@ namespace SOLLALIX.Platform_3D
 
                 switch (this.atOrientation)
                 {
-                    case sollalix_Orientation.Landscape:
+                    case sollalix_Orientation.LandScape:
                         camPosition.X = 0.0;
 
                         // For an angle not a multiple of 180 the camera rises to a third of the
@@ -390,7 +390,7 @@ namespace SOLLALIX.Platform_3D
                         break;
                     //
                     case hcCameraMove.CamFace1://->Left Side.
-                        if (atOrientation == sollalix_Orientation.Landscape)
+                        if (atOrientation == sollalix_Orientation.LandScape)
                         {
                             // Side faces look along X, so the distance is measured along X.
                             camPostion.X = (twiceResH / angleTan);
@@ -412,7 +412,7 @@ namespace SOLLALIX.Platform_3D
                         var tX = Math.Sqrt(Math.Pow(twiceResW, 2) * 2) / 2;
                         var tY = Math.Sqrt(Math.Pow(twiceResH, 2) * 2) / 2;
 
-                        if (atOrientation == sollalix_Orientation.Landscape)
+                        if (atOrientation == sollalix_Orientation.LandScape)
                         {
                             camPostion.X = twiceResH + (tX / angleTan);
                             camPostion.Z = twiceResH + ((tX + tY) / angleTan);
@@ -440,7 +440,7 @@ namespace SOLLALIX.Platform_3D
                         tX = Math.Sqrt(Math.Pow(twiceResW, 2) * 2) / 2;
                         tY = Math.Sqrt(Math.Pow(twiceResH, 2) * 2) / 2;
 
-                        if (atOrientation == sollalix_Orientation.Landscape)
+                        if (atOrientation == sollalix_Orientation.LandScape)
                         {
                             camPostion.X = -(twiceResH + (tX / angleTan));
                             camPostion.Z = twiceResH + ((tX + tY) / angleTan);
@@ -457,7 +457,7 @@ namespace SOLLALIX.Platform_3D
                     //
                     case hcCameraMove.CamFace5:
                         // Mirror of face 1: camera on negative X looking along plus X.
-                        if (atOrientation == sollalix_Orientation.Landscape)
+                        if (atOrientation == sollalix_Orientation.LandScape)
                         {
                             camPostion.X = -(twiceResH / angleTan);
                         }
@@ -535,7 +535,7 @@ namespace SOLLALIX.Platform_3D
                 var angleTan = GearAux.AngleTan(atFieldOfView / 2.0);
                 RawPoint3D camPos = new RawPoint3D();
 
-                if (atOrientation == sollalix_Orientation.Landscape)
+                if (atOrientation == sollalix_Orientation.LandScape)
                 {
                     // Landscape offsets are a quarter of each size; width 1920 and height 1080
                     // give X 480, Y 270 and Z 480 / tan.

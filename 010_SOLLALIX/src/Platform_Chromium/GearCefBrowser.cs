@@ -2,7 +2,6 @@ using CefSharp;
 using CefSharp.Wpf;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_List;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_Core;
 using System;

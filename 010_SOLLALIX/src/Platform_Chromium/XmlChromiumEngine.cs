@@ -1,7 +1,6 @@
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_List;
 
 namespace SOLLALIX.Platform_Chromium
 {
