@@ -89,7 +89,7 @@ namespace SOLLALIX.Axis_Flatland
 			{
 				return true;
 			}
-			if ( parCommand.atStateAsync==sollalix_StateAsync.Complete )
+			if ( parCommand.atStateAsync==sollalix_StateAsync.Completed )
 			{
 				tpRet = tpMsg.Clear();
 			}	
@@ -135,9 +135,9 @@ namespace SOLLALIX.Axis_Flatland
 			{
 				switch ( GearReflection.InvokeAction(typeof(DiceFlat),this,"KeyDown",parCommand) )
 				{
-					case sollalix_InvokeAction.Invoked 	     : tpExecuted = true; break;
-					case sollalix_InvokeAction.UnsafeNoParam : throw new Error_Object_Found("Action","KeyDown"); 
-					case sollalix_InvokeAction.TargetBody    : break;
+					case sollalix_InvokeAction.ActionTrue 	     : tpExecuted = true; break;
+					case sollalix_InvokeAction.NotFound : throw new Error_Object_Found("Action","KeyDown"); 
+					case sollalix_InvokeAction.NotExecuted    : break;
 					default 								 : tpExecuted = false; break; 
 				}
 			}
@@ -169,9 +169,9 @@ namespace SOLLALIX.Axis_Flatland
 			{
 				switch ( GearReflection.InvokeAction(typeof(DiceFlat),this,"SetFlat",parFlat) )
 				{	
-					case sollalix_InvokeAction.Invoked 	     : tpSet = true; break;
-					case sollalix_InvokeAction.UnsafeNoParam : throw new Error_Object_Found("Action","SetFlat"); 
-					case sollalix_InvokeAction.TargetBody    : break;
+					case sollalix_InvokeAction.ActionTrue 	     : tpSet = true; break;
+					case sollalix_InvokeAction.NotFound : throw new Error_Object_Found("Action","SetFlat"); 
+					case sollalix_InvokeAction.NotExecuted    : break;
 					default 								 : tpSet = false; break; 
 				}
 			}
@@ -253,10 +253,10 @@ namespace SOLLALIX.Axis_Flatland
 				}				
 				switch ( GearReflection.InvokeAction(typeof(DiceFlat),this,"Resize",parCommand) )
 				{
-					case sollalix_InvokeAction.Invoked 	     : tpResized = true; break;
-					case sollalix_InvokeAction.TargetParam   : tpResized = this.SizeMax(parCommand); break;
-					case sollalix_InvokeAction.UnsafeNoParam : throw new Error_Object_Found("Action","Resize"); 					
-					case sollalix_InvokeAction.TargetBody    : break;
+					case sollalix_InvokeAction.ActionTrue 	     : tpResized = true; break;
+					case sollalix_InvokeAction.ActionFalse   : tpResized = this.SizeMax(parCommand); break;
+					case sollalix_InvokeAction.NotFound : throw new Error_Object_Found("Action","Resize"); 					
+					case sollalix_InvokeAction.NotExecuted    : break;
 					default 								 : tpResized = false; break; 
 				}
 			}

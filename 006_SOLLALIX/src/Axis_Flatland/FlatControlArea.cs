@@ -39,7 +39,7 @@ namespace SOLLALIX.Axis_Flatland
         }
         protected bool SwitchLayout(sollalix_AnimeElement parAnime)
         {
-            return SwitchLayout(parAnime, sollalix_AnimeTime.Normal);
+            return SwitchLayout(parAnime, sollalix_AnimeTime.Medium);
         }
         protected bool SwitchLayout(sollalix_AnimeElement parAnime, sollalix_AnimeTime parAnimeTime)
         {
@@ -75,17 +75,17 @@ namespace SOLLALIX.Axis_Flatland
                 // it must run after AlterLayout has updated atFlat.
                 switch (atFlat)
                 {
-                    case sollalix_Flat.Center_Top:
-                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.MOVE_RIGHT, sollalix_AnimeY.MOVE_DOWN, parAnimeTime);
+                    case sollalix_Flat.Top:
+                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.Right, sollalix_AnimeY.Bottom, parAnimeTime);
                         break;
-                    case sollalix_Flat.Right_Center:
-                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.MOVE_DOWN, sollalix_AnimeY.MOVE_RIGHT, parAnimeTime);
+                    case sollalix_Flat.Right:
+                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.Right, sollalix_AnimeY.Bottom, parAnimeTime);
                         break;
-                    case sollalix_Flat.Center_Btm:
-                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.MOVE_RIGHT, sollalix_AnimeY.MOVE_RIGHT, parAnimeTime);
+                    case sollalix_Flat.Bottom:
+                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.Right, sollalix_AnimeY.Bottom, parAnimeTime);
                         break;
                     default:
-                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.MOVE_RIGHT, sollalix_AnimeY.MOVE_RIGHT, parAnimeTime);
+                        retValue = ndElement.AnimeTransform(parAnime, sollalix_AnimeX.Right, sollalix_AnimeY.Bottom, parAnimeTime);
                         break;
                 }
             }
@@ -109,15 +109,15 @@ namespace SOLLALIX.Axis_Flatland
                 // the control in column 0 and the area in column 1.
                 switch (parFlat)
                 {
-                    case sollalix_Flat.Center_Top:
+                    case sollalix_Flat.Top:
                         cols = new string[1] { "*" };
                         rows = new string[2] { "Auto", "*" };
                         break;
-                    case sollalix_Flat.Left_Center:
+                    case sollalix_Flat.Left:
                         cols = new string[2] { "Auto", "*" };
                         rows = new string[1] { "*" };
                         break;
-                    case sollalix_Flat.Right_Center:
+                    case sollalix_Flat.Right:
                         cols = new string[2] { "*", "Auto" };
                         rows = new string[1] { "*" };
                         break;
@@ -146,16 +146,16 @@ namespace SOLLALIX.Axis_Flatland
                 ndControl.RefreshMeasure();
                 switch (atFlat)
                 {
-                    case sollalix_Flat.Right_Center:
-                    case sollalix_Flat.Left_Center:
+                    case sollalix_Flat.Right:
+                    case sollalix_Flat.Left:
                         // In side-by-side layouts the control takes width from the area, and in
                         // stacked layouts it takes height; for example, a max width of 1000 with a
                         // 200-wide control leaves 800 for the area. The command object itself is
                         // changed.
                         parCommand.atMaxWidth -= ndControl.atWidth;
                         break;
-                    case sollalix_Flat.Center_Top:
-                    case sollalix_Flat.Center_Btm:
+                    case sollalix_Flat.Top:
+                    case sollalix_Flat.Bottom:
                         parCommand.atMaxHeight -= ndControl.atHeight;
                         break;
                 }
@@ -272,13 +272,13 @@ namespace SOLLALIX.Axis_Flatland
             int[] retValue;
             switch (parFlat)
             {
-                case sollalix_Flat.Center_Top:
+                case sollalix_Flat.Top:
                     retValue = new int[2] { 1 , 0};
                     break;
-                case sollalix_Flat.Left_Center:
+                case sollalix_Flat.Left:
                     retValue = new int[2];
                     break;
-                case sollalix_Flat.Right_Center:
+                case sollalix_Flat.Right:
                     retValue = new int[2] { 0 , 1 };
                     break;
                 default:
@@ -297,13 +297,13 @@ namespace SOLLALIX.Axis_Flatland
             int[] retValue;
             switch (parFlat)
             {
-                case sollalix_Flat.Center_Top:
+                case sollalix_Flat.Top:
                     retValue = new int[2]; 
                     break;
-                case sollalix_Flat.Left_Center:
+                case sollalix_Flat.Left:
                     retValue = new int[2] { 0, 1 };
                     break;
-                case sollalix_Flat.Right_Center:
+                case sollalix_Flat.Right:
                     retValue = new int[2]; 
                     break;
                 default:

@@ -80,7 +80,7 @@ namespace SOLLALIX.Axis_Flatland
 
 		protected string[] ArrayVisible()
 		{
-			return this.scField.ArrayKey(sollalix_Visible.Edit);
+			return this.scField.ArrayKey(sollalix_Visible.FormEdit);
 		}
 
 		/// <summary>
@@ -201,15 +201,15 @@ namespace SOLLALIX.Axis_Flatland
 					tpGrid.MouseClick(parActLabel);
 				}
 				//----------------------------------	KEYBOARD FOCUS (listener control)			
-				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.InputImage) )
+				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboColor) )
 				{
 					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
 				}
-				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.InputImageResource) )
+				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboFont) )
 				{
 					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
 				}
-				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.InputText) )
+				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboBox) )
 				{
 					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
 				}

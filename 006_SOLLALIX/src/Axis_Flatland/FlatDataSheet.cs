@@ -54,9 +54,9 @@ namespace SOLLALIX.Axis_Flatland
             try
             {
                 es = ndRawTable;
-                if (es.atContentType == sollalix_TableSource.DataView)
+                if (es.atContentType == sollalix_TableSource.Shared)
                 {
-                    es = es.ndViewer.ParseTable(sollalix_Visible.Apply, parViewer.atWhere, parViewer.atOrderBy);
+                    es = es.ndViewer.ParseTable(sollalix_Visible.Visible, parViewer.atWhere, parViewer.atOrderBy);
                 }
             }
             catch (Exception ex)
@@ -214,7 +214,7 @@ namespace SOLLALIX.Axis_Flatland
                 {
                     CloseElement();
                 }
-                exec = FlatElement(ndRender.Parse<RawElement>(ndXamlTable));
+                exec = FlatElement(ndRender.Parse<RawElement>(ndXamlTable), atFlat);
                 if (exec)
                 {
                     ndGrid = ndElement.Parse<RawGrid>();

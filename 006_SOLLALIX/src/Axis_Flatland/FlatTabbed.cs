@@ -6,9 +6,7 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Platform_2D;
-using SOLLALIX.View_Lens;
 using SOLLALIX.Model_Platform;
-using SOLLALIX.Model_Measure;
 using SOLLALIX.View_Control;
 
 namespace SOLLALIX.Axis_Flatland

@@ -37,14 +37,14 @@ namespace SOLLALIX.Axis_Flatland
                 string heVal = parHeight.ToString();
                 switch (atInputType)
                 {
-                    case sollalix_Input.Text: nrInput = axMarkup.CreateTextBox(this, ndInputStyle, heVal); break;
-                    case sollalix_Input.Area: nrInput = axMarkup.CreateTextBox(this, ndInputStyle, heVal, true); break;
-                    case sollalix_Input.Edit: nrInput = axMarkup.CreateTextRange(this, ndInputStyle, heVal, 2); break;
-                    case sollalix_Input.Pass: nrInput = axMarkup.CreatePassWordBox(this, ndInputStyle, heVal); break;
+                    case sollalix_Input.TextBox: nrInput = axMarkup.CreateTextBox(this, ndInputStyle, heVal, false); break;
+                    case sollalix_Input.TextReadOnly: nrInput = axMarkup.CreateTextBox(this, ndInputStyle, heVal, true); break;
+                    case sollalix_Input.TextRange: nrInput = axMarkup.CreateTextRange(this, ndInputStyle, heVal, 2); break;
+                    case sollalix_Input.Password: nrInput = axMarkup.CreatePassWordBox(this, ndInputStyle, heVal); break;
                     // Colour and file inputs take no input style.
-                    case sollalix_Input.Opaq: nrInput = axMarkup.CreateComboColor(this, heVal); break;
-                    case sollalix_Input.List: nrInput = axMarkup.CreateComboBox(this, ndInputStyle, heVal); break;
-                    case sollalix_Input.File: nrInput = axMarkup.CreateImage(this); break;
+                    case sollalix_Input.ComboColor: nrInput = axMarkup.CreateComboColor(this, heVal); break;
+                    case sollalix_Input.ComboBox: nrInput = axMarkup.CreateComboBox(this, ndInputStyle, heVal); break;
+                    case sollalix_Input.Image: nrInput = axMarkup.CreateImage(this); break;
                     default: throw new Error_Object_Implemented(atInputType, atName);
                 }
             }

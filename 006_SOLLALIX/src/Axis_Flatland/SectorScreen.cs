@@ -62,6 +62,13 @@ namespace SOLLALIX.Axis_Flatland
             catch (Exception err) { GearViewCore.ShowException(err, Name, "Resize"); }
             return retValue;
         }
+        /// <summary>
+        /// Active screens take the given maximum size.
+        /// </summary>
+        public virtual bool ScreenResize(RawPoint parPoint)
+        {
+            return Resize(new ResizeCommand { atMaxWidth = parPoint.X, atMaxHeight = parPoint.Y });
+        }
         internal RawDevice GetDevice(int parIndex)
         {
             return scDevice.ValueAs<RawDevice>(parIndex);

@@ -2,7 +2,6 @@ using System;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Command;
-using SOLLALIX.Model_Extend;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.View_Core;
 using SOLLALIX.View_Action;

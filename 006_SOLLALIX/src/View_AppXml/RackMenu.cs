@@ -145,7 +145,7 @@ namespace SOLLALIX.View_AppXml
                 rawGrid.Init(1, 2, false, true);
                 rawGrid.GridCell(0, 0);
                 rawGrid.Background("Transparent", "0");
-                XamlStack rawMenu = rawGrid.XamlAdd<XamlStack>("", sollalix_MarkupTag.dicestack, parRoot.atName);
+                XamlStack rawMenu = rawGrid.XamlAdd<XamlStack>("", sollalix_MarkupTag.StackPanel, parRoot.atName);
                 rawMenu.atStyle = "pnl_black_50";
                 rawMenu.SetValue("Orientation", "Vertical");
                 rawMenu.GridCell(0, 0);
@@ -166,10 +166,10 @@ namespace SOLLALIX.View_AppXml
             XamlGrid rawGrid;
             try
             {
-                rawGrid = parParent.XamlAdd<XamlGrid>("", sollalix_MarkupTag.grid, parMenu.atName);
+                rawGrid = parParent.XamlAdd<XamlGrid>("", sollalix_MarkupTag.Grid, parMenu.atName);
 
                 rawGrid.Init(1, 1);
-                XamlImage image = rawGrid.XamlAdd<XamlImage>("", sollalix_MarkupTag.image, "");
+                XamlImage image = rawGrid.XamlAdd<XamlImage>("", sollalix_MarkupTag.Image, "");
                 image.atStyle = "hover_6_44";
                 image.atSource = parMenu.atImage;
                 image.atToolTip = parMenu.atTooltip;
@@ -239,7 +239,7 @@ namespace SOLLALIX.View_AppXml
                         switch (tpMenu)
                         {
                             case "ComboBox":
-                                XamlComboBox cbxMenu = rawGrid.XamlAdd<XamlComboBox>(scMenu.atName, sollalix_MarkupTag.combobox, scMenu.atName);
+                                XamlComboBox cbxMenu = rawGrid.XamlAdd<XamlComboBox>(scMenu.atName, sollalix_MarkupTag.ComboBox, scMenu.atName);
                                 cbxMenu.GridCell(0, ++nxColumn);
                                 cbxMenu.atMargin = scMenu.atMargin;
                                 // Each parameter must read key:value; a part with no colon makes
@@ -256,7 +256,7 @@ namespace SOLLALIX.View_AppXml
                                 // the switch inside the loop.
                                 continue;
                             case "Content":
-                                RawMarkup tpContent = rawGrid.NodeCreate<RawMarkup>(scMenu.atContent, sollalix_NodeType.Markup);
+                                RawMarkup tpContent = rawGrid.NodeCreate<RawMarkup>(scMenu.atContent, sollalix_NodeType.XmlContent);
                                 rawGrid.Add(0, ++nxColumn, tpContent);
                                 break;
                             default: 
@@ -358,17 +358,17 @@ namespace SOLLALIX.View_AppXml
             string tpSource; XamlImage image;
             try
             {
-                if (parScMenu.atImage.Length() == 0) { return null; }
+                if (parScMenu.atImage.Length == 0) { return null; }
                 tpSource = GearPath.FullPath(parScMenu.atImage);
                 if (!GearPath.FileExists(tpSource)) { throw new Error_Object_Found("File", tpSource); }
                 image = parMenu.XamlAdd<XamlImage>(parScMenu.atName,
-                                                  sollalix_MarkupTag.image,
+                                                  sollalix_MarkupTag.Image,
                                                   parScMenu.atName);
                 image.atStyle = parStyle;
                 image.atSource = tpSource;
                 image.KeyValueList(parScMenu.atParams);
-                if (parScMenu.atMargin.Length() > 0) { image.atMargin = parScMenu.atMargin; }
-                if (parScMenu.atTooltip.Length() > 0) { image.atToolTip = parScMenu.atTooltip; }
+                if (parScMenu.atMargin.Length > 0) { image.atMargin = parScMenu.atMargin; }
+                if (parScMenu.atTooltip.Length > 0) { image.atToolTip = parScMenu.atTooltip; }
             }
             catch (Exception err) { image = null; GearViewCore.ShowException(err, Name, "MenuItemImage"); }
             return image;

@@ -19,7 +19,7 @@ namespace SOLLALIX.View_Core
 
         internal static MarkupCore          axMarkup       { get { return GearMarkupCore.axMarkup; } }
 
-        internal static DiceRender           ndSollaLixRender    { get { return ndWindow.GetSollaLixRender(); } }
+        internal static DiceRender           ndSollaLixRender    { get { return (DiceRender)ndWindow.GetSollaLixRender(); } }
         internal static LandApplication    ndSollaLixApp       { get { return (LandApplication)ndSollaLixRender.ndRoot; } }
         internal static VirtualAxisModel    axModel        { get { return GearModelCore.axModel; } }
         #endregion

@@ -1,12 +1,10 @@
 using System;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_GFR;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Exception;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_Enum;
-using SOLLALIX.Platform_WPF;
 using SOLLALIX.View_Control;
 
 namespace SOLLALIX.View_Core

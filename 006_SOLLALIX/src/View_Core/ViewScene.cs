@@ -1,15 +1,12 @@
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Exception;
-using SOLLALIX.Axis_GFR;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Debug;
 using SOLLALIX.Markup_WPF;
 using SOLLALIX.Platform_Core;
-using SOLLALIX.Model_Util;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.View_Action;
 
@@ -26,7 +23,7 @@ namespace SOLLALIX.View_Core
         public DiceScreen ndScreen { get; private set; }
         protected bool SetScreen(DiceScreen parScreen) { ndScreen = parScreen; return true; }
 
-        public ViewScene() : base(c_node, sollalix_NodeType.Sector) { }
+        public ViewScene() : base(c_node, sollalix_NodeType.XmlNodeName) { }
         /// <summary>
         /// Drops the screen reference before closing the base node.
         /// </summary>

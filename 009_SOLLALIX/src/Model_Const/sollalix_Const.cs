@@ -151,6 +151,13 @@ namespace SOLLALIX.Model_Const
         Right,
         Stretch
     }
+    /// <summary>
+    /// Row index of a record form that stands for no stored row: a new record.
+    /// </summary>
+    public enum sollalix_Row
+    {
+        Insert = -1
+    }
     public enum sollalix_ComboType
     {
         None,
