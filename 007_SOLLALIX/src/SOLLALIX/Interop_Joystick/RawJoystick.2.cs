@@ -2,25 +2,23 @@ using SOLLALIX.Model_Command;
 using System;
 using SharpDX.DirectInput;
 using SOLLALIX.Model_Core;
-using System.Windows.Forms;
 using System.Windows;
 using System.Security.Cryptography;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Exception;
-using SOLLALIX.Model_File;
 using SOLLALIX.Interop_Core;
 
 namespace SOLLALIX.Interop_Joystick
 {
     public enum sollalix_JoystickSlider { None, Low, LowMiddle, HighMiddle, High }
 
-    public class RawJoystick
+    public partial class RawJoystick
     {
-        private const string Name = "RawJoystick";
-
         // --------------------
         public string ndName { get; set; }
         public DeviceInstance ndDeviceInstance { get; set; }
+
+        private RawJoystick() { }
 
         // --------------------
         public static RawJoystick[] FindJoystick(ActionEvent parActionEvent,  RawXmlSect parSectJoystick)
@@ -33,9 +31,6 @@ namespace SOLLALIX.Interop_Joystick
             RawJoystick[] vrArray;
             try
             {
-                //Replace keyboard with JoySticks
-                parActionEvent.atUsage = EventUsage.JoyStick;
-
                 directInput = new DirectInput();
 
                 // Only attached game controllers are listed. With none attached, the result is an

@@ -14,7 +14,7 @@ namespace SOLLALIX.Interop_Joystick
   /// Polls one DirectInput device on the UI dispatcher and feeds its state to the matching XML
   /// setup.
   /// </summary>
-  public class RawJoystick
+  public partial class RawJoystick
    {
     private const string Name   = "RawJoystick";
 

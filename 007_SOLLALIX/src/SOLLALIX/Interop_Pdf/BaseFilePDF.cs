@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using SOLLALIX.Model_Core;
 
-namespace SOLLALIX.Interop_PDF
+namespace SOLLALIX.Interop_Pdf
 {
     public enum PdfOpenMode { None, Read, Write }
 

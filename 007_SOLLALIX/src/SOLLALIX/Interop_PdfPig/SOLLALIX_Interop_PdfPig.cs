@@ -15,12 +15,79 @@ namespace SOLLALIX.Interop_PdfPig
   internal class PigWordExtractor : IWordExtractor
   {
     /// <summary>
-    /// Returns null rather than an empty sequence, so any caller that enumerates the result will
-    /// fail.
+    /// Letters in reading order make a word until a blank, a change of line or a gap wider than a
+    /// third of the letter's width.
     /// </summary>
     public IEnumerable<Word> GetWords(IReadOnlyList<Letter> letters)
     {
-      return null; 
+      List<Letter> cdWord = new List<Letter>();
+      foreach (Letter cdLetter in letters)
+      {
+        Letter cdLast = cdWord.LastOrDefault();
+        bool bBreak = cdLast != null && (Math.Abs(cdLetter.StartBaseLine.Y - cdLast.StartBaseLine.Y) > cdLast.GlyphRectangle.Height / 2
+          || cdLetter.StartBaseLine.X - cdLast.EndBaseLine.X > Math.Max(cdLast.Width, 1) / 3);
+        if (string.IsNullOrWhiteSpace(cdLetter.Value) || bBreak)
+        {
+          if (cdWord.Count > 0) { yield return new Word(cdWord.ToArray()); }
+          cdWord.Clear();
+        }
+        if (!string.IsNullOrWhiteSpace(cdLetter.Value)) { cdWord.Add(cdLetter); }
+      }
+      if (cdWord.Count > 0) { yield return new Word(cdWord.ToArray()); }
+    }
+  }
+
+  /// <summary>
+  /// A PDF file read with PdfPig, page by page (pages are numbered from 1).
+  /// </summary>
+  public class RawPdfPig : Interop_Pdf.BaseFilePDF
+  {
+    private const string Name = "RawPdfPig";
+    private UglyToad.PdfPig.PdfDocument fwDocument { get; set; }
+    private RawKeyValue scPage { get; set; } = new RawKeyValue();
+
+    public RawPdfPage this[int parPageNumber]
+    {
+      get
+      {
+        if (!scPage.ExistKey(parPageNumber.ToString())) { scPage.Add(parPageNumber.ToString(), new RawPdfPage(fwDocument.GetPage(parPageNumber))); }
+        return scPage.ValueAs<RawPdfPage>(parPageNumber.ToString());
+      }
+    }
+
+    public override bool OpenFile(string parFileName, string parPassword)
+    {
+      atFileName = parFileName;
+      atPassword = parPassword;
+      return OpenFile();
+    }
+    public override bool OpenFile(string parFileName) { return OpenFile(parFileName, atPassword); }
+    public override bool OpenFile()
+    {
+      bool result = false;
+      try
+      {
+        fwDocument = UglyToad.PdfPig.PdfDocument.Open(atFileName, new UglyToad.PdfPig.ParsingOptions { Password = atPassword });
+        result = true;
+      }
+      catch (Exception cwEx) { InteropRoot.ShowException(cwEx, Name, "OpenFile", atFileName); }
+      return result;
+    }
+
+    /// <summary>
+    /// Every page of the file.
+    /// </summary>
+    public RawPdfPage[] ArrayNode()
+    {
+      return Enumerable.Range(1, fwDocument.NumberOfPages).Select(i => this[i]).ToArray();
+    }
+
+    public void Close()
+    {
+      foreach (RawPdfPage cdPage in scPage.ArrayOf<RawPdfPage>()) { cdPage.Close(); }
+      scPage = new RawKeyValue();
+      fwDocument?.Dispose();
+      fwDocument = null;
     }
   }
 
@@ -91,7 +158,7 @@ namespace SOLLALIX.Interop_PdfPig
     public void x()
     {
       IGraphicsStateOperation[] cdFragment0 = fwPage.Operations.ToArray();
-      foreach (Word cdWord in fwPage.GetWords().ToArray())
+      foreach (Word cdWord in fwPage.GetWords(new PigWordExtractor()).ToArray())
       {
         foreach (Letter cdLetter in cdWord.Letters.ToArray())
         {

@@ -64,7 +64,7 @@ namespace SOLLALIX.Interop_PptxSpire {
 		}
 		#region Constructors
 		public NodePPTXSlide(RawXml parXml) : base(parXml) {
-			scPptxShape = SectorOf<NodePPTXShape>(NodePPTXShape.c_node);
+			scPptxShape = SectorOf<NodePPTXShape>(NodePPTXShape.c_node, "");
 		}
 		#endregion
 	}

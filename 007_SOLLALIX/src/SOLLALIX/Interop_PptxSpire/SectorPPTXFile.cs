@@ -7,7 +7,6 @@ using SOLLALIX.Model_Xml;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Interop_PptxCore;
 using SOLLALIX.Interop_Core;
-using SOLLALIX.Interop_XmlPptx;
 
 namespace SOLLALIX.Interop_PptxSpire {
     /// <summary>
@@ -267,13 +266,13 @@ namespace SOLLALIX.Interop_PptxSpire {
         }
         // Constructores ...
         #region Constructor
-        public SectorPPTXFile(string parFileName) : base(parFileName, Model_Const.sollalix_NodeType.sollalix_sector) {
+        public SectorPPTXFile(string parFileName) : base(parFileName, Model_Const.sollalix_NodeType.XmlFileOpen) {
             scPPTXSlide = SectorOf<NodePPTXSlide>(NodePPTXSlide.c_node, NodePPTXSlide.c_id);
         }
         public SectorPPTXFile(SectorOrigin parOrigin) : base(parOrigin) {
             scPPTXSlide = new SectorNode();
         }
-        public SectorPPTXFile() : base(c_sector, Model_Const.sollalix_NodeType.sollalix_xml) {
+        public SectorPPTXFile() : base(c_sector, Model_Const.sollalix_NodeType.XmlNodeName) {
             scPPTXSlide = new SectorNode();
         }
 

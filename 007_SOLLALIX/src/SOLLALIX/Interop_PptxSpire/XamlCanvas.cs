@@ -36,7 +36,7 @@ namespace SOLLALIX.Interop_PptxSpire {
 					ndCanvas.SetValue("ScaleY", ndRoot.FactorH());
 				}
 				foreach (var item in parSlide.ArrayNode()) {
-					var image = XamlAdd<XamlImage>("Image");
+					var image = XamlAdd<XamlImage>("", "Image", "");
 					image.atSource = item.atFileName;
 					((RawMarkup)image).atMargin = item.atMargin;
 					((RawMarkup)image).atHeight = item.atHeight;
@@ -53,7 +53,7 @@ namespace SOLLALIX.Interop_PptxSpire {
 		}
 		#region Constructors
 		public XamlCanvas(RawXml parXml) : base(parXml) { }
-		public XamlCanvas() : base(new RawXml(c_node, Model_Const.sollalix_NodeType.sollalix_xml)) { }
+		public XamlCanvas() : base(new RawXml(c_node, Model_Const.sollalix_NodeType.XmlNodeName)) { }
 		#endregion
 	}
 }
