@@ -24,5 +24,10 @@ namespace SOLLALIX.View_Const
         Info,
 
         Single,
+        hcAuto,
+        hcMaximize,
+        hcMedium,
+        hcMinimize,
+        Section,
     }
 }

@@ -13,6 +13,17 @@ namespace SOLLALIX.View_Core
     /// </summary>
     public class LandShopWindow : PlatShopWindow
     {
+        /// <summary>
+        /// The shop window stands over its main window.
+        /// </summary>
+        public bool Init(LandWindow parWindow)
+        {
+            Owner = parWindow;
+            Left = parWindow.Left; Top = parWindow.Top;
+            Width = parWindow.ActualWidth; Height = parWindow.ActualHeight;
+            return true;
+        }
+
         public LandShopWindow()
         {
         }

@@ -18,6 +18,43 @@ namespace SOLLALIX.View_Core
         #region "public"
         public virtual void SetLndScreen(DiceScreen parScreen) { }
         /// <summary>
+        /// Starts the window on a project file; the program's main window does the work.
+        /// </summary>
+        public virtual bool Init(string parFileName) { return false; }
+        /// <summary>
+        /// Back to the launcher's start; the program's main window does the work.
+        /// </summary>
+        public virtual bool LauncherReset() { return false; }
+        public virtual bool LauncherExit()
+        {
+            Close();
+            return true;
+        }
+        public virtual bool SetTitle(string parTitle)
+        {
+            Title = parTitle;
+            return true;
+        }
+        public virtual bool ShowWindow()
+        {
+            Show();
+            return true;
+        }
+        /// <summary>
+        /// The window becomes the current one.
+        /// </summary>
+        public virtual bool OnCurrent() { return Activate(); }
+        public virtual void OnLostCurrent() { }
+        /// <summary>
+        /// No splash by default.
+        /// </summary>
+        public virtual System.Threading.Tasks.Task<bool> RemoveSplash() { return System.Threading.Tasks.Task.FromResult(true); }
+        public virtual System.Threading.Tasks.Task<bool> SetBackImage(string parFileName)
+        {
+            Background = new System.Windows.Media.ImageBrush(new System.Windows.Media.Imaging.BitmapImage(new Uri(parFileName, UriKind.RelativeOrAbsolute)));
+            return System.Threading.Tasks.Task.FromResult(true);
+        }
+        /// <summary>
         /// Fits the screen to the primary display area for the current resize mode and the last
         /// size recorded by WindowResize.
         /// </summary>

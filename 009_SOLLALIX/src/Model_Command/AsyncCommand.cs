@@ -87,6 +87,15 @@ namespace SOLLALIX.Model_Command
     public RawProgressAsync ndProgressAsync { get; internal set; }
 
     /// <summary>
+    /// Clears the progress message and value back to their start.
+    /// </summary>
+    public void BaseAsync()
+    {
+      this.atMessageAsync = "";
+      this.atValueAsync = 0d;
+    }
+
+    /// <summary>
     /// Invoke Progress Message
     /// </summary>
     /// <param name="parMessage">

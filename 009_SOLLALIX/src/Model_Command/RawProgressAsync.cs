@@ -152,7 +152,7 @@ namespace SOLLALIX.Model_Command
     /// <returns>
     /// Task return Value
     /// </returns>
-    public bool ProgressTask(ActionAsyncComm parActionProgress, ActionAsyncComm parActionComplete, double parMaxValue)
+    public bool ProgressTask(ActionAsyncComm parActionProgress, ActionAsyncComm parActionComplete, double parMaxValue = 1)
     {
       bool b_ret = false;
       try

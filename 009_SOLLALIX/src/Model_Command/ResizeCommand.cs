@@ -77,7 +77,7 @@ namespace SOLLALIX.Model_Command
     /// <returns>
     /// The difference between atMaxHeight Attribute and element Height.
     /// </returns>
-    public double MaxHeight(ModelControl[] parElement)
+    public double MaxHeight(params ModelControl[] parElement)
     {
       double d_offset;
       try

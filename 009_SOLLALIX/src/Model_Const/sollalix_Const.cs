@@ -139,6 +139,7 @@ namespace SOLLALIX.Model_Const
         None,
         Demand,
         Startup,
+        Installed,
     }
 
     /// <summary>
@@ -152,6 +153,14 @@ namespace SOLLALIX.Model_Const
         Stretch
     }
     /// <summary>
+    /// Face list steps: in their natural place, or one further.
+    /// </summary>
+    public static class hcListOrder
+    {
+        public const int Natural = 0;
+        public const int Ascendant = 1;
+    }
+    /// <summary>
     /// Row index of a record form that stands for no stored row: a new record.
     /// </summary>
     public enum sollalix_Row
@@ -163,6 +172,7 @@ namespace SOLLALIX.Model_Const
         None,
         ComboFixed,
         ComboTable,
+        KeyValue,
     }
 
     public enum sollalix_Controller
@@ -237,7 +247,12 @@ namespace SOLLALIX.Model_Const
         Bottom,
         Left,
         Top,
-        Right
+        Right,
+        New,
+        Content,
+        DeskTogState,
+        DesktopFlat,
+        Dialog,
     }
 
     public enum sollalix_HyperStart
@@ -259,7 +274,12 @@ namespace SOLLALIX.Model_Const
         CheckBox,
         Password,
         Image,
-        Hidden
+        Hidden,
+        ComboKey,
+        DateRange,
+        Memo,
+        RadioIndex,
+        Silverlight,
     }
     public enum sollalix_InterfaceType
     {
@@ -471,7 +491,10 @@ namespace SOLLALIX.Model_Const
         NoName = 171,
         Pa1 = 172,
         OemClear = 173,
-        DeadCharProcessed = 174
+        DeadCharProcessed = 174,
+        DigitKey,
+        SecondDot,
+        TwosDot,
     }
 
     /// <summary>
@@ -482,7 +505,11 @@ namespace SOLLALIX.Model_Const
         None,
         NoLock, // when Form is not editing, lock has no use (and the lock table is cleaned)
         OwnerLock, // detail tables, form filter, and dynamic form filter scenes
-        Locked // main data tables must be locked when user is editing data
+        Locked,
+        Unlocked,
+        Readonly,
+        Sticktoscene,
+        Blockaltered, // main data tables must be locked when user is editing data
     }
 
     public enum sollalix_LoginType
@@ -534,7 +561,8 @@ namespace SOLLALIX.Model_Const
         LeftDblClick,
         RightClick,
         DragDesktop,
-        DragFace
+        DragFace,
+        DragCamera,
     }
     public enum sollalix_NodeType
     {
@@ -611,12 +639,15 @@ namespace SOLLALIX.Model_Const
         None,
         Connected,
         Shared,
+        ContentFile,
+        ContentReferred,
     }
     public enum sollalix_Texture
     { 
         None,
         Dynamic,
-        Static
+        Static,
+        tx2DImageLandData,
     }
     public enum sollalix_Update
     {

@@ -14,6 +14,13 @@ namespace SOLLALIX.Model_Platform
         UpdateStarted, // when updates are available (and the client is ready) updates the components
         LoadFail,
         Closing,
-        Closed
+        Closed,
+        StartingOS,
+        Starting,
+        Full,
+        SetLaunch,
+        ProjectOpen,
+        cmStarting,
+        ErrorClose,
     }
 }

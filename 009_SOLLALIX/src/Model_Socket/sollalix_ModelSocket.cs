@@ -23,7 +23,9 @@ namespace SOLLALIX.Model_Socket
         ClientFileAnswer,
         ServerFileAnswer,
         ClientOK, // confirm end of communication between server and client
-        ServerOK
+        ServerOK,
+        Hello,
+        Command,
     }
 
     public enum sollalix_SocketStatus
@@ -35,5 +37,11 @@ namespace SOLLALIX.Model_Socket
         Received,
         Sent,
         ServerDown,
+        Cli_enter,
+        Cli_left,
+        Close,
+        Connect,
+        Shutdown,
+        Command,
     }
 }

@@ -524,7 +524,7 @@ namespace SOLLALIX.Platform_2D
             return ParseByte(parImgBrush.ImageSource as BitmapImage);
         }
 
-        public static byte[] ParseByte(BitmapImage parImage)
+        public static byte[] ParseByte(this BitmapImage parImage)
         {
             byte[] vrReturn;
 

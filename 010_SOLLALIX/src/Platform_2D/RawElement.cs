@@ -850,6 +850,16 @@ namespace SOLLALIX.Platform_2D {
       return GearMouse.ActionElement(this);
     }
 
+    /// <summary>
+    /// The nearest ancestor element that carries a T (in its Tag or DataContext); null when none.
+    /// </summary>
+    public T ParentOfTypeName<T>() where T : class {
+      for (FrameworkElement feParent = fwElement; feParent != null; feParent = feParent.Parent as FrameworkElement) {
+        if ((feParent.Tag ?? feParent.DataContext) is T tpFound) return tpFound;
+      }
+      return null;
+    }
+
     public override ModelControl GetParent() {
       return Parent();
     }

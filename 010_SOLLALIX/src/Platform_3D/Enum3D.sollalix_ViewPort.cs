@@ -18,7 +18,15 @@ namespace SOLLALIX.Platform_3D
 		ModelRotate = 10,
 		Mouse2DPos = 11,
 		Mouse3DPos = 12,
-		ScreenAspect = 13
+		ScreenAspect = 13,
+		Angle,
+		Camera,
+		Face,
+		Flip,
+		Look,
+		Scale,
+		Step,
+		Up,
 	}
 
 
@@ -52,7 +60,12 @@ namespace SOLLALIX.Platform_3D
 		QuaCam26 = 22,
 		QuaCam27 = 23,
 		QuaCam28 = 24,
-		QuaCam29 = 25
+		QuaCam29 = 25,
+		Back,
+		CameraMoveForward,
+		CameraMoveVertical,
+		CameraMoveZoom,
+		ResetCamera,
 	}
 	/// <summary>
 	/// Custom marks an animation that is not a face flip.

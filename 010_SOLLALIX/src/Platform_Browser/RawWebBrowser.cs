@@ -69,7 +69,20 @@ namespace SOLLALIX.Platform_Browser
 		/// <summary>
 		/// Chromium window new.
 		/// </summary>
-		WindowNew = 13
+		WindowNew = 13,
+		ActionDropped,
+		ActionMove,
+		Close,
+		CommandRouted,
+		Focus,
+		HomeRes,
+		KeyDown,
+		MouseWheel,
+		NavigateError,
+		Navigated,
+		Navigating,
+		Scroll,
+		SearchRes,
 	}
 
 	/// <summary>

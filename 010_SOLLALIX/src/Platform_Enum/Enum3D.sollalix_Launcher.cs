@@ -17,7 +17,11 @@ namespace SOLLALIX.Platform_Enum
 		/// <summary>
 		/// Viewport Launcher
 		/// </summary>
-		Viewport = 3
+		Viewport = 3,
+		lcEditor,
+		lcLocal,
+		Dice,
+		Headset,
 	}
 
 }

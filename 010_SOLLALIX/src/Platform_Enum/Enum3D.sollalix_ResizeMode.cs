@@ -17,6 +17,7 @@ namespace SOLLALIX.Platform_Enum
 		/// <summary>
 		/// Default resizng for WPF launcher.
 		/// </summary>
-		CanResize = 2
+		CanResize = 2,
+		CanResizeWithGrip,
 	}
 }

@@ -5,7 +5,6 @@ namespace HyperCube.Program {
   using SOLLALIX.Axis_Core;                                          //AxisMundi
   using SOLLALIX.Cube_AppXml;                                        //GearAppXml
   using SOLLALIX.Model_Collection;                                  //RawIndex
-  using SOLLALIX.Model_Event;                                        //RawEvent
   using SOLLALIX.Model_Exception;                                    //ShowException 
   using SOLLALIX.Model_Platform;
   using SOLLALIX.Platform_Core;

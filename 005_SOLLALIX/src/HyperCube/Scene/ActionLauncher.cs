@@ -284,7 +284,7 @@ namespace HyperCube.Scene
 			try
 			{
 				if (FlatElement("MainWindowOpen", sollalix_Flat.New))
-					ax_res = RouteClick();
+					ax_res = RouteClick(true, true);
 			}
 			catch (Exception ex)
 			{
@@ -300,8 +300,8 @@ namespace HyperCube.Scene
 				// The exit element itself is never saved as the back target.
 				if (ndElement.atName != "FlatLauncherExit")
 					ndElementBack = ndElement;
-				FlatElement(axScenery.FlatExit(parAltered), sollalix_Flat.New);
-				ax_res = RouteClick();
+				FlatElement(axScenery.FlatExit(parAltered, ndElementBack != null), sollalix_Flat.New);
+				ax_res = RouteClick(true, true);
 			}
 			catch (Exception ex)
 			{

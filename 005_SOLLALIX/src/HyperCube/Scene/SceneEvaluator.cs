@@ -113,7 +113,7 @@ namespace HyperCube.Scene
 				// the result of showing the flat stands.
 				if (ndLauncherElement.CreateAnimeTransform())
 				{
-					ret = ndLauncherElement.AnimeTransform(sollalix_AnimeElement.SelfX | sollalix_AnimeElement.SelfY, sollalix_AnimeX.Here, sollalix_AnimeY.Here, sollalix_AnimeTime.Fast);
+					ret = ndLauncherElement.AnimeTransform(sollalix_AnimeElement.ScaleIn | sollalix_AnimeElement.ScaleIn, sollalix_AnimeX.Center, sollalix_AnimeY.Center, sollalix_AnimeTime.Fast);
 				}
 			}
 			catch (Exception e)
@@ -154,7 +154,7 @@ namespace HyperCube.Scene
 
 				// Actions whose link needs no login start at once; all others return a login
 				// dialog that calls ValidLogin on confirm.
-				if (axScenery.scLauncherLink[lcAction].atLoginType == sollalix_LoginType.NoLogin)
+				if (axScenery.scLauncherLink[lcAction].atLoginType == sollalix_LoginType.None)
 				{
 					ret = axScenery.ProjectStart(parCommand);
 				}
@@ -208,7 +208,7 @@ namespace HyperCube.Scene
 			{
 				DicePlugIn lcPlugIn = ndSollaLixApp.rcPlugIn["PlugInDeploy"];
 
-				if (!lcPlugIn.LoadPlugIn(ndSollaLixScene))
+				if (!lcPlugIn.LoadPlugIn(ndSollaLixScene, ndSollaLixApp.ndAppData))
 				{
 					return ret;
 				}
@@ -258,7 +258,7 @@ namespace HyperCube.Scene
 
 				NodeLauncherLink lcNodeLink = axScenery.scLauncherLink[lcExtra[1]];
 
-				if (lcNodeLink.atLoginType == sollalix_LoginType.UserLogin)
+				if (lcNodeLink.atLoginType == sollalix_LoginType.HyperAppRepos)
 				{
 					// The application for a link is loaded once and cached on the link, so later
 					// logins for the same action reuse it.
@@ -304,7 +304,7 @@ namespace HyperCube.Scene
 
 				ndDialogLogin.FlatElement("FlatUserPass", sollalix_Flat.Dialog);
 
-				string
+				FileUser
 					lcDefaultUser = scLauncher.ndDefaultUser;
 
 				ndDialogLogin.LoginInfo("", "", parCommand.atSource + ";" + parCommand.atAction);
@@ -332,7 +332,7 @@ namespace HyperCube.Scene
             {
 				DicePlugIn lcPlugIn = ndSollaLixApp.rcPlugIn["WebUser"];
 
-				if (lcPlugIn.LoadPlugIn(ndSollaLixScene))
+				if (lcPlugIn.LoadPlugIn(ndSollaLixScene, ndSollaLixApp.ndAppData))
                 {
 					ret = lcPlugIn.EvalCommand(parCommand);
                 }

@@ -1,5 +1,4 @@
 using System;
-using SOLLALIX.Assets_3D;
 using SOLLALIX.Cube_3D;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_AppXml;
@@ -7,7 +6,6 @@ using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Interop;
 using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_2D;
@@ -15,7 +13,6 @@ using SOLLALIX.Platform_3D;
 using SOLLALIX.Platform_Browser;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.View_Core;
-using SOLLALIX.Majic_3D;
 //--------------------
 namespace SOLLALIX.Axis_Core
 {

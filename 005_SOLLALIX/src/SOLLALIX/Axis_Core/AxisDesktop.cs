@@ -203,7 +203,7 @@ namespace SOLLALIX.Axis_Core {
         public double MaxHeight(double parOffsetY) {
             // The top toolbar height is also taken off, for example 600 high, offset 0 and a 40
             // high bar leaves 560.
-            return atHeight - parOffsetY - ndToolBarTop.GetHeight();
+            return atHeight - parOffsetY - ndToolBarTop.atHeight;
         }
 
         internal bool Zoom(sollalix_Key parKey) {
@@ -213,8 +213,8 @@ namespace SOLLALIX.Axis_Core {
             double inc = 0.05;
             try {
                 switch (parKey) {
-                    case sollalix_Key.keyUp: inc = 0; break;
-                    case sollalix_Key.keyDown: case sollalix_Key.keyPageDown: inc *= -1; break;
+                    case sollalix_Key.Up: inc = 0; break;
+                    case sollalix_Key.Down: case sollalix_Key.PageDown: inc *= -1; break;
                 }
                 @return = Zoom(inc);
             } catch (Exception ex) {
@@ -238,7 +238,7 @@ namespace SOLLALIX.Axis_Core {
         internal double DesktopHeight() { 
             // The 22 is added to the top toolbar height, so the result grows with whichever
             // toolbar is shown.
-            return 22 + ndToolBarTop.GetHeight();
+            return 22 + ndToolBarTop.atHeight;
         }
         #endregion
         internal bool AdjustDesktopViewer() {
@@ -382,7 +382,7 @@ namespace SOLLALIX.Axis_Core {
                 // A value of -1 means no tab is selected, so the first tab is selected to give the
                 // Desktop content.
                 if (ndDesktopTab.atSelected == -1) { ndDesktopTab.SelectTab(0); }
-                ndDesktopBorder.AnimeTransform(sollalix_AnimeElement.animeTranslate, sollalix_AnimeX.animeFromLeft, sollalix_AnimeY.animeFromBottom, sollalix_AnimeTime.animeSlow);
+                ndDesktopBorder.AnimeTransform(sollalix_AnimeElement.MoveIn, sollalix_AnimeX.Left, sollalix_AnimeY.Bottom, sollalix_AnimeTime.Slow);
                 // atStarted stays true after hiding, which lets Reset tell a Desktop that was
                 // shown at least once from one never opened.
                 atIsOpen = atStarted = true;
@@ -523,7 +523,7 @@ namespace SOLLALIX.Axis_Core {
         }
 
         private bool DesktopBorder_MouseDown(DiceCommand parCommand) {
-            ndMouse.atMouseAction = sollalix_MouseAction.mouseDesktop;
+            ndMouse.atMouseAction = sollalix_MouseAction.DragDesktop;
             ndMouse.SetDesktopPosition(ndDesktopBorder);
             return true;
         }

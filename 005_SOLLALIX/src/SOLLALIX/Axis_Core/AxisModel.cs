@@ -334,7 +334,7 @@ namespace SOLLALIX.Axis_Core
                     return retValue;
                 // This result is ignored. A failed orientation has already been reported, and
                 // Init's outcome depends on the style alone.
-                SetOrientation(sollalix_Orientation.Landscape);                
+                SetOrientation(sollalix_Orientation.LandScape);                
                 retValue = InitStyle();
             }
             catch (Exception err)

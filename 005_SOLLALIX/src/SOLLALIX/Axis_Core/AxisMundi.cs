@@ -12,7 +12,6 @@ using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_Chromium;
 using SOLLALIX.Platform_Core;
-using SOLLALIX.Platform_Windows;
 using SOLLALIX.View_Core;
 using SOLLALIX.View_Task;
 //--------------------
@@ -123,7 +122,7 @@ namespace SOLLALIX.Axis_Core
 			{
 				// When an upgrade was found, the launcher exits instead of loading the start file,
 				// so the state never reaches Full.
-				if (atStateLoad == sollalix_AppState.NetUpgradeFound)
+				if (atStateLoad == sollalix_AppState.UpdateStarted)
 				{
 					retValue = axWindow.ndMainWindow.LauncherExit();
 				}
@@ -148,7 +147,7 @@ namespace SOLLALIX.Axis_Core
 			{
 				// Each Create step returns false once startup is Aborted, which stops the chain in
 				// Init.
-				if (atStateLoad == sollalix_AppState.Aborted) { return retValue; }
+				if (atStateLoad == sollalix_AppState.LoadFail) { return retValue; }
 				scInterop = await GearAsync.WaitT<CoreInterop>(new CoreInterop());
 				retValue = scInterop.Init();
 			}
@@ -161,7 +160,7 @@ namespace SOLLALIX.Axis_Core
 			bool retValue = false;
 			try
 			{
-				if (atStateLoad == sollalix_AppState.Aborted) { return retValue; }
+				if (atStateLoad == sollalix_AppState.LoadFail) { return retValue; }
 				axScenery = new AxisScenery();
 				if (axScenery.Init())
 				{ retValue = axScenery.InitHyperCube(); }
@@ -178,7 +177,7 @@ namespace SOLLALIX.Axis_Core
 			bool retValue = false;
 			try
 			{
-				if (atStateLoad == sollalix_AppState.Aborted) { return retValue; }
+				if (atStateLoad == sollalix_AppState.LoadFail) { return retValue; }
 				axProject = new AxisProject();
 				retValue = true;
 			}
@@ -333,7 +332,7 @@ namespace SOLLALIX.Axis_Core
 				atStateLoad = sollalix_AppState.Closing;
 				if (ndPackage != null) { ExecuteMsi(ndPackage); }
 				ndPackage = null;
-				if (atStateLoad == sollalix_AppState.EndApp) { return; }
+				if (atStateLoad == sollalix_AppState.Closed) { return; }
 				//-----
 				if (scInterop != null) { try { scInterop.Close(); } catch { } }
 				if (axWindow != null) { try { axWindow.Close(); } catch { } }
@@ -343,7 +342,7 @@ namespace SOLLALIX.Axis_Core
 				scInterop = null;
 				axWindow = null;
 				axScenery = null;
-				atStateLoad = sollalix_AppState.EndApp;
+				atStateLoad = sollalix_AppState.Closed;
 				GearModelCore.Close();
 			}
 			catch { }

@@ -14,7 +14,6 @@ using SOLLALIX.Platform_3D;     //--> RackFace
 using SOLLALIX.Platform_Core;   //--> PlatformApp
 using SOLLALIX.Platform_Enum;
 using SOLLALIX.Platform_Render;
-using SOLLALIX.View_3D;
 using SOLLALIX.View_Core;
 using HyperCube.Scene;
 using SOLLALIX.Cube_Const;
@@ -142,7 +141,7 @@ public class AxisScenery : SectorNode
             LandScene ndScene = this[parId];
             // ShiftScene returns a dialog when it needs user input; the switch only proceeds when
             // it returns null.
-            if (ndScene != null && ndScene.ndInteract.ShiftScene(new DiceCommand(sollalix_ShiftType.ShiftViewPort)) == null)
+            if (ndScene != null && ndScene.ndInteract.ShiftScene(new DiceCommand(sollalix_ShiftType.Switch)) == null)
                 bDone = ndCurrentScene.ndScreen.SetScene(ndScene, true);
         }
         catch(Exception ex)
@@ -164,11 +163,11 @@ public class AxisScenery : SectorNode
                 // New and added scenes take the current node count as instance number, so atId
                 // ("Name_Count") differs from earlier instances of the same link while no node has
                 // been deleted.
-                case "AreaProjectNew" : nInstance = ndCount; parCommand.SetAction(sollalix_ShiftType.ShiftNewScene); break;
-                case "AreaSceneAdd" : nInstance = ndCount; parCommand.ParamAdd(ndCurrentScene); parCommand.SetAction(sollalix_ShiftType.ShiftAddScene); break;
+                case "AreaProjectNew" : nInstance = ndCount; parCommand.SetAction(sollalix_ShiftType.Start); break;
+                case "AreaSceneAdd" : nInstance = ndCount; parCommand.ParamAdd(ndCurrentScene); parCommand.SetAction(sollalix_ShiftType.Add); break;
                 // For an opened project the instance comes from the parameter string, so that atId
                 // matches the stored project key read by ProjectInit through axProject[atId].
-                case "ProjectOpen" : nInstance = parCommand.atParamString.ParseInt(); parCommand.SetAction(sollalix_ShiftType.ShiftOpenProject); break;
+                case "ProjectOpen" : nInstance = parCommand.atParamString.ParseInt(); parCommand.SetAction(sollalix_ShiftType.Open); break;
             }
             // A pending scene from an earlier start is closed only when the new request targets a
             // different link; the same link keeps it until CreateWorkScene replaces the reference.
@@ -221,7 +220,7 @@ public class AxisScenery : SectorNode
         bool bDone = false;
         try
         {
-            ndMainScreen.SwitchScreen(sollalix_Launcher.LauncherViewPort); //--> StartShiftScene
+            ndMainScreen.SwitchScreen(sollalix_Launcher.Viewport); //--> StartShiftScene
             bDone = parScene.axViewPort.MoveCamera(hcCameraMove.ResetCamera);
             // A launcher menu left open on the desktop is cleared before the desktop is shown
             // again.
@@ -326,7 +325,7 @@ public class AxisScenery : SectorNode
         {
             LandScene ndSollaLix;
             ndSollaLix = new SOLLALIXLandScene(scLauncher.scPath[c_HypercubeFile].PathByLangCode(scLauncher.ndDefaultUser), 0);  //--> HyperCube
-            ndSollaLix.ProjectInit(sollalix_ShiftType.ShiftStartNewScene, c_hc4xscene);
+            ndSollaLix.ProjectInit(sollalix_ShiftType.SollaLixScene, c_hc4xscene);
             // atSOLLALIXScene must be set before CreateWorkScene, which compares its atId against
             // it to pick SollaLixInteract over the start class.
             Add(atSOLLALIXScene = ndSollaLix.atId, ndSollaLix);
@@ -526,13 +525,13 @@ public class LandScene : ViewScene
         {
             switch(parShift)
             {
-                case sollalix_ShiftType.ShiftAddScene:
+                case sollalix_ShiftType.Add:
                 // New and added scenes create a fresh project entry, an opened project reads the
                 // existing one and the start scene adds one; any other shift leaves ndDiceProject
                 // null but still returns true.
-                case sollalix_ShiftType.ShiftNewScene: ndDiceProject = axProject.scWorkScene.Create(atId, parLink, atInstance); break;
-                case sollalix_ShiftType.ShiftOpenProject: ndDiceProject = axProject[atId]; break;              
-                case sollalix_ShiftType.ShiftStartNewScene: ndDiceProject = axProject.scWorkScene.Add(atId, parLink, atInstance); break;
+                case sollalix_ShiftType.Start: ndDiceProject = axProject.scWorkScene.Create(atId, parLink, atInstance); break;
+                case sollalix_ShiftType.Open: ndDiceProject = axProject[atId]; break;              
+                case sollalix_ShiftType.SollaLixScene: ndDiceProject = axProject.scWorkScene.Add(atId, parLink, atInstance); break;
             }
             bDone = true;
         }

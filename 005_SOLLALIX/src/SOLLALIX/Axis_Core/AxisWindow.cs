@@ -1,10 +1,9 @@
 using SOLLALIX.Axis_Flatland;
+using SOLLALIX.Model_Core;
 using z_SOLLALIX.Deprecated;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Err;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
-using SOLLALIX.Platform_Const;
 using SOLLALIX.Platform_Enum;
 using SOLLALIX.View_Action;
 using SOLLALIX.View_Core;
@@ -98,14 +97,15 @@ namespace SOLLALIX.Axis_Core
             try
             {
                 // Making the already current screen current again is a no-op that reports success.
-                if (parWindow.Equals(ndCurrent))
+                if (parWindow.ndWindow.Equals(ndCurrent))
                 {
                     return true;
                 }
-                // ndCurrent may be null here. The null-conditional call guards only the
-                // OnLostCurrent notification.
+                // ndCurrent may be null here; the previous window is told before the switch, and the
+                // activated window becomes the current one.
                 ndCurrent?.OnLostCurrent();
-                retValue = ndCurrent.OnCurrent();
+                parWindow.ndWindow.Activate();
+                retValue = parWindow.ndWindow.OnCurrent();
             }
             catch (Exception)
             { throw; }

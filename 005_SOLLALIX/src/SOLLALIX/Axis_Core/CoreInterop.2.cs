@@ -6,7 +6,6 @@ using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Interop;
 using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_Browser;

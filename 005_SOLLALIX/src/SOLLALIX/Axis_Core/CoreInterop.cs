@@ -7,14 +7,12 @@ using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Interop;
 using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Browser;
 using SOLLALIX.Platform_Chromium;
-using SOLLALIX.Platform_MInteract;
 using SOLLALIX.View_Core;
 //--------------------
 namespace SOLLALIX.Axis_Core
@@ -62,7 +60,7 @@ namespace SOLLALIX.Axis_Core
 				// Each flag is true only if its task was queued; if neither is waiting, startup
 				// ends at once.
 				if (ndDefaultUser.atBrowserEngineInit == sollalix_BrowserInit.Installed) { atBrowserAsync = BrowserEngineSelect(); }
-				if (ndDefaultUser.atCheckUpdate != sollalix_Update.Disabled) { atUpdateAsync = AutoUpdate(); }
+				if (ndDefaultUser.atCheckUpdate != sollalix_Update.None) { atUpdateAsync = AutoUpdate(); }
 				bool bWaitingAsync = (atBrowserAsync || atUpdateAsync);
 				retValue = bWaitingAsync;
 				if (!bWaitingAsync) { retValue = AxisMundi.AsyncEnd(); }
@@ -79,7 +77,7 @@ namespace SOLLALIX.Axis_Core
 				// The Chromium engine must be started before a browser can be made. Null is
 				// returned when the engine fails or is not enabled.
 				if (!BrowserEngineStart()) { return null; }
-				if (ndDefaultUser.atEdgeBrowserEngine == sollalix_BrowserEngine.Enabled)
+				if (ndDefaultUser.atEdgeBrowserEngine == sollalix_BrowserEngine.Chromium)
 				{ browser = new RawChromiumBrowser(parWindow, ""); }
 				else { browser = null; }
 			}
@@ -126,7 +124,7 @@ namespace SOLLALIX.Axis_Core
 			bool retValue = false;
 			try
 			{
-				if (ndDefaultUser.atEdgeBrowserEngine == sollalix_BrowserEngine.Enabled)
+				if (ndDefaultUser.atEdgeBrowserEngine == sollalix_BrowserEngine.Chromium)
 				{
 					RawProgressAsync.CreateProgressAsync(BrowserEngineAsync, new AsyncCommand(nameof(BrowserEngineAsync)) { atSilentAsync = true });
 					retValue = true;

@@ -145,10 +145,10 @@ namespace SOLLALIX.Axis_Core {
                 switch (parKey) {
                     // Delete and End both flip left and right, and Insert and Home both flip top
                     // and bottom, so either key of a pair toggles.
-                    case sollalix_Key.keyDelete: DeskTogHorizontal(null); break;
-                    case sollalix_Key.keyEnd: DeskTogHorizontal(null); break;
-                    case sollalix_Key.keyInsert : DeskTogVertical(null); break;
-                    case sollalix_Key.keyHome: DeskTogVertical(null); break;
+                    case sollalix_Key.Delete: DeskTogHorizontal(null); break;
+                    case sollalix_Key.End: DeskTogHorizontal(null); break;
+                    case sollalix_Key.Insert : DeskTogVertical(null); break;
+                    case sollalix_Key.Home: DeskTogVertical(null); break;
                 }
             } catch (System.Exception ex) {
                 ShowException(ex, Name, "TogglePosition");

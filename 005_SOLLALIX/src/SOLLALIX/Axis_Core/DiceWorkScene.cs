@@ -94,7 +94,7 @@ namespace SOLLALIX.Axis_Core {
 			scFace = base.GetOrAdd<RackFace>("SectorFace");
 			ndCamera = base.GetOrAdd<NodeCamera>("CameraSettings");
 			// A scene with no stored orientation starts in Landscape.
-			if (this.atOrientation == sollalix_Orientation.None) { SetOrientation(sollalix_Orientation.Landscape); }
+			if (this.atOrientation == sollalix_Orientation.None) { SetOrientation(sollalix_Orientation.LandScape); }
 		}							
 	}
 }

@@ -1,7 +1,4 @@
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Interface;
-using SOLLALIX.Axis_Main;
-using SOLLALIX.Axis_Navigation;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_Collection;
@@ -9,9 +6,6 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Platform_2D;
-using SOLLALIX.Platform_Markup;
-using SOLLALIX.Platform_OPENGL_WPF;
-using SOLLALIX.Platform_PowerXml;
 using SOLLALIX.Platform_Render;
 using SOLLALIX.View_Control;
 using System;

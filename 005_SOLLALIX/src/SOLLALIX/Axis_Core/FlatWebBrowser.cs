@@ -74,7 +74,7 @@ namespace SOLLALIX.Axis_Core {
             try {
 
                 if (axDesktop.ndDesktopState.IsMaximized()) {
-                    ndElement.atWidth = ndElement.atMaxWidth = parCommand.MaxWidth();
+                    ndElement.atWidth = ndElement.atMaxWidth = parCommand.MaxWidth(0d);
                     // The 10 passed to MaxHeight keeps the maximized panel slightly shorter than
                     // the available height.
                     ndElement.atHeight = ndElement.atMaxHeight = parCommand.MaxHeight(10d);

@@ -69,7 +69,7 @@ namespace SOLLALIX.Axis_Core {
 			SocketCommand findes ;
 			try {
 				string lato0 = "StartMenu" ;
-				if (atLauncher == sollalix_Launcher.hcApplication) {
+				if (atLauncher == sollalix_Launcher.Viewport) {
 					lato0 = "hcApplication" ;
 				}
 				findes = scSocket.ndServer.GetHello(lato0) ;
@@ -355,7 +355,7 @@ namespace SOLLALIX.Axis_Core {
 						findes = GearAction.BackgroundAction(async () => await ndWindow.RemoveSplash());
 						break;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						DiceCommand lato0 = new DiceCommand (EnumLauncherAction.hcStartMenuHide) ;
 						// The steps run in order and short-circuit. The start menu is hidden, then
 						// the window goes full screen, then mouse events are bound and the desktop
@@ -398,7 +398,7 @@ namespace SOLLALIX.Axis_Core {
 				// Slot 0 of the content grid is reserved for the viewport. It is inserted when the
 				// grid is empty or slot 0 holds an unknown tag, and replaced otherwise, so the
 				// viewport never piles up.
-				if ( ndContentGrid.ndCount == 0 || ndContentGrid [0].atType == sollalix_MarkupTag.hcUnknow ) {
+				if ( ndContentGrid.ndCount == 0 || ndContentGrid [0].atType == sollalix_MarkupTag.None ) {
 					findes = ndContentGrid.Insert(0, axViewPort);
 				} else {
 					findes = ndContentGrid.Replace(0, axViewPort);
@@ -510,10 +510,10 @@ namespace SOLLALIX.Axis_Core {
 						findes = false;
 					break;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						switch ( parCommand.atKey ) {
-							case sollalix_Key.k_ENTER:
-							case sollalix_Key.k_BAR : {
+							case sollalix_Key.Enter:
+							case sollalix_Key.Oem5 : {
 								 if ( axDesktop.atIsOpen ) {
 									 if ( axDesktop.ndCurrent is FlatWebBrowser texro ) {
 										 findes = texro.KeyDown (parCommand) ;
@@ -526,7 +526,7 @@ namespace SOLLALIX.Axis_Core {
 								 findes = ToggleDesktop () ;
 								 break;
 							 }
-							case sollalix_Key.k_ESCAPE : {
+							case sollalix_Key.Escape : {
 								 // Escape opens help when the desktop is closed. It only closes
 								 // the desktop when no flat is current, so an open flat keeps the
 								 // key.
@@ -540,35 +540,35 @@ namespace SOLLALIX.Axis_Core {
 								 findes = axDesktop.HideDesktop () ;
 								 break;
 							 }
-							case sollalix_Key.k_HOME : {
+							case sollalix_Key.Home : {
 								 if ( ndKeyboard.IsFocusInput() ) {
 									 break;
 								 }
 								 axDesktop.ExecuteMainToolBar (hcMainToolBar.FaceFirst) ;
 								 break;
 							 }
-							case sollalix_Key.k_END : {
+							case sollalix_Key.End : {
 								 if ( ndKeyboard.IsFocusInput() ) {
 									 break;
 								 }
 								 axDesktop.ExecuteMainToolBar (hcMainToolBar.FaceLast) ;
 								 break;
 							 }
-							case sollalix_Key.k_PAGEUP : {
+							case sollalix_Key.PageUp : {
 								 if ( ndKeyboard.IsFocusMultLine() ) {
 									 break;
 								 }
 								 axDesktop.ExecuteMainToolBar (hcMainToolBar.FaceForward) ;
 								 break;
 							 }
-							case sollalix_Key.k_PAGEDOWN : {
+							case sollalix_Key.PageDown : {
 								 if ( ndKeyboard.IsFocusMultLine() ) {
 									 break;
 								 }
 								 axDesktop.ExecuteMainToolBar (hcMainToolBar.FaceBackward) ;
 								 break;
 							 }
-							case sollalix_Key.k_J : {
+							case sollalix_Key.J : {
 								 if ( ndKeyboard.IsFocusInput() ) {
 									 break;
 								 }
@@ -577,14 +577,14 @@ namespace SOLLALIX.Axis_Core {
 								 break;
 							 }
 							// Tab is swallowed on purpose so it never reaches the viewport.
-							case sollalix_Key.k_TAB : {
+							case sollalix_Key.Tab : {
 								 break;
 							 }
-							case sollalix_Key.k_LEFT :
-							case sollalix_Key.k_RIGHT :
-							case sollalix_Key.k_UP :
-							case sollalix_Key.k_DOWN :
-							case sollalix_Key.k_INSERT :
+							case sollalix_Key.Left :
+							case sollalix_Key.Right :
+							case sollalix_Key.Up :
+							case sollalix_Key.Down :
+							case sollalix_Key.Insert :
 							default : {
 								 findes = ndMapKeyAction.ViewportFocusKey (parCommand) ;
 								 break;
@@ -606,11 +606,11 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.lcEditor :
 					case sollalix_Launcher.lcLocal : {
 						switch ( parCommand.atKey ) {
-							case sollalix_Key.k_F5: {
+							case sollalix_Key.F5: {
 								findes = axWindow.ToggleScreen ();
 								break;
 							}
-							case sollalix_Key.k_F12: {
+							case sollalix_Key.F12: {
 								findes = true;
 								// Ctrl+Shift+F12 copies the page template. F12 and every other
 								// function key count as handled in these modes.
@@ -626,13 +626,13 @@ namespace SOLLALIX.Axis_Core {
 						} // switch
 					break;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						switch ( parCommand.atKey ) {
-							case sollalix_Key.k_F3: {
+							case sollalix_Key.F3: {
 								findes = ShowDesktopHelp();
 								break;
 							}
-							case sollalix_Key.k_F6: {
+							case sollalix_Key.F6: {
 								if ( ShowDesktop() ) {
 									GridViewport lato0 = axViewPort.GetSpaceTable().ndDiceGrid;
 									// F6 opens the desktop and shows the viewport's flat view
@@ -645,11 +645,11 @@ namespace SOLLALIX.Axis_Core {
 								findes = true;
 								break;
 							}
-							case sollalix_Key.k_F9: {
+							case sollalix_Key.F9: {
 								findes = LoadXamlEditor (parCommand);
 								break;
 							}
-							case sollalix_Key.k_F10: {
+							case sollalix_Key.F10: {
 								RawElement lato0 ;
 								// Shift+F10 copies the whole desktop border as XAML; plain F10
 								// copies only the viewer grid.
@@ -662,7 +662,7 @@ namespace SOLLALIX.Axis_Core {
 								GearClipboard.SetCleanText(lato0.XamlSave());
 								break;
 							}
-							case sollalix_Key.k_F5: {
+							case sollalix_Key.F5: {
 								findes = axWindow.ToggleScreen ();
 								break;
 							}
@@ -687,40 +687,40 @@ namespace SOLLALIX.Axis_Core {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor :
 					case sollalix_Launcher.lcLocal : {
-						if ( parCommand.atKey == sollalix_Key.k_TAB ) {
+						if ( parCommand.atKey == sollalix_Key.Tab ) {
 							findes = ndSollaLixInteract.KeyDown (parCommand) ;
 						} else if ( ndKeyboard.IsFocusInput() == false ) {
 							findes = true;
 						}
 					break;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						switch ( parCommand.atKey ) {
-							case sollalix_Key.k_GAC: {
+							case sollalix_Key.Oem3: {
 								findes = ndSollaLixInteract.ndEvaluator.DialogSaveSession () ;
 								break;
 							}
-							case sollalix_Key.k_TAB: {
+							case sollalix_Key.Tab: {
 								if ( axDesktop.atIsOpen ) {
 									findes = axDesktop.SelectTab (parCommand.atKeyShift) ;
 								}
 								break;
 							}
-							case sollalix_Key.k_EQUALS:
-							case sollalix_Key.k_UNDERSCORE: {
+							case sollalix_Key.OemPlus:
+							case sollalix_Key.OemMinus: {
 								if ( axDesktop.atIsOpen ) {
 									findes = axDesktop.Zoom (parCommand.atKey) ;
 								}
 								break;
 							}
-							case sollalix_Key.k_OPENSQUARE:
-							case sollalix_Key.k_CLOSESQUARE: {
+							case sollalix_Key.OemOpenBrackets:
+							case sollalix_Key.Oem6: {
 								if ( axDesktop.atIsOpen ) {
 									findes = axDesktop.Zoom (parCommand.atKey) ;
 								}
 								break;
 							}
-							case sollalix_Key.k_L: {
+							case sollalix_Key.L: {
 								if ( axDesktop.atIsOpen ) {
 									findes = axDesktop.Zoom (parCommand.atKey) ;
 								}
@@ -753,7 +753,7 @@ namespace SOLLALIX.Axis_Core {
 						findes = true;
 					break;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						_ = parCommand.atKey ;
 						if ( axDesktop.atIsOpen ) {
 							if ( parCommand.atKeyShift ) {
@@ -800,7 +800,7 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.lcLocal : {
 						return true;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						if ( parCommand.atAction != "ShopWindow" ) {
 							if ( parCommand.atAction == "BrowserPanel" || GearMouse.CaptureComboBox() || GearMouse.IsParentScrollViewer(parCommand.GetElement())) {
 								parCommand.atAction = "wheel_scroll" ;
@@ -841,11 +841,11 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.lcLocal : {
 						return true;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						DiceFace lato0 ;
 						// A release with no mouse action pending is ignored. This stops a
 						// button-up that follows a completed face drag from acting a second time.
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.sollalix_act_None ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
 						findes = ndMouse.LeftButtonUp () ;
@@ -876,9 +876,9 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.lcLocal : {
 						return true;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						RawPoint lato0 ;
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.sollalix_act_None ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
 						lato0 = axViewPort.GetMousePosition () ;
@@ -910,7 +910,7 @@ namespace SOLLALIX.Axis_Core {
 				RawPoint lato0 ;
 				RawPoint lato1 ;
 				switch ( ndMouse.atMouseAction ) {
-					case sollalix_MouseAction.sollalix_act_None: {
+					case sollalix_MouseAction.None: {
 						// With no drag in progress, the open desktop takes the hover position
 						// before the viewport does.
 						if ( axDesktop.atIsOpen ) {
@@ -920,17 +920,17 @@ namespace SOLLALIX.Axis_Core {
 						}
 						break;
 					}
-					case sollalix_MouseAction.sollalix_act_DesktopPosition: {
+					case sollalix_MouseAction.DragDesktop: {
 						// If the left button is released outside this control, the desktop move
 						// ends on the next mouse move.
 						if ( GearMouse.IsButtonLeft() == false ) {
-							ndMouse.atMouseAction = sollalix_MouseAction.sollalix_act_None ;
+							ndMouse.atMouseAction = sollalix_MouseAction.None ;
 						} else {
 							ndMouse.DesktopPosition (axDesktop.ndDesktopBorder, findes2) ;
 						}
 						break;
 					}
-					case sollalix_MouseAction.sollalix_act_DragCamera: {
+					case sollalix_MouseAction.DragCamera: {
 						if ( axViewPort == null ) {
 							return true;
 						}
@@ -939,7 +939,7 @@ namespace SOLLALIX.Axis_Core {
 						axViewPort.ndCamera.MoveByDrag (lato1) ;
 						break;
 					}
-					case sollalix_MouseAction.sollalix_act_DragFace: {
+					case sollalix_MouseAction.DragFace: {
 						if ( axViewPort == null ) {
 							return true;
 						}
@@ -978,12 +978,12 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.lcLocal : {
 						return true;
 					}
-					case sollalix_Launcher.hcApplication : {
+					case sollalix_Launcher.Viewport : {
 						ndMouse.atClickCount = parCommand.atClickCount ;
 						// While selecting faces, a click goes to the face logic. Otherwise it
 						// selects a model and records the 3D start point for the drags that
 						// follow.
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.sollalix_act_FaceSelect ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.LeftClick ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;
@@ -1004,7 +1004,7 @@ namespace SOLLALIX.Axis_Core {
 			try {
 				RawPoint lato0 = axViewPort.GetMousePosition () ;
 				axViewPort.ClickSelectModel (lato0) ;
-				ndMouse.atMouseAction = sollalix_MouseAction.sollalix_act_RightButton ;
+				ndMouse.atMouseAction = sollalix_MouseAction.RightClick ;
 			} catch ( Exception lato1 ) {
 				findes = false;
 				this.ShowException (lato1, Name, "RightClick") ;

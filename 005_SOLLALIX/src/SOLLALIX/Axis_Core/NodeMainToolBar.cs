@@ -68,9 +68,9 @@ namespace SOLLALIX.Axis_Core {
         /// for the first check in EvalCmd.
         /// </summary>
         internal NodeMainToolBar(LandScreen parScreen) 
-            : base(GearBase.EnumKeyValue(typeof(hcMainToolBar))) {
+            : base(GearBase.EnumKeyValue(typeof(hcMainToolBar), false)) {
             ndScreen = parScreen;
-            ndCameraCmd = GearBase.EnumKeyValue(typeof(Platform_3D.hcCameraMove));
+            ndCameraCmd = GearBase.EnumKeyValue(typeof(Platform_3D.hcCameraMove), false);
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Dom;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_3D;
 using z_SOLLALIX.Deprecated;

@@ -1,4 +1,5 @@
 using SOLLALIX.Axis_Core;
+using SOLLALIX.Model_Const;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Platform_3D;
 using SOLLALIX.Model_Collection;

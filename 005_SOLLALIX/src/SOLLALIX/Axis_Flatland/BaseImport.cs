@@ -10,8 +10,6 @@ namespace SOLLALIX.Axis_Flatland {
     using SOLLALIX.View_Task;
     using SOLLALIX.Platform_2D;
     using SOLLALIX.Platform_3D;
-    using SOLLALIX.Model_Csv;
-    using SOLLALIX.Axis_Ai;
     using SOLLALIX.Model_Core;
 
     /// <summary>

@@ -1,6 +1,7 @@
 namespace SOLLALIX.Axis_Flatland {
     using System;
     using SOLLALIX.Axis_Core;
+    using SOLLALIX.Model_Const;
     using SOLLALIX.Axis_Data;
     using SOLLALIX.Cube_AppXml;
     using SOLLALIX.Markup_WPF;
@@ -66,9 +67,9 @@ namespace SOLLALIX.Axis_Flatland {
                 // is cleared, and set to StateComplete after it. If FileTextStart throws, the
                 // state is left at StateStop.
                 parCommand.BaseAsync();
-                parCommand.atStateAsync = sollalix_StateAsync.StateStop;
+                parCommand.atStateAsync = sollalix_StateAsync.Canceled;
                 retValue = this.FileTextStart(new string[] { this.scOrigin.atEntry }, this.scOrigin.atContentType);
-                parCommand.atStateAsync = sollalix_StateAsync.StateComplete;
+                parCommand.atStateAsync = sollalix_StateAsync.Completed;
             } catch (Exception err) {
                 this.ndScreen.ShowException(err, Name, "GetHttpTextAsync");
             }

@@ -6,7 +6,6 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.View_Task;
 using HyperCube.Scene;
-using HyperCube.Scene.HyperDice.Menu;
 
 namespace SOLLALIX.Axis_Flatland
 {
@@ -21,7 +20,7 @@ namespace SOLLALIX.Axis_Flatland
         protected override RawStateMessage ndStateMessage => ndScreen.ndStateMessage;
         public SOLLALIX.Cube_3D.AxisViewPort axViewPort => ndHyperScene.axViewPort;
         public SOLLALIX.Axis_Core.AxisScenery axScenery => AxisMundi.axScenery;
-        public HyperCube.Scene.InteractEvaluator ndEvaluator => ndHyperScene.ndEvaluator;
+        public InteractEvaluator ndEvaluator => ndHyperScene.ndEvaluator;
         public HyperCube.Scene.SollaLixInteract ndInteractCube => ndHyperScene.ndSollaLixInteract;
         private SOLLALIX.View_Control.DiceRender ndCubeRender => ndHyperScene.ndSollaLixScene.ndHyperApp.ndRender;
         public SOLLALIX.Model_Command.ActionEvent ndExecuteMenu { get; protected set; }

@@ -3,7 +3,6 @@ using System.Linq;
 
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland.Form;
-using SOLLALIX.Cube_App;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Interop_QRCode;
@@ -15,11 +14,9 @@ using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Socket;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_2D;
-using SOLLALIX.Platform_Action;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_Enum;
 using SOLLALIX.Platform_Render;
-using SOLLALIX.View_2D;
 using SOLLALIX.View_Action;
 using SOLLALIX.View_Const;
 using SOLLALIX.View_Control;
@@ -208,7 +205,7 @@ namespace SOLLALIX.Axis_Flatland
         var atStatus = parCommand.TestAction<sollalix_SocketStatus>();
         switch (atStatus)
         {
-          case sollalix_SocketStatus.Cli_msg:
+          case sollalix_SocketStatus.Received:
             vrResult = EvalCliMsg(parCommand);
             break;
           case sollalix_SocketStatus.Cli_enter:
@@ -445,12 +442,12 @@ namespace SOLLALIX.Axis_Flatland
 
       try
       {
-        FlatElement(c_flatelement);
+        FlatElement(c_flatelement, sollalix_Flat.New);
         var gdQRCode = ndElement.FindByName<RawGrid>("hcQRCodeGrid");
 
         if (InitVersion() && InitLanguage() && hcLauncherControl(null) && hcLauncherJoyStick(null) && hcFirewallRule(null))
         {
-          vrResult = RouteClick();
+          vrResult = RouteClick(true, true);
         }
       }
       catch (Exception ex)

@@ -185,7 +185,7 @@ namespace SOLLALIX.Axis_Flatland {
             if (ts == null) {
                 return true;
             }
-            if (parCommand.atStateAsync == sollalix_StateAsync.StateStop) {
+            if (parCommand.atStateAsync == sollalix_StateAsync.Canceled) {
                 retValue = ts.Clear();
             } else {
                 retValue = ts.AsyncState(parCommand.atMessageAsync, parCommand.atValueAsync, parCommand.atValueMaxAsync);

@@ -7,7 +7,6 @@ namespace SOLLALIX.Axis_Flatland {
     using SOLLALIX.Model_AppXml;
     using SOLLALIX.Model_Command;
     using SOLLALIX.Model_Core;
-    using SOLLALIX.Model_Event;
     using SOLLALIX.Model_Exception;
     using SOLLALIX.Model_Xml;
     using SOLLALIX.Platform_2D;
@@ -15,7 +14,6 @@ namespace SOLLALIX.Axis_Flatland {
     using SOLLALIX.Platform_Browser;
     using SOLLALIX.Platform_Core;
     using SOLLALIX.Platform_Render;
-    using SOLLALIX.Render_3D;
     using SOLLALIX.View_Control;
     using HyperCube.Scene;
     /// <summary>

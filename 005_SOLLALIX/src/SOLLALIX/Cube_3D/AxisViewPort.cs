@@ -68,9 +68,9 @@ namespace SOLLALIX.Cube_3D {
 				hcCameraMove iRotate = hcCameraMove.Back;
 
 				if        (iCurPos < 0) {
-					iRotate = hcCameraMove.Left;
+					iRotate = hcCameraMove.CamLeft;
 				} else if (iCurPos > 0) {
-					iRotate = hcCameraMove.Right;
+					iRotate = hcCameraMove.CamRight;
 				}
 				// Faces further than one step away are first shifted so the face ends up at
 				// position 1 or -1, for example position 3 gives a shift of -2.

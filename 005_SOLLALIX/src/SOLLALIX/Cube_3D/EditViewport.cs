@@ -1,4 +1,6 @@
 using SOLLALIX.Axis_Flatland;
+using SOLLALIX.Model_Const;
+using SOLLALIX.View_Const;
 using SOLLALIX.Axis_Flatland.Form;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;

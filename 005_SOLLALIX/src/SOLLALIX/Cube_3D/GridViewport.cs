@@ -1,4 +1,5 @@
 using SOLLALIX.Axis_Flatland;
+using SOLLALIX.View_Const;
 using SOLLALIX.Axis_Flatland.Form;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;

@@ -1,4 +1,5 @@
 using SOLLALIX.Axis_Data;
+using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_AppXml;

@@ -8,7 +8,7 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Platform;
 using SOLLALIX.Model_Xml;
-using SOLLALIX.Platform_Windows;
+using SOLLALIX.Platform_Core;
 using SOLLALIX.View_AppXml;
 using System.Threading.Tasks;
 
@@ -65,6 +65,17 @@ namespace SOLLALIX.Cube_AppXml
             }
             catch (Exception err) { ndScreen.ShowException(err, Name, "OpenEdgeSql"); }
             return retValue;
+        }
+
+        /// <summary>
+        /// The bytes at parUrl, or at the command's parameter when parUrl is null; they are also
+        /// added to the command's parameters for its completion.
+        /// </summary>
+        public async Task<byte[]> HttpRequestAsync(AsyncCommand parCommand, string parUrl)
+        {
+            byte[] arBytes = await OpenEdgeHttp(parCommand).GetByteArrayAsync(parUrl ?? parCommand.atParamString, 0d);
+            parCommand.ParamAdd(arBytes);
+            return arBytes;
         }
 
         public override EdgeHttp OpenEdgeHttp(AsyncCommand parCommand)

@@ -5,6 +5,7 @@ namespace SOLLALIX.Cube_Const {
     public enum hcProject {
         None,
         Pack,
-        Session
+        Session,
+        Default,
     }
 }

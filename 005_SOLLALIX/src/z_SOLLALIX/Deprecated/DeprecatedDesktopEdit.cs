@@ -1,6 +1,8 @@
 using SOLLALIX.Markup_WPF;
+using SOLLALIX.View_Const;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Axis_Core;
+using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Flatland.Form;
 using SOLLALIX.Model_Command;
@@ -106,7 +108,7 @@ namespace z_SOLLALIX.Deprecated {
     private FlatTabbed ndlrTabbed { get { return ndEdit.ndlrTabbed; } }
         private RawGrid ndGrid { get { return ndEdit.ndGrid; } }
         private RawPanel SetTBarBottom() {
-            return ndEdit.SetTBarBottom("ToolBarEdit");
+            return ndEdit.SetTBarBottom("ToolBarEdit", "");
         }
 
         /// <summary>
@@ -122,7 +124,7 @@ namespace z_SOLLALIX.Deprecated {
                 _ = ndLandTable.ndKeyValue;
                 // A read-only view gets the info buttons and the detail command; otherwise detail
                 // edits and plain form edits get different commands.
-                if (ndEdit.atViewMode == hcFormViewMode.Readonly) {
+                if (ndEdit.atViewMode == hcFormViewMode.Info) {
                     curButton = "FormInfoButtons";
                     curCommand = "cmDynEditDetail";
                 } else {

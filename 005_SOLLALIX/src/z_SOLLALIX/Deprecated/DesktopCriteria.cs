@@ -41,7 +41,7 @@ namespace z_SOLLALIX.Deprecated
                 retVar = curGrid;
                 // The grid has one row per field, with columns for label, input and the AND/OR
                 // choice.
-                retVar.Init(parField.Length, 3, false);
+                retVar.Init(parField.Length, 3, false, false);
                 retVar.scCol[0].atWidth = "Auto";
                 retVar.scCol[1].atMinWidth = "300";
 
@@ -50,16 +50,16 @@ namespace z_SOLLALIX.Deprecated
 
                 foreach (NodeField item in parField) {
                     FormField curAxis = new FormField(ndRender, item);
-                    XamlLabel curLabel = curAxis.InputLabel($"lbl_where_", sollalix_Alignment.RIGHT);
+                    XamlLabel curLabel = curAxis.InputLabel($"lbl_where_", sollalix_Alignment.Right);
 
                     retVar.Add(++curRow, 0, curLabel);
                     RawMarkup curInput;
                     switch (item.atInputType) {
-                        case sollalix_Input.Combo:
+                        case sollalix_Input.ComboBox:
                             // Only fixed-list and key-value combos get a row input; other combo
                             // kinds skip the input and AND/OR cells, leaving only the label.
                             switch (item.atComboType) {
-                                case sollalix_ComboType.FixList:
+                                case sollalix_ComboType.ComboFixed:
                                 case sollalix_ComboType.KeyValue:
                                     break;
                                 default:
@@ -67,14 +67,14 @@ namespace z_SOLLALIX.Deprecated
                             };
                             curInput = axMarkup.CreateComboBox(item, curAxis.ndInputStyle, curHeight);
                             break;
-                        case sollalix_Input.Color:
+                        case sollalix_Input.ComboColor:
                             curInput = axMarkup.CreateComboColor(item, curHeight);
                             break;
-                        case sollalix_Input.String:
+                        case sollalix_Input.TextBox:
                         case sollalix_Input.None:
                             curInput = axMarkup.CreateTextBox(item, curAxis.ndInputStyle, curHeight, false);
                             break;
-                        case sollalix_Input.Range:
+                        case sollalix_Input.TextRange:
                             curInput = axMarkup.CreateTextRange(item, curAxis.ndInputStyle, curHeight, 2);
                             break;
                         // Input types not listed get a null input cell.
@@ -116,7 +116,7 @@ namespace z_SOLLALIX.Deprecated
             try {
                 XamlGrid curGrid = new XamlGrid("FlatOrderBy") { atStyle = parStyle };
                 retVar = curGrid;
-                retVar.Init(parField.Length, 2, false);
+                retVar.Init(parField.Length, 2, false, false);
                 retVar.scCol[0].atWidth = "Auto";
 
                 foreach (NodeField item in parField) {
@@ -125,7 +125,7 @@ namespace z_SOLLALIX.Deprecated
                     NodeStyle curStyle = ((RawKeyValue)((XamlUserControl)ndRender).scStyle)
                         .ValueAs<NodeStyle>(hcCtrlStyle.FormLabel.ToString());
                     XamlLabel curLabel = axMarkup.GetLabel(item, $"lbl_orderby_{item.atName}",
-                        curStyle, sollalix_Alignment.RIGHT);
+                        curStyle, sollalix_Alignment.Right);
                     retVar.Add(++curRow, 0, curLabel);
 
                     retVar.Add(curRow, 1, ComboOrderBy(item.atName));
@@ -151,13 +151,13 @@ namespace z_SOLLALIX.Deprecated
             return retVar;
         }
 
-        public bool PanelInput(bool parWhere, bool parOrderBy) {
+        public bool PanelInput(bool parWhere = true, bool parOrderBy = true) {
             bool retVar = false;
             try {
                 // The panel is built on the first call only; later calls just switch the sections
                 // on or off.
                 if (ndElement == null) {
-                    RawElement curPanelInput = CreateFlatWhereSort(scField.ArrayNode(scField.ArrayKey(sollalix_Visible.TABLE_GRID)));
+                    RawElement curPanelInput = CreateFlatWhereSort(scField.ArrayNode(scField.ArrayKey(sollalix_Visible.Visible)));
                     if (!CreatePanelInput(curPanelInput)) { return retVar; }
                 }
                 ndElement.FindByName<RawElement>("FlatWhere").atVisible = parWhere;
@@ -188,7 +188,7 @@ namespace z_SOLLALIX.Deprecated
                 string colFld;
                 string curOrderBy;
                 RawPanel curPanel = new RawPanelKeyValue(ndElement).ndPanel;
-                string[] curField = scField.ArrayKey(sollalix_Visible.TABLE_GRID);
+                string[] curField = scField.ArrayKey(sollalix_Visible.Visible);
                 var curIndex = new RawIndex();
                 SqlSyntax curSql = ndLandTable.ndEdgeSql.ndSqlSyntax;
 
@@ -241,7 +241,7 @@ namespace z_SOLLALIX.Deprecated
                 if (!FormArea(atBaseName + "_Fields", axDesktop.MaxWidth(0), axDesktop.MaxHeight(0))) { return retVar; }                
 
                 // Combo inputs get a key preview, found by the field name alone.
-                foreach (NodeField item in scField.ArrayInput(sollalix_Input.Combo)) {
+                foreach (NodeField item in scField.ArrayInput(sollalix_Input.ComboBox)) {
                     parElement.FindByName<RawComboBox>(item.atName).SetKeyPreview();
                 }
                 ((RawElement)ndScroll).SetContent(parElement);

@@ -12,7 +12,6 @@ using SOLLALIX.Model_Platform;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_Render;
-using SOLLALIX.Platform_Windows;
 using SOLLALIX.View_AppXml;
 using SOLLALIX.View_Const;
 using SOLLALIX.View_Control;
@@ -55,7 +54,7 @@ namespace z_SOLLALIX.Deprecated
                 string strSpanName = ndForm.atBaseName + "_StatusInfo";
                 if (!ndRawTable.ndKeyValue.ValueBool("RecordInfo")) return null;
                 ndForm.ndStatusInfo = CreateFormTitle(parWpfStyle, parStatus, strSpanName);
-                ndForm.ndStatusInfo.atHorizontalAlign = sollalix_Alignment.cmRight;
+                ndForm.ndStatusInfo.atHorizontalAlign = sollalix_Alignment.Right;
             }
             catch (Exception err) { AxisMundi.ShowException(err, Name, "CreateRecordStatus"); }
             return ndForm.ndStatusInfo;
@@ -96,7 +95,7 @@ namespace z_SOLLALIX.Deprecated
                 XamlGrid xamlGrid = new XamlGrid(parName);
                 xamlGrid.Init(4, 3, true, true);
                 xamlGrid.atStyle = ndForm.atStyle;
-                ndForm.FlatElement(xamlGrid);
+                ndForm.FlatElement(xamlGrid, sollalix_Flat.None);
                 ndForm.scInput = new RawPanelKeyValue(ndForm.ndElement);
 
                 ndForm.ndGrid.Add(ndToolBar);

@@ -55,7 +55,7 @@ namespace z_SOLLALIX.Deprecated
                 // while visible fields get a default only when left empty.
                 if (ndRowEdit.atNewRow) {
                     foreach (NodeField item in scField.ArrayDefault()) {
-                        if (!item.IsFieldVisible(sollalix_Visible.FORM_INPUT)) {
+                        if (!item.IsFieldVisible(sollalix_Visible.FormEdit)) {
                             ndRowEdit[item.atName] = Deprecated_Value(item.atDefault);
                         } else {
                             if (curData.ValueLength(item.atName) == 0) { curData[item.atName] = Deprecated_Value(item.atDefault); }
@@ -86,7 +86,7 @@ namespace z_SOLLALIX.Deprecated
                             // not listed throws.
                             switch (item.atDataType) {
 
-                                case sollalix_DataType.AnyType:
+                                case sollalix_DataType.None:
                                     ndRowEdit[colName] = curData[colName];
                                     break;
                                 case sollalix_DataType.DateTime:
@@ -98,7 +98,7 @@ namespace z_SOLLALIX.Deprecated
                                 case sollalix_DataType.Integer:
                                     ndRowEdit[colName] = curData.ValueInt(colName);
                                     break;
-                                case sollalix_DataType.Boolean:
+                                case sollalix_DataType.Logical:
                                     ndRowEdit[colName] = curData.ValueBool(colName);
                                     break;
                                 case sollalix_DataType.String:
@@ -284,7 +284,7 @@ namespace z_SOLLALIX.Deprecated
                 // Only fields visible on the input form are copied, each as a line of label, tab,
                 // then formatted value.
                 NodeField[] arrField = curField.ArrayNode(curField.
-                    ArrayKey(sollalix_Visible.FORM_INPUT));
+                    ArrayKey(sollalix_Visible.FormEdit));
 
                 string curValue;
                 RawRow curRow = ndLandTable[atFilterRow];

@@ -5,11 +5,8 @@ namespace z_SOLLALIX.Deprecated {
 
   using SOLLALIX.Axis_Core;                                //AxisMundi
   using SOLLALIX.Axis_Flatland;
-  using SOLLALIX.Axis_Rakit;                               //AxisRakit
   using SOLLALIX.Model_Command;
   using SOLLALIX.Model_Const;                              //sollalix_MouseAction
-  using SOLLALIX.Model_Data;                               //RawPointD
-  using SOLLALIX.Model_Event;
   using SOLLALIX.Model_Exception;
   using SOLLALIX.Model_Xml;
   using SOLLALIX.Platform_2D;                              //RawMargin
@@ -78,7 +75,7 @@ namespace z_SOLLALIX.Deprecated {
       bool rsFlag = false;
 
       try {
-        atMouseAction = sollalix_MouseAction.maNone;
+        atMouseAction = sollalix_MouseAction.None;
         rsFlag = true;
       } catch (Exception ex) { AxisMundi.ShowException(ex, nameof(DiceMouse), nameof(LeftButtonUp)); }
       return rsFlag;

@@ -1,7 +1,6 @@
 using System;
 
 using SOLLALIX.Cube_Const;
-using SOLLALIX.Model_2D;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
@@ -11,11 +10,9 @@ using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_Enum;
-using SOLLALIX.View_2D;
 using SOLLALIX.View_Const;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Platform_Action;
 using SOLLALIX.Model_Core;
 
 namespace SOLLALIX.Axis_Flatland.Form
@@ -209,7 +206,7 @@ namespace SOLLALIX.Axis_Flatland.Form
       try
       {
         var atForeignField = scInput.ndPanel[parCommand.atAction].GetTag<string>();
-        if (scField[atForeignField].atComboType != sollalix_ComboType.TableList)
+        if (scField[atForeignField].atComboType != sollalix_ComboType.ComboTable)
         {
           vrResult = true;
         }

@@ -11,7 +11,6 @@ using SOLLALIX.View_Const;
 using System;
 using z_SOLLALIX.Deprecated;
 using HyperCube.Scene;
-using static SOLLALIX.Axis_Flatland.AxisData;
 
 
 namespace SOLLALIX.Axis_Flatland.Form
@@ -91,7 +90,7 @@ namespace SOLLALIX.Axis_Flatland.Form
         #region FlatDataGrid Method
         public T[] ArrayNode<T>() => ndLandTable.ndViewerUser.ArrayNode<T>();
 
-        public RawTable GetTable() => ndLandTable.ndViewer.ParseTable(sollalix_Visible.Filter, atWhere, atOrderBy);
+        public RawTable GetTable() => ndLandTable.ndViewer.ParseTable(sollalix_Visible.FormFilter, atWhere, atOrderBy);
 
         public bool GridPageMove(int parInc)
         {

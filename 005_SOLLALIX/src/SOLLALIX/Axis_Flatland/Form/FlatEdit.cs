@@ -1,6 +1,5 @@
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.BootStrap;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Cube_Exception;
@@ -13,7 +12,6 @@ using SOLLALIX.Model_Const;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.View_Const;
-using HyperCube.Annex;
 using HyperCube.Scene;
 using System;
 
@@ -182,11 +180,11 @@ namespace SOLLALIX.Axis_Flatland.Form
                     wNdField = scField[wKey];
                     switch (wNdField.atInputType)
                     {
-                        case sollalix_Input.Text:
+                        case sollalix_Input.TextBox:
                         case sollalix_Input.Memo:
                             scInput[wNdField.atName].Parse<RawTextBox>().SetValue(parRow.FormatValue(wNdField));
                             break;
-                        case sollalix_Input.Check:
+                        case sollalix_Input.CheckBox:
                             scInput[wNdField.atName].Parse<RawCheckBox>().SetValue(parRow.ValueBool(wNdField.atName));
                             break;
                         // Combo keys rebuild their list for the row instead of only setting a
@@ -314,8 +312,8 @@ namespace SOLLALIX.Axis_Flatland.Form
                                 break;
                         };
 
-                    wLabel = wFormField.InputLabel("fr_ed_");
-                    wInput = wFormField.InputElement();
+                    wLabel = wFormField.InputLabel("fr_ed_", sollalix_Alignment.Right);
+                    wInput = wFormField.InputElement(24d);
                     wPairInput.Add(wFormField.atName, new RawIndex(new RawMarkup[] { wLabel, wInput }));
                 };
             }
@@ -343,7 +341,7 @@ namespace SOLLALIX.Axis_Flatland.Form
             {
                 ndlrTabbed = new FlatTabbed(ndCubeRender);
                 ndlrTabbed.InitAction(this, ndActDetailTab);
-                ndlrTabbed.FlatElement("DetailTab", "DetailTab");
+                ndlrTabbed.FlatElement("DetailTab", "DetailTab", "");
 
                 ndlrTabbed.ndElement.CellSet(parRow, parCol);
                 var warNdTables = new RawTable[] { };
@@ -369,7 +367,7 @@ namespace SOLLALIX.Axis_Flatland.Form
         /// Filters the detail grid to the children of the given master row; an extra condition is
         /// wrapped as " AND (...)" so it joins the relation condition.
         /// </summary>
-        public override FlatForm DetailMovePage(int parRow, string parWhere = "", string parOrderBy = "")
+        public FlatForm DetailMovePage(int parRow, string parWhere = "", string parOrderBy = "")
         {
             DetailDataGrid wDetailDataGrid;
             try

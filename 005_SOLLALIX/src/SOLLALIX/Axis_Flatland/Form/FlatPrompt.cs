@@ -87,7 +87,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                 var wPairValue = new RawPanelKeyValue(ndElement);
                 var wPanel = wPairValue.ndPanel;
                 string wAndOr;
-                foreach (var wNdField in scField.ArrayNode(scField.ArrayKey(sollalix_Visible.Filter)))
+                foreach (var wNdField in scField.ArrayNode(scField.ArrayKey(sollalix_Visible.FormFilter)))
                 {
                     switch (wNdField.atInputType)
                     {
@@ -97,7 +97,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                             if (wPairValue.ValueIndex(wNdField.atName) == -1) continue;
                             value = wPanel.FindByName<RawComboBox>(wNdField.atName).atKey;
                             break;
-                        case sollalix_Input.Text:
+                        case sollalix_Input.TextBox:
                         case sollalix_Input.Memo:
                             value = wPairValue.ValueStr(wNdField.atName);
                             if (value.Length == 0) continue;
