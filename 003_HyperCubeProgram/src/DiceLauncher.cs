@@ -55,7 +55,7 @@ namespace HyperCube.Program
 		}
 		private string ServerStatus(SocketCommand parCommand)
 		{
-			if (parCommand.ParseAction<sollalix_SocketStatus>() == sollalix_SocketStatus.Command)
+			if (parCommand.ParseAction<sollalix_SocketStatus>() == sollalix_SocketStatus.Received)
 			{
 				string sParameters = parCommand.atParamString;
 				// Only sollalix protocol strings reach the main window. Any other text is still
@@ -255,7 +255,7 @@ namespace HyperCube.Program
 					LauncherExit(4002);
 				}
 
-				if (!(AxisMundi.LibModelInit(sollalix_MarkupLang.XML)))
+				if (!(AxisMundi.LibModelInit(sollalix_MarkupLang.WPF)))
 				{
 					LauncherExit(4003);
 				}
@@ -283,20 +283,20 @@ namespace HyperCube.Program
 					{
 						// This is not the main instance
 						// Send command line to this instance and end execution
-						RawScktClient cmdMonitor = new RawScktClient(ClientStatus);
+						ThreadSocketClient cmdMonitor = new ThreadSocketClient(ClientStatus);
 						cmdMonitor.Init(c_localip, c_localport);
 						// Route the request to the server
-						cmdMonitor.Send(String.Join(" ", e.Args));
+						cmdMonitor.SendString(String.Join(" ", e.Args));
 					}
 				}
 				else
 				{
 					// Main Instance
 					// Init the server, for future command lines 
-					RawScktServer cmdMonitor = new RawScktServer(ServerStatus);
+					ThreadSocketServer cmdMonitor = new ThreadSocketServer(ServerStatus);
 					// This listens on the same loopback address and port that a second copy sends
 					// to.
-					cmdMonitor.Init(c_localip, c_localport, c_sessionid);
+					cmdMonitor.Init(c_localip, c_localport);
 
 					// load the main launcher monitors
 					if (!(AxisMundi.CreateMonitor(typeof(AxisMainWindow), typeof(AxisShopWindow))))
