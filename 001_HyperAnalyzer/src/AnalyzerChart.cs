@@ -104,12 +104,12 @@ namespace HyperAnalyzer
         {
             DiceFace z;
             double _faceWidth, _wth, _hgt;
-            sollalix_Orientation _orientation = sollalix_Orientation.Horizontal;
+            sollalix_Orientation _orientation = sollalix_Orientation.LandScape;
             try
             {
                 if (parChartType == EnumFaceType.FaceBar2)
                 {
-                    _orientation = sollalix_Orientation.Vertical;
+                    _orientation = sollalix_Orientation.Portrait;
                 }
                 FlatDataSheet _sheet = parAnalyzerTable.CreateOrGetDataSheet();
                 if (!_sheet.atIsFresh)
@@ -120,7 +120,7 @@ namespace HyperAnalyzer
                 Sector3DElement _sector3d;
                 RawSize _htmSize = _sheet.atRenderSize;
                 RawSize _imageSize;
-                if (_orientation == sollalix_Orientation.Vertical)
+                if (_orientation == sollalix_Orientation.Portrait)
                 {
                     // A vertical chart gives the sheet at least X / 2.5 of the width (768 at
                     // 1920), or the sheet's own width if that is larger.
@@ -161,7 +161,7 @@ namespace HyperAnalyzer
                 RawBitmapImage _image = GearWpfImaging.RenderBitmap(_sheet.ndElement, _imageSize, _wth, _hgt);
                 z = GearScene.CreateFace(parRcFace, parAnalyzerTable.atName, sollalix_Texture.Flat, _image, 0, parAnalyzerTable.scField.ndCount, 1, parAnalyzerTable.atLastUpdate, "ModelType", parChartType);
                 _geometry = GearWpf3DModel.Create3DGeometry(_image.GetBitmap(), _imageSize.atWidth, _imageSize.atHeight, new RawPoint3D(0d, 0d, 0d), 0d);
-                if (_orientation == sollalix_Orientation.Vertical)
+                if (_orientation == sollalix_Orientation.Portrait)
                 {
                     _geometry.ndTranslate3D.atOffsetX = -(this.atResolution.X / 2) + _imageSize.atWidth - (_imageSize.atWidth / 2);
                 }

@@ -63,7 +63,7 @@ namespace HyperAnalyzer
 
             // Both header edits open the same edit form. The column or row source does not change
             // the action.
-            vResult = ActionButton(hcFormButton.Edit);
+            vResult = ActionButton(hcFormButton.hcGridOpen);
 
          }
          catch(Exception ex)
@@ -82,7 +82,7 @@ namespace HyperAnalyzer
          {
             var vNode = ndRawTable.scField.ArrayNode();
 
-            vResult = ActionButton(hcFormButton.Edit);
+            vResult = ActionButton(hcFormButton.hcGridOpen);
 
          }
          catch (Exception ex)
@@ -120,7 +120,7 @@ namespace HyperAnalyzer
             else if (vAction == EnumSceneBar.tbarTranspose) {
                // Transpose also flips atTransposed on the current table before the new table is
                // built.
-               AnalyzerTable vAnalyzer = ndAnalyzerTable.Transpose(sollalix_DataType.Real);
+               AnalyzerTable vAnalyzer = ndAnalyzerTable.Transpose(sollalix_DataType.Double);
 
                // A null transposed table leaves the grid unchanged and the result false.
                if (vAnalyzer != null)

@@ -5,12 +5,12 @@ using SOLLALIX;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Grid;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_2D;
@@ -194,7 +194,7 @@ namespace HyperAnalyzer
             var noReturn = false;
             try
             {
-                var ndControl = parCommand.ParamFindByType<XamlTable>();
+                var ndControl = DiceCommand.ParamFindByType<XamlTable>(parCommand);
                 noReturn = SetContent(c_flatFileArea, this.ndCubeRender.CreateGrid(ndControl), this.Execute);
             }
             catch (Exception e)
@@ -213,7 +213,7 @@ namespace HyperAnalyzer
             var noReturn = false;
             try
             {
-                var ndOriginTable = parCommand.ParamFindByType<RawTable>();
+                var ndOriginTable = DiceCommand.ParamFindByType<RawTable>(parCommand);
                 switch (this.atProjectType)
                 {
                     case EnumDataType.Plain:
@@ -360,9 +360,9 @@ namespace HyperAnalyzer
             try
             {
                 var ndControl = ndRender[c_promptPlainSheet].GetXaml<XamlGrid>();
-                ndControl.FindByName<XamlComboBox>(c_FieldToRow).ComboList(parList);
-                ndControl.FindByName<XamlComboBox>(c_FieldToCol).ComboList(parList);
-                ndControl.FindByName<XamlComboBox>(c_FieldAggregate).ComboList(parList);
+                ndControl.FindByName<XamlComboBox>(c_FieldToRow).ComboList(parList, "");
+                ndControl.FindByName<XamlComboBox>(c_FieldToCol).ComboList(parList, "");
+                ndControl.FindByName<XamlComboBox>(c_FieldAggregate).ComboList(parList, "");
                 noReturn = SetContent(c_flatFileArea, this.ndRender.CreateGrid(ndControl), this.Execute);
             }
             catch (Exception e)
@@ -446,8 +446,8 @@ namespace HyperAnalyzer
             var noReturn = false;
             try
             {
-                var aeHttp = this.ndCubeRender.HttpGetPageGridUrl(parCommand, base.axInteract.atRemoteUrl, ((XamlUserControl)ndCubeRender).scStyle);
-                var ndControl = await ((XamlUserControl)ndCubeRender).DataAxisFileListAsync(aeHttp, ((XamlUserControl)ndCubeRender).scStyle, "");
+                var aeHttp = this.ndHyperApp.OpenEdgeHttp(parCommand);
+                var ndControl = await base.FileListAsync(aeHttp, ((XamlUserControl)ndCubeRender).scStyle, "");
                 if (ndControl == null)
                 {
                     return noReturn;
@@ -484,62 +484,22 @@ namespace HyperAnalyzer
         }
 
         /// <summary>
-        /// Loads the first origin workbook, filters its sheets, and adds it to the data set. A null
-        /// workbook raises an error only when the command is not from the viewport. A duplicate key
-        /// closes the dialog.
+        /// Imports the origin workbooks through the scene's importer and hands the first sheet to
+        /// OpenLocalComplete in the command. No sheet raises the grid error.
         /// </summary>
         private async Task<bool> OpenLocalAsync(AsyncCommand parCommand)
         {
             var noReturn = false;
             try
             {
-                var aeOrigin = await base.scOrigin[0].WorkbookLoadAsync(parCommand.atOriginEncoding);
-                if (aeOrigin == null)
+                var arTable = await this.ndImport.ImportSheetAsync(parCommand, base.scOrigin.ArrayNode());
+                if (arTable == null || arTable.Length == 0 || arTable[0] == null)
                 {
-                    if (!parCommand.atViewPort)
-                    {
-                        ndHyperApp.CreateException(EnumStringTable.GridNull);
-                    }
-
+                    ndHyperApp.CreateException(EnumStringTable.GridNull);
                     return noReturn;
                 }
 
-                aeOrigin.SetName(base.scOrigin[0].atFileName);
-                var aaFilterResult = await new FilterSheet(aeOrigin.atSheetMark, Name).FilterWorkbookAsync(ndHyperApp, parCommand, ((SceneImport)base.ndImport).ndMulticatDialog);
-                aeOrigin.atSheetMark = aaFilterResult.atSheetMark;
-                if (!base.rcData.KeyAdd(aeOrigin))
-                {
-                    this.CloseDlgNew();
-                    return noReturn;
-                }
-
-                ((SceneImport)base.ndImport).ArrayImportOrigin = aaFilterResult.atValidOrigin;
-                ((FilterSheet)aaFilterResult).ScreenFilterResult();
-                var ndMulticat = ((SceneImport)base.ndImport).ndMulticat;
-                // The null check raises the file-type error before primaryGrid is built from the
-                // first valid origin. The message uses the first sheet mark, so the filtered sheet
-                // marks must not be empty.
-                if (((SceneImport)base.ndImport).ndMulticat == null)
-                {
-                    ndHyperApp.CreateException(EnumStringTable.GridFileType, aaFilterResult.atSheetMark[0], "Multicat");
-                }
-
-                this.primaryGrid = RawMatrix.SourceByArray(((SceneImport)base.ndImport).ArrayImportOrigin[0]);
-                switch (this.atProjectType)
-                {
-                    case EnumDataType.Plain:
-                        if (this.PlainSheetLoad(this.primaryGrid))
-                        {
-                            noReturn = this.Plain(parCommand);
-                        }
-                        break;
-                    case EnumDataType.Cube:
-                        // A cube opens its own import dialog and closes this one. noReturn stays
-                        // false on this path.
-                        ndScene.AddDialog(new SceneImport(aeOrigin, ndMulticat, this.primaryGrid).ndImport);
-                        ndScene.CloseDlgNew();
-                        break;
-                }
+                noReturn = parCommand.ParamAdd(arTable[0]);
             }
             catch (Exception e)
             {
@@ -650,7 +610,7 @@ namespace HyperAnalyzer
             var noReturn = false;
             try
             {
-                base.FlatElement(this.ndRender.ParseInterface(c_flatstart));
+                base.FlatElement(this.ndRender.ParseInterface(c_flatstart), sollalix_Flat.Dialog);
                 noReturn = base.RouteClick(true, true);
             }
             catch (Exception e)

@@ -167,7 +167,7 @@ namespace HyperAnalyzer
                   }
 
                   // An unknown range gives an empty filter, which skips the drill-down below.
-                  if (viewer.atRange == EnumRange.Unknown)
+                  if (viewer.atRange == EnumRange.None)
                   {
                      vWhere = "";
                   }

@@ -3,7 +3,6 @@ namespace HyperAnalyzer
     using SOLLALIX.Axis_Flatland;
     using SOLLALIX.View_AppXml;
     using SOLLALIX.View_Control;
-    using SOLLALIX.WPFControl_Dialog;
 
     /// <summary>
     /// Scene menu for the analyzer; the base class supplies its behaviour.

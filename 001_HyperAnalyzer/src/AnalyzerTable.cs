@@ -174,7 +174,7 @@ namespace HyperAnalyzer
          return vResult;
       }
 
-      internal AnalyzerTable AnalyzeCol(int parCol, bool parTranspose, int parOrder)
+      internal AnalyzerTable AnalyzeCol(int parCol, bool parTranspose, int parOrder = 0)
       {
          return AnalyzeCol(parCol, 1, parTranspose, parOrder);
       }
@@ -183,7 +183,7 @@ namespace HyperAnalyzer
       /// The order is select, then sort, then transpose, then derived columns. The derived columns
       /// are built on the final shape.
       /// </summary>
-      internal AnalyzerTable AnalyzeCol(int parColIni, int parLength, bool parTranspose, int parOrder)
+      internal AnalyzerTable AnalyzeCol(int parColIni, int parLength, bool parTranspose, int parOrder = 0)
       {
          AnalyzerTable vNode;
 
@@ -200,7 +200,7 @@ namespace HyperAnalyzer
 
             if (parTranspose)
             {
-               vNode = vNode.Transpose(sollalix_DataType.Real);
+               vNode = vNode.Transpose(sollalix_DataType.Double);
             }
 
             if (vNode == null)
@@ -252,7 +252,7 @@ namespace HyperAnalyzer
             vNode = SelectByRow(parRowIni, parLength);
             if (parTranspose)
             {
-               vNode = vNode.Transpose(sollalix_DataType.Real);
+               vNode = vNode.Transpose(sollalix_DataType.Double);
             }
 
             if (vNode == null)
@@ -367,7 +367,7 @@ namespace HyperAnalyzer
                         vWhere += " OR ";
                      }
                      vWhere = vWhere + vKey + " = " +
-                                       HC4Lib_Model.GearBase.ParseSql(sollalix_DataType.Txt, scField[i].atLabel);
+                                       HC4Lib_Model.GearBase.ParseSql(sollalix_DataType.String, scField[i].atLabel);
                   }
 
                   vKey = ndSheet.atColKey;
@@ -388,7 +388,7 @@ namespace HyperAnalyzer
                         vWhere += " OR ";
                      }
                      vWhere = vWhere + vKey + " = " + 
-                                       HC4Lib_Model.GearBase.ParseSql(sollalix_DataType.Txt, scField[i].atLabel);
+                                       HC4Lib_Model.GearBase.ParseSql(sollalix_DataType.String, scField[i].atLabel);
                   }
 
                   vKey = ndSheet.atRowKey;
@@ -399,7 +399,7 @@ namespace HyperAnalyzer
 
             // Quantity series
             HC4Lib_AppXml.NodeField vCount =
-               scField.Add("hpa_cc_cnt_0001", ndHyperApp.GetString(EnumStringTable.colLabelCnt), sollalix_DataType.Real);
+               scField.Add("hpa_cc_cnt_0001", ndHyperApp.GetString(EnumStringTable.colLabelCnt), sollalix_DataType.Double);
             // Count groups by vKey. Avg groups by vKey as well but averages the sheet's atAggKey.
             if (!scColumn.AddAggregate("Count", vCount, vParentSheet, vKey, vKey))
             {
@@ -408,7 +408,7 @@ namespace HyperAnalyzer
 
             // Average of the values
             HC4Lib_AppXml.NodeField vAvg =
-               scField.Add("hpa_cc_med_0001", ndHyperApp.GetString(EnumStringTable.colLabelAvg), sollalix_DataType.Real);
+               scField.Add("hpa_cc_med_0001", ndHyperApp.GetString(EnumStringTable.colLabelAvg), sollalix_DataType.Double);
             vAvg.atFormat = "N";
             vResult = scColumn.AddAggregate("Avg", vAvg, vParentSheet, vKey, ndSheet.atAggKey);
          }
@@ -435,7 +435,7 @@ namespace HyperAnalyzer
 
             vRow = new HC4Lib_AppXml.NodeField("hpa_cc_per_0001");
             vRow.atLabel = "%";
-            vRow.atDataType = sollalix_DataType.Real;
+            vRow.atDataType = sollalix_DataType.Double;
             vRow.atFormat = "P";
             // Each row's value is divided by the value at AbsoluteRow(-1) in the same field. The
             // range 0:-2 keeps the last row out of the calculation.
@@ -459,7 +459,7 @@ namespace HyperAnalyzer
          {
             vRow = new HC4Lib_AppXml.NodeField("hpa_cc_pes_0001");
             vRow.atLabel = ndHyperApp.GetString(EnumStringTable.colLabelSum);
-            vRow.atDataType = sollalix_DataType.Real;
+            vRow.atDataType = sollalix_DataType.Double;
             vRow.atFormat = "P";
             // This reads hpa_cc_per_0001, so AddPercent must run first. It accumulates the
             // previous row's value: percents 0.2, 0.3, 0.5 give 0.2, 0.5, 1.0.
@@ -485,7 +485,7 @@ namespace HyperAnalyzer
             // Total sums only the numeric fields that come before it in ArrayNumeric order. A row
             // of 2 and 3 gets 5.
             HC4Lib_AppXml.NodeField vColNode =
-               scField.Add("hpa_cc_tcl_0001", "Total", sollalix_DataType.Real);
+               scField.Add("hpa_cc_tcl_0001", "Total", sollalix_DataType.Double);
             vColNode.atFormat = "N";
             scColumn.Add(vColNode);
 
@@ -555,7 +555,7 @@ namespace HyperAnalyzer
       private bool IsLastColumn(int parColumnId)
       {
          // Counts only visible fields, so hidden columns do not shift the last index.
-         return (parColumnId == -1 || parColumnId == scField.ArrayKey(sollalix_Visible.Value).Length - 1);
+         return (parColumnId == -1 || parColumnId == scField.ArrayKey(sollalix_Visible.Visible).Length - 1);
       }
 
       internal EnumRange InverseRange()
@@ -578,9 +578,9 @@ namespace HyperAnalyzer
             }
 
             HC4Lib_AppXml.NodeField vColumn =
-               scField.Add("hpa_cc_co_0001", ndHyperApp.GetString(EnumStringTable.Color), sollalix_DataType.Txt);
+               scField.Add("hpa_cc_co_0001", ndHyperApp.GetString(EnumStringTable.Color), sollalix_DataType.String);
 
-            vColumn.atInputType = sollalix_Input.Color;
+            vColumn.atInputType = sollalix_Input.ComboColor;
             {
                scColumn.Add(vColumn);
             }
@@ -644,7 +644,7 @@ namespace HyperAnalyzer
             for (vCounter = 0; vCounter < parLength; vCounter++)
             {
                NodeField vColNode = scField[parColIni + vCounter];
-               if (vColNode.IsFieldVisible(sollalix_Visible.Value))
+               if (vColNode.IsFieldVisible(sollalix_Visible.Visible))
                {
                   vColumn[++vShiftCount] = vColNode.atName;
                }
@@ -675,7 +675,7 @@ namespace HyperAnalyzer
 
          try
          {
-            vDataTable = ndViewer.ParseTable(scField.ArrayKey(sollalix_Visible.Value), "false", "");
+            vDataTable = ndViewer.ParseTable(scField.ArrayKey(sollalix_Visible.Visible), "false", "");
 
             HC4Lib_Data.RawRow[] vSelectRow = scRow.ArrayNode(parRowIni, parRowEnd);
             vDataTable.scRow.AddArray(vSelectRow);
@@ -768,7 +768,7 @@ namespace HyperAnalyzer
       {
          sollalix_LockScene vLock;
          // Update, delete and insert are all locked to ToAll on the scene.
-         atSceneUPD = atSceneDEL = vLock = sollalix_LockScene.ToAll;
+         atSceneUPD = atSceneDEL = vLock = sollalix_LockScene.Locked;
          atSceneINS = vLock;
 
          scAnalyzer = parAnalyzer;
@@ -806,7 +806,7 @@ namespace HyperAnalyzer
          {
             if(!vField.IsNumeric())
             {
-               vField.atDataType = sollalix_DataType.Real;
+               vField.atDataType = sollalix_DataType.Double;
                vField.atFormat = "N";
             }
          }

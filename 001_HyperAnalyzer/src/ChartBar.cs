@@ -407,7 +407,7 @@ namespace HyperAnalyzer {
         RawLabel ndMediaL = RawLabel.CreateLabel("", parLabel);
         ndMediaL.SetStyle(parStyle);
         ndMediaL.RefreshMeasure();
-        if (atOrientation == sollalix_Orientation.Landscape) {
+        if (atOrientation == sollalix_Orientation.LandScape) {
           // In landscape, labels shrink in half-point steps until they fit the allowed width.
           while (ndMediaL.atWidth > parMaxLabelWidth) {
             ndMediaL.FontResize(-0.5);
@@ -416,7 +416,7 @@ namespace HyperAnalyzer {
         // Labels anchored at the right edge are moved left by their own extent, so they end at the
         // edge instead of starting there.
         if (parLeft == atMeshX) {
-          parLeft -= atOrientation == sollalix_Orientation.Landscape
+          parLeft -= atOrientation == sollalix_Orientation.LandScape
                      ? ndMediaL.ndRenderSize.atWidth
                      : ndMediaL.ndRenderSize.atHeight;
         }

@@ -123,13 +123,13 @@ namespace HyperAnalyzer
                         // The range is inverted before the transpose, so the transposed table
                         // keeps reading its series along the flipped axis.
                         scTable.atRange = scTable.InverseRange();
-                        scTable = scTable.Transpose(sollalix_DataType.dtString);
+                        scTable = scTable.Transpose(sollalix_DataType.String);
                         bTranspose = true;
                     }
                     else
                     if (faceType==EnumFaceType.FaceBar && faceChart==EnumFaceType.FaceBar2)
                     {
-                        scTable = scTable.Transpose(sollalix_DataType.dtString);
+                        scTable = scTable.Transpose(sollalix_DataType.String);
                         bTranspose = true;
                     }
                     else
@@ -142,7 +142,7 @@ namespace HyperAnalyzer
                     if (faceChart==EnumFaceType.ChartBar || faceType==EnumFaceType.FacePie)
                     {
                         scTable.atRange = scTable.InverseRange();
-                        scTable = scTable.Transpose(sollalix_DataType.dtString);
+                        scTable = scTable.Transpose(sollalix_DataType.String);
                         bTranspose = true;
                     }
                     else
@@ -160,7 +160,7 @@ namespace HyperAnalyzer
                         // After the transpose the rows become columns and the total and percent
                         // lose their key names. The renames put those keys back at the saved
                         // positions, so later lookups by key still find them.
-                        scTable = scTable.Transpose(sollalix_DataType.dtString);
+                        scTable = scTable.Transpose(sollalix_DataType.String);
                         scTable.ColumnRename(colper, "hpa_cc_per_0001");
                         scTable.ColumnRename(coltcl, "hpa_cc_tcl_0001");
                         // For this branch a FaceBar pick ends as a bar chart read by row, and any

@@ -27,7 +27,8 @@ namespace HyperAnalyzer
     , FileType, NotEmpty, ThrowProjectType, ThrowZeroFaces
     , throw_object_Implemented
     , throw_invalid_tableSourceId, throw_dblstddev, throw_column_exist
-    , throw_face_selected, throw_sheet_belong_face, throw_graph_no_room
+    , throw_face_selected, throw_sheet_belong_face, throw_graph_no_room,
+    GridNull,
   }
 
   #endregion

@@ -28,7 +28,7 @@ namespace HyperAnalyzer
         /// </summary>
         internal static bool IsNoTable(string parTable)
         {
-            return sollalixEndsWith(parTable, c_notable);
+            return parTable.sollalixEndsWith(c_notable);
         }
         // Field
         internal static string WhereFieldLabel(string parDetailField, NodeField parNodeField)

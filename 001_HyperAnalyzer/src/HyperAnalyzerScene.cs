@@ -3,7 +3,6 @@ using SOLLALIX;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Grid;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Xml;

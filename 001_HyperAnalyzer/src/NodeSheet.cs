@@ -6,7 +6,6 @@ namespace HyperAnalyzer
     using SOLLALIX.Axis_Flatland;
     using SOLLALIX.Model_AppXml;
     using SOLLALIX.Model_Const;
-    using SOLLALIX.Xml_Tools;
 
     /// <summary>
     /// Holds in XML the choice of column, row and aggregate fields for a plain sheet, and builds
@@ -123,9 +122,9 @@ namespace HyperAnalyzer
                     return bResult;
 
                 // An aggregate column read as text is made numeric so it can be summed.
-                if (tecField[atAggIndex].atDataType==sollalix_DataType.dtString)
+                if (tecField[atAggIndex].atDataType==sollalix_DataType.String)
                 {
-                    tecField[atAggIndex].atDataType = sollalix_DataType.dtNumeric;
+                    tecField[atAggIndex].atDataType = sollalix_DataType.Double;
                     tecField[atAggIndex].atFormat = "N";
                     bShape = true;
                 }
@@ -157,8 +156,8 @@ namespace HyperAnalyzer
                 if (ndField.atInputType != sollalix_Input.ipUser && ndField.atFormat.Length == 0)
                     return true;
 
-                ndField.atInputType = sollalix_Input.ipDefault;
-                ndField.atDataType = sollalix_DataType.dtString;
+                ndField.atInputType = sollalix_Input.TextBox;
+                ndField.atDataType = sollalix_DataType.String;
                 bResult = bShape = true;
             }
             catch (Exception e)
@@ -192,7 +191,7 @@ namespace HyperAnalyzer
                 if (atColKey == atAggKey || atRowKey == atAggKey)
                 {
                     atAggKey += "_Count";
-                    scField.Add(atAggKey, atAggKey, sollalix_DataType.dtNumeric).atFormat = "N";
+                    scField.Add(atAggKey, atAggKey, sollalix_DataType.Double).atFormat = "N";
                     foreach (RawRow objRow in tbPivot.scRow.ArrayNode())
                         objRow[atAggKey] = 1;
                     tbPivot.scRow.Update();
@@ -244,7 +243,7 @@ namespace HyperAnalyzer
                 {
                     objColumn = new NodeField("Col" + objDefinition.ndCount.ToString());
                     objColumn.atLabel = objTemp.ValueStr(0);
-                    objColumn.atDataType = sollalix_DataType.dtNumeric;
+                    objColumn.atDataType = sollalix_DataType.Double;
                     objColumn.atFormat = "N";
                     objDefinition.Add(objColumn);
                 }
@@ -270,16 +269,16 @@ namespace HyperAnalyzer
                 // they are computed by Calculate and not by the loop above.
                 objColumn = new NodeField("hpa_cc_tcl_0001");
                 objColumn.atLabel = "Total";
-                objColumn.atDataType = sollalix_DataType.dtNumeric;
-                objColumn.atInputType = sollalix_Input.ipDefault;
+                objColumn.atDataType = sollalix_DataType.Double;
+                objColumn.atInputType = sollalix_Input.TextBox;
                 objColumn.atExpression = "=AggregateCol(Sum)";
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";
                 objDefinition.Add(objColumn);
                 objColumn = new NodeField("hpa_cc_trw_0001");
                 objColumn.atLabel = "Total";
-                objColumn.atDataType = sollalix_DataType.dtNumeric;
-                objColumn.atInputType = sollalix_Input.ipDefault;
+                objColumn.atDataType = sollalix_DataType.Double;
+                objColumn.atInputType = sollalix_Input.TextBox;
                 objColumn.atExpression = "=AggregateRow(Sum)";
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";
@@ -347,7 +346,7 @@ namespace HyperAnalyzer
         }
 
         internal NodeSheet (String parContent)
-            : base(new RawXml(parContent, sollalix_NodeType.ntxRoot))
+            : base(new RawXml(parContent, sollalix_NodeType.XmlContent))
         { }
 
         internal NodeSheet(RawXml parRoot, string parSheetId) 

@@ -92,11 +92,11 @@ namespace HyperAnalyzer
                 {
                     szFileName = ndNode.FullFileName();
                     objProgressAsync.ActMessage("Importing: " + szFileName, Counter);
-                    objIndex.Add(await GearAsync.WaitT(ImportSheet(ndNode.FullFileName(), null)));
+                    objIndex.Add(await GearAsync.WaitT<RawTable>(ImportSheet(ndNode.FullFileName(), null)));
                 }
 
 
-                return await GearAsync.WaitT(objIndex.ArrayOf<RawTable>());
+                return await GearAsync.WaitT<RawTable[]>(objIndex.ArrayOf<RawTable>());
             }
             catch (Exception e)
             {

@@ -5,7 +5,6 @@ namespace HyperAnalyzer
     using SOLLALIX.Axis_Data;
     using SOLLALIX.Axis_Flatland;
     using SOLLALIX.Cube_AppXml;
-    using SOLLALIX.Dxf_Markup;
     using SOLLALIX.Model_AppXml;
     using SOLLALIX.Model_Command;
     using SOLLALIX.Model_Core;

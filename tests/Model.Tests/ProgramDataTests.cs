@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
@@ -9,16 +11,23 @@ using Xunit;
 namespace Model.Tests
 {
     /// <summary>
-    /// The data files the program ships (003_HyperCubeProgram/data, copied beside the program), read
-    /// as the start reads them.
+    /// The data files the program and its plug-ins ship, read as the start reads them from the
+    /// program's output, where the build lays them out.
     /// </summary>
     [Collection("Program model")]
     public class ProgramDataTests
     {
+        private static string ProgramFolder()
+        {
+            string sTests = AppContext.BaseDirectory;
+            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
+            return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+        }
+
         [Fact]
         public void ShippedStartFiles_NameOnlyShippedFiles()
         {
-            string sData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_HyperCubeProgram/data"));
+            string sData = ProgramFolder();
             FileLauncher ndLauncher = new FileLauncher(Path.Combine(sData, "HyperCube.config.xml"));
             Assert.False(ndLauncher.atInitError);
             GearModelCore.Init(new HttpModel(ndLauncher), sData, "hctmp");
@@ -30,8 +39,7 @@ namespace Model.Tests
                 Assert.True(File.Exists(Path.Combine(sRoaming, "LauncherUser.xml")));
                 Assert.True(GearPath.FileExists(GearPath.FullPath(ndLauncher.atSplashScreen)));
 
-                // The menu folder holds the plug-ins' links; the launcher starts without it.
-                foreach (NodePath ndPath in ndLauncher.scPath.ArrayNode().Where(p => p.atId != "LauncherMenu"))
+                foreach (NodePath ndPath in ndLauncher.scPath.ArrayNode())
                     Assert.True(ndPath.PathExists(), ndPath.atId);
 
                 RawXml ndStyle = ndLauncher.RootUI();
@@ -47,13 +55,39 @@ namespace Model.Tests
                 Assert.Subset(arInterface.ToHashSet(), new[] { "ScreenViewPort", "FlatLauncher", "LauncherTab", "DesktopBorder", "DesktopTab" }.ToHashSet());
 
                 SectorLauncherLink scLink = new SectorLauncherLink(ndLauncher.ndDefaultUser.atCultureId);
-                string sMenu = ndLauncher.scPath["LauncherMenu"].FullPath();
-                if (Directory.Exists(sMenu))
-                    foreach (string sFile in Directory.GetFiles(sMenu, "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                Assert.Contains("HyperAnalyzer", scLink.ArrayKey());
                 foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
                 {
                     Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atAppFile)), ndLink.atAppFile);
                     Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atImage)), ndLink.atImage);
+                }
+            }
+            finally { GearModelCore.Close(); }
+        }
+
+        /// <summary>
+        /// The program's output as it is laid out: each launcher menu link's application XML names
+        /// an assembly under the program that holds its start class.
+        /// </summary>
+        [Fact]
+        public void LauncherMenuLinks_StartClassInLaidOutAssembly()
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                SectorLauncherLink scLink = new SectorLauncherLink("en-US");
+                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
+                {
+                    FileApplication ndApp = new FileApplication(GearPath.FullPath(ndLink.atAppFile), true);
+                    string sStartClass = ndLink.atStartClass.Length > 0 ? ndLink.atStartClass : ndApp.atStartClass;
+                    using var peFile = new PEReader(File.OpenRead(GearPath.FullPath(ndApp.atAssemblyPath)));
+                    MetadataReader mdReader = peFile.GetMetadataReader();
+                    Assert.Contains(sStartClass, mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
+                        .Select(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name)));
                 }
             }
             finally { GearModelCore.Close(); }

@@ -488,7 +488,7 @@ namespace SOLLALIX.Axis_Flatland
 		
 		#region Exception
 
-		public virtual void ShowException(Exception parErr,string parClass,string parMethod)
+		public virtual void ShowException(Exception parErr,string parClass,string parMethod = "")
 		{
 			ShowException(parErr,parClass,parMethod,"");
 		}

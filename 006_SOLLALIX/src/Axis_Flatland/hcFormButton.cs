@@ -119,5 +119,7 @@ namespace SOLLALIX.Axis_Flatland
         hcPromptSearch,
         hcPromptSort,
         hcResultSearch,
+        OK,
+        btn0,
     }
 }

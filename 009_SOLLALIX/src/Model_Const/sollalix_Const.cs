@@ -197,6 +197,7 @@ namespace SOLLALIX.Model_Const
         DateTime,
         Logical,
         Binary,
+        Cube,
     }
     /// <summary>
     /// Selects which kind of schema listing is returned; ByRestriction uses the caller's
@@ -280,6 +281,7 @@ namespace SOLLALIX.Model_Const
         Memo,
         RadioIndex,
         Silverlight,
+        ipUser,
     }
     public enum sollalix_InterfaceType
     {
@@ -622,7 +624,10 @@ namespace SOLLALIX.Model_Const
         Back,
         Open,
         SollaLixScene,
-        Switch
+        Switch,
+        Prompt,
+        ScreenSource,
+        Finalize,
     }
 
     public enum sollalix_StateAsync
@@ -648,6 +653,8 @@ namespace SOLLALIX.Model_Const
         Dynamic,
         Static,
         tx2DImageLandData,
+        Flat,
+        ZCubeTypeXMin,
     }
     public enum sollalix_Update
     {
