@@ -1,9 +1,16 @@
 using System;
-using LibModel;
-using HyperCube;
-using HyperCube.Form;
-using HyperCube.Deprecated;
-using LibInterface;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Cube_Const;
+using SOLLALIX.Axis_Flatland.Form;
+using z_SOLLALIX.Deprecated;
+using SOLLALIX.Axis_Data;
 
 namespace LibPlugIn
 {
@@ -57,7 +64,7 @@ namespace LibPlugIn
             {
                 if (parCommand.atAction == "tbarBlendSwapJson")
                 {
-                    ret = FormJson(parCommand.ndFlat as LibInterface.Form.FlatForm);
+                    ret = FormJson(parCommand.GetFlat<SOLLALIX.Axis_Flatland.FlatForm>());
                 }
                 else
                 {
@@ -76,7 +83,7 @@ namespace LibPlugIn
         /// After the table is filled, the form reloads so it shows the new values: a grid reloads
         /// through its load button and an edit form reloads its current row.
         /// </summary>
-        private bool FormJson(LibInterface.Form.FlatForm parForm)
+        private bool FormJson(SOLLALIX.Axis_Flatland.FlatForm parForm)
         {
             bool ret = false;
 
@@ -84,13 +91,13 @@ namespace LibPlugIn
             {
                 ret = TableJson(parForm.ndRawTable as LandDataTable);
 
-                if (parForm is HyperCube.Form.DiceDataGrid)
+                if (parForm is SOLLALIX.Axis_Flatland.Form.DiceDataGrid)
                 {
-                    (parForm as HyperCube.Form.DiceDataGrid).ActionButton(LibInterface.Form.hcFormButton.fbLoad);
+                    (parForm as SOLLALIX.Axis_Flatland.Form.DiceDataGrid).ActionButton(SOLLALIX.Axis_Flatland.hcFormButton.tbarGridRefresh);
                 }
-                else if (parForm is HyperCube.Form.DiceEdit)
+                else if (parForm is SOLLALIX.Axis_Flatland.Form.DiceEdit)
                 {
-                    (parForm as HyperCube.Form.DiceEdit).LoadRow();
+                    (parForm as SOLLALIX.Axis_Flatland.Form.DiceEdit).LoadRow();
                 }
             }
             catch (Exception ex)
@@ -237,7 +244,7 @@ namespace LibPlugIn
                 SectorField scField = parTable.scField;
                 if (!scField.ExistKey("title"))
                 {
-                    scField.Add("title", "Title", sollalix_DataType.dtString);
+                    scField.Add("title", "Title", sollalix_DataType.String);
                 }
 
                 NodeField field;
@@ -246,9 +253,9 @@ namespace LibPlugIn
                     field = new NodeField("blend_license")
                     {
                         atLabel = "License",
-                        atDataType = sollalix_DataType.dtString,
-                        atInputType = sollalix_Input.inCombo,
-                        atComboType = sollalix_ComboType.ctFixed,
+                        atDataType = sollalix_DataType.String,
+                        atInputType = sollalix_Input.ComboBox,
+                        atComboType = sollalix_ComboType.ComboFixed,
                         atComboList = ":None"
                     };
                     scField.Add(field);
@@ -259,9 +266,9 @@ namespace LibPlugIn
                     field = new NodeField("render_engine")
                     {
                         atLabel = "Render",
-                        atDataType = sollalix_DataType.dtString,
-                        atInputType = sollalix_Input.inCombo,
-                        atComboType = sollalix_ComboType.ctFixed,
+                        atDataType = sollalix_DataType.String,
+                        atInputType = sollalix_Input.ComboBox,
+                        atComboType = sollalix_ComboType.ComboFixed,
                         atComboList = ":None"
                     };
                     scField.Add(field);
@@ -269,13 +276,13 @@ namespace LibPlugIn
 
                 if (!scField.ExistKey("body"))
                 {
-                    scField.Add("body", "Body", sollalix_DataType.dtString);
+                    scField.Add("body", "Body", sollalix_DataType.String);
                 }
 
                 field = parTable.scField[c_FieldPgContent];
-                if (field.IsFieldVisible(sollalix_Visible.vsAll))
+                if (field.IsFieldVisible(sollalix_Visible.Visible))
                 {
-                    field.atVisible = sollalix_Visible.vsHidden;
+                    field.atVisible = sollalix_Visible.Hidden;
                     parTable.ResetFormEdit();
                     parTable.ResetFilterCriteria();
                 }

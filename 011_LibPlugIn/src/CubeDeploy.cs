@@ -1,9 +1,15 @@
 using System;
-using LibModel;
-using HyperCube;
-using HyperCube.Deprecated;
-using LibInterface;
-using Markup = LibModel.Markup;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Cube_Const;
+using z_SOLLALIX.Deprecated;
+using Markup = SOLLALIX.Markup_WPF;
 
 namespace LibPlugIn
 {
@@ -257,7 +263,7 @@ namespace LibPlugIn
 
             try
             {
-                Markup.RawXaml xamlXml;
+                SOLLALIX.Markup_Core.RawMarkup xamlXml;
                 foreach (NodeInterface node in parHyperApp.scInterface.ArrayOf<NodeInterface>())
                 {
                     if (node.atNodeName == "#comment")
@@ -271,7 +277,7 @@ namespace LibPlugIn
                         continue;
                     }
 
-                    xamlXml = node.GetXaml<Markup.RawXaml>();
+                    xamlXml = node.GetXaml<SOLLALIX.Markup_Core.RawMarkup>();
                     if (xamlXml.atInitError)
                     {
                         scAppCheck.Add("Xaml", node.atId, AxisMundi.atLastError);
@@ -335,14 +341,14 @@ namespace LibPlugIn
 
         private bool TestXaml(string parTranslateType, string parTranslateId, string parXaml)
         {
-            return TestXaml(parTranslateType, parTranslateId, new Markup.RawXaml(new RawXml(parXaml, sollalix_NodeType.ntText)));
+            return TestXaml(parTranslateType, parTranslateId, new SOLLALIX.Markup_Core.RawMarkup(new RawXml(parXaml, sollalix_NodeType.XmlContent)));
         }
 
         /// <summary>
         /// Only the image sources are checked for files. TextBlock and Label elements are parsed,
         /// but their results are not used.
         /// </summary>
-        private bool TestXaml(string parTranslateType, string parTranslateId, Markup.RawXaml parXaml)
+        private bool TestXaml(string parTranslateType, string parTranslateId, SOLLALIX.Markup_Core.RawMarkup parXaml)
         {
             bool ret = false;
 

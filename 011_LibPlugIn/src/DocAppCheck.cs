@@ -1,6 +1,13 @@
 using System;
-using LibModel;
-using HyperCube;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Cube_Const;
 
 namespace LibPlugIn
 {
@@ -72,7 +79,7 @@ namespace LibPlugIn
             return ret;
         }
 
-        public DocAppCheck() : base(c_doc, sollalix_NodeType.ntContainer)
+        public DocAppCheck() : base(c_doc, sollalix_NodeType.XmlNodeName)
         {
         }
     }

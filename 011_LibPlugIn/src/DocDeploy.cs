@@ -1,6 +1,13 @@
 using System;
-using LibModel;
-using HyperCube;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Cube_Const;
 
 namespace LibPlugIn
 {
@@ -114,7 +121,7 @@ namespace LibPlugIn
             return ret;
         }
 
-        internal DocDeploy(int parFileId) : base(c_doc, sollalix_NodeType.ntContainer)
+        internal DocDeploy(int parFileId) : base(c_doc, sollalix_NodeType.XmlNodeName)
         {
             atFileId = parFileId;
             // The feature section is created here, so AddFeature can use it at any time.

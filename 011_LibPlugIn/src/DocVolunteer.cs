@@ -1,9 +1,19 @@
 using System;
 
-using HyperCube;
-using LibInterface;
-using LibModel;
-using LibModel.Markup;
+using SOLLALIX.Axis_Core;
+using SOLLALIX.Cube_AppXml;
+using SOLLALIX.Cube_Const;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using SOLLALIX.Markup_WPF;
+using SOLLALIX.Platform_2D;
+using SOLLALIX.Model_Exception;
+using SOLLALIX.Axis_Flatland;
+using SOLLALIX.Markup_Core;
 
 namespace LibPlugIn
 {
@@ -27,7 +37,7 @@ namespace LibPlugIn
 		#region hide
 		private LandScene ndLandCube
 		{
-			get { return axScenery.ndLandCube; }
+			get { return AxisMundi.axScenery[AxisMundi.axProject.scWorkScene.atCurScene]; }
 		}
 		private AxisScenery axScenery
 		{
@@ -136,7 +146,7 @@ namespace LibPlugIn
 				{
 					switch (w_ele.atType)
 					{
-						case sollalix_Markup.Grid:
+						case sollalix_MarkupTag.Grid:
 							w_grd = new RawGrid(w_ele);
 							var w_item = new RawPanelKeyValue(w_ele);
 							var w_list = w_item.ArrayKey();
@@ -153,7 +163,7 @@ namespace LibPlugIn
 								{
 
 									int iIndex = w_grd.ElementIndex(w_grd[w_k]);
-									ndLandCube.ndHyperApp.CreateException(hcStringTable.ThereIsEmptyGrid, w_item.ValueStr(iIndex - 1));
+									ndLandCube.ndHyperApp.CreateException(hcStringTable.throw_input_required, w_item.ValueStr(iIndex - 1));
 								}
 
 								// Values that come before any "Node" label are written straight to
@@ -163,7 +173,7 @@ namespace LibPlugIn
 								w_node.SetValue(w_k, w_value);
 							}
 							break;
-						case sollalix_Markup.Label:
+						case sollalix_MarkupTag.Label:
 							w_lbl = w_ele.Parse<RawLabel>();
 							// Only labels whose name starts with "Node" open a child group; other
 							// labels are display text and are ignored.
@@ -207,12 +217,12 @@ namespace LibPlugIn
 
 				var w_xml = GearXml.ParseFile<SectorInterface>(parFileName);
 
-				RawXaml w_xaml;
+				RawMarkup w_xaml;
 				// A stage whose answers already exist shows the waiting screen instead of the
 				// form, so a restart on the same day does not ask for the same form twice.
 				if(IsFilled(atStatus))
 				{
-					w_xaml = w_xml["FlatWait"].GetXaml<RawXaml>();
+					w_xaml = w_xml["FlatWait"].GetXaml<RawMarkup>();
 				}
 				else
 				{
@@ -227,7 +237,7 @@ namespace LibPlugIn
 					// The interface file is indexed by the numeric value of atStatus, so its
 					// entries must follow the EnumFlow order; reordering or inserting enum members
 					// shifts every form.
-					w_xaml = w_xml[(int)atStatus].GetXaml<RawXaml>();
+					w_xaml = w_xml[(int)atStatus].GetXaml<RawMarkup>();
 					if (atStatus == EnumFlow.GroupAB)
 					{
 						var w_node = w_xaml.GetNode(2).GetNode(0);
@@ -297,7 +307,7 @@ namespace LibPlugIn
 				if (atSessionId.Length != 0) { return true; }
 
 				var w_http = ndHyperApp.OpenEdgeHttp(null);
-				RawXml w_res = w_http.RestAction<RawXml>(sollalix_WebAction.Login, "");
+				RawXml w_res = w_http.RestAction<RawXml>(sollalix_WebAction.login, "");
 				if(w_res != null)
 				{
 					SetValue("DateTime", w_res.ValueStr("DateTime"));
@@ -315,7 +325,7 @@ namespace LibPlugIn
 			try
 			{
 				var w_http = ndHyperApp.OpenEdgeHttp(null);
-				XmlTestFlow w_flow = w_http.RestAction<XmlTestFlow>(sollalix_WebAction.TestGet);
+				XmlTestFlow w_flow = w_http.RestAction<XmlTestFlow>(sollalix_WebAction.testflow);
 				if (w_flow == null) { return ok; }
 
 				atStatus = w_flow.atStatus;
@@ -326,7 +336,7 @@ namespace LibPlugIn
 				if (atStatus == EnumFlow.NotStarted)
 				{
 					SectorInterface w_info = w_http.GetFileXml<SectorInterface>(w_flow.atInterface);
-					ok = SetContent(w_info["FlatNotStarted"].GetXaml<RawXaml>());
+					ok = SetContent(w_info["FlatNotStarted"].GetXaml<RawMarkup>());
 					return ok;
 				}
 				
@@ -351,7 +361,7 @@ namespace LibPlugIn
 			}
 			return ok;
 		}
-		private bool SetContent(RawXaml parInterface)
+		private bool SetContent(RawMarkup parInterface)
 		{
 			bool ok = false;
 			try
@@ -373,7 +383,7 @@ namespace LibPlugIn
 			bool ok = false;
 			try
 			{
-				ndTabbed = (FlatTabbed)parCommand.ndFlat;
+				ndTabbed = parCommand.GetFlat<FlatTabbed>();
 				atSaveTo = parCommand.atParamString;
 
 				var w_lbl = new XamlLabel("ActRequest")

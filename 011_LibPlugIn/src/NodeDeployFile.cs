@@ -1,4 +1,9 @@
-using LibModel;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
 
 namespace LibPlugIn
 {

@@ -66,9 +66,18 @@ namespace Model.Tests
             finally { GearModelCore.Close(); }
         }
 
+        private static bool AssemblyHoldsClass(string parAssembly, string parClass)
+        {
+            using var peFile = new PEReader(File.OpenRead(GearPath.FullPath(parAssembly)));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            return mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
+                .Any(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
+        }
+
         /// <summary>
         /// The program's output as it is laid out: each launcher menu link's application XML names
-        /// an assembly under the program that holds its start class.
+        /// an assembly under the program that holds its start class, and each plug-in item of the
+        /// launcher's own application XML one that holds its main class.
         /// </summary>
         [Fact]
         public void LauncherMenuLinks_StartClassInLaidOutAssembly()
@@ -84,11 +93,12 @@ namespace Model.Tests
                 {
                     FileApplication ndApp = new FileApplication(GearPath.FullPath(ndLink.atAppFile), true);
                     string sStartClass = ndLink.atStartClass.Length > 0 ? ndLink.atStartClass : ndApp.atStartClass;
-                    using var peFile = new PEReader(File.OpenRead(GearPath.FullPath(ndApp.atAssemblyPath)));
-                    MetadataReader mdReader = peFile.GetMetadataReader();
-                    Assert.Contains(sStartClass, mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
-                        .Select(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name)));
+                    Assert.True(AssemblyHoldsClass(ndApp.atAssemblyPath, sStartClass), sStartClass);
                 }
+                FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
+                Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
+                foreach (NodePlugIn ndPlugIn in ndLauncherApp.scPlugIn.ArrayNode())
+                    Assert.True(AssemblyHoldsClass(ndPlugIn.atFileName, ndPlugIn.atMainClass), ndPlugIn.atMainClass);
             }
             finally { GearModelCore.Close(); }
         }

@@ -215,7 +215,7 @@ namespace HyperCube.Scene
 
 				// The deploy add-in receives the full path of the config file through the command,
 				// and its output is read back from atXmlDocument below.
-				parCommand.atParamString = GearPath.FullPath("HyperCube.Config.xml");
+				parCommand.atParamString = GearPath.FullPath("HyperCube.config.xml");
 
 				ret = lcPlugIn.EvalCommand(parCommand);
 
