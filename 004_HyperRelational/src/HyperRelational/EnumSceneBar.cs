@@ -57,5 +57,7 @@ internal enum EnumSceneBar{
 	tbarMergeApp,
 	
 	OnBeforeBrowse,
-	DocumentComplete
+	DocumentComplete,
+	vobYes,
+	vobNo,
 }

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Flatland.Dialog;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
@@ -126,7 +125,7 @@ namespace HyperRelational
 		}
 
 		public RelationalNodeData(string parContent)
-			: base(parContent, sollalix_NodeType.ndMarkedData)
+			: base(parContent, sollalix_NodeType.XmlContent)
 		{
 		}
 
@@ -625,7 +624,7 @@ namespace HyperRelational
 
 				for (int iCol = parInterface.atMaxDataCols; iCol < parScField.ndCount; iCol++)
 				{
-					parScField[iCol].atVisible = sollalix_Visible.visHidden;
+					parScField[iCol].atVisible = sollalix_Visible.Hidden;
 				}
 			}
 			catch (Exception err)

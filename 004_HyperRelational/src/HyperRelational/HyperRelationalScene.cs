@@ -62,7 +62,7 @@ namespace HyperRelational
                 // null and the command untouched.
                 switch (ndHyperApp.atStartType)
                     {
-                    case sollalix_HyperStart.HyperLoad:
+                    case sollalix_HyperStart.Auto:
                         xmlFile = parCommand.atParamString;
                         // A non-empty connection id switches the parameter to
                         // GearPath.FileExtension's form of the path; with no connection the
@@ -74,7 +74,7 @@ namespace HyperRelational
                         parCommand.atCancel = true;
                         break;
 
-                    case sollalix_HyperStart.NewEmpty:
+                    case sollalix_HyperStart.Prompt:
                         // The new-table dialog is created on first use and reused afterwards, so
                         // the ndDlgNew cast in the property always sees a RelationalDlgNew.
                         if (ndDlgNew == null)
@@ -246,18 +246,18 @@ namespace HyperRelational
 
                     // ---- Table Relation
                     case EnumSceneBar.tbarRelationInner:
-                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.InnerJoin);
+                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.Inner);
                         break;
 
                     case EnumSceneBar.tbarRelationLeft:
-                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.LeftJoin);
+                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.Left);
                         break;
 
                     case EnumSceneBar.tbarRelationRight:
-                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.RightJoin);
+                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.Right);
                         break;
                     case EnumSceneBar.tbarRelationFull:
-                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.FullJoin);
+                        ndResult = rcUserApp.SharedJoin(sollalix_JoinType.Full);
                         break;
 
                     case EnumSceneBar.tbarRelationMerge:
@@ -351,7 +351,7 @@ namespace HyperRelational
                 // dispatches on sollalix_ShiftType rather than EnumSceneBar.
                 switch (parCommand.ParseAction<sollalix_ShiftType>())
                     {
-                    case sollalix_ShiftType.ShiftNone:
+                    case sollalix_ShiftType.None:
                         ndResult = SceneStart(parCommand);
                         break;
 

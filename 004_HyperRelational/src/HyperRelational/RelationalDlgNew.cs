@@ -4,31 +4,18 @@ using System.Windows;
 using System.Threading.Tasks;
 
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_App;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Data;
-using SOLLALIX.Model_Cube;
-using SOLLALIX.Model_Cartesian;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Table.RDBMS;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Axis_Face;
-using SOLLALIX.Axis_Face.Coord;
 using SOLLALIX.Axis_Data.RDBMS;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Data.Relational;
-using SOLLALIX.Axis_Data.Sector;
-using SOLLALIX.Axis_Data.CellObject;
-using SOLLALIX.Axis_Data.Grid;
 
-using SOLLALIX.Constant;
 using SOLLALIX.Platform_2D;
-using SOLLALIX.Platform_RDBMS;
 
 using SOLLALIX.Markup_WPF;
-using SOLLALIX.Axis_Data.Data;
 
 namespace HyperRelational
 {
@@ -101,7 +88,7 @@ namespace HyperRelational
             bool lcStatus = false;
             try
             {
-                XamlTable ndXamlTable = parCommand.ParamFindByType<XamlTable>();
+                XamlTable ndXamlTable = DiceCommand.ParamFindByType<XamlTable>(parCommand);
                 // The remote table is drawn as a grid in the file area, and its clicks go to
                 // Execute.
                 lcStatus = this.SetContent(RelationalDlgNew.c_flatFileArea, this.ndCubeRender.CreateGrid((XamlGrid)ndXamlTable), this.Execute);
@@ -159,8 +146,8 @@ namespace HyperRelational
             bool lcStatus = false;
             RelationalNodeData ndSector = null;
 
-            ndSector = this.ndCubeHome.ndCubeSpace.ndCursorData as RelationalNodeData;
-            lcStatus = await ndImport.OpenLocalAsync(parCommand);
+            ndSector = ((RelationalOrigin)this.scOrigin)[0];
+            lcStatus = await ndImport.ConnectDbAsync(parCommand.ndProgressAsync.ActMessage, ndSector);
             return lcStatus;
         }
         #endregion
@@ -224,13 +211,13 @@ namespace HyperRelational
         async Task<bool> FillDataAsync(AsyncCommand parCommand)
         {
             bool lcStatus = false;
-            RawProgressAsync lcProgress = (RawProgressAsync)base.rcProgress;
+            RawProgressAsync lcProgress = parCommand.ndProgressAsync;
             RelationalTable[] lcArray = this.rcData.ArrayOf<RelationalTable>();
             foreach (RelationalTable ndTable in lcArray)
             {
-                // The tables import one after another on this call, before the await. The await
-                // only yields a true result afterwards.
-                ndTable.Import_RDBMS(lcProgress);
+                // The tables fill from their database one after another.
+                lcProgress.ActMessage(ndTable.atName);
+                await ndTable.RefreshAsync();
             }
             lcStatus = await GearAsync.WaitBool(true);
             return lcStatus;
@@ -388,10 +375,11 @@ namespace HyperRelational
         public async Task<bool> OpenRemote(AsyncCommand parCommand)
         {
             bool lcStatus = false;
-            Uri ndUrl = new(this.atRemoteUrl);
-            EdgeHttp ndHttp = new();
+            EdgeHttp ndHttp = this.ndHyperApp.OpenEdgeHttp(parCommand);
 
-            XamlTable ndXamlTable = await ndHttp.GetDataAsync(ndUrl);
+            // The list goes to OpenRemoteComplete in the command.
+            XamlTable ndXamlTable = await this.FileListAsync(ndHttp, this.ndCubeRender.scStyle, "");
+            lcStatus = ndXamlTable is not null && parCommand.ParamAdd(ndXamlTable);
             return lcStatus;
         }
         #endregion
@@ -575,7 +563,7 @@ namespace HyperRelational
             {
                 // The start-session interface is parsed and set up before click routing is
                 // enabled.
-                this.FlatElement(this.ndRender.ParseInterface(RelationalDlgNew.c_flatstart));
+                this.FlatElement(this.ndRender.ParseInterface(RelationalDlgNew.c_flatstart), sollalix_Flat.Dialog);
                 lcStatus = this.RouteClick(true, true);
             }
             catch (Exception p_ex)

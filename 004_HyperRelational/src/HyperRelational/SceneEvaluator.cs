@@ -12,9 +12,7 @@ using SOLLALIX.View_AppXml;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;
-using SOLLALIX.Axis_Data.Distance;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Axis_Data.Sphere;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Markup_Core;
@@ -72,7 +70,7 @@ namespace HyperRelational
 					case "RefreshTextureAsync":
 						// The table was attached by RefreshTextureAsync through ParamAdd, so it is
 						// only present when that refresh succeeded.
-						RelationalTable dtTable = parCommand.ParamFindByType<RelationalTable>();
+						RelationalTable dtTable = DiceCommand.ParamFindByType<RelationalTable>(parCommand);
 						// The texture is rebuilt from the data grid, so the grid must render
 						// first; a failed render leaves the old texture and returns false.
 						if (dtTable.CreateOrGetDataSheet().RenderDataGrid())
@@ -125,7 +123,7 @@ namespace HyperRelational
 				}
 				else if (parDiceGrid.ndRawTable.ndViewerCur.ndCount < scInterface.atMaxDataRows)
 				{
-					okSts = FilterResult(parDiceGrid, hcFormButton.reset);
+					okSts = FilterResult(parDiceGrid, hcFormButton.DataClear);
 				}
 				else
 				{
@@ -210,7 +208,7 @@ namespace HyperRelational
 			{
 				RelationalDiceGrid dtPrompt = (RelationalDiceGrid)parDesktop;
 
-				if (dtPrompt.ActionButton(hcFormButton.exit))
+				if (dtPrompt.ActionButton(hcFormButton.tbarFormBack))
 				{
 					okSts = SetFlat(dtPrompt);
 				}

@@ -54,7 +54,7 @@ namespace SOLLALIX.Model_Command
     /// <returns>
     /// true for success
     /// </returns>
-    public bool ActMessage(string parMessage, double parValue)
+    public bool ActMessage(string parMessage, double parValue = 0)
     {
       bool b_ret = false;
 

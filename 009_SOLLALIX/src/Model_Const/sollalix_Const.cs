@@ -282,6 +282,7 @@ namespace SOLLALIX.Model_Const
         RadioIndex,
         Silverlight,
         ipUser,
+        ButtonBox,
     }
     public enum sollalix_InterfaceType
     {
@@ -628,6 +629,8 @@ namespace SOLLALIX.Model_Const
         Prompt,
         ScreenSource,
         Finalize,
+        ShiftAbout,
+        ShiftRefresh,
     }
 
     public enum sollalix_StateAsync

@@ -14,9 +14,8 @@ using SOLLALIX.Platform_Render;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Markup_WPF;
-using SOLLALIX.Axis_Data.Website;
-using SOLLALIX.Axis_Data.mySql;
 using SOLLALIX.Axis_Data.Relational;
+using SOLLALIX.Axis_Flatland.Form;
 
 namespace HyperRelational.Desktop
 {
@@ -73,13 +72,13 @@ namespace HyperRelational.Desktop
 
 			try
 			{
-				RDBMSTable dbTable = parCommand.ParamFindByType<RDBMSTable>();
+				RDBMSTable dbTable = DiceCommand.ParamFindByType<RDBMSTable>(parCommand);
 
 				DiceEdit dtForm = dbTable.ndDiceEdit;
 
 				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
 				// The grid's exit action runs before the grid is shown, so it is shown unfiltered.
-				dtGrid.ActionButton(hcFormButton.exit);
+				dtGrid.ActionButton(hcFormButton.tbarFormBack);
 				okSts = SetFlat(dtGrid);
 
 			}
@@ -96,36 +95,14 @@ namespace HyperRelational.Desktop
 
 			try
 			{
-				RDBMSTable dbTable = null;
-
-				// Only MySQL creates a table. The other types leave dbTable null, and the call
-				// below then throws; that is caught and the task returns false.
-				switch (this.ndDatabase.atType)
-				{
-					case HdrData.Mysql:
-						dbTable = new MysqlTable(ndDatabase);
-						break;
-
-					case HdrData.MicrosoftSQL:
-						break;
-
-					case HdrData.Oracle:
-						break;
-
-					case HdrData.Fidelity:
-						break;
-
-					case HdrData.Infofax:
-						break;
-				}
-
-				await dbTable.LoadDataAsync();
+				// The database's edge reads its table list, whatever the database type.
+				RDBMSTable dbTable = await ndDatabase.GetTablesAsync();
 
 				// The loaded table travels to tbiDbTableComplete through the command, so a failed
 				// ParamAdd means no grid is shown.
 				if (parCommand.ParamAdd(dbTable))
 				{
-					ndProgressAsync.ActStatus(1);
+					parCommand.ndProgressAsync.ActMessage("", 1);
 					okSts = true;
 				}
 
@@ -223,10 +200,10 @@ namespace HyperRelational.Desktop
 
 			try
 			{
-				((RawMarkup)((RawMarkup)parMenuTree).XamlAdd<XamlScroll>("", sollalix_MarkupTag.Element, "MainMenuArea")).GridCell(0, 1);
+				((RawMarkup)((RawMarkup)parMenuTree).XamlAdd<XamlScroll>("", sollalix_MarkupTag.ScrollViewer, "MainMenuArea")).GridCell(0, 1);
 				RawGrid grdParse = ndRender.Parse<RawGrid>((RawMarkup)parMenuTree);
 				RawScrollArea scParse = grdParse.FindByName<RawScrollArea>("MainMenuArea");
-				okSts = base.FlatElement("", sollalix_Flat.gridCanvas, grdParse, scParse);
+				okSts = base.FlatElement("", sollalix_Flat.Content, grdParse, scParse);
 
 				ndTreeView = ndGrid.FindByName<RawTreeView>("MainMenu");
 				// Item selection is routed to Execute, which goes on to BurgerMenuAction. Only

@@ -101,7 +101,7 @@ namespace HyperRelational.Desktop
                 if (retTable.Init())
                 {
                     SchemaDataGrid nDGrid = retTable.ndSchemaEdit.ndDiceGrid;
-                    if (nDGrid.ActionButton(hcFormButton.tbSave))
+                    if (nDGrid.ActionButton(hcFormButton.Update))
                     {
                         retValue = SetFlat(nDGrid);
                     }

@@ -1,6 +1,4 @@
 using System;
-using BrightIdeasSoftware;
-using System.Windows.Forms;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Flatland.Form;
@@ -12,11 +10,8 @@ using SOLLALIX.Model_Const;
 
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;
-using static SOLLALIX.Model_Collection.HyperRange;
 using SOLLALIX.View_Task;
 using HyperRelational.HyperApp;
-using HyperRelational.Form;
-using Application = System.Windows.Forms.Application;
 using SOLLALIX.Cube_3D;
 using SOLLALIX.Axis_Data.RDBMS;
 using SOLLALIX.Platform_3D;
@@ -46,7 +41,7 @@ namespace HyperRelational.HyperApp
             bool retValue = false;
             try
             {
-                if (parCommand.ParseAction<hcFormButton>() == hcFormButton.refresh)
+                if (parCommand.ParseAction<hcFormButton>() == hcFormButton.Refresh)
                 {
                     if (LoadXmlData(atTableName))
                     {
@@ -162,7 +157,7 @@ namespace HyperRelational.HyperApp
                     return atStarted;
                 DBRelationDiceGrid diceGrid = CreateOrGetDataGrid<DBRelationDiceGrid>();
                 diceGrid.LoadXmlData(parTableName);
-                diceGrid.ActionButton(hcFormButton.search);
+                diceGrid.ActionButton(hcFormButton.hcPromptSearch);
                 ndDiceEdit.OnApplyChanges += Relation_Apply;
                 retValue = atStarted = true;
             }
@@ -203,7 +198,8 @@ namespace HyperRelational.HyperApp
                 {
                     DicePrompt promptSearch = parTable.ndDicePrompt;
                     promptSearch.AddWhere("ParentId", "-1");
-                    string strWhere = promptSearch.WhereClause(out bool empty);
+                    bool empty = false;
+                    string strWhere = promptSearch.WhereClause(ref empty);
                     parTable.SetUserViewer(strWhere, "");
                 }
                 retValue = true;

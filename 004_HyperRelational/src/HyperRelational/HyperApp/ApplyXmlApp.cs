@@ -133,7 +133,7 @@ namespace HyperRelational.HyperApp
                 foreach (NodeTable nodeTable in ((FileApplication)ndHyperApp).scTable.ArrayAutoLoad())
                 {
                     SOLLALIX.Axis_Data.Relational.RelationalTable relTable = new SOLLALIX.Axis_Data.Relational.RelationalTable(nodeTable);
-                    relTable.SetDataEdge(sollalix_TableSource.sollalixSourceAutomatic);
+                    relTable.SetDataEdge(sollalix_TableSource.None);
                     ndHyperApp.AddData(relTable);
                 }
                 retValue = ndHyperApp.ndAppData.SetMasterDetail(ndHyperApp, false);

@@ -35,7 +35,7 @@ namespace HyperRelational.HyperApp
         public HyperAppTable(NodeTable parTable)
           : base(parTable)
         {
-            this.SetDataEdge(sollalix_TableSource.sollalixSourceAutomatic);
+            this.SetDataEdge(sollalix_TableSource.None);
         }
     }
 }

@@ -79,7 +79,7 @@ namespace HyperRelational.HyperApp
                 {
                     nGridTable = parLandTable.ndDiceGrid;
 
-                    if (!nGridTable.ActionButton(hcFormButton.tbSave))
+                    if (!nGridTable.ActionButton(hcFormButton.Update))
                     {
                         return retValue;
                     }
@@ -227,7 +227,7 @@ namespace HyperRelational.HyperApp
 
                 nLandTableJoin = new RelationalTable(nRawTableJoin, nSector);
 
-                if (nLandTableJoin.ndDiceGrid.ActionButton(hcFormButton.tbSave))
+                if (nLandTableJoin.ndDiceGrid.ActionButton(hcFormButton.Update))
                 {
                     (nTableParent.ndDiceEdit).SetFlat(nLandTableJoin.ndDiceGrid);
                 }
@@ -407,11 +407,11 @@ namespace HyperRelational.HyperApp
                 // An SQL table with no viewer rows is reloaded first; when ReloadData returns
                 // true, the method returns false before the texture is created. Otherwise the
                 // source is switched to a collection.
-                if (nLandTable.atContentType == sollalix_TableSource.Sql && nLandTable.ndViewerCur.ndCount == 0)
+                if (nLandTable.atContentType == sollalix_TableSource.Connected && nLandTable.ndViewerCur.ndCount == 0)
                 {
                     if (nLandTable.ReloadData("", ""))
                     { return retValue; }
-                    nLandTable.SetDataEdge(sollalix_TableSource.Collection);
+                    nLandTable.SetDataEdge(sollalix_TableSource.ContentFile);
                 }
                 retValue = nLandTable.CreateTexture(true);
             }

@@ -270,7 +270,8 @@ namespace HyperRelational.HyperApp
             bool retValue = false;
             try
             {
-                if (GearFileDialog.SaveFile("Export Application", "", "", "Xml File|*.xml").Length == 0) return true;
+                string sFileName = GearFileDialog.SaveFile("Export Application", "", "", "Xml File|*.xml");
+                if (sFileName.Length == 0) return true;
 
                 HyperApplication nNewHyperApp = ndUserHyperApp.Duplicate();
                 NodeTable nTable;
@@ -287,6 +288,7 @@ namespace HyperRelational.HyperApp
                     nTable.atId = nNewHyperApp.scTable.ndCount + 1;
                     nNewHyperApp.scTable.Add(nTable);
                 }
+                retValue = GearPath.SaveUtf8TextFile(sFileName, nNewHyperApp.atXmlDocument);
             }
             catch (Exception E)
             {
@@ -307,7 +309,7 @@ namespace HyperRelational.HyperApp
             try
             {
                 SectorTable objScTable = ndUserHyperApp.scTable;
-                if ((retValue = await objScTable[parName].WaitT<NodeTable>()) == null)
+                if ((retValue = await GearAsync.WaitT<NodeTable>(objScTable[parName])) == null)
                 {
                     int nMax = objScTable.ndCount - 1;
                     if (parIndex > nMax)
@@ -369,7 +371,7 @@ namespace HyperRelational.HyperApp
             // For the default start type the application itself is the user application. Otherwise
             // an empty application holding only the "DefaultStyle" interface node is built and
             // initialised against the scene.
-            if (ndHyperApp.atStartType == sollalix_HyperStart.DefaultVagon)
+            if (ndHyperApp.atStartType == sollalix_HyperStart.None)
             {
                 ndScene.SetUserHyperApp(ndHyperApp);
                 return;

@@ -136,7 +136,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
                 // LoadRelation queries through it.
                 if (ndUserHyperApp.ndEdgeSql == null) ndUserHyperApp.SetEdgeSql(ndHyperApp.ndEdgeSql);
 
-                if (ndUserHyperApp.scRelation.LoadRelation(DbSchema(sollalix_DbSchema.Relations)) == false) return retValue;
+                if (ndUserHyperApp.scRelation.LoadRelation(DbSchema(sollalix_DbSchema.Relation)) == false) return retValue;
                 retValue = axProject.rcData.SetMasterDetail(ndUserHyperApp, true);
             }
             catch (Exception e)
@@ -200,7 +200,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
             {
                 ndActProgress.Invoke("Loading Table List...", 0.0);
 
-                var _tableData = ndEdgeSql.ArrayTable(sollalix_DbSchema.Tables, parMaxRecords);
+                var _tableData = ndEdgeSql.ArrayTable(sollalix_DbSchema.Table, parMaxRecords);
                 if (_tableData == null) return retValue;
 
                 RelationalTable _ldTable;
@@ -237,7 +237,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
                     (RDBMSTable) ndHyperApp.AddData(
                         new RDBMSTable(ndHyperApp.scTable[_bar]));
 
-                retValue.Init(await ndEdgeSql.DbSchemaAsync(sollalix_DbSchema.TableList, null, null));
+                retValue.Init(await ndEdgeSql.DbSchemaAsync(sollalix_DbSchema.Table, null, null));
             }
             catch (Exception e)
             {
@@ -254,7 +254,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
             bool retValue = false;
             try
             {
-                RelationalTable _table = DbSchema(sollalix_DbSchema.RootSchema);
+                RelationalTable _table = DbSchema(sollalix_DbSchema.Root);
 
                 ndDiceProject.Add(_table);
                 retValue = true;

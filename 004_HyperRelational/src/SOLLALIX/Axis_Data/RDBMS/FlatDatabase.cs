@@ -62,7 +62,7 @@ internal partial class FlatDatabase : DiceFlat {
 		try {
 			// Stops with false if the console layout can't be built, leaving every control
 			// reference null.
-			if(! this.FlatElement("DatabaseConsole",sollalix_Flat.fla_connnection))return blnRetorno;
+			if(! this.FlatElement("DatabaseConsole",sollalix_Flat.Content))return blnRetorno;
 			this.ndQuery = this.ndGrid.FindByName<RawTextBox>("txtQuery");
 			this.ndOutPutTo = this.ndGrid.FindByName<RawTextBox>("txtResult");
 			this.ndSearch = this.ndGrid.FindByName<RawTextBox>("txtSearch");
@@ -85,7 +85,7 @@ internal partial class FlatDatabase : DiceFlat {
 			// Width is capped at the parent's width minus the burger menu control's width; the
 			// cast throws if the parent is not a DiceBurgerMenu.
 			this.ndElement.atMaxWidth = this.ndParent.ndElement.atWidth - mnuTest.ndControl.atWidth;
-			this.ndElement.atMaxHeight = this.axDesktop.MaxHeight();
+			this.ndElement.atMaxHeight = this.axDesktop.MaxHeight(0);
 			blnRetorno = true;
 		} catch (Exception e) {
 			this.ndScreen.ShowException(e,  Name,  "SplitterDragAction");
@@ -181,7 +181,7 @@ internal partial class FlatDatabase : DiceFlat {
 					default  :
 						// Unrecognised keywords go through ArrayExecute, which may return several
 						// tables.
-						arrQueryResult = (enumSql == EnumTSql.Select) ? new RawTable[] {this.ndEdgeSql.ExecuteSelect(strItemQuery)} : this.ndEdgeSql.ArrayExecute(strItemQuery, false);
+						arrQueryResult = (enumSql == EnumTSql.Select) ? new RawTable[] {this.ndEdgeSql.ExecuteSelect(strItemQuery, false)} : this.ndEdgeSql.ArrayExecute(strItemQuery, false);
 						break;
 				}
 				foreach (RawTable rwrQueryResult in arrQueryResult) {
@@ -289,16 +289,16 @@ internal partial class FlatDatabase : DiceFlat {
 		try {
 			switch (parCommand.atKey)
 			{
-				case sollalix_Key.key_cancel:
+				case sollalix_Key.Cancel:
 					this.atQueryCancel = true;
 					break;
-				case sollalix_Key.key_search:
+				case sollalix_Key.BrowserSearch:
 					this.ExecuteSearch();
 					break;
-				case sollalix_Key.key_execute:
+				case sollalix_Key.Execute:
 					this.ExecuteQuery();
 					break;
-				case sollalix_Key.key_focus:
+				case sollalix_Key.Tab:
 						this.ChangeFocus(false);
 					break;
 				default:
@@ -310,11 +310,17 @@ internal partial class FlatDatabase : DiceFlat {
 		}
 		return blnRetorno;
 	}
+	/// <summary>
+	/// "sql_schema" and a query: the query's result, with its field schema.
+	/// </summary>
+	private RawTable SqlSchema(string parQuery) {
+		return this.ndEdgeSql.ExecuteSelect(parQuery.Substring(parQuery.IndexOf(' ') + 1), true);
+	}
 	private RawTable ListSchema(string parQuery) {
 		RawTable rwtRetorno = null;
 		try {
 			// The database-level schema is fetched once and cached until Close.
-			if(this.ndRootSchema == null)this.ndRootSchema = this.ndEdgeSql.DbSchema(sollalix_DbSchema.sch_database);
+			if(this.ndRootSchema == null)this.ndRootSchema = this.ndEdgeSql.DbSchema(sollalix_DbSchema.Root, null, null);
 			// Format "cmd [table [column]]" followed by key/value pairs split on '/' or ':', e.g.
 			// "cmd t /RowFilter: x > 1".
 			var arrListSchemaParams = parQuery.Split(new char[] { '/' ,':' }, StringSplitOptions.RemoveEmptyEntries);
@@ -323,7 +329,7 @@ internal partial class FlatDatabase : DiceFlat {
 				rwtRetorno = this.ndRootSchema;
 			}
 			else if(arrList.Length == 2){
-				rwtRetorno = this.ndEdgeSql.DbSchema(sollalix_DbSchema.sch_tabcol, arrList[1]);
+				rwtRetorno = this.ndEdgeSql.DbSchema(sollalix_DbSchema.TableColumns, arrList[1], null);
 			}
 			else{
 				var arrFields = new string[3];
@@ -331,7 +337,7 @@ internal partial class FlatDatabase : DiceFlat {
 				if(GearAux.Length(arrFields[2]) == 0){
 					arrFields[2] = null;
 				}
-				rwtRetorno = this.ndEdgeSql.DbSchema(sollalix_DbSchema.sch_tabcol, arrList[1] ,arrFields);
+				rwtRetorno = this.ndEdgeSql.DbSchema(sollalix_DbSchema.TableColumns, arrList[1] ,arrFields);
 			}
 			
 			if(arrListSchemaParams.Length > 1){

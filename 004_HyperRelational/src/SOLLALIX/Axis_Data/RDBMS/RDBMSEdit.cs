@@ -46,8 +46,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
                         ndCurFlat = null;
                         break;
                     case "tbarDbTableAdd":
-                        // Looks up the RDBMSTable among the command's parameters; the code does
-                        // not show it being added in DbTableAddAsync.
+                        // The RDBMSTable added by DbTableAddAsync travels in the command.
                         RDBMSTable _listTable = DiceCommand.ParamFindByType<RDBMSTable>(parCommand);
                         retValue = _listTable.CreateTexture(true);
                         break;
@@ -70,7 +69,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
             try
             {
                 RDBMSTable _table = await ndDatabase.DbTableAsync(parCommand.atParamString);
-                retValue = _table != null && ActionDatabase(_table);
+                retValue = _table != null && ActionDatabase(_table) && parCommand.ParamAdd(_table);
             }
             catch (Exception e)
             {
@@ -148,12 +147,20 @@ namespace SOLLALIX.Axis_Data.RDBMS
             return retValue;
         }
 
+        /// <summary>
+        /// The table joins the scene's project, as the tables of the database's list do.
+        /// </summary>
+        private bool ActionDatabase(RDBMSTable parTable)
+        {
+            return ndScene.ndDiceProject.Add(parTable) != null;
+        }
+
         private async Task<bool> FlatRowAsync(AsyncCommand parCommand)
         {
             bool retValue = false;
             try
             {
-                retValue = await ndDatabase.ndFlatDatabase.ndDbTable.RefreshAsync();
+                retValue = await ndRelTable.RefreshAsync();
             }
             catch (Exception e)
             {

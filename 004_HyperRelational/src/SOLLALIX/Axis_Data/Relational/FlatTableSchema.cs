@@ -90,7 +90,7 @@ namespace SOLLALIX.Axis_Data.Relational
 
                 ndSchemaEdit.scRow.AddAt(_rtRow, _row);
 
-                retValue = ndDiceGrid.ActionButton(hcFormButton.btnRefresh);
+                retValue = ndDiceGrid.ActionButton(hcFormButton.tbarGridRefresh);
             }
             catch(Exception e)
             { ndScreen.ShowException(e, Name, "MoveFieldUpDown"); }
@@ -117,7 +117,7 @@ namespace SOLLALIX.Axis_Data.Relational
                    new SectorField(new NodeField[] { _selected }));
 
                 RelationalDiceGrid _diceGrid = _table.ndDiceGrid;
-                if (_diceGrid.ActionButton(hcFormButton.btnApply))
+                if (_diceGrid.ActionButton(hcFormButton.tbarFormApply))
                 {
                     retValue = ndDiceEdit.SetFlat(_diceGrid);
                 }
@@ -211,7 +211,7 @@ namespace SOLLALIX.Axis_Data.Relational
 
                 switch (_inputType)
                 {
-                    case sollalix_Input.Displayer:
+                    case sollalix_Input.TextReadOnly:
                     case sollalix_Input.CheckBox:
                     case sollalix_Input.ButtonBox:
                         // The formatted values go into a temporary column so the original values
@@ -235,10 +235,10 @@ namespace SOLLALIX.Axis_Data.Relational
                         // The same change has to go to three places: the field node, the schema
                         // row and the edit input. Otherwise the form and the table would show
                         // different types.
-                        _nfCurField.atDataType = sollalix_DataType.Character;
-                        ndSchemaEdit[_curRow][c_datatype] = sollalix_DataType.Character.ToString();
-                        ndDiceEdit.scInput.SetValue(c_datatype, sollalix_DataType.Character.ToString());
-                        _nfCurField.atInputType = sollalix_Input.Input;
+                        _nfCurField.atDataType = sollalix_DataType.String;
+                        ndSchemaEdit[_curRow][c_datatype] = sollalix_DataType.String.ToString();
+                        ndDiceEdit.scInput.SetValue(c_datatype, sollalix_DataType.String.ToString());
+                        _nfCurField.atInputType = sollalix_Input.TextBox;
                         ndSchemaEdit[_curRow][c_inputtype] = "TextBox";
                         ndDiceEdit.scInput.SetValue(c_inputtype, "TextBox");
                         _nfCurField.atComboType = sollalix_ComboType.None;

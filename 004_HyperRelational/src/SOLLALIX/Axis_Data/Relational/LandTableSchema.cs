@@ -1,6 +1,5 @@
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Cube_Base;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
@@ -64,7 +63,7 @@ namespace SOLLALIX.Axis_Data.Relational
                 {
                     // The refresh goes through the grid's SchemaAction, which falls to its default
                     // branch and so to ActionDataGrid.
-                    ndDiceGrid.SchemaAction(new DiceCommand(hcFormButton.btnRefresh));
+                    ndDiceGrid.SchemaAction(new DiceCommand(hcFormButton.tbarGridRefresh));
                 }
             }
             catch (Exception e)
@@ -115,7 +114,7 @@ namespace SOLLALIX.Axis_Data.Relational
         public LandTableSchema(NodeTable parTable) : base(parTable)
         {
             // Marks this table's data as coming from the schema source and not from a database.
-            SetDataEdge(sollalix_TableSource.Schema);
+            SetDataEdge(sollalix_TableSource.Connected);
         }
     }
 }

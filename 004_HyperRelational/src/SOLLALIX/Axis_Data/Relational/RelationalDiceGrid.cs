@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Cube_AppXml;

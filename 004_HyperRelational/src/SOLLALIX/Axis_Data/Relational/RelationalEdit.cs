@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 
 using SOLLALIX.Axis_Core;
 
@@ -22,7 +21,6 @@ using SOLLALIX.View_Task;
 
 using HyperRelational;
 using HyperRelational.Desktop;
-using HyperRelational.Form;
 using HyperRelational.HyperApp;
 
 // Relational Table useful for cube

@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;

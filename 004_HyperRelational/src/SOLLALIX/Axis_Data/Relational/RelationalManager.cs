@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
@@ -12,12 +11,9 @@ using SOLLALIX.Model_Collection;
 using HyperRelational;
 using HyperRelational.HyperApp;
 using static HyperRelational.EnumSceneBar;
-using static SOLLALIX.Axis_Core.AppProperty;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Model_Const;
-using HyperRelational.Form;
 using SOLLALIX.Axis_Data.Relational;
-using HyperRelational.GearXml;
 
 namespace SOLLALIX.Axis_Data.Relational
 {

@@ -18,7 +18,6 @@ using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.View_Task;
-using SOLLALIX.Axis_Flatland.Edit;
 
 using HyperRelational;
 

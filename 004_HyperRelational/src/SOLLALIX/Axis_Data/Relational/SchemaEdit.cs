@@ -55,7 +55,7 @@ namespace SOLLALIX.Axis_Data.Relational
                     default:
                         // Post applies the changes directly; every other command goes to the base
                         // edit handler.
-                        if (parCommand.TestAction<hcFormButton>() == hcFormButton.post)
+                        if (parCommand.TestAction<hcFormButton>() == hcFormButton.EditApply)
                             retValue = ApplyChanges();
                         else
                             retValue = base.ActionEdit(parCommand);
