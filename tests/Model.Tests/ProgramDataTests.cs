@@ -56,7 +56,7 @@ namespace Model.Tests
 
                 SectorLauncherLink scLink = new SectorLauncherLink(ndLauncher.ndDefaultUser.atCultureId);
                 foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
-                Assert.Subset(scLink.ArrayKey().ToHashSet(), new[] { "HyperAnalyzer", "HyperRelational" }.ToHashSet());
+                Assert.Subset(scLink.ArrayKey().ToHashSet(), new[] { "HyperAnalyzer", "HyperRelational", "HyperBook", "HyperLibrary", "HyperStone" }.ToHashSet());
                 foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
                 {
                     Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atAppFile)), ndLink.atAppFile);

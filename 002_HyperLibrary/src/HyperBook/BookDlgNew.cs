@@ -10,14 +10,12 @@ using SOLLALIX.Platform_2D;
 using SOLLALIX.Model_Collection;
 using System;
 using SOLLALIX.Axis_Flatland.Form;
-using SOLLALIX.Axis_Flatland.Menu;
 using System.Diagnostics;
 using SOLLALIX.Markup_WPF;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SOLLALIX.Interop_PptxCore;
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Platform_Text;
 
 namespace HyperBook
 {
@@ -69,7 +67,7 @@ namespace HyperBook
                     case "GetHttpTextAsync":
                         // The remote text is only processed once OriginByte accepts the command;
                         // otherwise the result stays false.
-                        if (!OriginByte(parCommand))
+                        if (!OriginByte<BookOrigin>(parCommand))
                             break;
 
                         //From Http
@@ -123,7 +121,7 @@ namespace HyperBook
             {
                 // Slide progress is forwarded to the importer only for slide decks and only for
                 // PPTX commands; the base progress handling still runs for every command.
-                if (atProjectType == sollalix_FileType.PPT && parCommand is PPTXCommand)
+                if (atProjectType == sollalix_FileType.Pptx && parCommand is PPTXCommand)
                     ndImport.SlidePPTX(parCommand);
 
                 boReturn = base.ActProgressAsync(parCommand);
@@ -144,11 +142,9 @@ namespace HyperBook
             try
             {
                 //Http Request
-                EdgeHttp htpEdge = new EdgeHttp(atRemoteUrl, atBearer);
-                htpEdge.SetRequestHeader("Accept", "application/json");
-                htpEdge.atResponseIsJson = true;
+                EdgeHttp htpEdge = ndHyperApp.OpenEdgeHttp(parCommand);
 
-                XamlTable xtbPromptRequest = await htpEdge.FormHttpObject<XamlTable>();
+                XamlTable xtbPromptRequest = await FileListAsync(htpEdge, ndCubeRender.scStyle, "");
                 if (xtbPromptRequest != null)
                     boReturn = SetContent(c_flatFileArea, ndCubeRender.CreateGrid(xtbPromptRequest), Execute);
             }
@@ -185,7 +181,7 @@ namespace HyperBook
         {
             // Project type and PPTX engine are stored before the right panel opens because
             // OpenLocal later reads them to decide what to prompt for.
-            atProjectType = sollalix_FileType.PPT;
+            atProjectType = sollalix_FileType.Pptx;
             atPPTXEngine = EnumPPTXEngine.Office;
 
             return ShowFlatRight(parCommand);
@@ -193,7 +189,7 @@ namespace HyperBook
 
         public bool PptxGem(DiceCommand parCommand)
         {
-            atProjectType = sollalix_FileType.PPT;
+            atProjectType = sollalix_FileType.Pptx;
             atPPTXEngine = EnumPPTXEngine.GemBox;
 
             return ShowFlatRight(parCommand);
@@ -202,13 +198,13 @@ namespace HyperBook
 
         public bool Pdf(DiceCommand parCommand)
         {
-            atProjectType = sollalix_FileType.PDF;
+            atProjectType = sollalix_FileType.Pdf;
             return ShowFlatRight(parCommand);
         }
 
         public bool Image(DiceCommand parCommand)
         {
-            atProjectType = sollalix_FileType.IMG;
+            atProjectType = sollalix_FileType.Img;
             return ShowFlatRight(parCommand);
         }
 
@@ -226,7 +222,7 @@ namespace HyperBook
                 switch (atProjectType)
                 {
                     //Open Local Images
-                    case sollalix_FileType.IMG:
+                    case sollalix_FileType.Img:
                         // The chosen paths are not kept; PromptForFile records them as the origin
                         // through FileTextStart.
                         PromptImage();
@@ -239,7 +235,7 @@ namespace HyperBook
                         break;
 
                     //Open Local PDF
-                    case sollalix_FileType.PDF:
+                    case sollalix_FileType.Pdf:
                         PromptForFile(EnumStringTable.Dlg_Filter_Pdf, "", "application/pdf", true);
 
                         //Calling Local Server Process
@@ -249,7 +245,7 @@ namespace HyperBook
                         break;
 
                     //Open Local PPTX
-                    case sollalix_FileType.PPT:
+                    case sollalix_FileType.Pptx:
                         PromptForFile(EnumStringTable.Dlg_Filter_Pptx, "", "application/vnd.openxmlformats-officedocument.presentationml.presentation", true);
 
                         //Calling Local Server Process
@@ -309,7 +305,7 @@ namespace HyperBook
             {
 
                 //Start Import Process
-                await Task.Run(() => ImportLocalTxtAsync(parCommand));
+                await Task.Run(() => ndImport.ImportPDFLocal(parCommand.ndProgressAsync));
                 ActProgressComplete(parCommand);
 
                 boReturn = true;
@@ -330,7 +326,7 @@ namespace HyperBook
             try
             {
                 //Start Import Process
-                await Task.Run(() => ImportLocalImgAsync(parCommand));
+                await Task.Run(() => ndImport.ImportImage(parCommand.ndProgressAsync));
                 ActProgressComplete(parCommand);
 
                 boReturn = true;
@@ -351,10 +347,10 @@ namespace HyperBook
             {
                 // Parses the start-session panel by its constant name and then routes the click
                 // handling through it.
-                XamlPanel xplRenderStart = ndRender.ParseInterface(c_flatstart);
+                RawElement xplRenderStart = ndRender.ParseInterface(c_flatstart);
 
-                FlatElement(xplRenderStart);
-                boReturn = RouteClick();
+                FlatElement(xplRenderStart, sollalix_Flat.Dialog);
+                boReturn = RouteClick(true, true);
             }
             catch (Exception exc)
             {
@@ -449,7 +445,7 @@ namespace HyperBook
                     // JSON files match the image filter but are skipped so they are not imported
                     // as pages.
                     if (strFilter != "*.json")
-                        ndTreeResult.AddArray(parFileName.ArrayFile(strFilter));
+                        ndTreeResult.AddArray(GearPath.ArrayFile(parFileName, strFilter));
                 }
 
                 // Results of all patterns are gathered in one index before being turned into the
@@ -502,7 +498,7 @@ namespace HyperBook
                 //Take raw GridResult file list
                 string[] straFileSource = GridFileArray(parCommand);
 
-                if (OriginApp(straFileSource, atRemoteUrl, "application/pdf"))
+                if (OriginApp<BookOrigin>(straFileSource, atRemoteUrl, "application/pdf"))
                     boReturn = GridFileStream(parCommand);
             }
             catch (Exception exc)
@@ -525,7 +521,7 @@ namespace HyperBook
             try
             { 
                 //Start Import Process
-                await Task.Run(() => LocalPPTXImport(parCommand));
+                await Task.Run(() => ndImport.ImportLocalPptx(parCommand.ndProgressAsync));
                 boReturn = true;
             }
             catch (Exception exc)
@@ -540,6 +536,15 @@ namespace HyperBook
         /// Chooses the import from the MIME type of the first origin entry, so a mixed selection is
         /// handled as the first file's type. An unknown type starts nothing and returns false.
         /// </summary>
+        /// <summary>
+        /// The origin read from the remote JSON: its files are downloaded, then evaluated as a
+        /// grid download is.
+        /// </summary>
+        private bool FromHttpText()
+        {
+            return GridFileStream(new AsyncCommand("GridDownloadAsync") { atParamString = scOrigin.atOrigin });
+        }
+
         private bool OriginEvaluator()
         {
             bool boReturn = false;
@@ -550,7 +555,7 @@ namespace HyperBook
                 {
                     case "image/jpeg":
                     case "image/png":
-                        atProjectType = sollalix_FileType.IMG;
+                        atProjectType = sollalix_FileType.Img;
                         boReturn = CreateProgressAsync(LocalImgAsync, new AsyncCommand("LocalImgAsync"));
                         break;
 
@@ -561,7 +566,7 @@ namespace HyperBook
                         break;
 
                     case "application/vnd.openxmlformats-officedocument.presentationml.presentation":
-                        atProjectType = sollalix_FileType.PPT;
+                        atProjectType = sollalix_FileType.Pptx;
                         boReturn = CreateProgressAsync(LocalPPTXAsync, new AsyncCommand("LocalPPTXAsync"));
                         break;
 

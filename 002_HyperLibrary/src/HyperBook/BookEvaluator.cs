@@ -1,32 +1,21 @@
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.AxisX_DataBase;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Manager;
-using SOLLALIX.Model_Markup;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Platform_Interface;
-using SOLLALIX.Platform_Markup;
 using SOLLALIX.Platform_Render;
-using SOLLALIX.Platform_Text;
-using HyperBook.TrueType;
 using System;
 using SOLLALIX.Axis_Flatland.Form;
-using SOLLALIX.Axis_Flatland.Menu;
-using SOLLALIX.Axis_Flatland.Menu2;
 using System.Runtime.Remoting;
 using System.Linq;
 using SOLLALIX.Markup_WPF;
-using SOLLALIX.Platform_Interop;
 using System.Security.Policy;
 using System.Windows.Ink;
-using SOLLALIX.Platform_3D.Shape;
 using System.Windows.Controls;
 
 namespace HyperBook
@@ -139,7 +128,7 @@ namespace HyperBook
             {
                 // Portrait stepping is for horizontal projects only; others report success without
                 // acting.
-                if (ndDiceProject.atOrientation != sollalix_Orientation.Horizontal)
+                if (ndDiceProject.atOrientation != sollalix_Orientation.LandScape)
                     return true;
 
                 //First time

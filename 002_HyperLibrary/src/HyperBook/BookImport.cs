@@ -4,9 +4,7 @@ using System.Threading.Tasks;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Cube_AppXml;
-using SOLLALIX.Interop_Maps;
 using SOLLALIX.Interop_PptxCore;
-using SOLLALIX.Interop_WebBrowser;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
@@ -14,7 +12,6 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Exception;
 using SOLLALIX.Platform_3D;
 
-using SOLLALIX.Interop_BookCore;
 using HyperCube.Scene;
 
 namespace HyperBook {
@@ -83,7 +80,7 @@ namespace HyperBook {
                 PPTXCommand ndCommand = (PPTXCommand)parCommand;
 
                 switch (ndCommand.ParseAction<hcActPPTX>()) {
-                    case hcActPPTX.création_facette_table: {
+                    case hcActPPTX.PresentationOpen: {
                             String vcPresentationName = ndCommand.atPresentationName;
                             // The presentation name is echoed into the async message so progress
                             // shows which file is being registered.
@@ -91,7 +88,7 @@ namespace HyperBook {
                             retValue = TableFacePptx(vcPresentationName);
                         }
                         break;
-                    case hcActPPTX.création_facette_diapositive: {
+                    case hcActPPTX.SlideDone: {
                             // Faces for slides take the texture set in ImportLocalPptx, so that
                             // method must run before slide commands arrive.
                             SceneFace ndFace = (SceneFace)rcSceneFace.Add(atTableFaceId, atTexture);
@@ -133,8 +130,7 @@ namespace HyperBook {
                 if (!Init(ndHyperApp.scTable)) return retValue;
 
                 atTexture = parTexture;
-                if (parOffice) ndPPTX = new SOLLALIX.Interop_OfficePptx.PptxOffice(ndDlgNew, parProgressAsync);
-                else ndPPTX = new SOLLALIX.Interop_GemPptx.GemInteropPptx(ndDlgNew, parProgressAsync);
+                ndPPTX = new SOLLALIX.Interop_PptxSpire.PptxSpire(ndDlgNew, parProgressAsync);
                 if (await ndPPTX.InitAsync(scOrigin)) {
                     if (await ndPPTX.OpenPresentation(parFileName, true)) {
                         retValue = await ndPPTX.ExportTransparent();

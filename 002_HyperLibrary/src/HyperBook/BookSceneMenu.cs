@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Control;
 using SOLLALIX.Model_Command;
 
 using SOLLALIX.View_AppXml;
@@ -14,6 +13,7 @@ using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
 
 using SOLLALIX.Cube_Const;
+using SOLLALIX.Axis_Data;
 
 using SOLLALIX.Platform_Browser;
 using SOLLALIX.Platform_2D;
@@ -77,8 +77,8 @@ namespace HyperBook
                 hcMainToolBar treeAction = parCommand.TestAction<hcMainToolBar>();
                 switch (treeAction)
                 {
-                    case hcMainToolBar.tbarFirst:
-                    case hcMainToolBar.tbarLast:
+                    case hcMainToolBar.FaceFirst:
+                    case hcMainToolBar.FaceLast:
                         // Both first and last reload the caption for position 0.
                         Result = LoadCaption(0);
                         break;

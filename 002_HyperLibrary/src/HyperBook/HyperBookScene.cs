@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Control;
 using SOLLALIX.Model_Command;
 
 using SOLLALIX.Axis_Data;
@@ -114,7 +113,7 @@ namespace HyperBook
             try
             {
                 // Portrait mode is ended before the base solve runs.
-                if (ndEvaluator.atPortraitMode != PortraitMode.pmNone)
+                if (ndEvaluator.atPortraitMode != EnumReadMode.None)
                 {
                     ndEvaluator.PortraitEnd();
                 }
@@ -141,7 +140,7 @@ namespace HyperBook
             try
             {
                 // The result of ending portrait mode is overwritten by whichever branch follows.
-                if (ndEvaluator.atPortraitMode != PortraitMode.pmNone)
+                if (ndEvaluator.atPortraitMode != EnumReadMode.None)
                 {
                     Result = ndEvaluator.PortraitEnd();
                 }
@@ -209,7 +208,7 @@ namespace HyperBook
                         case "application/pdf":
                             switch (axProject.atType)
                             {
-                                case hcProject.Project_Local:
+                                case hcProject.Pack:
                                     if (curFile.atFaceType == sollalix_Texture.hcPptx)
                                     {
                                         // For local projects, a PDF belonging to a PPTX face is
@@ -258,7 +257,7 @@ namespace HyperBook
         public override bool FaceInfo(RawPoint parPoint)
         {
             bool Result = false;
-            if (ndEvaluator.atPortraitMode != PortraitMode.pmNone)
+            if (ndEvaluator.atPortraitMode != EnumReadMode.None)
             {
                 // A click uses margin mode 0 with the clicked point. The PortraitMargin toolbar
                 // action uses 1 with an empty point.
@@ -282,7 +281,7 @@ namespace HyperBook
                 // Browser actions are checked first. hcWebNone means the command belongs to the
                 // scene bar.
                 sollalix_WebBrowser webAction = parCommand.TestAction<sollalix_WebBrowser>();
-                if (webAction != sollalix_WebBrowser.hcWebNone)
+                if (webAction != sollalix_WebBrowser.None)
                 {
                     Result = BrowserCommand(webAction, parCommand);
                     return Result;

@@ -1,12 +1,9 @@
 namespace HyperLibrary
 {
   using System;
-  using System.Windows.Forms;
   using System.Xml.Linq;
   using SOLLALIX.Axis_Core;
   using SOLLALIX.Axis_Flatland;
-  using SOLLALIX.Axis_Flatland.SDlc;
-  using SOLLALIX.Axis_Narration;
   using SOLLALIX.Model_AppXml;
   using SOLLALIX.Model_Command;
   using SOLLALIX.Model_Const;
@@ -14,13 +11,9 @@ namespace HyperLibrary
   using SOLLALIX.Model_Xml;
   using SOLLALIX.Platform_2D;
   using SOLLALIX.Platform_Core;
-  using SOLLALIX.Platform_SysIo;
   using SOLLALIX.Platform_Render;
   using SOLLALIX.Platform_Browser;
-  using SOLLALIX.Platform_View;
-  using SOLLALIX.Platform_Xml;
   using SOLLALIX.View_AppXml;
-  using SOLLALIX.View_PlatApp;
   using HyperBook.Common;
   using HyperLibrary.Atom;
 
@@ -161,7 +154,7 @@ namespace HyperLibrary
         ) return ndResult;
 
         if( !ndImport 
-             . ImportProject( parFileProject )
+             . ImportProject( parFileProject ) . Result
         ) return ndResult;
 
         ndResult = SetRcData();
@@ -203,7 +196,7 @@ namespace HyperLibrary
             break;
 
           case sollalix_WebBrowser .FormSubmit:
-          case sollalix_WebBrowser .Progress:
+          case sollalix_WebBrowser .LoadingProgress:
           case sollalix_WebBrowser .CefCommand:
 
             ndResult = OnNavigate( parCommand );
@@ -267,7 +260,7 @@ namespace HyperLibrary
             break;
 
           case sollalix_ShiftType .
-                 ProjectOpen:  break;
+                 Open:  break;
         }
       }
       catch( Exception ex ) 
@@ -632,7 +625,7 @@ namespace HyperLibrary
         // whatever its first entry is.
         switch( scOrigin[0] . GetFileType() )
         { 
-          case sollalix_FileType . Image :
+          case sollalix_FileType . Img :
             ndResult = ImportImageSet();
             break;
 

@@ -75,6 +75,28 @@ namespace HyperLibrary
             return retValue;
         }
 
+        /// <summary>
+        /// Walks the file table of a loaded project, as the book import does: image files are
+        /// imported again; the result is true once the loop ends.
+        /// </summary>
+        internal async Task<bool> ImportProject(ZipFileProject parFileProject)
+        {
+            bool retValue = false;
+            try
+            {
+                foreach (RowFile ndFile in ndTableFile.ArrayNode())
+                {
+                    if (ndFile.atMime != "image/png") { continue; }
+                    ndTableFace.ArrayImage(axProject.atType, ndFile);
+                    await ImportImage(null);
+                }
+                retValue = true;
+            }
+            catch (Exception ex)
+            { ndScreen.ShowException(ex, Name, nameof(ImportProject)); }
+            return retValue;
+        }
+
         internal async Task<bool> ImportPDFLocal(RawProgressAsync parProgressAsync)
         {
             bool retValue = false; ImportPDF objImportPDF;

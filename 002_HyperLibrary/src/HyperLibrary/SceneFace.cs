@@ -35,7 +35,7 @@ namespace HyperLibrary
                 var fileName = parNodeData.atFileName;
                 // Names starting with http are shortened with SplitLast on "/". Local names are
                 // kept whole.
-                if (fileName.StartsWith("http")) { fileName = fileName.SplitLast("/"); }
+                if (fileName.StartsWith("http")) { fileName = GearAux.SplitLast(fileName, "/"); }
                 faceRow.atPageId = fileName;
                 faceRow.atComment = "";
                 // A root that is neither NodeC nor NodeEadArchDesc leaves atContent unset.

@@ -4,8 +4,6 @@ using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Controls;
-using SOLLALIX.Model_Interface;
 using SOLLALIX.Model_Core;
 
 namespace HyperStone
@@ -51,6 +49,6 @@ namespace HyperStone
 		/// </summary>
 		public NodeProduct(RawXml parXml) : base(parXml) { scSlab = SectorOf<NodeSlab>(NodeSlab.c_node, NodeSlab.c_id); }
 
-		public NodeProduct() : base(c_node, sollalix_NodeType.enumParent) { }
+		public NodeProduct() : base(c_node, sollalix_NodeType.XmlNodeName) { }
 	}
 }

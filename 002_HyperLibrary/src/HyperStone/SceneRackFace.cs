@@ -2,13 +2,11 @@ using System.Threading.Tasks;
 using HyperBook.Common;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Const_Alias;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Platform_OpenGL;
 
 namespace HyperStone
 {

@@ -2,18 +2,12 @@ using System;
 using HyperBook.Common;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Visual;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
-using SOLLALIX.Model_Controls;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Interface;
-using SOLLALIX.Const_Alias;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Platform_2D;
-using SOLLALIX.Platform_Graphics;
-using SOLLALIX.Model_Evaluate;
 using SOLLALIX.Platform_Render;
 using SOLLALIX.Model_AppXml;
 
@@ -194,7 +188,7 @@ namespace HyperStone
 
 			try
 			{
-				FlatElement(ndRender.ParseInterface(c_flatstart), sollalix_Flat.enumCenter);
+				FlatElement(ndRender.ParseInterface(c_flatstart), sollalix_Flat.Dialog);
 				bRetValue = RouteClick(true, true);
 			}
 			catch (Exception oExcept)

@@ -1,20 +1,13 @@
 using HyperBook.Common;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Visual;
-using SOLLALIX.Axis_Conduct;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Cube_Const;
-using SOLLALIX.Const_Alias;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Controls;
 using SOLLALIX.Platform_Render;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
-using SOLLALIX.Model_Object;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Platform_Graphics;
-using SOLLALIX.Model_View;
 using SOLLALIX.Platform_2D;
 
 namespace HyperStone

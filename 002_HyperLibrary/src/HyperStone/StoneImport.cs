@@ -3,16 +3,12 @@ using HyperBook.Common;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Visual;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_3D;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Platform_Graphics;
-using SOLLALIX.Platform_OpenGL;
-using SOLLALIX.Model_View;
 
 namespace HyperStone
 {

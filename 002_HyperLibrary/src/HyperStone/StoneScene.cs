@@ -3,15 +3,7 @@ namespace HyperStone
   using System;
   using SOLLALIX.Axis_Core;
   using SOLLALIX.Axis_Data;
-  using SOLLALIX.Axis_Expr;
   using SOLLALIX.Axis_Flatland;
-  using SOLLALIX.Axis_Geo;
-  using SOLLALIX.Axis_Hypertext;
-  using SOLLALIX.Axis_Meta;
-  using SOLLALIX.Axis_Narration;
-  using SOLLALIX.Axis_Object;
-  using SOLLALIX.Axis_Quest;
-  using SOLLALIX.Axis_Xml;
   using SOLLALIX.Model_AppXml;
   using SOLLALIX.Model_Collection;
   using SOLLALIX.Model_Command;
@@ -20,8 +12,6 @@ namespace HyperStone
   using SOLLALIX.Platform_2D;
   using SOLLALIX.Platform_Core;
   using SOLLALIX.Platform_Render;
-  using SOLLALIX.Platform_View;
-  using SOLLALIX.View_MVC;
   using SOLLALIX.View_AppXml;
   using SOLLALIX.View_Control;
   using HyperBook.Common;
@@ -97,7 +87,7 @@ namespace HyperStone
       : base( parXml ) => init();
 
     public FileNaturalStone() 
-      : base( c_sector, sollalix_NodeType . Sequence )
+      : base( c_sector, sollalix_NodeType . XmlNodeName )
     => init();
   }
 

@@ -29,5 +29,6 @@ namespace SOLLALIX.View_Const
         hcMedium,
         hcMinimize,
         Section,
+        Popup,
     }
 }

@@ -165,7 +165,8 @@ namespace SOLLALIX.Model_Const
     /// </summary>
     public enum sollalix_Row
     {
-        Insert = -1
+        Insert = -1,
+        Current = -2,
     }
     public enum sollalix_ComboType
     {
@@ -240,7 +241,8 @@ namespace SOLLALIX.Model_Const
         None,
         Img,
         Pdf,
-        Pptx
+        Pptx,
+        Book,
     }
     public enum sollalix_Flat
     {
@@ -631,6 +633,14 @@ namespace SOLLALIX.Model_Const
         Finalize,
         ShiftAbout,
         ShiftRefresh,
+        NewSelect,
+        ReStart,
+        enumSessionDownload,
+        enumSessionExport,
+        enumSessionImport,
+        hcDlgNew,
+        hcDlgOpen,
+        hcDlgSearch,
     }
 
     public enum sollalix_StateAsync
@@ -658,6 +668,13 @@ namespace SOLLALIX.Model_Const
         tx2DImageLandData,
         Flat,
         ZCubeTypeXMin,
+        Image,
+        RawFile,
+        enumTextFile,
+        enumTextXml,
+        hcPptx,
+        image_diffuse,
+        image_map,
     }
     public enum sollalix_Update
     {

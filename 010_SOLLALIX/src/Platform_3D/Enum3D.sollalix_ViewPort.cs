@@ -66,6 +66,7 @@ namespace SOLLALIX.Platform_3D
 		CameraMoveVertical,
 		CameraMoveZoom,
 		ResetCamera,
+		READ,
 	}
 	/// <summary>
 	/// Custom marks an animation that is not a face flip.

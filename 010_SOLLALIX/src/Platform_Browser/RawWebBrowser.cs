@@ -83,6 +83,14 @@ namespace SOLLALIX.Platform_Browser
 		Navigating,
 		Scroll,
 		SearchRes,
+		CefCommand,
+		EvalScript,
+		FormSubmit,
+		LandBrowser,
+		hcWebBack,
+		hcWebForward,
+		hcWebNavigate,
+		hcWebTranslate,
 	}
 
 	/// <summary>

@@ -2,7 +2,6 @@ using System;
 
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Presenter;
 
 using HyperCube.Scene;
 

@@ -119,7 +119,7 @@ namespace HyperBook.Common {
             try {
                 if(((NodeCommand)parCommand).TestAction<sollalix_WebBrowser>() == sollalix_WebBrowser.LandBrowser) {
                     DiceCommand rzCommand = new DiceCommand(((FileApplication)ndHyperApp).atName);
-                    ((NodeCommand)rzCommand).atParamString = ((RawXml)parCommand).ValueStr("DownloadTo").Combine(((RawXml)parCommand).ValueStr("FileName"));
+                    ((NodeCommand)rzCommand).atParamString = GearPath.Combine(((RawXml)parCommand).ValueStr("DownloadTo"), ((RawXml)parCommand).ValueStr("FileName"));
                     if(!Start4x(rzCommand)) {
                         return rzResult;}
                 } else {

@@ -76,7 +76,7 @@ namespace HyperBook.Common {
             try {
                 if(!ndFlatExport.ValidPdfImg("_img"))
                     return rzResult;
-                rzResult = CreateProgressAsync(ExportImgAsync, new AsyncCommand("ExportImgAsync"));
+                rzResult = CreateProgressAsync(ndFlatExport.ExportImgAsync, new AsyncCommand("ExportImgAsync"));
             } catch(Exception ex) {
                 ndScreen.ShowException(ex, Name, "ExportImg");
             }
@@ -94,7 +94,7 @@ namespace HyperBook.Common {
                 rzLabel = parCommand.GetElement<RawElement>().Parse<RawLabel>();
                 rzImgSource = rzLabel.atValue;
                 rzLabel.atIsEnabled = false;
-                rzResult = CreateProgressAsync(ExportPdfAsync, new AsyncCommand("ExportPdfAsync"));
+                rzResult = CreateProgressAsync(ndFlatExport.ExportPdfAsync, new AsyncCommand("ExportPdfAsync"));
             } catch(Exception ex) {
                 ndScreen.ShowException(ex, Name, "ExportPdf");
             } finally {

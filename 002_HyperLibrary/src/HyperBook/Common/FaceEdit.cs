@@ -53,7 +53,7 @@ namespace HyperBook.Common
             try
             {
                 parCommand.SetFlat(this);
-                parCommand.SetAction(hcFormButton.BACK_TO);
+                parCommand.SetAction(hcFormButton.tbarFormBack);
 
                 FaceGrid ndGrid = ndTableFace.ndDiceGrid;
 
@@ -158,7 +158,7 @@ namespace HyperBook.Common
                     axDesktop = (AxisDesktop)ndParent;
                 }
 
-                if(parCurrentRow==(int)hcCmdLocation.MOVIED_CURRENT)
+                if(parCurrentRow==(int)sollalix_Row.Current)
                 {
                     if(LoadRow())
                     {
@@ -243,7 +243,7 @@ namespace HyperBook.Common
             bool blValue = false;
             try
             {
-                if(!scField["hbf_comment"].IsFieldVisible(sollalix_Visible.SCALE))
+                if(!scField["hbf_comment"].IsFieldVisible(sollalix_Visible.Visible))
                 {
                     return true;
                 }
@@ -328,9 +328,9 @@ namespace HyperBook.Common
 
                 scInput["fk_file"].atIsEnabled = false;
 
-                ndRecordBar[hcFormButton.NEW.ToString()].atVisible = false;
-                ndRecordBar[hcFormButton.DUPLICATE.ToString()].atVisible = false;
-                ndRecordBar[hcFormButton.DELETE.ToString()].atVisible = false;
+                ndRecordBar[hcFormButton.tbarFormAdd.ToString()].atVisible = false;
+                ndRecordBar[hcFormButton.tbarFormCopy.ToString()].atVisible = false;
+                ndRecordBar[hcFormButton.tbarFormDel.ToString()].atVisible = false;
 
                 blValue = true;
             }

@@ -128,14 +128,14 @@ namespace HyperBook.Common
                 FaceEdit ndClone;
                 switch (parCommand.ParseAction<hcFormButton>())
                 {
-                    case hcFormButton.hbtnGetEdit:
+                    case hcFormButton.tbarGridEdit:
                         ndClone = ndTableFace.ndDiceEdit;
                         // The grid switches to the edit form only after the row loads and the face
                         // is located.
                         if (ndClone.LoadRow() && ndClone.FaceGoto())
                             bRetVal = ndParent.SetFlat(ndClone);
                         break;
-                    case hcFormButton.SJ_GoPrompt:
+                    case hcFormButton.hcPrompt:
                         DiceFlat ndPrompt = ndTableFace.ndDicePrompt;
                         bRetVal = ActionDataGrid(parCommand);
                         break;

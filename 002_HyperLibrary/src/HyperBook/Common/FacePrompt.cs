@@ -6,8 +6,8 @@ using SOLLALIX.Cube_3D;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Restful_View;
 using System;
+using SOLLALIX.Model_Core;
 
 namespace HyperBook.Common
 {
@@ -100,7 +100,7 @@ namespace HyperBook.Common
                 // failed row, and that row's false is returned.
                 foreach (RowFace ndFace in parTableFace.ndViewer.ArrayNode<RowFace>(TableFace.FKeyWhere(parRow.atPKey)))
                 {
-                    pdfpage = pdfsfImport[ndFace.atPageId];
+                    pdfpage = pdfsfImport[ndFace.atPageId.ParseInt()];
                     ndFace.atContent = pdfpage.PlainText();
                     if (!(bRetVal = ndFace.SaveRow()))
                         break;
@@ -160,15 +160,15 @@ namespace HyperBook.Common
             {
                 switch (parCommand.TestAction<hcFormButton>())
                 {
-                    case hcFormButton.hbtnOK:
+                    case hcFormButton.tbarFormApply:
                         // The prompt closes only after the text fill succeeds. On failure the
                         // command returns false.
                         if (!FillPdfText())
                             break;
                         bRetVal = ActionPrompt(parCommand);
                         break;
-                    case hcFormButton.hbtnNext:
-                    case hcFormButton.hbtnPrev:
+                    case hcFormButton.tbarFormNext:
+                    case hcFormButton.tbarFormPrevious:
                         bRetVal = ActionPrompt(parCommand);
                         break;
                     default:

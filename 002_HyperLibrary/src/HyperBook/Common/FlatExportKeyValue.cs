@@ -523,7 +523,7 @@ namespace HyperBook.Common
                     ndPanel.FindByName<Platform_2D.RawTextBox>(item).atIsEnabled = false;
                 }
 
-                Model_Collection.SectorNode scRow = ndTableFace.ndViewer.ParseTable(true, "hbf_color").scRow;
+                Axis_Data.SectorRow scRow = ndTableFace.ndViewer.ParseTable(true, "hbf_color").scRow;
 
                 string txInput;
                 foreach (Axis_Data.RawRow rwRow in scRow.ArrayNode())
@@ -645,7 +645,7 @@ namespace HyperBook.Common
                 // is overwritten.
                 if (Model_Core.GearPath.FileExists(txFileName))
                 {
-                    txMessage = ndSollaLixApp.GetString(Cube_Const.hcStringTable.ERR_FILE_DUPLICATE, txFileName);
+                    txMessage = ndSollaLixApp.GetString(Cube_Const.hcStringTable.FileExist, txFileName);
                     ndSollaLixApp.CreateException(txMessage);
                 }
                 SetValue(parInput, txFileName);

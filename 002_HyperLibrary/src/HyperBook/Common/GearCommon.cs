@@ -1,6 +1,5 @@
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Restful_View;
 using System.Windows;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Data;

@@ -12,12 +12,9 @@ using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Exception;
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Platform_Const;
 
-using SOLLALIX.Interop_BookCore;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.View_AppXml;
-using SOLLALIX.Interop_Excel;
 using SOLLALIX.Model_AppXml;
 
 namespace HyperBook.Common {
@@ -41,7 +38,7 @@ namespace HyperBook.Common {
                 }
                 // Orientation is taken from the first source only if none is set yet, so an empty
                 // origin list fails here.
-                if (atOrientation == sollalix_Orientation.Unknown) atOrientation = scOrigin[0].atPageOrientation;
+                if (atOrientation == sollalix_Orientation.None) atOrientation = scOrigin[0].atPageOrientation;
 
                 BookNodeData[] ndFilesData = scOrigin.ArrayNode();
                 parProgressAsync.ndCommand.atValueMaxAsync = ndFilesData.Length;

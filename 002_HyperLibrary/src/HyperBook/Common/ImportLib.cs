@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Presenter;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Platform_3D;
 using SOLLALIX.Model_Const;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Axis_Presenter;
 
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
@@ -11,13 +10,9 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Exception;
 
 using SOLLALIX.Platform_3D;
-using SOLLALIX.Platform_Const;
 
 using SOLLALIX.Interop_PDFium;
-using SOLLALIX.Interop_WebBrowser;
-using SOLLALIX.Interop_GemPptx;
 
-using SOLLALIX.Interop_BookCore;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.View_Task;
 using SOLLALIX.Interop_Pdf;
@@ -46,7 +41,7 @@ namespace HyperBook.Common {
                 PdfCommand vsCommand = (PdfCommand)parCommand;
                 DiceFace ndFace;
                 switch (parCommand.ParseAction<sollalix_PdfAction>()) {
-                    case sollalix_PdfAction.create_document:
+                    case sollalix_PdfAction.FileInfo:
                         // A document error ends this action with false, and orientation is left
                         // unchanged.
                         if (!(retValue = !vsCommand.atPdfError)) break;
@@ -54,10 +49,10 @@ namespace HyperBook.Common {
                         if (!atIsFileProject) retValue = ndLandScene.ndDiceProject.SetOrientation(atOrientation);
 
                         break;
-                    case sollalix_PdfAction.page_create_to_buffer:
+                    case sollalix_PdfAction.PageDone:
                         // When nothing sets the orientation, the first page rendered decides it
                         // for the whole import.
-                        if ((rcSceneFace.Count() == 0) && (atOrientation == sollalix_Orientation.Unknown))
+                        if ((rcSceneFace.Count() == 0) && (atOrientation == sollalix_Orientation.None))
                             atOrientation = ndPdfCore.CurPageOrientation();
 
                         ndFace = rcSceneFace.Add(atTableFaceId, atTexture, ndPdfCore.CurPageBytes());
@@ -66,7 +61,7 @@ namespace HyperBook.Common {
                         // ImportPdf.
                         if (ndFace != null) retValue = AddContent(ndFace, vsCommand.atSrcFileId, vsCommand.atPageNum.ToString(), "");
                         break;
-                    case sollalix_PdfAction.on_exception:
+                    case sollalix_PdfAction.MsgErr:
                         var vsCurrentException = vsCommand.ndPdfException;
                         ndScreen.ShowException(vsCurrentException, vsCurrentException.atName, vsCurrentException.atFunction, vsCurrentException.atExtraInfo);
                         break;

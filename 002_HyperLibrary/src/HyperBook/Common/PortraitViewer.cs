@@ -131,7 +131,7 @@ namespace HyperBook.Common {
                     atCamPosYCur = atCamPosYTop;
                 else if(atCamPosYCur < atCamPosYBottom)
                     atCamPosYCur = atCamPosYBottom;
-                double[] rzTest = axViewPort.ViewPortInfo(sollalix_ViewPort.ltLite);
+                double[] rzTest = axViewPort.ViewPortInfo(sollalix_ViewPort.CameraPosition);
                 rzResult = MoveCamera(new RawPoint3D(rzTest[0], atCamPosYCur, atCamPosZ), 45);
             } catch(Exception ex) {
                 ndScreen.ShowException(ex, Name, "Step");

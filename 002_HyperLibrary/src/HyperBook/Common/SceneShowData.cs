@@ -41,11 +41,11 @@ namespace HyperBook.Common
             {
                 case "image/jpeg":
                 case "image/png":
-                    return sollalix_FileType.TypeIsNail;
+                    return sollalix_FileType.Img;
                 case "application/pdf":
-                    return sollalix_FileType.TypeIsPagePDF;
+                    return sollalix_FileType.Pdf;
                 case "application/vnd.openxmlformats-officedocument.presentationml.presentation":
-                    return sollalix_FileType.TypeIsPagePPTX;
+                    return sollalix_FileType.Pptx;
             }
             return sollalix_FileType.None;
         }
@@ -79,7 +79,7 @@ namespace HyperBook.Common
         {
         }
 
-        public BookNodeData(string parContent) : base(parContent, sollalix_NodeType.TypeIsEmptyDoc)
+        public BookNodeData(string parContent) : base(parContent, sollalix_NodeType.XmlContent)
         {
         }
 
@@ -291,7 +291,7 @@ namespace HyperBook.Common
         /// </summary>
         internal static bool IsAutoDownloadExt(string parUrl)
         {
-            return GearAux.sollalixEndsWith(parUrl, ".pdf", ".mp4", ".jpg", ".jpeg", ".png", ".gif");
+            return GearAux.sollalixEndsWith(parUrl, new string[] { ".pdf", ".mp4", ".jpg", ".jpeg", ".png", ".gif" });
         }
 
     }

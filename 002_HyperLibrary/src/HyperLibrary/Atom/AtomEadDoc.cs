@@ -3,7 +3,6 @@ using System;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Control;
 
 namespace HyperLibrary.Atom
 {
@@ -265,7 +264,7 @@ namespace HyperLibrary.Atom
         }
 
         public AtomEadDoc(RawXml parXml) : base(parXml) { init(); }
-        public AtomEadDoc(string parFileName) : base(parFileName, sollalix_NodeType.hcFile) { init(); }
+        public AtomEadDoc(string parFileName) : base(parFileName, sollalix_NodeType.XmlFileOpen) { init(); }
 
         /// <summary>
         /// Header and archdesc are closed before the base releases the document itself.

@@ -36,7 +36,7 @@ namespace HyperLibrary.Atom
         /// <summary>
         /// Collects the c children of this element as NodeC.
         /// </summary>
-        public NodeC[] ArrayNode() { return SectorOf<NodeC>(c_ndc).ArrayOf<NodeC>(); }
+        public NodeC[] ArrayNode() { return SectorOf<NodeC>(c_ndc, "").ArrayOf<NodeC>(); }
 
         #endregion MethodbPublic
         #region MethodPrivate

@@ -3,8 +3,6 @@ using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Controls;
-using SOLLALIX.Model_Interface;
 
 namespace SOLLALIX.Axis_Data
 {

@@ -2,16 +2,12 @@ using System;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Core;
-using SOLLALIX.Axis_Conduct;
 using SOLLALIX.Cube_Const;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_3D;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Controls;
-using SOLLALIX.Platform_Graphics;
-using SOLLALIX.Model_Interface;
 using SOLLALIX.Model_Core;
 using HyperBook.Common;
 
@@ -205,7 +201,7 @@ namespace SOLLALIX.Axis_Data
 		/// <summary>
 		/// Filter text for one file, e.g. 42 gives "fk_file = 42".
 		/// </summary>
-		internal static string FKeyWhere(int parPKFile) { return string.Format("{0} = {1}", c_fk_file, parPKFile); }
+		internal static string FKeyWhere(int parPKFile) { return string.Format("{0} = {1}", RowFace.c_fk_file, parPKFile); }
 
 		/// <summary>
 		/// Lists "label: value" lines for the row's non-empty columns only; returns null on

@@ -236,7 +236,7 @@ namespace SOLLALIX.Axis_Flatland {
             }
             return retValue;
         }
-        public void ShowException(Exception parErr, string parClass, string parMethod) {
+        public void ShowException(Exception parErr, string parClass, string parMethod = "") {
             this.ShowException(parErr, parClass, parMethod, "");
         }
 

@@ -132,7 +132,7 @@ namespace SOLLALIX.Axis_Flatland {
             return true;
         }
 
-        public void ShowException(Exception parErr, string parClass, string parMethod) {
+        public void ShowException(Exception parErr, string parClass, string parMethod = "") {
             this.ShowException(parErr, parClass, parMethod, "");
         }
 

@@ -7,5 +7,7 @@ namespace SOLLALIX.Cube_Const {
         Pack,
         Session,
         Default,
+        enumHyperStone,
+        enumHyperSurface,
     }
 }

@@ -24,6 +24,7 @@ namespace SOLLALIX.Cube_Const {
         throw_enter_parameter,
         throw_invalid_user_pass,
         FilterOptions,
-        OrderOptions
+        OrderOptions,
+        ERR_REGEXP_CODE,
     }
 }
