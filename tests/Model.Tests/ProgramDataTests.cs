@@ -76,8 +76,9 @@ namespace Model.Tests
 
         /// <summary>
         /// The program's output as it is laid out: each launcher menu link's application XML names
-        /// an assembly under the program that holds its start class, and each plug-in item of the
-        /// launcher's own application XML one that holds its main class.
+        /// an assembly under the program that holds its start class and has an import template,
+        /// and each plug-in item of the launcher's own application XML names one that holds its
+        /// main class.
         /// </summary>
         [Fact]
         public void LauncherMenuLinks_StartClassInLaidOutAssembly()
@@ -94,6 +95,10 @@ namespace Model.Tests
                     FileApplication ndApp = new FileApplication(GearPath.FullPath(ndLink.atAppFile), true);
                     string sStartClass = ndLink.atStartClass.Length > 0 ? ndLink.atStartClass : ndApp.atStartClass;
                     Assert.True(AssemblyHoldsClass(ndApp.atAssemblyPath, sStartClass), sStartClass);
+                    // A new project's origin is built from the application's import template.
+                    JSonParser ndJson = new JSonParser();
+                    Assert.True(ndJson.Init(ndApp.scInterface["SectorImport"].atContent), ndLink.atId);
+                    Assert.NotNull(ndJson.ParseAttributes<SectorOrigin>()[0]);
                 }
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
