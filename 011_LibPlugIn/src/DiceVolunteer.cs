@@ -1,12 +1,9 @@
 using System;
-using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
-using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Axis_Core;
-using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Cube_Const;
 using z_SOLLALIX.Deprecated;
 

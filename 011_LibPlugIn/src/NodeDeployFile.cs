@@ -1,5 +1,4 @@
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;

@@ -1,9 +1,7 @@
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Xml;
 
 namespace LibPlugIn
 {
