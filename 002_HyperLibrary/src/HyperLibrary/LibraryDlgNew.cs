@@ -5,7 +5,6 @@ namespace HyperLibrary
   using SOLLALIX.Model_Command;
   using SOLLALIX.Model_Const;
   using SOLLALIX.Model_Core;
-  using HyperBook.Common;
   using HyperLibrary.Atom;
 
   /// <summary>
@@ -18,7 +17,7 @@ namespace HyperLibrary
     /// The EAD finding aid at the command's URL, handed to ImportCoverSet in the command.
     /// </summary>
     async Task<bool> GetCoverXmlAsync( AsyncCommand parCommand )
-    { byte[] arXml = await ndHyperApp . OpenEdgeHttp( parCommand ) . GetByteArrayAsync( parCommand . atParamString, 0d );
+    { byte[] arXml = await ndHyperApp . HttpRequestAsync( parCommand, null );
       return arXml != null
           && parCommand . ParamAdd( new AtomEadDoc( new RawXml( GearString . ToUnicodeString( arXml ), sollalix_NodeType . XmlContent ) ) );
     }
@@ -45,13 +44,6 @@ namespace HyperLibrary
     /// them as PDF.
     /// </summary>
     bool ImportBookSet()
-      => CreateProgressAsync( DownloadBookSetAsync, new AsyncCommand( "GridDownloadAsync" ) { atParamString = scOrigin . atOrigin } );
-
-    async Task<bool> DownloadBookSetAsync( AsyncCommand parCommand )
-    { var arNode = scOrigin . ArrayNode();
-      for( int i = 0; i < arNode . Length; i++ )
-        if( ! await ndImport . DownloadBookAsync( parCommand . ndProgressAsync, arNode[i], i + 1 ) ) return false;
-      return true;
-    }
+      => CreateProgressAsync( c => ndImport . DownloadOriginAsync( c . ndProgressAsync ), new AsyncCommand( "GridDownloadAsync" ) { atParamString = scOrigin . atOrigin } );
   }
 }

@@ -111,27 +111,6 @@ namespace HyperLibrary
             return retValue;
         }
 
-        /// <summary>
-        /// Fetches the node's file into the temp folder. Errors are shown on screen and reported as
-        /// false rather than thrown to the caller.
-        /// </summary>
-        internal async Task<bool> DownloadBookAsync(RawProgressAsync parProgress, BookNodeData parSourceData, double parValue)
-        {
-            bool retValue = false;
-
-            try
-            {
-                string fromFile = parSourceData.FullFileName();
-                string toFile = parSourceData.FileNameLocal(ndHyperApp.TmpPath());
-
-                parProgress.ActMessage($"Downloading: {fromFile}", parValue);
-                retValue = await ndHyperApp.OpenEdgeHttp(parProgress.ndCommand).DownloadFile(fromFile, toFile);
-            }
-            catch (Exception ex)
-            { ndScreen.ShowException(ex, Name, nameof(DownloadBookAsync)); }
-            return retValue;
-        }
-
         internal async Task<bool> ImportCoverAsync(EdgeHttp parEdgeHttp, BookNodeData parNode, double parProgress)
         {
             bool retValue = false;

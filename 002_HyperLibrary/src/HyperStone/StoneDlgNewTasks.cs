@@ -18,7 +18,7 @@ namespace HyperStone
 		/// </summary>
 		private async Task<bool> GetSlabXmlAsync(AsyncCommand parCommand)
 		{
-			byte[] arXml = await ndHyperApp.OpenEdgeHttp(parCommand).GetByteArrayAsync(parCommand.atParamString, 0d);
+			byte[] arXml = await ndHyperApp.HttpRequestAsync(parCommand, null);
 			return arXml != null && parCommand.ParamAdd(new FileNaturalStone(new RawXml(GearString.ToUnicodeString(arXml), sollalix_NodeType.XmlContent)));
 		}
 
@@ -30,17 +30,7 @@ namespace HyperStone
 		{
 			string[] arUrl = parSlabSet.ArrayNode().SelectMany(p => p.ArrayNode()).Select(s => s.atUrl).ToArray();
 			if (arUrl.Length == 0 || !OriginApp<BookOrigin>(arUrl, arUrl[0], "image/png")) return false;
-			return CreateProgressAsync(DownloadSlabAsync, new AsyncCommand("GridDownloadAsync") { atParamString = scOrigin.atOrigin });
-		}
-
-		private async Task<bool> DownloadSlabAsync(AsyncCommand parCommand)
-		{
-			EdgeHttp ndEdge = ndHyperApp.OpenEdgeHttp(parCommand);
-			foreach (BookNodeData ndNode in scOrigin.ArrayNode())
-			{
-				if (!await ndEdge.DownloadFile(ndNode.FullFileName(), ndNode.FileNameLocal(scOrigin.atTmpPath))) return false;
-			}
-			return true;
+			return CreateProgressAsync(c => ndImport.DownloadOriginAsync(c.ndProgressAsync), new AsyncCommand("GridDownloadAsync") { atParamString = scOrigin.atOrigin });
 		}
 
 		private async Task<bool> LocalImgAsync(AsyncCommand parCommand)
