@@ -262,13 +262,17 @@ namespace SOLLALIX.Model_Core
 												    "System.Decimal", "System.Double", "System.Single", 
 												    "System.DateTime", "System.Boolean", "System.Byte[]"};
 				string[] types2 = EnumNames(typeof(sollalix_DataType));
-				ndRawType = new RawKeyValue();
-				ndHcType = new RawKeyValue();
+				// The maps are filled before they are published, so a caller on another thread
+				// never reads a half-built map.
+				RawKeyValue rawType = new RawKeyValue();
+				RawKeyValue hcType = new RawKeyValue();
 				for (int i = 0; i < types1.Length;i++ )
 				{
-					ndRawType.Add(types2[i], types1[i]);
-					ndHcType.Add(types1[i], types2[i]);
+					rawType.Add(types2[i], types1[i]);
+					hcType.Add(types1[i], types2[i]);
 				}
+				ndHcType = hcType;
+				ndRawType = rawType;
 				result = true;
 			}
 			catch (Exception err)
