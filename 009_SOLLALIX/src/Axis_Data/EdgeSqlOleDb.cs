@@ -505,10 +505,6 @@ namespace SOLLALIX.Axis_Data
             }
         }
 
-        /// <summary>
-        /// The syntax is closed before the connection is disposed. Both are nulled, so calling
-        /// Close again does nothing.
-        /// </summary>
         public bool Init(NodeEdgeSql parNodeSql, string parFileName)
         {
             bool retValue = false;
@@ -530,6 +526,10 @@ namespace SOLLALIX.Axis_Data
         public Task<RawTable[]> ArrayTableAsync(sollalix_DbSchema parDbSchema, int parMaxRecords) { return Task.Run(() => ArrayTable(parDbSchema, parMaxRecords)); }
         public Task<RawTable[]> ArrayExecuteAsync(string parDbCommand, bool parSetSchema) { return Task.Run(() => ArrayExecute(parDbCommand, parSetSchema)); }
 
+        /// <summary>
+        /// The syntax is closed before the connection is disposed. Both are nulled, so calling
+        /// Close again does nothing.
+        /// </summary>
         public virtual void Close()
         {
             ndSqlSyntax?.Close();
