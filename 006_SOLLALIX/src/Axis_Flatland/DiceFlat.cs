@@ -109,7 +109,7 @@ namespace SOLLALIX.Axis_Flatland
 			bool tpRet = false;
 			try
 			{
-				RawProgressAsync.CreateProgressAsync(parActAsync,parCommand);
+				RawProgressAsync.CreateProgressAsync(parActAsync,parCommand,ActProgressAsync,ActProgressComplete);
 				tpRet = ((AsyncCommand)parCommand).ndProgressAsync!=null;
 			}
 			catch ( Exception err )

@@ -337,10 +337,16 @@ namespace SOLLALIX.Model_Command
     /// <param name="parCommand">
     /// Auto Converted Command if argument is not AsyncCommand Type.
     /// </param>
+    /// <param name="parActionProgress">
+    /// Progress delegate, set before the task starts.
+    /// </param>
+    /// <param name="parActionComplete">
+    /// Completion delegate, set before the task starts, so it runs however soon the task ends.
+    /// </param>
     /// <returns>
     /// Instance of Progress Asynchronous Control.
     /// </returns>
-    public static RawProgressAsync CreateProgressAsync(ActionEventAsync parActionAsync, DiceCommand parCommand)
+    public static RawProgressAsync CreateProgressAsync(ActionEventAsync parActionAsync, DiceCommand parCommand, ActionAsyncComm parActionProgress = null, ActionAsyncComm parActionComplete = null)
     {
       RawProgressAsync o_ProgAsync;
       try
@@ -350,6 +356,8 @@ namespace SOLLALIX.Model_Command
           parCommand = new AsyncCommand(parCommand);
 
         o_ProgAsync = new RawProgressAsync();
+        o_ProgAsync.ndActionProgress = parActionProgress;
+        o_ProgAsync.ndActionComplete = parActionComplete;
         // The return value of InitTask is ignored; a failed start still returns the instance.
         o_ProgAsync.InitTask(parActionAsync, parCommand);
       }

@@ -200,7 +200,7 @@ namespace SOLLALIX.Axis_Flatland {
         protected bool CreateProgressAsync(ActionEventAsync parActAsync, DiceCommand parCommand) {
             bool retValue = false;
             try {
-                this.ndProgressAsync = RawProgressAsync.CreateProgressAsync(parActAsync, parCommand);
+                this.ndProgressAsync = RawProgressAsync.CreateProgressAsync(parActAsync, parCommand, ActProgressAsync, ActProgressComplete);
                 var cmd = parCommand as AsyncCommand;
                 retValue = cmd.ndProgressAsync != null;
             } catch (Exception ex) {
