@@ -140,7 +140,7 @@ namespace CefSharp.Enums
 namespace CefSharp.Structs
 {
     public struct Size { public int Width; public int Height; }
-    public struct CursorInfo { public IntPtr Buffer; public Size Size; }
+    public struct CursorInfo { public Size Size; }
 }
 
 namespace CefSharp.Wpf

@@ -5,10 +5,10 @@ using System.Collections.Generic;
 
 namespace SharpDX.DirectInput
 {
-    public enum DeviceClass { All = 0, Device = 1, Pointer = 2, Keyboard = 3, GameControl = 4 }
+    public enum DeviceClass { GameControl = 4 }
 
     [Flags]
-    public enum DeviceEnumerationFlags { AllDevices = 0, AttachedOnly = 1 }
+    public enum DeviceEnumerationFlags { AttachedOnly = 1 }
 
     public class DeviceInstance
     {
@@ -17,13 +17,12 @@ namespace SharpDX.DirectInput
         public string ProductName { get; set; }
     }
 
-    public class DirectInput : IDisposable
+    public class DirectInput
     {
         /// <summary>
         /// No controller is attached: the list is empty.
         /// </summary>
         public DeviceInstance[] GetDevices(DeviceClass deviceClass, DeviceEnumerationFlags flags) { return new DeviceInstance[0]; }
-        public void Dispose() { }
     }
 
     public class JoystickState

@@ -24,9 +24,7 @@ namespace Spire.Presentation
         public bool EmbedTrueTypeFonts { get; private set; }
         public SlideSizeType SlideSize { get; private set; } = new SlideSizeType(new SizeF(720, 540));
         public SlideCollection Slides => new SlideCollection(scSlide);
-        public string CustomFontsFolder { get; private set; }
-
-        public void SetCustomFontsFolder(string folder) { CustomFontsFolder = folder; }
+        public void SetCustomFontsFolder(string folder) { }
 
         public void LoadFromFile(string file)
         {

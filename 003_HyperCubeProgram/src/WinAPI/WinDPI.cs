@@ -23,9 +23,14 @@ namespace HyperCube.WinAPI
 		/// </summary>
 		public static bool SetDpiAwareness()
 		{
-			if (SetProcessDpiAwarenessContext(c_permonitorv2)) { return true; }
-			// ERROR_ACCESS_DENIED: the awareness was set before.
-			if (Marshal.GetLastWin32Error() == 5) { return true; }
+			try
+			{
+				if (SetProcessDpiAwarenessContext(c_permonitorv2)) { return true; }
+				// ERROR_ACCESS_DENIED: the awareness was set before.
+				if (Marshal.GetLastWin32Error() == 5) { return true; }
+			}
+			// Windows before 10 (1703) lacks SetProcessDpiAwarenessContext.
+			catch (EntryPointNotFoundException) { }
 			return SetProcessDPIAware();
 		}
 	}

@@ -510,11 +510,11 @@ namespace SOLLALIX.Model_Const
         None,
         NoLock, // when Form is not editing, lock has no use (and the lock table is cleaned)
         OwnerLock, // detail tables, form filter, and dynamic form filter scenes
-        Locked,
+        Locked, // main data tables must be locked when user is editing data
         Unlocked,
         Readonly,
         Sticktoscene,
-        Blockaltered, // main data tables must be locked when user is editing data
+        Blockaltered,
     }
 
     public enum sollalix_LoginType

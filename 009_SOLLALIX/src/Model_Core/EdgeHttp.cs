@@ -914,7 +914,8 @@ namespace SOLLALIX.Model_Core
                 if (!GearAux.IsEqualStr(strValue, "(defaultproxy)"))
                     System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy(strValue);
 
-                // Set Credentials (.NET has no credential policy: the proxy always gets them)
+                // Set Credentials Policy
+                System.Net.AuthenticationManager.CredentialPolicy = new ProxyCredentials();
                 System.Net.WebRequest.DefaultWebProxy.Credentials = new System.Net.NetworkCredential(parUser.atProxyUser, parUser.atProxyPass);
                 retValue = true;
             }

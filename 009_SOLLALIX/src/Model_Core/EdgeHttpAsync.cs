@@ -105,6 +105,7 @@ namespace SOLLALIX.Model_Core
         if (!GearAux.IsEqualStr(strValue, "(defaultproxy)"))
           WebRequest.DefaultWebProxy = new WebProxy(strValue);
 
+        AuthenticationManager.CredentialPolicy = new ProxyCredentials();
         WebRequest.DefaultWebProxy.Credentials = new NetworkCredential(parUser.atProxyUser, parUser.atProxyPass);
       }
       catch (Exception e)

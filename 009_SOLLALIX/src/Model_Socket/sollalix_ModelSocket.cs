@@ -42,6 +42,5 @@ namespace SOLLALIX.Model_Socket
         Close,
         Connect,
         Shutdown,
-        Command,
     }
 }

@@ -30,7 +30,6 @@ namespace SOLLALIX.Platform_Core
         public string atName { get; private set; }
         public bool atPrimary { get; private set; }
         public Rect atArea { get; private set; }
-        public Rect atWorkArea { get; private set; }
 
         /// <summary>
         /// One entry for each display, keyed by its name.
@@ -55,7 +54,6 @@ namespace SOLLALIX.Platform_Core
             atName = parName;
             atPrimary = parPrimary;
             atArea = parArea;
-            atWorkArea = parWorkArea;
         }
     }
 

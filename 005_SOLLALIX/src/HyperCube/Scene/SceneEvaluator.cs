@@ -113,7 +113,7 @@ namespace HyperCube.Scene
 				// the result of showing the flat stands.
 				if (ndLauncherElement.CreateAnimeTransform())
 				{
-					ret = ndLauncherElement.AnimeTransform(sollalix_AnimeElement.ScaleIn | sollalix_AnimeElement.ScaleIn, sollalix_AnimeX.Center, sollalix_AnimeY.Center, sollalix_AnimeTime.Fast);
+					ret = ndLauncherElement.AnimeTransform(sollalix_AnimeElement.ScaleIn, sollalix_AnimeX.Center, sollalix_AnimeY.Center, sollalix_AnimeTime.Fast);
 				}
 			}
 			catch (Exception e)

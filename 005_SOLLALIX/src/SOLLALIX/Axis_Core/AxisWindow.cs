@@ -104,7 +104,6 @@ namespace SOLLALIX.Axis_Core
                 // ndCurrent may be null here; the previous window is told before the switch, and the
                 // activated window becomes the current one.
                 ndCurrent?.OnLostCurrent();
-                parWindow.ndWindow.Activate();
                 retValue = parWindow.ndWindow.OnCurrent();
             }
             catch (Exception)

@@ -4,8 +4,8 @@ namespace z_SOLLALIX.Deprecated {
   using System.Windows;                                        //FrameworkElement
   using System.Windows.Input;
 
-  using SOLLALIX.Axis_Core;
-using SOLLALIX.Cube_AppXml;                                        //AxisMundi
+  using SOLLALIX.Axis_Core;                                        //AxisMundi
+  using SOLLALIX.Cube_AppXml;
   using SOLLALIX.Axis_Flatland;                                    //
   using SOLLALIX.Model_Command;                                    //ActionEvent
   using SOLLALIX.Model_Exception;

@@ -15,25 +15,12 @@ namespace SOLLALIX.Interop_PdfPig
   internal class PigWordExtractor : IWordExtractor
   {
     /// <summary>
-    /// Letters in reading order make a word until a blank, a change of line or a gap wider than a
-    /// third of the letter's width.
+    /// Returns null rather than an empty sequence, so any caller that enumerates the result will
+    /// fail.
     /// </summary>
     public IEnumerable<Word> GetWords(IReadOnlyList<Letter> letters)
     {
-      List<Letter> cdWord = new List<Letter>();
-      foreach (Letter cdLetter in letters)
-      {
-        Letter cdLast = cdWord.LastOrDefault();
-        bool bBreak = cdLast != null && (Math.Abs(cdLetter.StartBaseLine.Y - cdLast.StartBaseLine.Y) > cdLast.GlyphRectangle.Height / 2
-          || cdLetter.StartBaseLine.X - cdLast.EndBaseLine.X > Math.Max(cdLast.Width, 1) / 3);
-        if (string.IsNullOrWhiteSpace(cdLetter.Value) || bBreak)
-        {
-          if (cdWord.Count > 0) { yield return new Word(cdWord.ToArray()); }
-          cdWord.Clear();
-        }
-        if (!string.IsNullOrWhiteSpace(cdLetter.Value)) { cdWord.Add(cdLetter); }
-      }
-      if (cdWord.Count > 0) { yield return new Word(cdWord.ToArray()); }
+      return null; 
     }
   }
 
@@ -158,7 +145,7 @@ namespace SOLLALIX.Interop_PdfPig
     public void x()
     {
       IGraphicsStateOperation[] cdFragment0 = fwPage.Operations.ToArray();
-      foreach (Word cdWord in fwPage.GetWords(new PigWordExtractor()).ToArray())
+      foreach (Word cdWord in fwPage.GetWords().ToArray())
       {
         foreach (Letter cdLetter in cdWord.Letters.ToArray())
         {
