@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using SharpDX.DirectInput;
+using SOLLALIX.Interop_Joystick;
+using SOLLALIX.Interop_QRCode;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using Xunit;
+using ZXing;
+using ZXing.Common;
+
+namespace Parts.Tests
+{
+    /// <summary>
+    /// Jobs 25 and 26: the config page's QR code and the joystick's mapping, both in the Interop part.
+    /// </summary>
+    public class InteropTests
+    {
+        private static string ProgramData(string parFile)
+        {
+            string sDir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(sDir, "003_HyperCubeProgram"))) { sDir = Path.GetDirectoryName(sDir.TrimEnd(Path.DirectorySeparatorChar)); }
+            return Path.Combine(sDir, "003_HyperCubeProgram", "data", parFile);
+        }
+
+        /// <summary>
+        /// The bitmap bytes of GenerateByte (a BMP) as one grey byte per pixel, top row first.
+        /// </summary>
+        private static string DecodeBmp(byte[] parBmp)
+        {
+            int iOffset = BitConverter.ToInt32(parBmp, 10), iWidth = BitConverter.ToInt32(parBmp, 18), iHeight = BitConverter.ToInt32(parBmp, 22);
+            int iBytes = BitConverter.ToInt16(parBmp, 28) / 8, iStride = (iWidth * iBytes + 3) & ~3;
+            byte[] bGrey = new byte[iWidth * Math.Abs(iHeight)];
+            for (int y = 0; y < Math.Abs(iHeight); y++)
+                for (int x = 0; x < iWidth; x++)
+                    bGrey[y * iWidth + x] = parBmp[iOffset + (iHeight > 0 ? Math.Abs(iHeight) - 1 - y : y) * iStride + x * iBytes];
+            BinaryBitmap bmGrey = new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(bGrey, iWidth, Math.Abs(iHeight), RGBLuminanceSource.BitmapFormat.Gray8)));
+            return new ZXing.QrCode.QRCodeReader().decode(bmGrey)?.Text;
+        }
+
+        [Fact]
+        public void QRCodeReadsBackItsText()
+        {
+            string sUri = "http://127.0.0.1:4043/HyperCube?lang=pt-BR";
+            Assert.Equal(sUri, DecodeBmp(GearQRCode.GenerateByte(sUri)));
+        }
+
+        [Fact]
+        public void JoystickStateGivesTheShippedMovesClicksAndKeys()
+        {
+            RawXml ndInterop = GearXml.ParseFile(ProgramData("Interop/Interop.xml"));
+            List<DiceCommand> scSent = new List<DiceCommand>();
+            SectorJoystick scJoystick = new SectorJoystick(parCommand => { scSent.Add(parCommand); return true; }, ndInterop["SectorJoystick"]);
+            Assert.True(scJoystick.atMiliSecs > 0);
+            NodeJoyStick ndJoystick = scJoystick[0];
+
+            JoystickState stRest = new JoystickState { X = 32767, Y = 32767, Z = 32767, RotationX = 32767, RotationY = 32767, RotationZ = 32767 };
+            // The rest values that RawJoystick.Timer_Start hands to NodeJoyStick.Init (internal).
+            Assert.True((bool)typeof(NodeJoyStick).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ndJoystick, new object[] { stRest }));
+            Assert.True(ndJoystick.EvalState(stRest));
+            Assert.Empty(scSent);
+
+            // Hat right, buttons 0 and 5 held, stick fully right and up.
+            JoystickState stMoved = new JoystickState { X = 65535, Y = 0, Z = 32767, RotationX = 32767, RotationY = 32767, RotationZ = 32767 };
+            stMoved.PointOfViewControllers[0] = 9000;
+            stMoved.Buttons[0] = true;
+            stMoved.Buttons[5] = true;
+            Assert.True(ndJoystick.EvalState(stMoved));
+            Assert.Equal(new[] { "sollalix_mv.Right", "sollalix_clk.Left", "sollalix_Key.Left", "sollalix_mv.Right", "sollalix_mv.Up" }, scSent.ConvertAll(c => c.atAction));
+
+            // What LandScreen.JoystickEval and GearMouseInterop take from them: the full move (the
+            // hat's SliderPercent, the stick's level), the click's button, the key.
+            Assert.Equal(1, scSent[0].GetNode<NodeCtrlValue>("NodeCtrlValue").atSlidePercent);
+            Assert.All(new[] { scSent[3], scSent[4] }, c => Assert.Equal(sollalix_JoystickSlider.High, c.GetNode<NodeCtrlValue>("NodeCtrlValue").atSlider));
+            Assert.Equal("Left", scSent[1].atAction.Replace("sollalix_clk.", ""));
+            scSent[2].SetKey(GearAux.Split(scSent[2].atAction, ".")[1]);
+            Assert.Equal(sollalix_Key.Left, scSent[2].atKey);
+
+            // Held hat and buttons fire once; held axes on every poll.
+            scSent.Clear();
+            Assert.True(ndJoystick.EvalState(stMoved));
+            Assert.Equal(new[] { "sollalix_mv.Right", "sollalix_mv.Up" }, scSent.ConvertAll(c => c.atAction));
+        }
+    }
+}
