@@ -5,6 +5,8 @@ namespace SOLLALIX.Platform_3D
     /// </summary>
     public static class EnumMove90
     {
+        private const string Name = "EnumMove90";
+
         /// <summary>Clockwise</summary>
         public const int CW = 1;
         /// <summary>Counter-clockwise</summary>

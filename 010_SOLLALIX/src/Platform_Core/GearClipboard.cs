@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -17,14 +18,23 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static bool SetCleanText(string parText)
         {
-            if (string.IsNullOrEmpty(parText)) { Clipboard.Clear(); }
-            else { Clipboard.SetText(parText, TextDataFormat.UnicodeText); }
-            return true;
+            bool retValue = false;
+            try
+            {
+                if (string.IsNullOrEmpty(parText)) { Clipboard.Clear(); }
+                else { Clipboard.SetText(parText, TextDataFormat.UnicodeText); }
+                retValue = true;
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "SetCleanText"); }
+            return retValue;
         }
 
         public static string GetPlainText()
         {
-            return Clipboard.ContainsText() ? Clipboard.GetText(TextDataFormat.UnicodeText) : "";
+            string retValue = "";
+            try { retValue = Clipboard.ContainsText() ? Clipboard.GetText(TextDataFormat.UnicodeText) : ""; }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "GetPlainText"); }
+            return retValue;
         }
 
         /// <summary>
@@ -32,13 +42,19 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static MemoryStream GetImagePNG()
         {
-            if (!Clipboard.ContainsImage()) { return null; }
-            MemoryStream msPng = new MemoryStream();
-            PngBitmapEncoder enPng = new PngBitmapEncoder();
-            enPng.Frames.Add(BitmapFrame.Create(Clipboard.GetImage()));
-            enPng.Save(msPng);
-            msPng.Position = 0;
-            return msPng;
+            MemoryStream retValue = null;
+            try
+            {
+                if (!Clipboard.ContainsImage()) { return null; }
+                MemoryStream msPng = new MemoryStream();
+                PngBitmapEncoder enPng = new PngBitmapEncoder();
+                enPng.Frames.Add(BitmapFrame.Create(Clipboard.GetImage()));
+                enPng.Save(msPng);
+                msPng.Position = 0;
+                retValue = msPng;
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "GetImagePNG"); }
+            return retValue;
         }
 
         /// <summary>
@@ -46,9 +62,15 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static bool SetImage(DiceFace parFace)
         {
-            if (parFace.fwTexture == null) { return false; }
-            Clipboard.SetImage(parFace.fwTexture);
-            return true;
+            bool retValue = false;
+            try
+            {
+                if (parFace.fwTexture == null) { return false; }
+                Clipboard.SetImage(parFace.fwTexture);
+                retValue = true;
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "SetImage"); }
+            return retValue;
         }
     }
 }

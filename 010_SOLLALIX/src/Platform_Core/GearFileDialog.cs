@@ -24,20 +24,32 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static string[] OpenFile(string parTitle, string parFolder, string parFileName, string parFilter, bool parMultiSelect, bool parCheckExists)
         {
-            OpenFileDialog dlgOpen = new OpenFileDialog
+            string[] retValue = null;
+            try
             {
-                Title = parTitle, InitialDirectory = parFolder, FileName = parFileName, Filter = parFilter,
-                Multiselect = parMultiSelect, CheckFileExists = parCheckExists
-            };
-            return dlgOpen.ShowDialog() == true ? dlgOpen.FileNames : null;
+                OpenFileDialog dlgOpen = new OpenFileDialog
+                {
+                    Title = parTitle, InitialDirectory = parFolder, FileName = parFileName, Filter = parFilter,
+                    Multiselect = parMultiSelect, CheckFileExists = parCheckExists
+                };
+                retValue = dlgOpen.ShowDialog() == true ? dlgOpen.FileNames : null;
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "OpenFile"); }
+            return retValue;
         }
         /// <summary>
         /// The chosen file; empty when the dialog is cancelled.
         /// </summary>
         public static string SaveFile(string parTitle, string parFolder, string parFileName, string parFilter)
         {
-            SaveFileDialog dlgSave = new SaveFileDialog { Title = parTitle, InitialDirectory = parFolder, FileName = parFileName, Filter = parFilter };
-            return dlgSave.ShowDialog() == true ? dlgSave.FileName : "";
+            string retValue = "";
+            try
+            {
+                SaveFileDialog dlgSave = new SaveFileDialog { Title = parTitle, InitialDirectory = parFolder, FileName = parFileName, Filter = parFilter };
+                retValue = dlgSave.ShowDialog() == true ? dlgSave.FileName : "";
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "SaveFile"); }
+            return retValue;
         }
     }
 
@@ -54,8 +66,14 @@ namespace SOLLALIX.Platform_Core
         public static string ResolveLink(string parFileName)
         {
             if (parFileName == null || !parFileName.EndsWith(".lnk", StringComparison.OrdinalIgnoreCase)) { return parFileName; }
-            dynamic dyShell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
-            return (string)dyShell.CreateShortcut(parFileName).TargetPath;
+            string retValue = parFileName;
+            try
+            {
+                dynamic dyShell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
+                retValue = (string)dyShell.CreateShortcut(parFileName).TargetPath;
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "ResolveLink"); }
+            return retValue;
         }
     }
 }

@@ -66,16 +66,22 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static bool CursorPNG(RawElement parElement, string parFileName)
         {
-            byte[] bPng = File.ReadAllBytes(parFileName);
-            MemoryStream msCursor = new MemoryStream();
-            BinaryWriter bwCursor = new BinaryWriter(msCursor);
-            bwCursor.Write((short)0); bwCursor.Write((short)2); bwCursor.Write((short)1);
-            bwCursor.Write((byte)0); bwCursor.Write((byte)0); bwCursor.Write((byte)0); bwCursor.Write((byte)0);
-            bwCursor.Write((short)0); bwCursor.Write((short)0);
-            bwCursor.Write(bPng.Length); bwCursor.Write(22);
-            bwCursor.Write(bPng);
-            msCursor.Position = 0;
-            return parElement.SetCursor(new Cursor(msCursor));
+            bool retValue = false;
+            try
+            {
+                byte[] bPng = File.ReadAllBytes(parFileName);
+                MemoryStream msCursor = new MemoryStream();
+                BinaryWriter bwCursor = new BinaryWriter(msCursor);
+                bwCursor.Write((short)0); bwCursor.Write((short)2); bwCursor.Write((short)1);
+                bwCursor.Write((byte)0); bwCursor.Write((byte)0); bwCursor.Write((byte)0); bwCursor.Write((byte)0);
+                bwCursor.Write((short)0); bwCursor.Write((short)0);
+                bwCursor.Write(bPng.Length); bwCursor.Write(22);
+                bwCursor.Write(bPng);
+                msCursor.Position = 0;
+                retValue = parElement.SetCursor(new Cursor(msCursor));
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "CursorPNG"); }
+            return retValue;
         }
 
         /// <summary>
@@ -84,13 +90,19 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static bool Move(string parDirection, int parCount)
         {
-            if (!GetCursorPos(out POINT ptCursor)) { return false; }
-            string sDirection = parDirection.ToLowerInvariant();
-            if (sDirection.Contains("up")) { ptCursor.Y -= parCount; }
-            if (sDirection.Contains("down")) { ptCursor.Y += parCount; }
-            if (sDirection.Contains("left")) { ptCursor.X -= parCount; }
-            if (sDirection.Contains("right")) { ptCursor.X += parCount; }
-            return SetCursorPos(ptCursor.X, ptCursor.Y);
+            bool retValue = false;
+            try
+            {
+                if (!GetCursorPos(out POINT ptCursor)) { return false; }
+                string sDirection = parDirection.ToLowerInvariant();
+                if (sDirection.Contains("up")) { ptCursor.Y -= parCount; }
+                if (sDirection.Contains("down")) { ptCursor.Y += parCount; }
+                if (sDirection.Contains("left")) { ptCursor.X -= parCount; }
+                if (sDirection.Contains("right")) { ptCursor.X += parCount; }
+                retValue = SetCursorPos(ptCursor.X, ptCursor.Y);
+            }
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "Move"); }
+            return retValue;
         }
 
         /// <summary>
@@ -98,17 +110,23 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public static bool Click(string parButton)
         {
-            uint iDown, iUp;
-            switch (parButton.ToLowerInvariant())
+            bool retValue = false;
+            try
             {
-                case "left": iDown = 0x0002; iUp = 0x0004; break;
-                case "right": iDown = 0x0008; iUp = 0x0010; break;
-                case "middle": iDown = 0x0020; iUp = 0x0040; break;
-                default: return false;
+                uint iDown, iUp;
+                switch (parButton.ToLowerInvariant())
+                {
+                    case "left": iDown = 0x0002; iUp = 0x0004; break;
+                    case "right": iDown = 0x0008; iUp = 0x0010; break;
+                    case "middle": iDown = 0x0020; iUp = 0x0040; break;
+                    default: return false;
+                }
+                mouse_event(iDown, 0, 0, 0, UIntPtr.Zero);
+                mouse_event(iUp, 0, 0, 0, UIntPtr.Zero);
+                retValue = true;
             }
-            mouse_event(iDown, 0, 0, 0, UIntPtr.Zero);
-            mouse_event(iUp, 0, 0, 0, UIntPtr.Zero);
-            return true;
+            catch (Exception err) { GearPlatform.ShowException(err, Name, "Click"); }
+            return retValue;
         }
     }
 }

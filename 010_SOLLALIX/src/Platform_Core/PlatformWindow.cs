@@ -89,7 +89,11 @@ namespace SOLLALIX.Platform_Core
         /// </summary>
         public virtual bool InitProtocol(string parProtocol)
         {
-            return GearDispatcher.SendAction(() => { if (WindowState == WindowState.Minimized) { WindowState = WindowState.Normal; } Activate(); });
+            return GearDispatcher.SendAction(() =>
+            {
+                try { if (WindowState == WindowState.Minimized) { WindowState = WindowState.Normal; } Activate(); }
+                catch (Exception err) { ShowException(err, Name, "InitProtocol"); }
+            });
         }
 
         #region exception

@@ -20,20 +20,26 @@ namespace HyperCube.Internal
 		private LandScreen ndScreen { get; set; }
 		private AxisViewPort axViewPort => ndScreen.axViewPort;
 
+		#region Keys
 		internal bool ViewportKeyDown(DiceCommand parCommand)
 		{
-			switch (parCommand.atKey)
+			try
 			{
-				case sollalix_Key.Left: return axViewPort.ShiftFace(-1);
-				case sollalix_Key.Right: return axViewPort.ShiftFace(1);
-				case sollalix_Key.Up: return axViewPort.MoveCamera(hcCameraMove.HndCamY1);
-				case sollalix_Key.Down: return axViewPort.MoveCamera(hcCameraMove.HndCamY2);
-				case sollalix_Key.Add:
-				case sollalix_Key.OemPlus: return axViewPort.MoveCamera(hcCameraMove.HndCamZ1);
-				case sollalix_Key.Subtract:
-				case sollalix_Key.OemMinus: return axViewPort.MoveCamera(hcCameraMove.HndCamZ2);
-				default: return false;
+				switch (parCommand.atKey)
+				{
+					case sollalix_Key.Left: return axViewPort.ShiftFace(-1);
+					case sollalix_Key.Right: return axViewPort.ShiftFace(1);
+					case sollalix_Key.Up: return axViewPort.MoveCamera(hcCameraMove.HndCamY1);
+					case sollalix_Key.Down: return axViewPort.MoveCamera(hcCameraMove.HndCamY2);
+					case sollalix_Key.Add:
+					case sollalix_Key.OemPlus: return axViewPort.MoveCamera(hcCameraMove.HndCamZ1);
+					case sollalix_Key.Subtract:
+					case sollalix_Key.OemMinus: return axViewPort.MoveCamera(hcCameraMove.HndCamZ2);
+					default: return false;
+				}
 			}
+			catch (Exception err) { ndScreen.ShowException(err, Name, "ViewportKeyDown"); }
+			return false;
 		}
 
 		/// <summary>
@@ -46,17 +52,29 @@ namespace HyperCube.Internal
 
 		internal bool MoveCamera(string parMove)
 		{
-			return axViewPort.MoveCamera(GearBase.ParseEnum<hcCameraMove>(parMove));
+			bool retValue = false;
+			try { retValue = axViewPort.MoveCamera(GearBase.ParseEnum<hcCameraMove>(parMove)); }
+			catch (Exception err) { ndScreen.ShowException(err, Name, "MoveCamera"); }
+			return retValue;
 		}
+		#endregion
+
+		#region Mouse
 
 		/// <summary>
 		/// "m_move/dx/dy": the cursor moves by dx and dy pixels.
 		/// </summary>
 		internal bool MouseMove(SocketCommand parCommand)
 		{
-			string[] arParam = parCommand.atParam.Split('/');
-			int iX = GearBase.ParseInt(arParam[1]), iY = GearBase.ParseInt(arParam[2]);
-			return GearMouse.Move(iX < 0 ? "left" : "right", Math.Abs(iX)) && GearMouse.Move(iY < 0 ? "up" : "down", Math.Abs(iY));
+			bool retValue = false;
+			try
+			{
+				string[] arParam = parCommand.atParam.Split('/');
+				int iX = GearBase.ParseInt(arParam[1]), iY = GearBase.ParseInt(arParam[2]);
+				retValue = GearMouse.Move(iX < 0 ? "left" : "right", Math.Abs(iX)) && GearMouse.Move(iY < 0 ? "up" : "down", Math.Abs(iY));
+			}
+			catch (Exception err) { ndScreen.ShowException(err, Name, "MouseMove"); }
+			return retValue;
 		}
 
 		/// <summary>
@@ -64,7 +82,10 @@ namespace HyperCube.Internal
 		/// </summary>
 		internal bool MouseButtonState(SocketCommand parCommand)
 		{
-			return GearMouse.Click(parCommand.atParam.Split('/')[1]);
+			bool retValue = false;
+			try { retValue = GearMouse.Click(parCommand.atParam.Split('/')[1]); }
+			catch (Exception err) { ndScreen.ShowException(err, Name, "MouseButtonState"); }
+			return retValue;
 		}
 
 		/// <summary>
@@ -72,9 +93,16 @@ namespace HyperCube.Internal
 		/// </summary>
 		internal bool MouseScroll(SocketCommand parCommand)
 		{
-			int iDelta = GearBase.ParseInt(parCommand.atParam.Split('/')[1]);
-			return axViewPort.MoveCamera(iDelta > 0 ? hcCameraMove.HndCamZ1 : hcCameraMove.HndCamZ2);
+			bool retValue = false;
+			try
+			{
+				int iDelta = GearBase.ParseInt(parCommand.atParam.Split('/')[1]);
+				retValue = axViewPort.MoveCamera(iDelta > 0 ? hcCameraMove.HndCamZ1 : hcCameraMove.HndCamZ2);
+			}
+			catch (Exception err) { ndScreen.ShowException(err, Name, "MouseScroll"); }
+			return retValue;
 		}
+		#endregion
 
 		internal MapKeyAction(LandScreen parScreen)
 		{

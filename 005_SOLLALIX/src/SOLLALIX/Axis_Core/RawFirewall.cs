@@ -12,26 +12,34 @@ namespace SOLLALIX.Axis_Core
     {
         private const string Name = "RawFirewall";
 
+        #region Rules
         /// <summary>
         /// One NodeFirewall node (Name, Direction, Action, Enabled, Protocol, LocalPorts) for
         /// each rule whose program is parApplication.
         /// </summary>
         public RawXml[] ListRules(string parApplication)
         {
-            dynamic fwPolicy = Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
-            RawXml ndList = new RawXml("SectorFirewall", sollalix_NodeType.XmlNodeName);
-            foreach (dynamic fwRule in fwPolicy.Rules)
+            RawXml[] retValue = new RawXml[0];
+            try
             {
-                if (!string.Equals((string)fwRule.ApplicationName, parApplication, StringComparison.OrdinalIgnoreCase)) { continue; }
-                RawXml ndRule = ndList.NodeAdd("NodeFirewall");
-                ndRule.SetValue("Name", (string)fwRule.Name);
-                ndRule.SetValue("Direction", (int)fwRule.Direction == 1 ? "In" : "Out");
-                ndRule.SetValue("Action", (int)fwRule.Action == 1 ? "Allow" : "Block");
-                ndRule.SetValue("Enabled", (bool)fwRule.Enabled);
-                ndRule.SetValue("Protocol", (int)fwRule.Protocol);
-                ndRule.SetValue("LocalPorts", (string)fwRule.LocalPorts ?? "");
+                dynamic fwPolicy = Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
+                RawXml ndList = new RawXml("SectorFirewall", sollalix_NodeType.XmlNodeName);
+                foreach (dynamic fwRule in fwPolicy.Rules)
+                {
+                    if (!string.Equals((string)fwRule.ApplicationName, parApplication, StringComparison.OrdinalIgnoreCase)) { continue; }
+                    RawXml ndRule = ndList.NodeAdd("NodeFirewall");
+                    ndRule.SetValue("Name", (string)fwRule.Name);
+                    ndRule.SetValue("Direction", (int)fwRule.Direction == 1 ? "In" : "Out");
+                    ndRule.SetValue("Action", (int)fwRule.Action == 1 ? "Allow" : "Block");
+                    ndRule.SetValue("Enabled", (bool)fwRule.Enabled);
+                    ndRule.SetValue("Protocol", (int)fwRule.Protocol);
+                    ndRule.SetValue("LocalPorts", (string)fwRule.LocalPorts ?? "");
+                }
+                retValue = ndList.ArrayNode().ToArray();
             }
-            return ndList.ArrayNode().ToArray();
+            catch (Exception err) { AxisMundi.ShowException(err, Name, "ListRules"); }
+            return retValue;
         }
+        #endregion
     }
 }
