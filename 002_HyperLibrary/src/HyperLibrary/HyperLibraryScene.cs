@@ -239,8 +239,9 @@ namespace HyperLibrary
 
 
     /// <summary>
-    /// ReStart and NewSelect create the dialog on first use; the dialog is returned only when its
-    /// start page renders, but HttpTextStart runs either way.
+    /// A new project (Start) and an added scene (Add) create the dialog on first use; the dialog is
+    /// returned only when its start page renders, but HttpTextStart runs either way, with the
+    /// application's start data as its address.
     /// </summary>
     public override FlatDialog ShiftScene(DiceCommand parCommand)
     { var ndResult = ( FlatDialog )null;
@@ -249,8 +250,8 @@ namespace HyperLibrary
         switch( parCommand . ParseAction
                               <sollalix_ShiftType>() )
         {
-          case sollalix_ShiftType . ReStart :
-          case sollalix_ShiftType . NewSelect :
+          case sollalix_ShiftType . Start :
+          case sollalix_ShiftType . Add :
 
             if( ndDlgNew == null )
                 base.SetDlgNew(CreateDlgNew());
@@ -506,6 +507,12 @@ namespace HyperLibrary
            return ndResult; 
         }
 
+        // The origin is built from the import template, with the temp path, as the other dialogs
+        // build theirs; its entries are the components' image links.
+        if( ! OriginApp< BookOrigin >
+                ( new string[ 0 ], parCommand . atParamString, "image/png" )
+        ) return ndResult;
+
         var ndEadId 
               = ndCoverSet . ndHeader . ndEadId;
         var arNodeC 
@@ -604,10 +611,9 @@ namespace HyperLibrary
       try  { var ndCommand 
                   = new AsyncCommand("ImportImageSet");
 
-        ndResult = RawProgressAsync
-                   . CreateProgressAsync
+        ndResult = CreateProgressAsync
                           ( ImportImageSetAsync
-                          , ndCommand) != null;
+                          , ndCommand);
        }
        catch(Exception ex) 
        { ndScreen
@@ -629,8 +635,11 @@ namespace HyperLibrary
             ndResult = ImportImageSet();
             break;
 
-          case sollalix_FileType . Book :
-            ndResult = ImportBookSet();
+          // A remote PDF is downloaded first; a local one is imported where it lies.
+          case sollalix_FileType . Pdf :
+            ndResult = scOrigin . atIsOriginUrl 
+                       ? ImportBookSet() 
+                       : ImportPDFSet( null );
             break;
 
           default :
@@ -652,20 +661,23 @@ namespace HyperLibrary
         ndResult 
             = base.HttpTextStart(parCommand);
 
-        // A null or already async result from the base is returned as is; only a plain command is
-        // routed further here.
+        // A null or already async result from the base is returned as is, and so is an empty
+        // address (no start data); only a plain command with an address is routed further here.
         if( ndResult == null
             || ( ndResult is AsyncCommand )
+            || string . IsNullOrWhiteSpace( parCommand . atParamString )
           ) return ndResult;
 
         var atUrl               
              = parCommand . atParamString;
 
+        // A finding-aid query or any XML (a site's or a local file) is read as a finding aid.
         if( GearLibrary
             . IsEadQuery(atUrl) 
+            || atUrl . EndsWith( ".xml" )
         )
           { ndResult = new AsyncCommand
-                             ( "GetHttpTextAsync" ) 
+                             ( "GetCoverXmlAsync" ) 
                        {
                           atParamString 
                             = parCommand .
@@ -680,7 +692,7 @@ namespace HyperLibrary
             )    ndResult = null;
           }
 
-        else if( !  atUrl.EndsWith(".xml") )
+        else
           { 
             if( atUrl.EndsWith(".pdf"))
             { 

@@ -122,7 +122,9 @@ namespace HyperLibrary
                 // added.
                 if (GearLibrary.IsAudioFile(fileName)) { return true; }
                 if (GearLibrary.IsDocFile(fileName)) { return true; }
-                bytes = await parEdgeHttp.GetByteArrayAsync(fileName,parProgress);
+                // The image is fetched from its link as the origin recorded it (DownloadFrom), so a local
+                // finding aid's components are fetched from their site too.
+                bytes = await parEdgeHttp.GetByteArrayAsync(parNode.atDownFrom, parProgress);
                 // The face goes into the table named by atTableFaceId, which Init sets, so Init
                 // has to run first.
                 CommonFace faceNew = rcSceneFace.Add(atTableFaceId, sollalix_Texture.Image, bytes);

@@ -120,7 +120,7 @@ namespace HyperStone
 
 		public override bool ProjectSave(ZipFileProject parFileProject) { return base.ProjectSave(parFileProject); }
 
-		public override bool ShowDesktop(RawPoint parPoint) { return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar01"); }
+		public override bool ShowDesktop(RawPoint parPoint) { return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, ""); }
 
 		public override bool SceneCommand(DiceCommand parCommand) { return base.SceneCommand(parCommand); }
 
@@ -161,18 +161,18 @@ namespace HyperStone
 			{
 				switch (parCommand.ParseAction<sollalix_ShiftType>())
 				{
-					case sollalix_ShiftType.enumSessionImport:
-					case sollalix_ShiftType.enumSessionDownload:
-						// The dialog is made once and reused by later import or download commands.
+					case sollalix_ShiftType.Start:
+					case sollalix_ShiftType.Add:
+						// The dialog is made once and reused by a later new project or added scene.
 						if (ndDlgNew == null) SetDlgNew(CreateDlgNew());
 
 						if (ndDlgNew.FlatElement()) fdRetValue = ndDlgNew;
 
-						// The download starts even when the dialog could not be shown.
+						// The download (of the start data's address) starts even when the dialog could
+						// not be shown.
 						ndDlgNew.HttpTextStart(parCommand);
 						break;
 
-					case sollalix_ShiftType.enumSessionExport:
 					default:
 						break;
 				}

@@ -108,10 +108,10 @@ namespace HyperStone
 			try
 			{
 				// The URL is read from the text box at click time, so later edits to the box do
-				// not affect this download.
+				// not affect this download, which HttpTextStart starts as GetSlabXmlAsync.
 				parCommand.atParamString = ndElement.FindByName<RawTextBox>("txtUrl").atValue;
 
-				bRetValue = CreateProgressAsync(GetSlabXmlAsync, parCommand);
+				bRetValue = HttpTextStart(parCommand) != null;
 			}
 			catch (Exception oExcept)
 			{
@@ -159,7 +159,8 @@ namespace HyperStone
 			try
 			{
 				oRetValue = base.HttpTextStart(parCommand);
-				if (oRetValue == null) return oRetValue;
+				// An empty address (no start data) starts nothing.
+				if (oRetValue == null || string.IsNullOrWhiteSpace(parCommand.atParamString)) return oRetValue;
 
 				// If the base call did not already start an async command, the slab XML download
 				// is started here with the same URL parameter.

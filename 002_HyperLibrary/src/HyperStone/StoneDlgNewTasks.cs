@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using HyperBook.Common;
@@ -18,24 +19,58 @@ namespace HyperStone
 		/// </summary>
 		private async Task<bool> GetSlabXmlAsync(AsyncCommand parCommand)
 		{
-			byte[] arXml = await ndHyperApp.HttpRequestAsync(parCommand, null);
-			return arXml != null && parCommand.ParamAdd(new FileNaturalStone(new RawXml(GearString.ToUnicodeString(arXml), sollalix_NodeType.XmlContent)));
+			bool bRetValue = false;
+
+			try
+			{
+				byte[] arXml = await ndHyperApp.HttpRequestAsync(parCommand, null);
+				bRetValue = arXml != null && parCommand.ParamAdd(new FileNaturalStone(new RawXml(GearString.ToUnicodeString(arXml), sollalix_NodeType.XmlContent)));
+			}
+			catch (Exception oExcept)
+			{
+				ndScreen.ShowException(oExcept, Name, "GetSlabXmlAsync");
+			}
+
+			return bRetValue;
 		}
 
 		/// <summary>
-		/// The slabs' images become the origin and are downloaded into its temporary folder; the
-		/// download then ends as a grid download does.
+		/// The slabs' images become the origin, each with its link (DownloadFrom) and its file in the
+		/// origin's temporary folder (DownloadTo), and are downloaded there by the grid download.
 		/// </summary>
 		private bool DownloadSlabSet(FileNaturalStone parSlabSet)
 		{
-			string[] arUrl = parSlabSet.ArrayNode().SelectMany(p => p.ArrayNode()).Select(s => s.atUrl).ToArray();
-			if (arUrl.Length == 0 || !OriginApp<BookOrigin>(arUrl, arUrl[0], "image/png")) return false;
-			return CreateProgressAsync(c => ndImport.DownloadOriginAsync(c.ndProgressAsync), new AsyncCommand("GridDownloadAsync") { atParamString = scOrigin.atOrigin });
+			bool bRetValue = false;
+
+			try
+			{
+				string[] arUrl = parSlabSet.ArrayNode().SelectMany(p => p.ArrayNode()).Select(s => s.atUrl).ToArray();
+				if (arUrl.Length == 0 || !OriginApp<BookOrigin>(new string[0], arUrl[0], "image/png")) return bRetValue;
+				foreach (string sUrl in arUrl) scOrigin.Add(sUrl);
+				bRetValue = CreateProgressAsync(GridDownloadAsync, new AsyncCommand("GridDownloadAsync"));
+			}
+			catch (Exception oExcept)
+			{
+				ndScreen.ShowException(oExcept, Name, "DownloadSlabSet");
+			}
+
+			return bRetValue;
 		}
 
 		private async Task<bool> LocalImgAsync(AsyncCommand parCommand)
 		{
-			return await ndImport.ImportImage(parCommand.ndProgressAsync);
+			bool bRetValue = false;
+
+			try
+			{
+				bRetValue = await ndImport.ImportImage(parCommand.ndProgressAsync);
+			}
+			catch (Exception oExcept)
+			{
+				ndScreen.ShowException(oExcept, Name, "LocalImgAsync");
+			}
+
+			return bRetValue;
 		}
 	}
 }
