@@ -101,8 +101,8 @@ namespace SOLLALIX.Axis_Core
                 {
                     return true;
                 }
-                // ndCurrent may be null here; the previous window is told before the switch, and the
-                // activated window becomes the current one.
+                // ndCurrent may be null here. The null-conditional call guards only the
+                // OnLostCurrent notification.
                 ndCurrent?.OnLostCurrent();
                 retValue = parWindow.ndWindow.OnCurrent();
             }
