@@ -1,6 +1,7 @@
 // Stand-in for Spire.Presentation, which no registry here serves (not Spire.Presentation). It reads
 // the real slides and shapes of a .pptx with DocumentFormat.OpenXml: slide size, slide ids, names
-// and titles, each shape's id, name and frame (in points). Rendering is not rebuilt: SaveAsImage
+// and titles, each shape's id, name and frame (in points: its own transform, else its layout's,
+// then its master's placeholder). Rendering is not rebuilt: SaveAsImage
 // gives a blank bitmap of the shape's size.
 using System;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace Spire.Presentation
             foreach (P.SlideId idSlide in ppMain.Presentation.SlideIdList?.Elements<P.SlideId>() ?? Enumerable.Empty<P.SlideId>())
             {
                 SlidePart spSlide = (SlidePart)ppMain.GetPartById(idSlide.RelationshipId);
-                scSlide.Add(new ISlide(idSlide.Id.Value, spSlide.Slide));
+                scSlide.Add(new ISlide(idSlide.Id.Value, spSlide));
             }
         }
     }
@@ -76,8 +77,9 @@ namespace Spire.Presentation
         public bool ShowMasterShape { get; set; } = true;
         public ShapeCollection Shapes => new ShapeCollection(scShape);
 
-        internal ISlide(uint id, P.Slide slide)
+        internal ISlide(uint id, SlidePart part)
         {
+            P.Slide slide = part.Slide;
             SlideID = id;
             Name = slide.CommonSlideData?.Name?.Value ?? "";
             P.ShapeTree stTree = slide.CommonSlideData?.ShapeTree;
@@ -86,24 +88,55 @@ namespace Spire.Presentation
             {
                 P.NonVisualDrawingProperties nvProps = oeShape.Descendants<P.NonVisualDrawingProperties>().FirstOrDefault();
                 if (nvProps == null || oeShape is P.NonVisualGroupShapeProperties || oeShape is P.GroupShapeProperties) { continue; }
-                scShape.Add(new IShape(nvProps.Id.Value, nvProps.Name?.Value ?? "", Frame(oeShape)));
+                scShape.Add(new IShape(nvProps.Id.Value, nvProps.Name?.Value ?? "", Frame(oeShape, part)));
             }
             P.Shape spTitle = stTree.Elements<P.Shape>().FirstOrDefault(s => s.Descendants<P.PlaceholderShape>().Any(ph =>
                 ph.Type != null && (ph.Type.Value == P.PlaceholderValues.Title || ph.Type.Value == P.PlaceholderValues.CenteredTitle)));
             Title = spTitle == null ? "" : string.Concat(spTitle.Descendants<A.Text>().Select(t => t.Text));
         }
 
-        private static ShapeFrame Frame(OpenXmlElement parShape)
+        /// <summary>
+        /// The shape's own transform (spPr/grpSpPr, or a graphic frame's xfrm); a placeholder
+        /// without one takes the layout's, then the master's placeholder of the same idx or type.
+        /// </summary>
+        private static ShapeFrame Frame(OpenXmlElement parShape, SlidePart parPart)
         {
-            OpenXmlElement oeXfrm = (OpenXmlElement)parShape.Descendants<A.Transform2D>().FirstOrDefault()
-                ?? (OpenXmlElement)parShape.Descendants<P.Transform>().FirstOrDefault()
-                ?? parShape.Descendants<A.TransformGroup>().FirstOrDefault();
+            P.PlaceholderShape phShape = parShape.Descendants<P.PlaceholderShape>().FirstOrDefault();
+            OpenXmlElement oeXfrm = OwnTransform(parShape)
+                ?? OwnTransform(Placeholder(parPart.SlideLayoutPart?.SlideLayout?.CommonSlideData?.ShapeTree, phShape))
+                ?? OwnTransform(Placeholder(parPart.SlideLayoutPart?.SlideMasterPart?.SlideMaster?.CommonSlideData?.ShapeTree, phShape));
             A.Offset ofShape = oeXfrm?.GetFirstChild<A.Offset>();
             A.Extents exShape = oeXfrm?.GetFirstChild<A.Extents>();
             bool bFlipX = oeXfrm?.GetAttributes().Any(a => a.LocalName == "flipH" && a.Value == "1") ?? false;
             bool bFlipY = oeXfrm?.GetAttributes().Any(a => a.LocalName == "flipV" && a.Value == "1") ?? false;
             return new ShapeFrame((ofShape?.X ?? 0) / Presentation.c_emuPoint, (ofShape?.Y ?? 0) / Presentation.c_emuPoint,
                 (exShape?.Cx ?? 0) / Presentation.c_emuPoint, (exShape?.Cy ?? 0) / Presentation.c_emuPoint, bFlipX, bFlipY);
+        }
+
+        private static OpenXmlElement OwnTransform(OpenXmlElement parShape)
+        {
+            if (parShape == null) { return null; }
+            return (OpenXmlElement)parShape.GetFirstChild<P.ShapeProperties>()?.Transform2D
+                ?? (OpenXmlElement)parShape.GetFirstChild<P.GroupShapeProperties>()?.TransformGroup
+                ?? parShape.GetFirstChild<P.Transform>();
+        }
+
+        /// <summary>
+        /// The placeholder of a layout or master answering parPh: same idx, else same type (a
+        /// centered title answers a title; no type is an object placeholder).
+        /// </summary>
+        private static OpenXmlElement Placeholder(P.ShapeTree parTree, P.PlaceholderShape parPh)
+        {
+            if (parTree == null || parPh == null) { return null; }
+            OpenXmlElement[] arPh = parTree.ChildElements.Where(e => e.Descendants<P.PlaceholderShape>().Any()).ToArray();
+            P.PlaceholderShape PhOf(OpenXmlElement e) => e.Descendants<P.PlaceholderShape>().First();
+            P.PlaceholderValues TypeOf(P.PlaceholderShape ph)
+            {
+                P.PlaceholderValues pvType = ph.Type?.Value ?? P.PlaceholderValues.Object;
+                return pvType == P.PlaceholderValues.CenteredTitle ? P.PlaceholderValues.Title : pvType;
+            }
+            return (parPh.Index != null ? arPh.FirstOrDefault(e => PhOf(e).Index?.Value == parPh.Index.Value) : null)
+                ?? arPh.FirstOrDefault(e => TypeOf(PhOf(e)) == TypeOf(parPh));
         }
     }
 

@@ -69,6 +69,7 @@ namespace HyperBook
                         // otherwise the result stays false.
                         if (!OriginByte<BookOrigin>(parCommand))
                             break;
+                        scOrigin.atTmpPath = ndHyperApp.TmpPath();
 
                         //From Http
                         boReturn = FromHttpText();
@@ -229,7 +230,7 @@ namespace HyperBook
 
                         //Calling Local Server Process
                         if (scOrigin != null)
-                            CreateProgressAsync(LocalImgAsync, parCommand);
+                            CreateProgressAsync(LocalImgAsync, new AsyncCommand("LocalImgAsync"));
 
                         boReturn = true;
                         break;
@@ -240,7 +241,7 @@ namespace HyperBook
 
                         //Calling Local Server Process
                         if (scOrigin != null)
-                            boReturn = CreateProgressAsync(PDFLocalAsync, parCommand);
+                            boReturn = CreateProgressAsync(PDFLocalAsync, new AsyncCommand("PDFLocalAsync"));
 
                         break;
 
@@ -283,10 +284,9 @@ namespace HyperBook
 
             try
             { 
-                // Import runs on a worker thread; completion is dispatched only after it finishes,
-                // so the scene is never built from a partial import.
+                // Import runs on a worker thread; completion is dispatched by the progress object
+                // only after it finishes, so the scene is never built from a partial import.
                 await Task.Run(() => ImportLocalPPTxAsync(parCommand));
-                ActProgressComplete(parCommand);
                 boReturn = true;
             }
             catch (Exception exc)
@@ -306,7 +306,6 @@ namespace HyperBook
 
                 //Start Import Process
                 await Task.Run(() => ndImport.ImportPDFLocal(parCommand.ndProgressAsync));
-                ActProgressComplete(parCommand);
 
                 boReturn = true;
             }
@@ -327,7 +326,6 @@ namespace HyperBook
             {
                 //Start Import Process
                 await Task.Run(() => ndImport.ImportImage(parCommand.ndProgressAsync));
-                ActProgressComplete(parCommand);
 
                 boReturn = true;
             }
@@ -509,6 +507,14 @@ namespace HyperBook
             return boReturn;
         }
 
+        /// <summary>
+        /// The origin is a BookOrigin, the type this dialog reads.
+        /// </summary>
+        protected override bool FileTextStart(string[] parFileName, string parMime)
+        {
+            return FileTextStart<BookOrigin>(parFileName, parMime);
+        }
+
         internal bool InitViewPort()
         {
             return ndScene.axScenery.InitViewPort(true);
@@ -533,10 +539,6 @@ namespace HyperBook
         }
 
         /// <summary>
-        /// Chooses the import from the MIME type of the first origin entry, so a mixed selection is
-        /// handled as the first file's type. An unknown type starts nothing and returns false.
-        /// </summary>
-        /// <summary>
         /// The origin read from the remote JSON: its files are downloaded, then evaluated as a
         /// grid download is.
         /// </summary>
@@ -545,6 +547,10 @@ namespace HyperBook
             return GridFileStream(new AsyncCommand("GridDownloadAsync") { atParamString = scOrigin.atOrigin });
         }
 
+        /// <summary>
+        /// Chooses the import from the MIME type of the first origin entry, so a mixed selection is
+        /// handled as the first file's type. An unknown type starts nothing and returns false.
+        /// </summary>
         private bool OriginEvaluator()
         {
             bool boReturn = false;

@@ -364,16 +364,14 @@ namespace HyperBook
                 sollalix_ShiftType sceneType = parCommand.ParseAction<sollalix_ShiftType>();
                 switch (sceneType)
                 {
-                    case sollalix_ShiftType.hcDlgNew:
-                    case sollalix_ShiftType.hcDlgOpen:
+                    case sollalix_ShiftType.Start:
+                    case sollalix_ShiftType.Add:
+                    case sollalix_ShiftType.Open:
                         // The dialog is created lazily on the first new or open request.
                         if (ndDlgNew == null) { SetDlgNew(CreateDlgNew()); }
                         if (ndDlgNew.FlatElement()) { Result = ndDlgNew; }
                         // Runs even when FlatElement fails, in which case null is returned.
                         ndDlgNew.HttpTextStart(parCommand);
-                        break;
-                    case sollalix_ShiftType.hcDlgSearch:
-                        // Search is not handled and returns null.
                         break;
                 }
             }

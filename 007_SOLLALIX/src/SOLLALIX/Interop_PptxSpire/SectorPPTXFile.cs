@@ -163,12 +163,12 @@ namespace SOLLALIX.Interop_PptxSpire {
                         if (!await RemoveRange(strFileName, atSlidePFile, -1)) { break; }
                         if (!await RemoveRange(strTmp, 0, atSlidePFile - 1)) { break; }
                         await ExportSlide(strFileName, (Counter - 1) * atSlidePFile);
-                        // The last copy has no later pass to trim and export it, so it is exported
-                        // here.
-                        if (Counter == iFiles - 1) {
-							await ExportSlide(strTmp, (Counter) * atSlidePFile);
-						}
                     }
+                    // The last copy has no later pass to trim and export it, so it is exported
+                    // here; a deck of one file is exported on the first pass.
+                    if (Counter == iFiles - 1) {
+						await ExportSlide(strTmp, (Counter) * atSlidePFile);
+					}
                     // The next copy is taken from this file, which still holds all remaining
                     // slides.
                     strFileName = strTmp;
