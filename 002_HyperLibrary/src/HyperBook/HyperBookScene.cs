@@ -271,7 +271,7 @@ namespace HyperBook
         }
         public override bool ShowDesktop(RawPoint parPoint)
         {
-            return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, base.ndHyperApp, "");
+            return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, base.ndHyperApp, "bar01");
         }
         public override bool SceneCommand(DiceCommand parCommand)
         {
@@ -343,8 +343,10 @@ namespace HyperBook
                     case EnumSceneBar.BurgerMenu:
                         Result = ndEvaluator.BurgerMenu();
                         break;
+                    // The other scene-bar buttons of the desktop toolbar (search, portrait steps)
+                    // are the scene's commands.
                     default:
-                        Result = base.DesktopCommand(parCommand);
+                        Result = SceneCommand(parCommand);
                         break;
                 }
             }

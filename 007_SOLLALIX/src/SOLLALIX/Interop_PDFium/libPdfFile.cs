@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Docnet.Core;
+using Docnet.Core.Converters;
 using Docnet.Core.Models;
 using Docnet.Core.Readers;
 using SOLLALIX.Interop_Core;
@@ -88,7 +89,7 @@ namespace SOLLALIX.Interop_PDFium
     private static BitmapSource Render(IDocReader parReader, int parIndex)
      {using (IPageReader aPage = parReader.GetPageReader(parIndex))
        {int aWidth = aPage.GetPageWidth(), aHeight = aPage.GetPageHeight();
-        BitmapSource aBitmap = BitmapSource.Create(aWidth, aHeight, 96, 96, PixelFormats.Bgra32, null, aPage.GetImage(), aWidth * 4);
+        BitmapSource aBitmap = BitmapSource.Create(aWidth, aHeight, 96, 96, PixelFormats.Bgra32, null, aPage.GetImage(new NaiveTransparencyRemover(255, 255, 255)), aWidth * 4);
         aBitmap.Freeze();
         return aBitmap;}
      }
