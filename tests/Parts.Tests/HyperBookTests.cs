@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using DocumentFormat.OpenXml.Packaging;
+using SOLLALIX.Interop_Core;
+using SOLLALIX.Interop_PDFium;
+using SOLLALIX.Interop_PdfPig;
+using SOLLALIX.Interop_PptxCore;
+using SOLLALIX.Interop_PptxSpire;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Xml;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Fonts.Standard14Fonts;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+using A = DocumentFormat.OpenXml.Drawing;
+using P = DocumentFormat.OpenXml.Presentation;
+
+namespace Parts.Tests
+{
+	/// <summary>
+	/// HyperBook's import and export paths that hold no WPF type: PDF text (PdfPig), PDF page
+	/// export (PDFium) and the PPTX split and read, on small files made here.
+	/// </summary>
+	[Collection("InteropRoot")]
+	public class HyperBookTests : IDisposable
+	{
+		private readonly string atFolder = Path.Combine(Path.GetTempPath(), "hbtest_" + Guid.NewGuid().ToString("N"));
+
+		public HyperBookTests() { Directory.CreateDirectory(atFolder); }
+		public void Dispose() { InteropRoot.Close(); Directory.Delete(atFolder, true); }
+
+		#region PDF
+		private string MakePdf(string parName, params string[] parText)
+		{
+			PdfDocumentBuilder ndBuilder = new PdfDocumentBuilder();
+			PdfDocumentBuilder.AddedFont ndFont = ndBuilder.AddStandard14Font(Standard14Font.Helvetica);
+			foreach (string sText in parText) { ndBuilder.AddPage(200, 200).AddText(sText, 12, new PdfPoint(20, 100), ndFont); }
+			string sFile = Path.Combine(atFolder, parName);
+			File.WriteAllBytes(sFile, ndBuilder.Build());
+			return sFile;
+		}
+
+		[Fact]
+		public void PdfPageTextIsReadThroughRawPdfPig()
+		{
+			RawPdfPig ndPdf = new RawPdfPig();
+			Assert.True(ndPdf.OpenFile(MakePdf("text.pdf", "alpha", "beta")));
+			Assert.Equal(2, ndPdf.ArrayNode().Length);
+			Assert.Equal("beta", ndPdf[2].PlainText());
+			ndPdf.Close();
+		}
+
+		[Fact]
+		public void PdfExportCopiesTheChosenPagesThroughRawPDFlibCore()
+		{
+			string sSource = MakePdf("book.pdf", "one", "two", "three");
+			string sTarget = Path.Combine(atFolder, "export.pdf");
+			RawPDFlibCore ndCore = new RawPDFlibCore();
+			Assert.True(ndCore.Init());
+			libPdfFile ndOut = ndCore.CreatePDF(sTarget);
+			libPdfFile ndIn = ndCore.GetPDF(sSource);
+			Assert.Equal(3, ndIn.atPageCount);
+			Assert.True(ndOut.PageAdd(ndIn, 2) && ndOut.PageAdd(ndIn, 0) && ndOut.SaveFile());
+
+			using UglyToad.PdfPig.PdfDocument ndDoc = UglyToad.PdfPig.PdfDocument.Open(sTarget);
+			Assert.Equal(new[] { "three", "one" }, ndDoc.GetPages().Select(p => p.Text).ToArray());
+		}
+		#endregion
+
+		#region PPTX
+		private const long c_emu = 12700;   // EMU in a point
+
+		private static A.Offset Off(long parX, long parY) => new A.Offset { X = parX * c_emu, Y = parY * c_emu };
+		private static A.Extents Ext(long parW, long parH) => new A.Extents { Cx = parW * c_emu, Cy = parH * c_emu };
+
+		/// <summary>A placeholder shape; with a frame when parFrame holds left, top, width, height.</summary>
+		private static P.Shape Placeholder(uint parId, P.PlaceholderShape parPh, params long[] parFrame)
+		{
+			P.ShapeProperties ndProps = new P.ShapeProperties();
+			if (parFrame.Length == 4) { ndProps.Append(new A.Transform2D(Off(parFrame[0], parFrame[1]), Ext(parFrame[2], parFrame[3]))); }
+			return new P.Shape(
+				new P.NonVisualShapeProperties(new P.NonVisualDrawingProperties { Id = parId, Name = "ph" + parId },
+					new P.NonVisualShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties(parPh)),
+				ndProps, new P.TextBody(new A.BodyProperties(), new A.Paragraph(new A.Run(new A.Text("Title " + parId)))));
+		}
+
+		private static P.ShapeTree Tree(params DocumentFormat.OpenXml.OpenXmlElement[] parShapes)
+		{
+			P.ShapeTree ndTree = new P.ShapeTree(new P.NonVisualGroupShapeProperties(new P.NonVisualDrawingProperties { Id = 1U, Name = "" },
+				new P.NonVisualGroupShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties()), new P.GroupShapeProperties());
+			ndTree.Append(parShapes);
+			return ndTree;
+		}
+
+		/// <summary>
+		/// A deck whose slides hold, in order: a title placeholder without a frame (the master's
+		/// frame 100,50,500,60 applies), a body placeholder without a frame (the layout's
+		/// 60,160,580,280), and a group at 200,300,100,50 whose child sits at 0,0,10,10.
+		/// </summary>
+		private string MakeDeck(string parName, int parSlides)
+		{
+			string sFile = Path.Combine(atFolder, parName);
+			using (PresentationDocument ndDoc = PresentationDocument.Create(sFile, DocumentFormat.OpenXml.PresentationDocumentType.Presentation))
+			{
+				PresentationPart ndPres = ndDoc.AddPresentationPart();
+				SlideMasterPart ndMaster = ndPres.AddNewPart<SlideMasterPart>("rId1");
+				SlideLayoutPart ndLayout = ndMaster.AddNewPart<SlideLayoutPart>("rId1");
+				ndLayout.SlideLayout = new P.SlideLayout(new P.CommonSlideData(Tree(
+					Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.Title }),
+					Placeholder(3, new P.PlaceholderShape { Index = 1U }, 60, 160, 580, 280))));
+				ndLayout.AddPart(ndMaster);
+				ndMaster.SlideMaster = new P.SlideMaster(new P.CommonSlideData(Tree(
+					Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.Title }, 100, 50, 500, 60),
+					Placeholder(3, new P.PlaceholderShape { Type = P.PlaceholderValues.Body, Index = 1U }, 50, 150, 600, 300))),
+					new P.SlideLayoutIdList(new P.SlideLayoutId { Id = 2147483649U, RelationshipId = "rId1" }));
+				P.SlideIdList ndIds = new P.SlideIdList();
+				for (int i = 0; i < parSlides; i++)
+				{
+					SlidePart ndSlide = ndPres.AddNewPart<SlidePart>("rId" + (i + 2));
+					ndSlide.Slide = new P.Slide(new P.CommonSlideData(Tree(
+						Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.CenteredTitle }),
+						Placeholder(3, new P.PlaceholderShape { Index = 1U }),
+						new P.GroupShape(new P.NonVisualGroupShapeProperties(new P.NonVisualDrawingProperties { Id = 4U, Name = "group" },
+								new P.NonVisualGroupShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties()),
+							new P.GroupShapeProperties(new A.TransformGroup(Off(200, 300), Ext(100, 50), new A.ChildOffset { X = 0, Y = 0 }, new A.ChildExtents { Cx = 10 * c_emu, Cy = 10 * c_emu })),
+							Placeholder(5, new P.PlaceholderShape { Type = P.PlaceholderValues.Body }, 0, 0, 10, 10)))));
+					ndSlide.AddPart(ndLayout);
+					ndIds.Append(new P.SlideId { Id = (uint)(256 + i), RelationshipId = "rId" + (i + 2) });
+				}
+				ndPres.Presentation = new P.Presentation(new P.SlideMasterIdList(new P.SlideMasterId { Id = 2147483648U, RelationshipId = "rId1" }),
+					ndIds, new P.SlideSize { Cx = 720 * (int)c_emu, Cy = 540 * (int)c_emu });
+			}
+			return sFile;
+		}
+
+		/// <summary>
+		/// Keeps what the interop reports instead of showing it: off Windows the stand-in's blank
+		/// shape image (System.Drawing) cannot be made, which ends a split file's export after its
+		/// first shape is recorded.
+		/// </summary>
+		private class CoreRecorder : ICoreInterop
+		{
+			public List<Exception> scErr = new List<Exception>();
+			public RawXml ndInterop => null;
+			public void ShowException(Exception parErr, string parClass, string parMethod, string parExtraInfo) { scErr.Add(parErr); }
+			public bool Init(RawXml parInterop) => true;
+		}
+
+		/// <summary>
+		/// Imports a deck as the book dialog does (PptxSpire on the origin, split, export, render)
+		/// and gives the canvas markup of every slide done.
+		/// </summary>
+		private async Task<List<XElement>> ImportDeck(string parFile)
+		{
+			InteropRoot.Init(new CoreRecorder());
+			SectorOrigin scOrigin = new SectorOrigin(new RawXml("SectorOrigin", sollalix_NodeType.XmlNodeName)) { atTmpPath = Path.Combine(atFolder, "tmp") };
+			Directory.CreateDirectory(scOrigin.atTmpPath);
+			List<XElement> scCanvas = new List<XElement>();
+			TaskCompletionSource<bool> ndDone = new TaskCompletionSource<bool>();
+			bool bImport = false;
+			RawProgressAsync.CreateProgressAsync(async c =>
+			{
+				PptxSpire ndPptx = new PptxSpire(null, c.ndProgressAsync);
+				bImport = await ndPptx.InitAsync(scOrigin) && await ndPptx.OpenPresentation(parFile, true) && await ndPptx.ExportTransparent();
+				return bImport;
+			}, new AsyncCommand("LocalPPTXAsync"),
+			c => { if (c is PPTXCommand && c.atAction == hcActPPTX.SlideDone.ToString()) { lock (scCanvas) { scCanvas.Add(XElement.Parse(c.atParamString)); } } return true; },
+			c => ndDone.TrySetResult(true));
+			Assert.True(await Task.WhenAny(ndDone.Task, Task.Delay(30000)) == ndDone.Task, "the import did not complete");
+			Assert.True(bImport);
+			return scCanvas;
+		}
+
+		private static async Task<int> SlideCount(string parFile)
+		{
+			OpenXmlPPTX ndPptx = await OpenXmlPPTX.CreateAsync(parFile);
+			int iCount = ndPptx.ArraySlide().Length;
+			ndPptx.Close();
+			return iCount;
+		}
+
+		[Theory]
+		[InlineData(2, new[] { 2 })]
+		[InlineData(5, new[] { 3, 2 })]
+		public async Task PptxIsSplitAndEverySplitFileGivesSlidesWithFramesAndImagesInTheTempFolder(int parSlides, int[] parSplit)
+		{
+			List<XElement> scCanvas = await ImportDeck(MakeDeck("deck.pptx", parSlides));
+			string sTmp = Path.Combine(atFolder, "tmp");
+
+			for (int i = 0; i < parSplit.Length; i++) { Assert.Equal(parSplit[i], await SlideCount(Path.Combine(sTmp, "deck_" + i + ".pptx"))); }
+			Assert.False(File.Exists(Path.Combine(sTmp, "deck_" + parSplit.Length + ".pptx")));
+			// A slide for each split file at least (off Windows only the first of each file).
+			Assert.InRange(scCanvas.Count, parSplit.Length, parSlides);
+			foreach (XElement ndCanvas in scCanvas)
+			{
+				XElement ndImage = ndCanvas.Descendants().First(e => e.Name.LocalName == "Image");
+				Assert.StartsWith(sTmp, (string)ndImage.Attribute("Source"));
+				// The title placeholder has no frame of its own nor in the layout: the master's.
+				Assert.Equal("100,50,0,0", (string)ndImage.Attribute("Margin"));
+				Assert.Equal(new[] { "500", "60" }, new[] { (string)ndImage.Attribute("Width"), (string)ndImage.Attribute("Height") });
+			}
+		}
+
+		[Fact]
+		public void PptxShapeFramesComeFromTheShapeThenTheLayoutThenTheMaster()
+		{
+			Spire.Presentation.Presentation ndDeck = new Spire.Presentation.Presentation();
+			ndDeck.LoadFromFile(MakeDeck("frames.pptx", 1));
+			Spire.Presentation.ShapeFrame[] arFrame = ndDeck.Slides.ToArray()[0].Shapes.ToArray().Select(s => s.Frame).ToArray();
+			Assert.Equal(new float[] { 100, 50, 500, 60 }, new[] { arFrame[0].Left, arFrame[0].Top, arFrame[0].Width, arFrame[0].Height });
+			Assert.Equal(new float[] { 60, 160, 580, 280 }, new[] { arFrame[1].Left, arFrame[1].Top, arFrame[1].Width, arFrame[1].Height });
+			Assert.Equal(new float[] { 200, 300, 100, 50 }, new[] { arFrame[2].Left, arFrame[2].Top, arFrame[2].Width, arFrame[2].Height });
+		}
+		#endregion
+	}
+}
