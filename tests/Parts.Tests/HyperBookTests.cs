@@ -35,6 +35,34 @@ namespace Parts.Tests
 		public HyperBookTests() { Directory.CreateDirectory(atFolder); }
 		public void Dispose() { InteropRoot.Close(); Directory.Delete(atFolder, true); }
 
+		#region Face table
+		/// <summary>
+		/// Each importer renames the shipped face table for its scene and points the first relation
+		/// at it (BookImport, LibraryImport, StoneImport Init); the rows it saves get a key of their own.
+		/// </summary>
+		[Theory]
+		[InlineData("HyperBook.xml")]
+		[InlineData("HyperLibrary.xml")]
+		[InlineData("HyperStone.xml")]
+		public void ShippedFaceTableIsRenamedForTheSceneAndItsRowsGetKeys(string parFile)
+		{
+			string sFile = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_HyperLibrary/data/Library", parFile));
+			FileApplication ndApp = new FileApplication(sFile, true);
+			NodeTable ndNode = ndApp.scTable.RenameTable("hbt_face", "hbt_face_1");
+			Assert.NotNull(ndNode);
+			NodeRelation ndRelation = ndApp.scRelation[0];
+			Assert.Equal(new[] { "sollalix_File", "pk_file", "fk_file" }, new[] { ndRelation.atTabName1, ndRelation.atPKey, ndRelation.atFKey });
+			ndRelation.atTabName2 = ndNode.atName;
+
+			SOLLALIX.Axis_Data.RawTable ndTable = new SOLLALIX.Axis_Data.RawTable(ndNode);
+			foreach (string sField in new[] { "fk_file", "hbf_pageid", "hbf_content", "hbf_comment", "hbf_color", "hbf_orientation", "hbf_zippath" })
+				Assert.NotNull(ndTable.scField[sField]);
+			SOLLALIX.Axis_Data.RawRow ndFirst = ndTable.scRow.Create(), ndSecond = ndTable.scRow.Create();
+			Assert.NotEqual(ndFirst.ValueStr("pk_face"), ndSecond.ValueStr("pk_face"));
+			Assert.Equal("0", ndFirst.ValueStr("hbf_color"));
+		}
+		#endregion
+
 		#region PDF
 		private string MakePdf(string parName, params string[] parText)
 		{
