@@ -271,7 +271,7 @@ namespace HyperBook
         }
         public override bool ShowDesktop(RawPoint parPoint)
         {
-            return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, base.ndHyperApp, "");
+            return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, base.ndHyperApp, "bar01");
         }
         public override bool SceneCommand(DiceCommand parCommand)
         {
@@ -343,8 +343,10 @@ namespace HyperBook
                     case EnumSceneBar.BurgerMenu:
                         Result = ndEvaluator.BurgerMenu();
                         break;
+                    // The other scene-bar buttons of the desktop toolbar (search, portrait steps)
+                    // are the scene's commands.
                     default:
-                        Result = base.DesktopCommand(parCommand);
+                        Result = SceneCommand(parCommand);
                         break;
                 }
             }
@@ -364,16 +366,14 @@ namespace HyperBook
                 sollalix_ShiftType sceneType = parCommand.ParseAction<sollalix_ShiftType>();
                 switch (sceneType)
                 {
-                    case sollalix_ShiftType.hcDlgNew:
-                    case sollalix_ShiftType.hcDlgOpen:
+                    case sollalix_ShiftType.Start:
+                    case sollalix_ShiftType.Add:
+                    case sollalix_ShiftType.Open:
                         // The dialog is created lazily on the first new or open request.
                         if (ndDlgNew == null) { SetDlgNew(CreateDlgNew()); }
                         if (ndDlgNew.FlatElement()) { Result = ndDlgNew; }
                         // Runs even when FlatElement fails, in which case null is returned.
                         ndDlgNew.HttpTextStart(parCommand);
-                        break;
-                    case sollalix_ShiftType.hcDlgSearch:
-                        // Search is not handled and returns null.
                         break;
                 }
             }
