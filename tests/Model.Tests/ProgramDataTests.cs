@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
+using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
@@ -38,6 +39,8 @@ namespace Model.Tests
                 Assert.True(ndLauncher.Init(sRoaming, "images/Themes/tesseract.gif"));
                 Assert.True(File.Exists(Path.Combine(sRoaming, "LauncherUser.xml")));
                 Assert.True(GearPath.FileExists(GearPath.FullPath(ndLauncher.atSplashScreen)));
+                // Remote lists and downloads go to the edge URL the user file names: a loopback setting.
+                Assert.True(new Uri(ndLauncher.scEdgeUrl[ndLauncher.ndDefaultUser.atEdgeUrlId].atServerUrl).IsLoopback);
 
                 foreach (NodePath ndPath in ndLauncher.scPath.ArrayNode())
                     Assert.True(ndPath.PathExists(), ndPath.atId);
@@ -74,6 +77,45 @@ namespace Model.Tests
                 .Any(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
         }
 
+        private static string[] ColumnConstants(string parAssembly, string parClass)
+        {
+            using var peFile = new PEReader(File.OpenRead(GearPath.FullPath(parAssembly)));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            TypeDefinition tdClass = mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
+                .First(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
+            return tdClass.GetFields().Select(h => mdReader.GetFieldDefinition(h))
+                .Where(f => mdReader.GetString(f.Name).StartsWith("c_") && !f.GetDefaultValue().IsNil)
+                .Select(f => mdReader.GetBlobReader(mdReader.GetConstant(f.GetDefaultValue()).Value))
+                .Select(b => b.ReadUTF16(b.Length)).ToArray();
+        }
+
+        /// <summary>
+        /// The project's file table (SollaLixInteract.ndTableFile makes a TableFile of it): the
+        /// launcher's application XML ships it two levels under the application, where the table
+        /// finds its application; it holds every column RowFile reads, and its key counts up, so
+        /// the current row's key tells the files apart.
+        /// </summary>
+        [Fact]
+        public void LauncherFileTable_HoldsRowFileColumns()
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
+                NodeTable ndNode = ndApp.scTable["sollalix_File"];
+                Assert.Same(ndApp, ndNode.ndRoot.ndRoot);
+                RawTable ndTable = new RawTable(ndNode);
+                Assert.Subset(ndTable.scField.ArrayKey().ToHashSet(), ColumnConstants("SOLLALIX.Core.dll", "SOLLALIX.Axis_Data.RowFile").ToHashSet());
+                RawRow rwFirst = ndTable.scRow.Create();
+                RawRow rwSecond = ndTable.scRow.Create();
+                Assert.True(rwFirst.SaveRow() && rwSecond.SaveRow());
+                Assert.NotEqual(rwFirst.ValueInt("pk_file"), rwSecond.ValueInt("pk_file"));
+            }
+            finally { GearModelCore.Close(); }
+        }
+
         /// <summary>
         /// The program's output as it is laid out: each launcher menu link's application XML names
         /// an assembly under the program that holds its start class and has an import template,
@@ -93,6 +135,8 @@ namespace Model.Tests
                 foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
                 {
                     FileApplication ndApp = new FileApplication(GearPath.FullPath(ndLink.atAppFile), true);
+                    // ProjectStart compares a scene's name, its application's Name, with the link id; scene ids and temp folders are made of it.
+                    Assert.Equal(ndLink.atId, ndApp.atName);
                     string sStartClass = ndLink.atStartClass.Length > 0 ? ndLink.atStartClass : ndApp.atStartClass;
                     Assert.True(AssemblyHoldsClass(ndApp.atAssemblyPath, sStartClass), sStartClass);
                     // A new project's origin is built from the application's import template.

@@ -87,7 +87,7 @@ namespace SOLLALIX.Axis_Flatland
             catch (Exception err) { ShowException(err, Name, "GridFileStream"); }
             return retValue;
         }
-        protected async Task<XamlTable> FileListAsync(EdgeHttp parEdgeHttp, SectorNode parScStyle, string parFileType)
+        protected virtual async Task<XamlTable> FileListAsync(EdgeHttp parEdgeHttp, SectorNode parScStyle, string parFileType)
         {
             XamlTable retValue = null;
             try

@@ -21,9 +21,10 @@ namespace HyperCube.Scene
 		internal new SceneEvaluator ndEvaluator => base.ndEvaluator as SceneEvaluator;
 
 		/// <summary>
-		/// The project's file table, shared by every scene.
+		/// The project's file table, shared by every scene. A new or reset project's data gets it
+		/// from the launcher's application XML the first time it is asked for.
 		/// </summary>
-		public TableFile ndTableFile => rcData.ValueAs<TableFile>(TableFile.c_id);
+		public TableFile ndTableFile => rcData.ValueAs<TableFile>(TableFile.c_id) ?? (TableFile)rcData.Add(new TableFile(ndHyperApp.scTable[TableFile.c_id]));
 
 		public string GetStringTable(hcStringTable parKey, params object[] parArgs)
 		{

@@ -6,6 +6,7 @@ namespace SOLLALIX.Axis_Flatland {
     using SOLLALIX.Cube_AppXml;
     using SOLLALIX.Markup_WPF;
     using SOLLALIX.Model_AppXml;
+    using SOLLALIX.Model_Collection;
     using SOLLALIX.Model_Command;
     using SOLLALIX.Model_Core;
     using SOLLALIX.Model_Exception;
@@ -54,25 +55,29 @@ namespace SOLLALIX.Axis_Flatland {
         }
 
         /// <summary>
-        /// The downloaded bytes are always labelled application/json, because HttpTextStart only
-        /// routes URLs ending in "json" here.
+        /// Downloads the JSON that HttpTextStart routes here; HttpRequestAsync adds its bytes to the
+        /// command, and the completion ("GetHttpTextAsync") builds the origin from them with
+        /// OriginByte, as no origin exists before it.
         /// </summary>
         protected async System.Threading.Tasks.Task<bool> GetHttpTextAsync(AsyncCommand parCommand) {
             var retValue = false;
             try {
                 var b = await this.ndHyperApp.HttpRequestAsync(parCommand, null);
-                this.scOrigin.atMemFile = GearString.ToUnicodeString(b);
-                this.scOrigin.atContentType = "application/json";
-                // The command is set to StateStop before the file handling so the progress display
-                // is cleared, and set to StateComplete after it. If FileTextStart throws, the
-                // state is left at StateStop.
                 parCommand.BaseAsync();
-                parCommand.atStateAsync = sollalix_StateAsync.Canceled;
-                retValue = this.FileTextStart(new string[] { this.scOrigin.atEntry }, this.scOrigin.atContentType);
-                parCommand.atStateAsync = sollalix_StateAsync.Completed;
+                retValue = b != null;
             } catch (Exception err) {
                 this.ndScreen.ShowException(err, Name, "GetHttpTextAsync");
             }
+            return retValue;
+        }
+
+        /// <summary>
+        /// The remote list's address is kept as atRemoteUrl, so an origin made from a file of the
+        /// list lies in the list's folder on the server, where its "filestream/" download is.
+        /// </summary>
+        protected override async System.Threading.Tasks.Task<XamlTable> FileListAsync(EdgeHttp parEdgeHttp, SectorNode parScStyle, string parFileType) {
+            XamlTable retValue = await base.FileListAsync(parEdgeHttp, parScStyle, parFileType);
+            this.atRemoteUrl = parEdgeHttp?.atAddress;
             return retValue;
         }
 
