@@ -76,8 +76,13 @@ namespace SOLLALIX.Axis_Flatland {
         /// list lies in the list's folder on the server, where its "filestream/" download is.
         /// </summary>
         protected override async System.Threading.Tasks.Task<XamlTable> FileListAsync(EdgeHttp parEdgeHttp, SectorNode parScStyle, string parFileType) {
-            XamlTable retValue = await base.FileListAsync(parEdgeHttp, parScStyle, parFileType);
-            this.atRemoteUrl = parEdgeHttp?.atAddress;
+            XamlTable retValue = null;
+            try {
+                retValue = await base.FileListAsync(parEdgeHttp, parScStyle, parFileType);
+                this.atRemoteUrl = parEdgeHttp.atAddress;
+            } catch (Exception err) {
+                this.ndScreen.ShowException(err, Name, "FileListAsync");
+            }
             return retValue;
         }
 
