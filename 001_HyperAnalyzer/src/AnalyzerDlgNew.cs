@@ -205,15 +205,23 @@ namespace HyperAnalyzer
             return noReturn;
         }
         /// <summary>
-        /// For a plain sheet, the field-choice panel is shown and the Plain view is reopened. For a
-        /// cube, the sheet is drilled down and the dialog is closed.
+        /// Every imported sheet joins the project's data under its origin file name; then, for a
+        /// plain sheet, the field-choice panel is shown and the Plain view is reopened. For a
+        /// cube, the first sheet is drilled down and the dialog is closed.
         /// </summary>
         private bool OpenLocalComplete(AsyncCommand parCommand)
         {
             var noReturn = false;
             try
             {
-                var ndOriginTable = DiceCommand.ParamFindByType<RawTable>(parCommand);
+                var arTable = DiceCommand.ParamFindByType<RawTable[]>(parCommand);
+                var arOrigin = base.scOrigin.ArrayNode();
+                for (var i = 0; i < arTable.Length; i++)
+                {
+                    this.ndDiceProject.Add(new LandDataTable(arTable[i].Duplicate(), this.ndHyperApp) { atName = arOrigin[i].atFileName });
+                }
+
+                var ndOriginTable = arTable[0];
                 switch (this.atProjectType)
                 {
                     case EnumDataType.Plain:
@@ -439,13 +447,15 @@ namespace HyperAnalyzer
         }
 
         /// <summary>
-        /// Gets the remote file list grid. A null grid returns false and shows nothing.
+        /// Gets the remote file list grid and hands it in the command to OpenRemoteComplete, which
+        /// shows it. A null grid returns false and shows nothing.
         /// </summary>
         public async Task<bool> OpenRemote(AsyncCommand parCommand)
         {
             var noReturn = false;
             try
             {
+                this.atDataSource = EnumSource.Remote;
                 var aeHttp = this.ndHyperApp.OpenEdgeHttp(parCommand);
                 var ndControl = await base.FileListAsync(aeHttp, ((XamlUserControl)ndCubeRender).scStyle, "");
                 if (ndControl == null)
@@ -453,7 +463,7 @@ namespace HyperAnalyzer
                     return noReturn;
                 }
 
-                noReturn = SetContent(AnalyzerDlgNew.c_flatFileArea, this.ndRender.CreateGrid(ndControl), this.Execute);
+                noReturn = parCommand.ParamAdd(ndControl);
             }
             catch (Exception e)
             {
@@ -484,7 +494,7 @@ namespace HyperAnalyzer
         }
 
         /// <summary>
-        /// Imports the origin workbooks through the scene's importer and hands the first sheet to
+        /// Imports the origin workbooks through the scene's importer and hands all their sheets to
         /// OpenLocalComplete in the command. No sheet raises the grid error.
         /// </summary>
         private async Task<bool> OpenLocalAsync(AsyncCommand parCommand)
@@ -499,7 +509,7 @@ namespace HyperAnalyzer
                     return noReturn;
                 }
 
-                noReturn = parCommand.ParamAdd(arTable[0]);
+                noReturn = parCommand.ParamAdd(arTable);
             }
             catch (Exception e)
             {

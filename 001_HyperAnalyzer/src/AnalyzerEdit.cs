@@ -197,8 +197,8 @@ namespace HyperAnalyzer
             {
                AnalyzerDiceGrid vDice = vNode.GetPlainSheet(vWhere).ndDiceGrid;
 
-               // SetFlat runs only when the detail grid's btn0 action reports success.
-               if (vDice.ActionButton(HC4Lib_Flat.hcFormButton.btn0))
+               // SetFlat runs only when the detail grid's result view is built.
+               if (vDice.ActionButton(HC4Lib_Flat.hcFormButton.hcFindFilter))
                {
                   vResult = SetFlat(vDice);
                }

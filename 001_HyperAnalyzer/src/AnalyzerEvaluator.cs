@@ -390,7 +390,7 @@ namespace HyperAnalyzer
                   {
                     atTable.ColumnRemove( ConstScene.ColorCol );
                   }
-                  atTable = atTable.Transpose( sollalix_DataType.Cube );
+                  atTable = atTable.Transpose( sollalix_DataType.Double );
                   axDesktop.atCurrentCol = 0;
                   axDesktop.atCurrentRow = parFace.atColumnInit;
                 }
@@ -488,9 +488,9 @@ namespace HyperAnalyzer
       try
       {
         DiceDataGrid atGrid = parAnalyzerTable.ndDiceGrid;
-        // The grid is only placed on the desktop when the OK action can be bound; otherwise the
+        // The grid is only placed on the desktop when its result view can be built; otherwise the
         // result is false.
-        if (atGrid.ActionButton( hcFormButton.OK ) == false)
+        if (atGrid.ActionButton( hcFormButton.hcFindFilter ) == false)
         {
           return atResult;
         }
@@ -556,7 +556,7 @@ namespace HyperAnalyzer
           case EnumFaceType.ChartBar:
             // FaceBar and ChartBar are transposed before adding; FaceBar2 keeps the analysed
             // orientation.
-            atTable = atTable.Transpose( sollalix_DataType.Cube, false );
+            atTable = atTable.Transpose( sollalix_DataType.Double, false );
             atResult = atFaceAdd.AddFaceChartBar( atTable, atType );
             break;
           case EnumFaceType.FaceBar2:

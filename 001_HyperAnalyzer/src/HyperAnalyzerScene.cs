@@ -257,9 +257,9 @@ namespace HyperAnalyzer
             {
                 switch (parCommand.ParseAction<sollalix_ShiftType>())
                 {
-                    case sollalix_ShiftType.Prompt:
-                        // The dialog is created lazily and reused across the Prompt and
-                        // ScreenSource steps.
+                    // A new project (Start) and an added scene (Add) show the new-project
+                    // dialog, created lazily and reused; the core sends Open for a saved project.
+                    case sollalix_ShiftType.Start:
                         if (this.ndDlgNew == null)
                         {
                             SetDlgNew(new AnalyzerDlgNew(this));
@@ -274,7 +274,7 @@ namespace HyperAnalyzer
                         // returned.
                         ndDlgNew.HttpTextStart(parCommand);
                         break;
-                    case sollalix_ShiftType.ScreenSource:
+                    case sollalix_ShiftType.Add:
                         if (this.ndDlgNew == null)
                         {
                             SetDlgNew(new AnalyzerDlgNew(this));
@@ -286,9 +286,10 @@ namespace HyperAnalyzer
                         }
 
                         break;
-                    case sollalix_ShiftType.Finalize:
-                        // At Finalize the dialog is shown again only while its travel has not
-                        // succeeded. A null return lets the shift finish.
+                    case sollalix_ShiftType.Open:
+                        // An opened project needs no dialog unless one is still travelling: the
+                        // dialog is shown again only while its travel has not succeeded. A null
+                        // return lets ProjectOpen rebuild the faces.
                         if (this.ndDlgNew != null && !this.ndDlgNew.atTravelSucess)
                         {
                             noReturn = this.ndDlgNew;

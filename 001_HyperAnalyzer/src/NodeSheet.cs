@@ -143,9 +143,9 @@ namespace HyperAnalyzer
         }
 
         /// <summary>
-        /// Makes a grouping column a plain string, but only when it is user-typed or has a format.
-        /// Either way it returns true when it succeeds, and sets bShape only when it changed
-        /// something.
+        /// Makes a grouping column a plain string, but only when it is a typed-in (TextBox) column,
+        /// as every imported sheet column is, or has a format. Either way it returns true when it
+        /// succeeds, and sets bShape only when it changed something.
         /// </summary>
         private bool AlterField(SectorField parScField, int parColumn)
         {
@@ -153,7 +153,7 @@ namespace HyperAnalyzer
             try
             {
                 NodeField ndField = parScField[parColumn];
-                if (ndField.atInputType != sollalix_Input.ipUser && ndField.atFormat.Length == 0)
+                if (ndField.atInputType != sollalix_Input.TextBox && ndField.atFormat.Length == 0)
                     return true;
 
                 ndField.atInputType = sollalix_Input.TextBox;
