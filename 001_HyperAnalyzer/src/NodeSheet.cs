@@ -271,7 +271,7 @@ namespace HyperAnalyzer
                 objColumn.atLabel = "Total";
                 objColumn.atDataType = sollalix_DataType.Double;
                 objColumn.atInputType = sollalix_Input.TextBox;
-                objColumn.atExpression = "=AggregateCol(Sum)";
+                objColumn.atExpression = "=AggregateRow(Sum)";
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";
                 objDefinition.Add(objColumn);
@@ -279,7 +279,7 @@ namespace HyperAnalyzer
                 objColumn.atLabel = "Total";
                 objColumn.atDataType = sollalix_DataType.Double;
                 objColumn.atInputType = sollalix_Input.TextBox;
-                objColumn.atExpression = "=AggregateRow(Sum)";
+                objColumn.atExpression = "=AggregateCol(Sum)";
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";
                 objDefinition.Add(objColumn);
