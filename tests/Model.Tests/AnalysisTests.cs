@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
@@ -6,7 +9,7 @@ using Xunit;
 namespace Model.Tests
 {
     /// <summary>
-    /// The HyperAnalyzer's plain-sheet analysis (NodeSheet.CreateCube) on the Model's table calls it
+    /// The HyperAnalyzer's application file as the build lays it out, and its plain-sheet analysis (NodeSheet.CreateCube) on the Model's table calls it
     /// is made of: distinct row and column values, a filtered sum per cell, then the total column
     /// and total row its chart faces are drawn from.
     /// </summary>
@@ -61,6 +64,41 @@ namespace Model.Tests
             // the total row carries.
             Assert.Equal(3, tbResult.scRow.ndCount);
             Assert.Equal(new[] { 22d, 23d, 45d }, new[] { tbResult[2].ValueDbl(1), tbResult[2].ValueDbl(2), tbResult[2].ValueDbl("hpa_cc_tcl_0001") });
+        }
+
+        [Fact]
+        public void AnalyzerApp_ShipsWhatTheSceneLooksUp()
+        {
+            string sTests = AppContext.BaseDirectory;
+            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
+            string sProgram = Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+            FileApplication ndApp = new FileApplication(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"), true);
+
+            // The dialogs are read as the markup text of their interface node.
+            string sStart = ndApp.scInterface["FlatStartSession"].atContent;
+            foreach (string sName in new[] { "Plain", "Cube", "FlatRight", "OpenLocal", "OpenRemote", "DataAxis", "FlatFileArea" })
+                Assert.Contains("Name=\"" + sName + "\"", sStart);
+            string sPlain = ndApp.scInterface["PlainSheetOptions"].atContent;
+            foreach (string sName in new[] { "cmbFieldToRow", "cmbFieldToCol", "cmbFieldAggregate", "PlainSheetOk" })
+                Assert.Contains("Name=\"" + sName + "\"", sPlain);
+
+            // The desktop and result toolbars, with the images their buttons are drawn from.
+            foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12", "FilterResultButtons" })
+            {
+                SectorMenu[] arOption = ndApp.scMenu.GetMenuOptions(sBar);
+                Assert.NotEmpty(arOption);
+                foreach (SectorMenu ndOption in arOption.Where(n => n.atImage.Length > 0))
+                    Assert.True(File.Exists(Path.Combine(sProgram, ndOption.atImage)), ndOption.atImage);
+            }
+            Assert.Contains("tbarAddChart", ndApp.scMenu.GetMenuOptions("bar12").Select(n => n.atName));
+
+            var scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle");
+            foreach (string sStyle in new[] { "Bar_Average", "Bar_Grid", "Bar_StdDev", "Bar_Serie", "Pie_Serie", "FormTitle" })
+                Assert.True(scStyle.ExistKey(sStyle), sStyle);
+            Assert.NotEmpty(scStyle.ValueAs<NodeStyle>("Pie_Serie").atExtraParam);
+
+            string[] arStartUp = ndApp["SectorStartUp"].ArrayNode().Select(n => n.ValueStr("Action")).ToArray();
+            Assert.Equal(new[] { "tbarFaceAdd", "tbarChartAdd", "tbarChartAdd" }, arStartUp);
         }
     }
 }
