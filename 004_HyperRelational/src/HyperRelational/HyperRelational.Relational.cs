@@ -339,6 +339,29 @@ namespace HyperRelational
 			return retValue;
 		}
 
+		/// <summary>
+		/// A CSV, JSON or XML file read into the scene's tables, as a workbook's sheets are.
+		/// </summary>
+		internal async Task<bool> TextAsync(SOLLALIX.Model_Command.AsyncCommand parCommand)
+		{
+			bool retValue = false;
+
+			try
+			{
+				string strFileName = scOrigin[0].FullFileName();
+				parCommand.ndProgressAsync.ActMessage(strFileName);
+				SOLLALIX.Axis_Data.RawTable[] arTable = TextTable.Parse(strFileName);
+				if (arTable != null)
+					retValue = await ndScene.LoadRelationalMan().AlterTableByAppAsync(strFileName, arTable);
+			}
+			catch (Exception err)
+			{
+				ndScreen.ShowException(err, Name, "TextAsync");
+			}
+
+			return retValue;
+		}
+
 		private async Task<bool> RefreshAsync(SOLLALIX.Model_Command.ActProgressMessage parProgress)
 		{
 			bool retValue = false;

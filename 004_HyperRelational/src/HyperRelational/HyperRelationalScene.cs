@@ -351,13 +351,13 @@ namespace HyperRelational
                 // dispatches on sollalix_ShiftType rather than EnumSceneBar.
                 switch (parCommand.ParseAction<sollalix_ShiftType>())
                     {
-                    case sollalix_ShiftType.None:
+                    case sollalix_ShiftType.Start:
                         ndResult = SceneStart(parCommand);
                         break;
 
-                    case sollalix_ShiftType.ShiftAbout:
-                        // The hyper application must be read before the dialog and view port are
-                        // set up.
+                    case sollalix_ShiftType.Add:
+                        // The hyper application of the current scene (the command's parameter) must
+                        // be read before the dialog and view port are set up.
                         scFlatApp.GetHyperApp(parCommand);
                         SetDlgNew((DialogNew)new RelationalDlgNew(this));
                         // A failed view port setup cancels the shift, and then no shared manager
@@ -367,7 +367,7 @@ namespace HyperRelational
                             ndSharedMan = new SharedManager(this);
                         break;
 
-                    case sollalix_ShiftType.ShiftRefresh:
+                    case sollalix_ShiftType.Open:
                         RackData rackData = axProject.rcData;
                         // Only faces whose stored LastUpdate differs from the table's current
                         // value are redrawn, which saves redrawing unchanged tables.

@@ -43,6 +43,7 @@ namespace HyperRelational
         internal RawTable ndImportTable { get; set; }
         private RelationalTable ndLandTable { get; set; }
         private EnumProject atProjectType { get; set; }
+        private PanelConnection ndPanel { get; set; }
         /// <summary>
         /// Reads column 1 of the current row of the land table. This throws if that table or its
         /// current row is not set.
@@ -55,13 +56,13 @@ namespace HyperRelational
             try
             {
                 // Routes a finished async command by its action name. OpenLocal names each command
-                // after its task method, so these strings must match those method names. Any
-                // action not listed returns false.
+                // after its task method (a connect click names it OpenDatabaseAsync), so these
+                // strings must match those method names. Any action not listed returns false.
                 lcStatus = parCommand.atAction switch
                 {
                     "FillDataAsync" => this.FillDataComplete(parCommand),
-                    "OpenDatabaseAsync" 
-                    or "XLSXAsync" => this.OpenLocalComplete(parCommand),
+                    "OpenDatabaseAsync" or "APPAsync" or "CSVAsync" or "JSONAsync"
+                    or "XLSXAsync" or "XMLAsync" => this.OpenLocalComplete(parCommand),
                     "GridDownloadAsync" => FileStreamComplete(parCommand),
                     "OpenRemote" => this.OpenRemoteComplete(parCommand),
                     _ => false,
@@ -76,9 +77,9 @@ namespace HyperRelational
 
         bool FileStreamComplete(AsyncCommand parCommand)
         {
-            // Once the grid download finishes, this starts XLSXAsync under the action name
-            // "OpenLocal" rather than "XLSXAsync".
-            return this.CreateProgressAsync(XLSXAsync, new AsyncCommand("OpenLocal"));
+            // Once the grid download finishes, this starts XLSXAsync under its own action name, so
+            // its completion opens the tables.
+            return this.CreateProgressAsync(XLSXAsync, new AsyncCommand(nameof(XLSXAsync)));
         }
 
 
@@ -107,36 +108,36 @@ namespace HyperRelational
         #region Open and revive a local application (HyperRelational)
         async Task<bool> APPAsync(AsyncCommand parCommand)
         {
-            _ = await GearAsync.WaitBool(true);
-            return true;
+            // The scene import reads the application and its workbook start data.
+            return await DiceCommand.ParamFindByType<ActionEventAsync>(parCommand)(parCommand);
         }
         #endregion
 
         #region Open and revive a CSV flat file
         async Task<bool> CSVAsync(AsyncCommand parCommand)
         {
-            return await GearAsync.WaitBool(true);
+            return await this.ndImport.TextAsync(parCommand);
         }
         #endregion
 
         #region Open and revive a JSON message data
         async Task<bool> JSONAsync(AsyncCommand parCommand)
         {
-            return await GearAsync.WaitBool(true);
+            return await this.ndImport.TextAsync(parCommand);
         }
         #endregion
 
         #region Open and revive a workbook file (Excel)
         internal async Task<bool> XLSXAsync(AsyncCommand parCommand)
         {
-            return await GearAsync.WaitBool(true);
+            return await this.ndImport.XLSXAsync(parCommand);
         }
         #endregion
 
         #region Open and revive a XML message data
         async Task<bool> XMLAsync(AsyncCommand parCommand)
         {
-            return await GearAsync.WaitBool(true);
+            return await this.ndImport.TextAsync(parCommand);
         }
         #endregion
 
@@ -147,6 +148,8 @@ namespace HyperRelational
             RelationalNodeData ndSector = null;
 
             ndSector = ((RelationalOrigin)this.scOrigin)[0];
+            // The connection takes the values edited in the panel.
+            this.ndPanel?.Apply(ndSector);
             lcStatus = await ndImport.ConnectDbAsync(parCommand.ndProgressAsync.ActMessage, ndSector);
             return lcStatus;
         }
@@ -227,9 +230,9 @@ namespace HyperRelational
         {
             bool lcStatus = false;
 
-            // A workbook always loads its node data and then fills. Any other source fills
+            // A file source always loads its node data and then fills. A database fills
             // automatically only when it is connected and its connection type is "AccessFile".
-            if (parCommand.atAction == "XLSXAsync")
+            if (parCommand.atAction != "OpenDatabaseAsync")
             {
                 //Basic, it'll Load NodeData then Fill Data
                 lcStatus = true;
@@ -486,8 +489,8 @@ namespace HyperRelational
                 }
                 // The panel is bound to the "PromptDatabase" element that DataBase placed in the
                 // file area.
-                PanelConnection ndPanel = new(this.ndScene, this.ndElement[RelationalDlgNew.c_promptdatabase]);
-                lcStatus = ndPanel.Init(this.scOrigin[0]);
+                this.ndPanel = new(this.ndScene, this.ndElement[RelationalDlgNew.c_promptdatabase]);
+                lcStatus = this.ndPanel.Init(this.scOrigin[0]);
             }
             catch (Exception p_ex)
             {

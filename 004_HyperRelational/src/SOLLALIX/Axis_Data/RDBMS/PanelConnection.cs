@@ -56,6 +56,26 @@ internal class PanelConnection : RawPanelKeyValue{
 		}
 		return blnRetorno;
 	}
+	/// <summary>
+	/// Copies the values the user edited in the form back to the connection.
+	/// </summary>
+	internal bool Apply(RelationalNodeData parNodeConn){
+		bool blnRetorno = false;
+		try {
+			parNodeConn.atId = this.atId;
+			parNodeConn.atEdgeSql = this.atDriver;
+			parNodeConn.atServer = this.atServer;
+			// An AccessFile connection keeps its file; the field shows its full path.
+			if (this.atDriver != "AccessFile") parNodeConn.atDatabase = this.atDatabase;
+			parNodeConn.atUid = this.atUId;
+			parNodeConn.atPwd = this.atPwd;
+			parNodeConn.atParams = this.atExtra;
+			blnRetorno = true;
+		} catch (Exception e) {
+			this.ndScreen.ShowException(e,  Name,  "Apply");
+		}
+		return blnRetorno;
+	}
 	internal PanelConnection(HyperRelationalScene parScene,  RawElement parElement) : base(parElement) {
 		this.ndScene = parScene;
 	}
