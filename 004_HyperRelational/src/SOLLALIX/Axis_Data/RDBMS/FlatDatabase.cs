@@ -289,13 +289,13 @@ internal partial class FlatDatabase : DiceFlat {
 		try {
 			switch (parCommand.atKey)
 			{
-				case sollalix_Key.Cancel:
+				case sollalix_Key.Escape:
 					this.atQueryCancel = true;
 					break;
-				case sollalix_Key.BrowserSearch:
+				case sollalix_Key.F3:
 					this.ExecuteSearch();
 					break;
-				case sollalix_Key.Execute:
+				case sollalix_Key.F5:
 					this.ExecuteQuery();
 					break;
 				case sollalix_Key.Tab:
