@@ -289,13 +289,15 @@ internal partial class FlatDatabase : DiceFlat {
 		try {
 			switch (parCommand.atKey)
 			{
-				case sollalix_Key.Escape:
+				// The keys come with Ctrl (LandScreen.KeyDownCtrl hands them to the desktop's flat):
+				// Ctrl+Q cancels, Ctrl+F searches, Ctrl+Enter runs the query.
+				case sollalix_Key.Q:
 					this.atQueryCancel = true;
 					break;
-				case sollalix_Key.F3:
+				case sollalix_Key.F:
 					this.ExecuteSearch();
 					break;
-				case sollalix_Key.F5:
+				case sollalix_Key.Enter:
 					this.ExecuteQuery();
 					break;
 				case sollalix_Key.Tab:
