@@ -56,7 +56,7 @@ namespace HyperRelational
             try
             {
                 // Routes a finished async command by its action name. OpenLocal names each command
-                // after its task method (a connect click names it OpenDatabaseAsync), so these
+                // after its task method (OpenDatabase names its task OpenDatabaseAsync), so these
                 // strings must match those method names. Any action not listed returns false.
                 lcStatus = parCommand.atAction switch
                 {
@@ -142,14 +142,21 @@ namespace HyperRelational
         #endregion
 
         #region Open and revive a RDBMS database file
+        /// <summary>
+        /// The Connect click: the connection takes the values edited in the panel, read here on the
+        /// dialog's thread, before its task starts.
+        /// </summary>
+        public bool OpenDatabase(DiceCommand parCommand)
+        {
+            return this.ndPanel.Apply(this.scOrigin[0]) && this.CreateProgressAsync(this.OpenDatabaseAsync, new AsyncCommand(nameof(OpenDatabaseAsync)));
+        }
+
         public async Task<bool> OpenDatabaseAsync(AsyncCommand parCommand)
         {
             bool lcStatus = false;
             RelationalNodeData ndSector = null;
 
             ndSector = ((RelationalOrigin)this.scOrigin)[0];
-            // The connection takes the values edited in the panel.
-            this.ndPanel?.Apply(ndSector);
             lcStatus = await ndImport.ConnectDbAsync(parCommand.ndProgressAsync.ActMessage, ndSector);
             return lcStatus;
         }
