@@ -17,6 +17,17 @@ namespace SOLLALIX.Axis_Data
     public abstract class EdgeSqlRdms
     {
         private const string Name = "EdgeSqlRdms";
+        /// <summary>
+        /// One row per foreign-key column, in the columns NodeRelation reads (quoted so PostgreSQL
+        /// keeps their case), numbered from 1 as RelationId.
+        /// </summary>
+        private const string c_relation = "SELECT ROW_NUMBER() OVER (ORDER BY pk.TABLE_NAME, fk.CONSTRAINT_NAME, fk.ORDINAL_POSITION) AS \"RelationId\", "
+            + "pk.TABLE_NAME AS \"TabName1\", pk.COLUMN_NAME AS \"PKey\", fk.TABLE_NAME AS \"TabName2\", fk.COLUMN_NAME AS \"FKey\", "
+            + "'' AS \"DisplayField\", '' AS \"DetailTitle\", '' AS \"DetailTemplate\", 0 AS \"AutoRelMax\" "
+            + "FROM INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS rc "
+            + "JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE fk ON fk.CONSTRAINT_SCHEMA = rc.CONSTRAINT_SCHEMA AND fk.CONSTRAINT_NAME = rc.CONSTRAINT_NAME "
+            + "JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE pk ON pk.CONSTRAINT_SCHEMA = rc.UNIQUE_CONSTRAINT_SCHEMA AND pk.CONSTRAINT_NAME = rc.UNIQUE_CONSTRAINT_NAME "
+            + "AND pk.ORDINAL_POSITION = fk.POSITION_IN_UNIQUE_CONSTRAINT";
 
         /// <summary>
         /// Connection to the database; set by Init or InitAsync.
@@ -93,7 +104,8 @@ namespace SOLLALIX.Axis_Data
         #endregion
         #region Schema
         /// <summary>
-        /// Reads the provider's schema collections; Relation is not listed by them.
+        /// Reads the provider's schema collections; Relation, which they do not list, comes from the
+        /// standard information_schema views (PostgreSQL, SQL Server).
         /// </summary>
         public RawTable DbSchema(sollalix_DbSchema parSchema, string parSchemaTable, string[] parRestrictions)
         {
@@ -108,6 +120,7 @@ namespace SOLLALIX.Axis_Data
                     case sollalix_DbSchema.TableColumns: retValue = ndSqlConn.TableColumns(parSchemaTable); break;
                     case sollalix_DbSchema.TableAndView: retValue = ndSqlConn.TableAndView("TABLE_TYPE IN('BASE TABLE', 'VIEW')"); break;
                     case sollalix_DbSchema.View: retValue = ndSqlConn.TableAndView("TABLE_TYPE = 'VIEW'"); break;
+                    case sollalix_DbSchema.Relation: retValue = ExecuteSelect(c_relation, true); break;
                     default: throw new NotImplementedException(parSchema.ToString());
                 }
             }

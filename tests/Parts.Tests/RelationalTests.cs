@@ -1,0 +1,131 @@
+using System;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using HyperRelational;
+using SOLLALIX.Axis_Data;
+using SOLLALIX.Axis_Data.Relational;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using Xunit;
+
+namespace Parts.Tests
+{
+	/// <summary>
+	/// HyperRelational's jobs that hold no WPF type: a CSV, JSON or XML file read into the project's
+	/// tables, and a database opened through the providers the program ships, against the live
+	/// MariaDB/PostgreSQL of .ci/run (HC_MYSQL, HC_PGSQL, localhost by default).
+	/// </summary>
+	public class RelationalTests
+	{
+		private static string MySqlConn => Environment.GetEnvironmentVariable("HC_MYSQL") ?? "server=localhost;database=hctest;uid=hc;pwd=hcpass";
+		private static string PgSqlConn => Environment.GetEnvironmentVariable("HC_PGSQL") ?? "Host=localhost;Database=hctest;Username=hc;Password=hcpass";
+
+		private static string TempFile(string parExt, string parContent)
+		{
+			string sFile = Path.Combine(Path.GetTempPath(), "hc_rel_" + Guid.NewGuid().ToString("N") + parExt);
+			File.WriteAllText(sFile, parContent);
+			return sFile;
+		}
+
+		[Fact]
+		public void Csv_FileBecomesOneTableNamedAfterIt()
+		{
+			string sFile = TempFile(".csv", "Item,Price\nPen,2.5\n\"Ink, blue\",4\n");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Single(arTable);
+			Assert.Equal(Path.GetFileNameWithoutExtension(sFile), arTable[0].atName);
+			Assert.Equal(2, arTable[0].scRow.ndCount);
+			Assert.Equal("Ink, blue", arTable[0][1].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void Json_EachArrayBecomesATable()
+		{
+			string sFile = TempFile(".json", "{\"Customer\":[{\"Id\":1,\"Name\":\"Rossi\"},{\"Id\":2,\"Name\":\"Bianchi\"}],\"Orders\":[{\"CustId\":1,\"Item\":\"Pen\"}]}");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
+			Assert.Equal(2, arTable[0].scRow.ndCount);
+			Assert.Equal("Bianchi", arTable[0][1].ValueStr("Name"));
+			Assert.Equal("Pen", arTable[1][0].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void Xml_EachNodeNameBecomesATable()
+		{
+			string sFile = TempFile(".xml", "<Shop><Customer Id=\"1\" Name=\"Rossi\"/><Orders CustId=\"1\" Item=\"Pen\"/><Orders CustId=\"1\" Item=\"Ink\"/></Shop>");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
+			Assert.Equal(2, arTable[1].scRow.ndCount);
+			Assert.Equal("Ink", arTable[1][1].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void UnknownFile_GivesNoTable()
+		{
+			Assert.Null(TextTable.Parse(TempFile(".txt", "a,b\n1,2\n")));
+		}
+
+		/// <summary>
+		/// The shipped provider the connection names, opened as AxisModel.CreateEdgeSqlAsync does
+		/// with the connection string RelationalNodeData builds from the panel's values.
+		/// </summary>
+		private static IEdgeSql Connect(string parDriver, string parConn)
+		{
+			string sDir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
+			RawXml ndConfig = GearXml.ParseFile(Path.Combine(sDir, "003_HyperCubeProgram", "data", "HyperCube.config.xml"));
+			NodeEdgeSql ndNode = new SectorEdgeSql(ndConfig["SectorEdgeSql"])[parDriver];
+			Assert.NotNull(ndNode);
+
+			DbConnectionStringBuilder ndConn = new DbConnectionStringBuilder { ConnectionString = parConn };
+			string Key(params string[] parKey) => parKey.Where(ndConn.ContainsKey).Select(k => ndConn[k].ToString()).First();
+			RelationalNodeData ndData = new RelationalNodeData
+			{
+				atEdgeSql = parDriver,
+				atServer = Key("server", "host"),
+				atDatabase = Key("database"),
+				atUid = Key("uid", "username"),
+				atPwd = Key("pwd", "password"),
+			};
+			IEdgeSql ndEdge = GearReflection.CreateEdgeSql(ndNode.atEdgeClass);
+			Assert.True(ndEdge.InitAsync(ndNode, ndData.ConnString()).Result);
+			return ndEdge;
+		}
+
+		/// <summary>
+		/// DiceDatabase's steps: the table list (InitAsync), a table's rows (DbTableAsync), the
+		/// relations that SetMasterDetail links; then a statement of the SQL console.
+		/// </summary>
+		private static void DatabaseJob(string parDriver, string parConn)
+		{
+			IEdgeSql ndEdge = Connect(parDriver, parConn);
+			ndEdge.Execute("DROP TABLE IF EXISTS rel_orders");
+			ndEdge.Execute("DROP TABLE IF EXISTS rel_customer");
+			ndEdge.Execute("CREATE TABLE rel_customer (id INT PRIMARY KEY, name VARCHAR(20))");
+			ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
+			ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
+			ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
+
+			RawTable[] arTable = ndEdge.ArrayTable(sollalix_DbSchema.Table, 0);
+			Assert.Contains("item", arTable.Single(t => t.atName == "rel_orders").scColumn.ArrayKey());
+			Assert.Equal("Pen", ndEdge.SelectCommandAsync("*", "rel_orders", "", "", 1000, true).Result[0].ValueStr("item"));
+
+			SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
+			Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
+			Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "rel_customer" && r.atTabName2 == "rel_orders");
+
+			RawTable ndResult = ndEdge.ExecuteSelect("SELECT c.name, o.item FROM rel_customer c JOIN rel_orders o ON o.cust_id = c.id", false);
+			Assert.Equal("Rossi", ndResult[0].ValueStr("name"));
+			ndEdge.Close();
+		}
+
+		[Fact]
+		public void MariaDb_OpenThroughShippedProvider() { DatabaseJob("MySql", MySqlConn); }
+
+		[Fact]
+		public void PostgreSql_OpenThroughShippedProvider() { DatabaseJob("PostGres", PgSqlConn); }
+	}
+}
