@@ -107,7 +107,15 @@ namespace SOLLALIX.Axis_Data.Relational
                         retValue = (ndBuguerMenu.ndCurrent as RDBMSEdit).tbarDbTableAdd();
                         break;
                     default:
-                        retValue = base.ActionEdit(parCommand);
+                        // A row the form saves is handed to the OnApplyChanges handlers (the
+                        // application editor's and the shared tables' own updates).
+                        if (parCommand.atAction == hcFormButton.EditApply.ToString())
+                        {
+                            if (retValue = ApplyChanges())
+                                OnApplyChanges?.Invoke(this, EventArgs.Empty);
+                        }
+                        else
+                            retValue = base.ActionEdit(parCommand);
                         break;
                 }
             }
