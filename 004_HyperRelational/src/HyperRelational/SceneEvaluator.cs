@@ -69,11 +69,11 @@ namespace HyperRelational
 				{
 					case "RefreshTextureAsync":
 						// The table was attached by RefreshTextureAsync through ParamAdd, so it is
-						// only present when that refresh succeeded.
+						// only present when that refresh succeeded (a blank table id has none).
 						RelationalTable dtTable = DiceCommand.ParamFindByType<RelationalTable>(parCommand);
 						// The texture is rebuilt from the data grid, so the grid must render
 						// first; a failed render leaves the old texture and returns false.
-						if (dtTable.CreateOrGetDataSheet().RenderDataGrid())
+						if (dtTable != null && dtTable.CreateOrGetDataSheet().RenderDataGrid())
 						{
 							okSts = dtTable.RefreshTexture();
 						}
@@ -440,13 +440,10 @@ namespace HyperRelational
 					return true;
 				}
 
-				if(!ndProgressAsync.ProgressTask(this.ActProgressAsync, this.ActProgressComplete))
-				{
-					return false;
-				}
-
+				// CreateProgressAsync has already set this evaluator's progress and completion on
+				// the task's own progress.
 				RelationalTable dataTable = rcData.ValueAs<RelationalTable>(tableId);
-				ndProgressAsync.ActMessage("Refreshing Table: " + dataTable.atName);
+				parCommand.ndProgressAsync.ActMessage("Refreshing Table: " + dataTable.atName);
 
 				var sync = await dataTable.RefreshAsync();
 				
