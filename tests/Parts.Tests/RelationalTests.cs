@@ -69,8 +69,9 @@ namespace Parts.Tests
 		}
 
 		/// <summary>
-		/// The shipped provider the connection names, opened as AxisModel.CreateEdgeSqlAsync does
-		/// with the connection string RelationalNodeData builds from the panel's values.
+		/// A connection file read as the dialog reads it (FlatDialog.ImportFromFile), then the
+		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
+		/// connection string RelationalNodeData builds.
 		/// </summary>
 		private static IEdgeSql Connect(string parDriver, string parConn)
 		{
@@ -82,16 +83,17 @@ namespace Parts.Tests
 
 			DbConnectionStringBuilder ndConn = new DbConnectionStringBuilder { ConnectionString = parConn };
 			string Key(params string[] parKey) => parKey.Where(ndConn.ContainsKey).Select(k => ndConn[k].ToString()).First();
-			RelationalNodeData ndData = new RelationalNodeData
-			{
-				atEdgeSql = parDriver,
-				atServer = Key("server", "host"),
-				atDatabase = Key("database"),
-				atUid = Key("uid", "username"),
-				atPwd = Key("pwd", "password"),
-			};
+			string sFile = TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"" + parDriver
+				+ "\", \"Server\": \"" + Key("server", "host") + "\", \"Database\": \"" + Key("database")
+				+ "\", \"Uid\": \"" + Key("uid", "username") + "\", \"Pwd\": \"" + Key("pwd", "password") + "\"}]}}");
+			JSonParser ndJson = new JSonParser();
+			Assert.True(ndJson.InitFile(sFile));
+			RelationalOrigin scOrigin = ndJson.ParseAttributes<RelationalOrigin>();
+			Assert.True(scOrigin.DataOrigin(sFile));
+			Assert.Equal(parDriver, scOrigin[0].atEdgeSql);
+
 			IEdgeSql ndEdge = GearReflection.CreateEdgeSql(ndNode.atEdgeClass);
-			Assert.True(ndEdge.InitAsync(ndNode, ndData.ConnString()).Result);
+			Assert.True(ndEdge.InitAsync(ndNode, scOrigin[0].ConnString()).Result);
 			return ndEdge;
 		}
 
