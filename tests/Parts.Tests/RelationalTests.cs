@@ -68,6 +68,42 @@ namespace Parts.Tests
 			Assert.Null(TextTable.Parse(TempFile(".txt", "a,b\n1,2\n")));
 		}
 
+		private static string RepoFile(params string[] parPath)
+		{
+			string sDir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
+			return Path.Combine(new[] { sDir }.Concat(parPath).ToArray());
+		}
+
+		/// <summary>
+		/// The scene's shipped application XML holds the menus and toolbars the scene and its forms
+		/// look up, and the table definitions with the columns the scene writes into them.
+		/// </summary>
+		[Fact]
+		public void ShippedApplication_HoldsTheMenusAndTablesTheSceneReads()
+		{
+			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
+			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
+				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
+			Assert.NotNull(scMenu.GetMenuOption("mnuDataMan"));
+
+			SectorTable scTable = new SectorTable(ndApp["SectorTable"]);
+			void Columns(string parTable, params string[] parColumn)
+			{
+				string[] arKey = new RawTable(scTable[parTable]).scColumn.ArrayKey();
+				foreach (string sColumn in parColumn) Assert.Contains(sColumn, arKey);
+			}
+			Columns("tbiSharedTable", "TableName", "TableType", "RowCount", "ColCount", "Loaded");
+			Columns("tbiTableCurProps", "Name", "Value");
+			Columns("tbiSharedRelation", "TabName1", "PKey", "TabName2", "FKey", "DisplayField");
+			Columns("tbiTableSchema", "FieldName", "FieldLabel", "DataType", "FieldOrder");
+			Columns("tbiAppProps", "Title", "StartClass", "AssemblyPath", "StartData");
+			Columns("tbiMenuMan", "id", "Name", "ParentId", "Enabled");
+			foreach (string sTable in new[] { "tbiDatabaseTable", "tbiStartUp" })
+				Assert.NotNull(scTable[sTable]);
+		}
+
 		/// <summary>
 		/// A connection file read as the dialog reads it (FlatDialog.ImportFromFile), then the
 		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
@@ -75,9 +111,7 @@ namespace Parts.Tests
 		/// </summary>
 		private static IEdgeSql Connect(string parDriver, string parConn)
 		{
-			string sDir = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
-			RawXml ndConfig = GearXml.ParseFile(Path.Combine(sDir, "003_HyperCubeProgram", "data", "HyperCube.config.xml"));
+			RawXml ndConfig = GearXml.ParseFile(RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml"));
 			NodeEdgeSql ndNode = new SectorEdgeSql(ndConfig["SectorEdgeSql"])[parDriver];
 			Assert.NotNull(ndNode);
 
