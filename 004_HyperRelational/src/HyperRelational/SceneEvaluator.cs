@@ -106,7 +106,7 @@ namespace HyperRelational
 
 		/// <summary>
 		/// Picks the next step by state: an already filtered grid is closed, a view under the row
-		/// limit is reset in place, and a larger one opens the criteria prompt.
+		/// limit is shown whole as a result grid, and a larger one opens the criteria prompt.
 		/// </summary>
 		bool CriteriaResult(RelationalDiceGrid parDiceGrid)
 		{
@@ -123,7 +123,7 @@ namespace HyperRelational
 				}
 				else if (parDiceGrid.ndRawTable.ndViewerCur.ndCount < scInterface.atMaxDataRows)
 				{
-					okSts = FilterResult(parDiceGrid, hcFormButton.DataClear);
+					okSts = FilterResult(parDiceGrid, hcFormButton.hcPromptSearch);
 				}
 				else
 				{

@@ -77,8 +77,9 @@ namespace HyperRelational.Desktop
 				DiceEdit dtForm = dbTable.ndDiceEdit;
 
 				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
-				// The grid's exit action runs before the grid is shown, so it is shown unfiltered.
-				dtGrid.ActionButton(hcFormButton.tbarFormBack);
+				// The grid builds its result of the whole table list before it is shown, so it is
+				// shown unfiltered.
+				dtGrid.ActionButton(hcFormButton.hcPromptSearch);
 				okSts = SetFlat(dtGrid);
 
 			}

@@ -90,7 +90,7 @@ namespace HyperRelational.Desktop
 
         /// <summary>
         /// Opens the schema editor for one table and shows its grid in this menu, but only when
-        /// Init succeeds and the save action button is accepted.
+        /// Init succeeds and the grid has built its result.
         /// </summary>
         internal bool PanelFieldEdit(RelationalTable parTable)
         {
@@ -101,7 +101,7 @@ namespace HyperRelational.Desktop
                 if (retTable.Init())
                 {
                     SchemaDataGrid nDGrid = retTable.ndSchemaEdit.ndDiceGrid;
-                    if (nDGrid.ActionButton(hcFormButton.Update))
+                    if (nDGrid.ActionButton(hcFormButton.hcPromptSearch))
                     {
                         retValue = SetFlat(nDGrid);
                     }

@@ -79,7 +79,8 @@ namespace HyperRelational.HyperApp
                 {
                     nGridTable = parLandTable.ndDiceGrid;
 
-                    if (!nGridTable.ActionButton(hcFormButton.Update))
+                    // The grid builds its result of the table's rows before it is placed.
+                    if (!nGridTable.ActionButton(hcFormButton.hcPromptSearch))
                     {
                         return retValue;
                     }
@@ -227,7 +228,7 @@ namespace HyperRelational.HyperApp
 
                 nLandTableJoin = new RelationalTable(nRawTableJoin, nSector);
 
-                if (nLandTableJoin.ndDiceGrid.ActionButton(hcFormButton.Update))
+                if (nLandTableJoin.ndDiceGrid.ActionButton(hcFormButton.hcPromptSearch))
                 {
                     (nTableParent.ndDiceEdit).SetFlat(nLandTableJoin.ndDiceGrid);
                 }
