@@ -182,7 +182,7 @@ namespace SOLLALIX.Axis_Data.RDBMS
                 // The flat is initialised only on the first load.
                 if (atIsFirstLoad) InitFlat();
 
-                AsyncCommand _command = new AsyncCommand("FlatRow");
+                AsyncCommand _command = new AsyncCommand(nameof(FlatRowAsync));
                 _command.SetValue("CurrentRow", parRow);
 
                 retValue = CreateProgressAsync(FlatRowAsync, _command);
