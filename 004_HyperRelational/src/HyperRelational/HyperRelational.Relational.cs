@@ -12,6 +12,9 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_3D;
 
+// The connection and import classes that hold no WPF type are tested in tests/Parts.Tests.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Parts.Tests")]
+
 namespace HyperRelational
 {
 	public class RelationalNodeData : NodeSourceData
@@ -334,6 +337,29 @@ namespace HyperRelational
 			catch (Exception err)
 			{
 				ndScreen.ShowException(err, Name, "XLSXAsync");
+			}
+
+			return retValue;
+		}
+
+		/// <summary>
+		/// A CSV, JSON or XML file read into the scene's tables, as a workbook's sheets are.
+		/// </summary>
+		internal async Task<bool> TextAsync(SOLLALIX.Model_Command.AsyncCommand parCommand)
+		{
+			bool retValue = false;
+
+			try
+			{
+				string strFileName = scOrigin[0].FullFileName();
+				parCommand.ndProgressAsync.ActMessage(strFileName);
+				SOLLALIX.Axis_Data.RawTable[] arTable = TextTable.Parse(strFileName);
+				if (arTable != null)
+					retValue = await ndScene.LoadRelationalMan().AlterTableByAppAsync(strFileName, arTable);
+			}
+			catch (Exception err)
+			{
+				ndScreen.ShowException(err, Name, "TextAsync");
 			}
 
 			return retValue;

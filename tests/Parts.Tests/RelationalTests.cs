@@ -1,0 +1,167 @@
+using System;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using HyperRelational;
+using SOLLALIX.Axis_Data;
+using SOLLALIX.Axis_Data.Relational;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using Xunit;
+
+namespace Parts.Tests
+{
+	/// <summary>
+	/// HyperRelational's jobs that hold no WPF type: a CSV, JSON or XML file read into the project's
+	/// tables, and a database opened through the providers the program ships, against the live
+	/// MariaDB/PostgreSQL of .ci/run (HC_MYSQL, HC_PGSQL, localhost by default).
+	/// </summary>
+	public class RelationalTests
+	{
+		private static string MySqlConn => Environment.GetEnvironmentVariable("HC_MYSQL") ?? "server=localhost;database=hctest;uid=hc;pwd=hcpass";
+		private static string PgSqlConn => Environment.GetEnvironmentVariable("HC_PGSQL") ?? "Host=localhost;Database=hctest;Username=hc;Password=hcpass";
+
+		private static string TempFile(string parExt, string parContent)
+		{
+			string sFile = Path.Combine(Path.GetTempPath(), "hc_rel_" + Guid.NewGuid().ToString("N") + parExt);
+			File.WriteAllText(sFile, parContent);
+			return sFile;
+		}
+
+		[Fact]
+		public void Csv_FileBecomesOneTableNamedAfterIt()
+		{
+			string sFile = TempFile(".csv", "Item,Price\nPen,2.5\n\"Ink, blue\",4\n");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Single(arTable);
+			Assert.Equal(Path.GetFileNameWithoutExtension(sFile), arTable[0].atName);
+			Assert.Equal(2, arTable[0].scRow.ndCount);
+			Assert.Equal("Ink, blue", arTable[0][1].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void Json_EachArrayBecomesATable()
+		{
+			string sFile = TempFile(".json", "{\"Customer\":[{\"Id\":1,\"Name\":\"Rossi\"},{\"Id\":2,\"Name\":\"Bianchi\"}],\"Orders\":[{\"CustId\":1,\"Item\":\"Pen\"}]}");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
+			Assert.Equal(2, arTable[0].scRow.ndCount);
+			Assert.Equal("Bianchi", arTable[0][1].ValueStr("Name"));
+			Assert.Equal("Pen", arTable[1][0].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void Xml_EachNodeNameBecomesATable()
+		{
+			string sFile = TempFile(".xml", "<Shop><Customer Id=\"1\" Name=\"Rossi\"/><Orders CustId=\"1\" Item=\"Pen\"/><Orders CustId=\"1\" Item=\"Ink\"/></Shop>");
+			RawTable[] arTable = TextTable.Parse(sFile);
+			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
+			Assert.Equal(2, arTable[1].scRow.ndCount);
+			Assert.Equal("Ink", arTable[1][1].ValueStr("Item"));
+		}
+
+		[Fact]
+		public void UnknownFile_GivesNoTable()
+		{
+			Assert.Null(TextTable.Parse(TempFile(".txt", "a,b\n1,2\n")));
+		}
+
+		private static string RepoFile(params string[] parPath)
+		{
+			string sDir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
+			return Path.Combine(new[] { sDir }.Concat(parPath).ToArray());
+		}
+
+		/// <summary>
+		/// The scene's shipped application XML holds the menus and toolbars the scene and its forms
+		/// look up, and the table definitions with the columns the scene writes into them.
+		/// </summary>
+		[Fact]
+		public void ShippedApplication_HoldsTheMenusAndTablesTheSceneReads()
+		{
+			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
+			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
+				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
+			Assert.NotNull(scMenu.GetMenuOption("mnuDataMan"));
+
+			SectorTable scTable = new SectorTable(ndApp["SectorTable"]);
+			void Columns(string parTable, params string[] parColumn)
+			{
+				string[] arKey = new RawTable(scTable[parTable]).scColumn.ArrayKey();
+				foreach (string sColumn in parColumn) Assert.Contains(sColumn, arKey);
+			}
+			Columns("tbiSharedTable", "TableName", "TableType", "RowCount", "ColCount", "Loaded");
+			Columns("tbiTableCurProps", "Name", "Value");
+			Columns("tbiSharedRelation", "TabName1", "PKey", "TabName2", "FKey", "DisplayField");
+			Columns("tbiTableSchema", "FieldName", "FieldLabel", "DataType", "FieldOrder");
+			Columns("tbiAppProps", "Title", "StartClass", "AssemblyPath", "StartData");
+			Columns("tbiMenuMan", "id", "Name", "ParentId", "Enabled");
+			foreach (string sTable in new[] { "tbiDatabaseTable", "tbiStartUp" })
+				Assert.NotNull(scTable[sTable]);
+		}
+
+		/// <summary>
+		/// A connection file read as the dialog reads it (FlatDialog.ImportFromFile), then the
+		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
+		/// connection string RelationalNodeData builds.
+		/// </summary>
+		private static IEdgeSql Connect(string parDriver, string parConn)
+		{
+			RawXml ndConfig = GearXml.ParseFile(RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml"));
+			NodeEdgeSql ndNode = new SectorEdgeSql(ndConfig["SectorEdgeSql"])[parDriver];
+			Assert.NotNull(ndNode);
+
+			DbConnectionStringBuilder ndConn = new DbConnectionStringBuilder { ConnectionString = parConn };
+			string Key(params string[] parKey) => parKey.Where(ndConn.ContainsKey).Select(k => ndConn[k].ToString()).First();
+			string sFile = TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"" + parDriver
+				+ "\", \"Server\": \"" + Key("server", "host") + "\", \"Database\": \"" + Key("database")
+				+ "\", \"Uid\": \"" + Key("uid", "username") + "\", \"Pwd\": \"" + Key("pwd", "password") + "\"}]}}");
+			JSonParser ndJson = new JSonParser();
+			Assert.True(ndJson.InitFile(sFile));
+			RelationalOrigin scOrigin = ndJson.ParseAttributes<RelationalOrigin>();
+			Assert.True(scOrigin.DataOrigin(sFile));
+			Assert.Equal(parDriver, scOrigin[0].atEdgeSql);
+
+			IEdgeSql ndEdge = GearReflection.CreateEdgeSql(ndNode.atEdgeClass);
+			Assert.True(ndEdge.InitAsync(ndNode, scOrigin[0].ConnString()).Result);
+			return ndEdge;
+		}
+
+		/// <summary>
+		/// DiceDatabase's steps: the table list (InitAsync), a table's rows (DbTableAsync), the
+		/// relations that SetMasterDetail links; then a statement of the SQL console.
+		/// </summary>
+		private static void DatabaseJob(string parDriver, string parConn)
+		{
+			IEdgeSql ndEdge = Connect(parDriver, parConn);
+			ndEdge.Execute("DROP TABLE IF EXISTS rel_orders");
+			ndEdge.Execute("DROP TABLE IF EXISTS rel_customer");
+			ndEdge.Execute("CREATE TABLE rel_customer (id INT PRIMARY KEY, name VARCHAR(20))");
+			ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
+			ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
+			ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
+
+			RawTable[] arTable = ndEdge.ArrayTable(sollalix_DbSchema.Table, 0);
+			Assert.Contains("item", arTable.Single(t => t.atName == "rel_orders").scColumn.ArrayKey());
+			Assert.Equal("Pen", ndEdge.SelectCommandAsync("*", "rel_orders", "", "", 1000, true).Result[0].ValueStr("item"));
+
+			SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
+			Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
+			Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "rel_customer" && r.atTabName2 == "rel_orders");
+
+			RawTable ndResult = ndEdge.ExecuteSelect("SELECT c.name, o.item FROM rel_customer c JOIN rel_orders o ON o.cust_id = c.id", false);
+			Assert.Equal("Rossi", ndResult[0].ValueStr("name"));
+			ndEdge.Close();
+		}
+
+		[Fact]
+		public void MariaDb_OpenThroughShippedProvider() { DatabaseJob("MySql", MySqlConn); }
+
+		[Fact]
+		public void PostgreSql_OpenThroughShippedProvider() { DatabaseJob("PostGres", PgSqlConn); }
+	}
+}
