@@ -119,7 +119,5 @@ namespace SOLLALIX.Axis_Flatland
         hcPromptSearch,
         hcPromptSort,
         hcResultSearch,
-        OK,
-        btn0,
     }
 }

@@ -198,7 +198,6 @@ namespace SOLLALIX.Model_Const
         DateTime,
         Logical,
         Binary,
-        Cube,
     }
     /// <summary>
     /// Selects which kind of schema listing is returned; ByRestriction uses the caller's
@@ -241,8 +240,7 @@ namespace SOLLALIX.Model_Const
         None,
         Img,
         Pdf,
-        Pptx,
-        Book,
+        Pptx
     }
     public enum sollalix_Flat
     {
@@ -283,7 +281,6 @@ namespace SOLLALIX.Model_Const
         Memo,
         RadioIndex,
         Silverlight,
-        ipUser,
         ButtonBox,
     }
     public enum sollalix_InterfaceType
@@ -627,20 +624,7 @@ namespace SOLLALIX.Model_Const
         Back,
         Open,
         SollaLixScene,
-        Switch,
-        Prompt,
-        ScreenSource,
-        Finalize,
-        ShiftAbout,
-        ShiftRefresh,
-        NewSelect,
-        ReStart,
-        enumSessionDownload,
-        enumSessionExport,
-        enumSessionImport,
-        hcDlgNew,
-        hcDlgOpen,
-        hcDlgSearch,
+        Switch
     }
 
     public enum sollalix_StateAsync

@@ -11,9 +11,6 @@ namespace SOLLALIX.Model_Xml {
 		//attributes
 		private const string c_originfile = "SourceFile";    //attribute
 		private const string c_tmppath = "TempPath";         //attribute
-		private const string c_entry = "Entry";              //attribute
-		private const string c_contenttype = "ContentType";  //attribute
-		private const string c_memfile = "MemFile";
 
 		//subnodes 
 		private const string c_scene = "Scene";
@@ -77,21 +74,6 @@ namespace SOLLALIX.Model_Xml {
 		public string atTmpPath {
 			get { return ValueStr(c_tmppath); }
 			set { SetValue(c_tmppath, value); }
-		}
-
-		public string atEntry {
-			get { return ValueStr(c_entry); }
-			set { SetValue(c_entry, value); }
-		}
-
-		public string atContentType {
-			get { return ValueStr(c_contenttype); }
-			set { SetValue(c_contenttype, value); }
-		}
-
-		public string atMemFile {
-			get { return ValueStr(c_memfile); }
-			set { SetValue(c_memfile, value); }
 		}
 
 		public double atCurtainOpacity {
