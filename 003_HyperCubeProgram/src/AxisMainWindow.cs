@@ -1,7 +1,11 @@
 using System;
+using System.Windows.Input;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
+using SOLLALIX.Model_Command;
+using SOLLALIX.Platform_Enum;
 using SOLLALIX.Model_Core;
+using SOLLALIX.Platform_Core;
 using SOLLALIX.Platform_Render;
 using SOLLALIX.View_Core;
 
@@ -10,7 +14,8 @@ namespace HyperCube.Program
 	/// <summary>
 	/// The program's main window, one per display, showing its screen. Once the first one is shown
 	/// it starts the launcher (AxisMundi.Init); at the end of the start (Init) it brings up its
-	/// screen and desktop and opens the file named on the command line.
+	/// screen and desktop, shows the start menu and opens the file or link named on the command
+	/// line. Its keys go to the screen by modifier.
 	/// </summary>
 	public class AxisMainWindow : LandWindow
 	{
@@ -46,11 +51,43 @@ namespace HyperCube.Program
 			bool retValue = false;
 			try
 			{
-				if (!(ndScreen.Init() && ndScreen.axDesktop.Init())) { return retValue; }
-				retValue = GearAux.Length(parFileName) == 0 || AxisMundi.ProjectOpen(parFileName);
+				if (!(ndScreen.Init() && ndScreen.axDesktop.Init() && ndScreen.SwitchScreen(sollalix_Launcher.lcEditor))) { return retValue; }
+				retValue = GearAux.Length(parFileName) == 0 || OpenLink(parFileName);
 			}
 			catch (Exception err) { ShowException(err, Name, "Init"); }
 			return retValue;
+		}
+
+		/// <summary>
+		/// A file:// path opens its project; a sollalix:// link starts the scene it names.
+		/// </summary>
+		private bool OpenLink(string parLink)
+		{
+			if (GearPath.IsSollaLixProtocol(parLink)) { return ndScreen.ndSollaLixScene.ndInteract.AddWorkScene(AxisMundi.ProtocolUrl(parLink)); }
+			return AxisMundi.ProjectOpen(new Uri(parLink).LocalPath);
+		}
+
+		/// <summary>
+		/// A link forwarded by a second copy: the window comes to the front and opens it.
+		/// </summary>
+		public override bool InitProtocol(string parProtocol)
+		{
+			return base.InitProtocol(parProtocol) && GearDispatcher.SendAction(() => OpenLink(parProtocol));
+		}
+
+		/// <summary>
+		/// Function keys, then Ctrl, then Alt combinations, then plain keys go to the screen; with
+		/// Alt held WPF names the key in SystemKey.
+		/// </summary>
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			base.OnKeyDown(e);
+			if (ndScreen == null || AxisMundi.axScenery == null) { return; }
+			DiceCommand ndCommand = new DiceCommand(GearKeyboard.ParseKey(e.Key == Key.System ? e.SystemKey : e.Key));
+			if (GearViewCore.ndKeyboard.IsFNKey(ndCommand.atKey)) { e.Handled = ndScreen.KeyDownFN(ndCommand); }
+			else if (ndCommand.atKeyCtrl) { e.Handled = ndScreen.KeyDownCtrl(ndCommand); }
+			else if (ndCommand.atKeyAlt) { e.Handled = ndScreen.KeyDownAlt(ndCommand); }
+			else { e.Handled = ndScreen.KeyDown(ndCommand); }
 		}
 
 		public override bool LauncherReset()

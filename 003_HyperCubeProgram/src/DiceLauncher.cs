@@ -23,6 +23,8 @@ namespace HyperCube.Program
 	{
 		private const string Name = "DiceLauncher";
 		private static System.Threading.Mutex fwMutex = null;
+		private static ThreadSocketServer fwServer = null;
+		private static ThreadSocketClient fwClient = null;
 		private const string c_localip = "127.0.0.1";
 		private const int c_localport = 4043;
 		private const string c_sessionid = "hc4xinst";
@@ -48,8 +50,9 @@ namespace HyperCube.Program
 		{
 			if (parCommand.ParseAction<sollalix_SocketStatus>() == sollalix_SocketStatus.Shutdown)
 			{
-				// A Shutdown reply from the main copy ends this copy with code 0.
-				Close(0);
+				// A Shutdown reply from the main copy ends this copy with code 0, on the
+				// application's thread (the reply arrives on the socket's).
+				Dispatcher.BeginInvoke(new Action(() => Close(0)));
 			}
 			return "<cli:OK />";
 		}
@@ -64,6 +67,8 @@ namespace HyperCube.Program
 				{
 					((PlatformWindow)AxisMundi.axWindow.ndMainWindow).InitProtocol(sParameters);
 				}
+				// The reply tells the second copy that its line was taken, so it ends.
+				return "<srv Action=\"Shutdown\" />";
 			}
 			return "<srv:OK />";
 		}
@@ -283,20 +288,20 @@ namespace HyperCube.Program
 					{
 						// This is not the main instance
 						// Send command line to this instance and end execution
-						ThreadSocketClient cmdMonitor = new ThreadSocketClient(ClientStatus);
-						cmdMonitor.Init(c_localip, c_localport);
+						fwClient = new ThreadSocketClient(ClientStatus);
+						fwClient.Init(c_localip, c_localport);
 						// Route the request to the server
-						cmdMonitor.SendString(String.Join(" ", e.Args));
+						fwClient.SendString(String.Join(" ", e.Args));
 					}
 				}
 				else
 				{
 					// Main Instance
 					// Init the server, for future command lines 
-					ThreadSocketServer cmdMonitor = new ThreadSocketServer(ServerStatus);
+					fwServer = new ThreadSocketServer(ServerStatus);
 					// This listens on the same loopback address and port that a second copy sends
-					// to.
-					cmdMonitor.Init(c_localip, c_localport);
+					// to; it is stopped on exit (OnExit).
+					fwServer.Init(c_localip, c_localport);
 
 					// load the main launcher monitors
 					if (!(AxisMundi.CreateMonitor(typeof(AxisMainWindow), typeof(AxisShopWindow))))
@@ -315,6 +320,20 @@ namespace HyperCube.Program
 			{
 				base.OnStartup(e);
 			}
+		}
+
+		/// <summary>
+		/// The server of the main copy stops and the client of a second copy closes, so their
+		/// threads end with the program.
+		/// </summary>
+		protected override void OnExit(ExitEventArgs e)
+		{
+			fwServer?.Stop();
+			fwServer?.Close();
+			fwServer = null;
+			fwClient?.Close();
+			fwClient = null;
+			base.OnExit(e);
 		}
 
 		private static void Close(int parExitCode)

@@ -568,6 +568,7 @@ namespace SOLLALIX.Model_Const
         DragDesktop,
         DragFace,
         DragCamera,
+        FaceSelect,
     }
     public enum sollalix_NodeType
     {

@@ -43,9 +43,9 @@ namespace SOLLALIX.Model_Socket
                 }
 
                 // ServerDown is sent before Close, because Close clears ndStatus and nothing could
-                // be reported after it.
+                // be reported after it; a client its owner closed reports nothing.
                 socketCommand = new SocketCommand(sollalix_SocketStatus.ServerDown);
-                ndStatus((socketCommand));
+                ndStatus?.Invoke(socketCommand);
 
                 Close();
             }

@@ -57,9 +57,32 @@ namespace SOLLALIX.Platform_Core
         private const string Name = "GearKeyboard";
 
         /// <summary>
-        /// The key enum follows WPF's key values.
+        /// The key of the same name: the two enums name the keys alike but number them apart
+        /// (WPF's Escape is 13, the Model's Enter). A key WPF names twice goes by the Model's name;
+        /// a key the Model lacks is None.
         /// </summary>
-        public static sollalix_Key ParseKey(Key parKey) { return (sollalix_Key)(int)parKey; }
+        public static sollalix_Key ParseKey(Key parKey)
+        {
+            switch (parKey)
+            {
+                case Key.Enter: return sollalix_Key.Enter;
+                case Key.PageUp: return sollalix_Key.PageUp;
+                case Key.PageDown: return sollalix_Key.PageDown;
+                case Key.Capital: return sollalix_Key.Capital;
+                case Key.KanaMode: return sollalix_Key.KanaMode;
+                case Key.HanjaMode: return sollalix_Key.HanjaMode;
+                case Key.Snapshot: return sollalix_Key.Snapshot;
+                case Key.Oem1: return sollalix_Key.Oem1;
+                case Key.OemQuestion: return sollalix_Key.OemQuestion;
+                case Key.Oem3: return sollalix_Key.Oem3;
+                case Key.OemOpenBrackets: return sollalix_Key.OemOpenBrackets;
+                case Key.Oem5: return sollalix_Key.Oem5;
+                case Key.Oem6: return sollalix_Key.Oem6;
+                case Key.OemQuotes: return sollalix_Key.OemQuotes;
+                case Key.OemBackslash: return sollalix_Key.OemBackslash;
+            }
+            return System.Enum.TryParse(parKey.ToString(), out sollalix_Key skKey) ? skKey : sollalix_Key.None;
+        }
 
         public static bool IsFocusElement(FrameworkElement parElement) { return parElement != null && parElement.IsKeyboardFocusWithin; }
 

@@ -983,7 +983,7 @@ namespace SOLLALIX.Axis_Core {
 						// While selecting faces, a click goes to the face logic. Otherwise it
 						// selects a model and records the 3D start point for the drags that
 						// follow.
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.LeftClick ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;
@@ -1060,7 +1060,9 @@ namespace SOLLALIX.Axis_Core {
 				: base(parRcScreen, parDevice, parActive) {
 			try {
 				ndWindow = parWindow;
-				ScreenArea(parDevice.atName);
+				// The display's device name (\\.\DISPLAY1) is no valid element name; without its
+				// backslashes and dot it is (DISPLAY1).
+				ScreenArea(parDevice.atName.Replace("\\", "").Replace(".", ""));
 				ndWindow.SetLndScreen(this);
 				SetContent("grd"+ this.ndElement.atName);
 				ndMapKeyAction = new MapKeyAction(this);
