@@ -76,7 +76,9 @@ namespace HyperCube.Scene {
     /// No launcher file is given; the cast only picks the constructor overload.
     /// </summary>
     internal DialogLogin(DiceRender parRender) : base(parRender, (FileLauncher)null) {
-      InitAction(this, new ActionEvent(Execute));
+      // No default action: a click on an element without a handler (a field) does nothing, where
+      // Execute as its own default would call itself without end.
+      InitAction(this, null);
     }
   }
 }

@@ -7,6 +7,7 @@ using System;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Cube_AppXml;
 using SOLLALIX.Model_Core;
+using SOLLALIX.View_Action;
 
 namespace HyperCube.Scene
 {
@@ -31,8 +32,8 @@ namespace HyperCube.Scene
 			get { return ndScene.ndHyperApp; }
 		}
 		/// <summary>
-		/// Keeps the element of the calling flat as this dialog's element before filling the file
-		/// area.
+		/// Keeps the element of the calling flat as this dialog's element, then fills its file area
+		/// with the server's file list once it arrives.
 		/// </summary>
 		public bool OpenRemote(DiceCommand parCommand)
 		{
@@ -40,9 +41,16 @@ namespace HyperCube.Scene
 			try
 			{
 				ndElement = parCommand.GetFlat<DiceFlat>().ndElement;
-				XamlTable lo_grid = null;
-				if (lo_grid != null)
-					ax_res = SetContent(c_flatFileArea, ndRender.CreateGrid(lo_grid), Execute);
+				ax_res = GearAction.BackgroundAction(async () =>
+				{
+					try
+					{
+						XamlTable lo_grid = await FileListAsync(ndHyperApp.OpenEdgeHttp(new AsyncCommand(parCommand)), ndRender.scStyle, "");
+						if (lo_grid != null)
+							SetContent(c_flatFileArea, ndRender.CreateGrid(lo_grid), Execute);
+					}
+					catch (Exception ex) { this.ShowException(ex, Name, "OpenRemote"); }
+				});
 			}
 			catch (Exception ex)
 			{
@@ -60,14 +68,20 @@ namespace HyperCube.Scene
 				// they pass through.
 				if (parCommand.atSource != "GridFileList")
 					return true;
-				// Rewrapped as an AsyncCommand so the HTTP result can travel as one of its
-				// parameters.
-				parCommand = new AsyncCommand(parCommand);
-				parCommand.ParamAdd(ndHyperApp.OpenEdgeHttp(parCommand as AsyncCommand));
-				ax_res = GridFileStream((AsyncCommand)parCommand);
-				var lo_fileName = GearPath.PathTmp("");
-				if (GearPath.SaveBinary(lo_fileName, ax_file))
-					ax_res = AxisMundi.ProjectOpen(lo_fileName);
+				// The clicked row's file is downloaded from the server, kept in the temp folder and
+				// opened as a project.
+				string lo_name = GridFileName(parCommand);
+				ax_res = GearAction.BackgroundAction(async () =>
+				{
+					try
+					{
+						ax_file = await ndHyperApp.OpenEdgeHttp(new AsyncCommand(parCommand)).ValueBinaryAsync(lo_name);
+						var lo_fileName = GearPath.PathTmp(lo_name);
+						if (GearPath.SaveBinary(lo_fileName, ax_file))
+							AxisMundi.ProjectOpen(lo_fileName);
+					}
+					catch (Exception ex) { this.ShowException(ex, Name, "ExecuteAction"); }
+				});
 			}
 			catch (Exception ex)
 			{
