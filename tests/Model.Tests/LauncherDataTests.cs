@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
+using System.Xml.Linq;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using Xunit;
+
+namespace Model.Tests
+{
+    /// <summary>
+    /// The names the start looks up in the launcher's data, read from the program's output as the
+    /// start reads them: interfaces and their elements (each handler element named after a public
+    /// method of the class that answers it in the built core), the string table, the scene name,
+    /// the viewport table, the tile styles and the images.
+    /// </summary>
+    [Collection("Program model")]
+    public class LauncherDataTests
+    {
+        private static string ProgramFolder()
+        {
+            string sTests = AppContext.BaseDirectory;
+            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
+            return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+        }
+
+        /// <summary>
+        /// Public methods, or the member names of an enum, of a class of a built assembly (the
+        /// core unless named).
+        /// </summary>
+        private static string[] CoreMembers(string parClass, bool parFields, string parAssembly = "SOLLALIX.Core.dll")
+        {
+            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramFolder(), parAssembly)));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            TypeDefinition tdClass = mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
+                .Single(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
+            if (parFields) { return tdClass.GetFields().Select(h => mdReader.GetString(mdReader.GetFieldDefinition(h).Name)).Where(s => s != "value__").ToArray(); }
+            return tdClass.GetMethods().Select(h => mdReader.GetMethodDefinition(h))
+                .Where(m => (m.Attributes & System.Reflection.MethodAttributes.MemberAccessMask) == System.Reflection.MethodAttributes.Public)
+                .Select(m => mdReader.GetString(m.Name)).ToArray();
+        }
+
+        private static XElement Named(XElement parRoot, string parName)
+        {
+            XElement xElement = parRoot.DescendantsAndSelf().SingleOrDefault(e => (string)e.Attribute("Name") == parName);
+            Assert.True(xElement != null, parName);
+            return xElement;
+        }
+
+        /// <summary>
+        /// A tab as FlatTabbed reads it: a Border named after its handler, holding a Grid whose
+        /// first child is a Label, in a selector Grid.
+        /// </summary>
+        private static void AssertTab(XElement parSelector, string parTab)
+        {
+            Assert.Equal("Grid", parSelector.Name.LocalName);
+            XElement xTab = Named(parSelector, parTab);
+            Assert.Equal("Border", xTab.Name.LocalName);
+            Assert.Equal("Label", xTab.Element("Grid").Elements().First(e => !e.Name.LocalName.Contains('.')).Name.LocalName);
+        }
+
+        [Fact]
+        public void ShippedLauncher_HoldsEveryNameTheStartLooksUp()
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
+                XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
+                // The scene id is Name_instance.
+                Assert.Equal("HyperCube", ndApp.atName);
+
+                // FlatLauncher: its control and area, and the handlers of FlatLauncher.
+                XElement xLauncher = Interface("FlatLauncher");
+                Assert.Equal("ScrollViewer", Named(xLauncher, "LauncherArea").Name.LocalName);
+                string[] arLauncher = CoreMembers("HyperCube.Scene.FlatLauncher", false);
+                foreach (string sHandler in new[] { "hcLauncherLogo", "hcLauncherConfig", "hcLauncherExit" })
+                {
+                    Named(Named(xLauncher, "LauncherControl"), sHandler);
+                    Assert.Contains(sHandler, arLauncher);
+                }
+
+                // LauncherTab: tabs named after the handlers of FlatLauncherTab.
+                XElement xTab = Interface("LauncherTab");
+                Assert.Equal("ScrollViewer", Named(xTab, "LauncherArea").Name.LocalName);
+                string[] arTab = CoreMembers("HyperCube.Scene.FlatLauncherTab", false);
+                foreach (string sTab in new[] { "hcLauncherTabNew", "hcLauncherTabOpen" })
+                {
+                    AssertTab(Named(xTab, "LauncherSelector"), sTab);
+                    Assert.Contains(sTab, arTab);
+                }
+
+                // The dialogs the launcher opens, with the handlers that answer them.
+                string[] arAction = CoreMembers("HyperCube.Scene.ActionLauncher", false);
+                XElement xOpen = Interface("MainWindowOpen");
+                Named(xOpen, "FlatFileArea");
+                foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
+                XElement xExit = Interface("FlatLauncherExit");
+                foreach (string sHandler in new[] { "hcLauncherExit", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
+                XElement xLogin = Interface("FlatUserPass");
+                Assert.Equal("PasswordBox", Named(xLogin, "txtUserPass").Name.LocalName);
+                Named(xLogin, "txtUserName");
+                Named(xLogin, "ExtraInfo");
+                string[] arLogin = CoreMembers("HyperCube.Scene.DialogLogin", false).Concat(CoreMembers("SOLLALIX.Axis_Flatland.FlatDialog", false, "SOLLALIX.View.dll")).ToArray();
+                foreach (string sHandler in new[] { "SceneLoginOK", "hcFlatBack" }) { Named(xLogin, sHandler); Assert.Contains(sHandler, arLogin); }
+
+                // Desktop: its parts, tab strip with a close element, toggles and toolbar.
+                XElement xDesktop = Interface("DesktopBorder");
+                Assert.Equal("Grid", Named(xDesktop, "RowMainMenu").Name.LocalName);
+                Assert.Equal("Grid", Named(xDesktop, "DesktopGrid").Name.LocalName);
+                Assert.Equal("ScrollViewer", Named(xDesktop, "DesktopViewer").Name.LocalName);
+                Named(xDesktop, "DesktopTabAdd");
+                string[] arState = CoreMembers("SOLLALIX.Axis_Core.DesktopState", false);
+                foreach (string sToggle in new[] { "DeskTogBarTop", "DeskTogHorizontal", "DeskTogVertical", "DeskTogScreen" })
+                {
+                    Assert.Equal("Image", Named(Named(xDesktop, "DesktopToggle"), sToggle).Name.LocalName);
+                    Assert.Contains(sToggle, arState);
+                }
+                XElement xDeskTab = Named(Interface("DesktopTab"), "DesktopTab");
+                AssertTab(xDeskTab, "desk_0");
+                Assert.Contains(xDeskTab.Descendants(), e => (string)e.Attribute("Tag") == "TabClose");
+                string[] arToolBar = CoreMembers("SOLLALIX.Cube_Const.hcMainToolBar", true);
+                XElement xToolBar = Named(Interface("tbar0"), "tbar0");
+                Assert.NotEmpty(xToolBar.Elements());
+                foreach (XElement xButton in xToolBar.Elements()) { Assert.Contains((string)xButton.Attribute("Name"), arToolBar); }
+                Assert.NotNull(ndApp.scInterface["ScreenViewPort"]);
+
+                // Every text of the launcher's string table, and the viewport's table (F6).
+                foreach (string sKey in CoreMembers("SOLLALIX.Cube_Const.hcStringTable", true)) { Assert.True(ndApp.scString.ValueStr(sKey).Length > 0, sKey); }
+                Assert.Equal(5, ndApp.scTable["Space3DInfo"].scField.ArrayNode().Length);
+
+                // The static resources of the tiles and tabs.
+                string[] arStyle = ndLauncher.RootUI()["SectorXamlStyle"].ArrayNode().Select(n => n.ValueStr("Key")).ToArray();
+                Assert.Subset(arStyle.ToHashSet(), new[] { "border_tile_128", "tile_black_25", "hover_6_72", "font_bw_12", "TabNormal", "TabSelect" }.ToHashSet());
+
+                // The images the launcher and the desktop read.
+                foreach (string sImage in new[] { "images/Launcher/AddScene.png", "images/Desktop/maximize.png", "images/Desktop/restore.png",
+                    "images/Common/Desktop/TogBarDown.png", "images/Common/Desktop/TogBarUp.png", "images/Common/Desktop/TogHorizontal0.png",
+                    "images/Common/Desktop/TogHorizontal1.png", "images/Common/Desktop/TogVertical0.png", "images/Common/Desktop/TogVertical1.png" })
+                    Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), sImage);
+            }
+            finally { GearModelCore.Close(); }
+        }
+    }
+}
