@@ -59,12 +59,13 @@ namespace HyperCube.Program
 		}
 
 		/// <summary>
-		/// A file:// path opens its project; a sollalix:// link starts the scene it names.
+		/// A sollalix:// link starts the scene it names; a path given as file:// (EvalLineArgs)
+		/// opens its project.
 		/// </summary>
 		private bool OpenLink(string parLink)
 		{
 			if (GearPath.IsSollaLixProtocol(parLink)) { return ndScreen.ndSollaLixScene.ndInteract.AddWorkScene(AxisMundi.ProtocolUrl(parLink)); }
-			return AxisMundi.ProjectOpen(new Uri(parLink).LocalPath);
+			return AxisMundi.ProjectOpen(parLink.Substring("file://".Length));
 		}
 
 		/// <summary>
@@ -82,9 +83,10 @@ namespace HyperCube.Program
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
-			if (ndScreen == null || AxisMundi.axScenery == null) { return; }
+			// The keyboard is taken first: the command reads the modifiers through it.
+			PlatformKeyboard ndKeyboard = GearViewCore.ndKeyboard;
 			DiceCommand ndCommand = new DiceCommand(GearKeyboard.ParseKey(e.Key == Key.System ? e.SystemKey : e.Key));
-			if (GearViewCore.ndKeyboard.IsFNKey(ndCommand.atKey)) { e.Handled = ndScreen.KeyDownFN(ndCommand); }
+			if (ndKeyboard.IsFNKey(ndCommand.atKey)) { e.Handled = ndScreen.KeyDownFN(ndCommand); }
 			else if (ndCommand.atKeyCtrl) { e.Handled = ndScreen.KeyDownCtrl(ndCommand); }
 			else if (ndCommand.atKeyAlt) { e.Handled = ndScreen.KeyDownAlt(ndCommand); }
 			else { e.Handled = ndScreen.KeyDown(ndCommand); }

@@ -138,7 +138,10 @@ namespace Model.Tests
                 string[] arStyle = ndLauncher.RootUI()["SectorXamlStyle"].ArrayNode().Select(n => n.ValueStr("Key")).ToArray();
                 Assert.Subset(arStyle.ToHashSet(), new[] { "border_tile_128", "tile_black_25", "hover_6_72", "font_bw_12", "TabNormal", "TabSelect" }.ToHashSet());
 
-                // The images the launcher and the desktop read.
+                // The scene background the start draws (LandScreen.SceneBackGround), and the
+                // images the launcher and the desktop read.
+                string sBack = ndApp.scInterface.atBackImage;
+                Assert.True(GearPath.FileExists(GearPath.FullPath(sBack.Replace("pack://siteoforigin:,,,/", ""))), sBack);
                 foreach (string sImage in new[] { "images/Launcher/AddScene.png", "images/Desktop/maximize.png", "images/Desktop/restore.png",
                     "images/Common/Desktop/TogBarDown.png", "images/Common/Desktop/TogBarUp.png", "images/Common/Desktop/TogHorizontal0.png",
                     "images/Common/Desktop/TogHorizontal1.png", "images/Common/Desktop/TogVertical0.png", "images/Common/Desktop/TogVertical1.png" })
