@@ -233,9 +233,11 @@ namespace SOLLALIX.Markup_WPF
       XamlBorder nd;
       try
       {
+        // The image is read from the program's folder: a relative source in parsed XAML would be
+        // looked up among the program's resources.
         var ndImg = new XamlImage("")
         {
-          atSource = parLink.atImage,
+          atSource = GearPath.FullPath(parLink.atImage),
           atStyle = parImgStyle
         };
 
