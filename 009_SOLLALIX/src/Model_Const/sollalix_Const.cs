@@ -565,6 +565,7 @@ namespace SOLLALIX.Model_Const
         DragDesktop,
         DragFace,
         DragCamera,
+        FaceSelect,
     }
     public enum sollalix_NodeType
     {
