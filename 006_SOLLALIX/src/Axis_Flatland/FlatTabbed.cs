@@ -270,6 +270,8 @@ namespace SOLLALIX.Axis_Flatland
         if (ndRender.scTabStyle == null) vrTabStyleArray = ndRender.TabStyleArray();
 				vrRawStyle = ndRender.ParseInterface<RawElement>( vrInterface, vrTabStyleArray);
 				if (!FlatElement(vrRawStyle, vrInterface.atFlatType)) return vrOK;
+				// Clicks inside find their tabbed flat by climbing to this element (ParentOfTypeName).
+				ndElement.fwElement.Tag = this;
         if (vrTabStyleArray != null) ndRender.scTabStyle.SetStyle( vrTabStyleArray );
 				ndSelector = ndElement.FindByName<RawGrid>( parSelector );
 				if (!string.IsNullOrWhiteSpace( parSelector ))

@@ -298,7 +298,7 @@ namespace HyperCube.Scene
 			try
 			{
 				// The exit element itself is never saved as the back target.
-				if (ndElement.atName != "FlatLauncherExit")
+				if (ndElement?.atName != "FlatLauncherExit")
 					ndElementBack = ndElement;
 				FlatElement(axScenery.FlatExit(parAltered, ndElementBack != null), sollalix_Flat.New);
 				ax_res = RouteClick(true, true);

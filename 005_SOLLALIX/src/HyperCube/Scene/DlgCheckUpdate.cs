@@ -143,7 +143,7 @@ namespace HyperCube.Scene
 				{
 					if (!GearMessageBox.QuestionBox("Existe uma nova versão do programa, gostaria de instalar agora?", "Nova Versão disponível"))
 						return true;
-					AxisMundi.SetLoad(sollalix_AppState.ModelLoading);
+					AxisMundi.SetLoad(sollalix_AppState.UpdateStarted);
 					ax_res = AxisMundi.ExecuteMsi(lo_pack);
 				}
 				else

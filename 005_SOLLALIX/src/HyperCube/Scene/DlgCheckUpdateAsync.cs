@@ -9,11 +9,9 @@ namespace HyperCube.Scene
 	internal partial class DlgCheckUpdate
 	{
 		/// <summary>
-		/// The update server: the launcher's "Update" edge, else the deploy address.
+		/// The update server is the deploy address.
 		/// </summary>
-		private string atDeployUrl => axModel.scLauncher.scEdgeUrl["Update"]?.atServerUrl ?? c_deployurl;
-
-		private EdgeHttp OpenEdge() { return new EdgeHttp(atDeployUrl, ndDefaultUser.atCultureId, ndDefaultUser); }
+		private EdgeHttp OpenEdge() { return new EdgeHttp(c_deployurl, ndDefaultUser.atCultureId, ndDefaultUser); }
 
 		/// <summary>
 		/// Fetches deployinfo.json; its bytes go with the command to CompareVersion.
