@@ -284,7 +284,7 @@ namespace LibPlugIn
 
                     TestXaml("NodeInterface", node.atId, xamlXml);
 
-                    if (parHyperApp.ndRender.Parse(xamlXml) == null)
+                    if (!TestRender(parHyperApp, xamlXml))
                     {
                         scAppCheck.Add("Render", node.atId, AxisMundi.atLastError);
                     }
@@ -300,6 +300,15 @@ namespace LibPlugIn
 
 
             return ret;
+        }
+
+        /// <summary>
+        /// Whether the interface renders. The WPF render is called only from here, so the file
+        /// checks run where WPF does not load.
+        /// </summary>
+        private bool TestRender(HyperApplication parHyperApp, SOLLALIX.Markup_Core.RawMarkup parXaml)
+        {
+            return parHyperApp.ndRender.Parse(parXaml) != null;
         }
 
         private bool TestMenu(SectorMenu[] parMenu)
