@@ -165,7 +165,8 @@ namespace SOLLALIX.Axis_Core {
 				// Stored first so errors in the later steps can be reported through
 				// StartException.
 				ndStartException = parActException;
-				atEntryLocation = Assembly.GetEntryAssembly().Location;
+				// The program's executable (under .NET the entry assembly is HyperCube.dll beside it).
+				atEntryLocation = Environment.ProcessPath;
 				atAssemblyLocation = Assembly.GetExecutingAssembly().Location;
 				atControlPanelCulture = Thread.CurrentThread.CurrentCulture.Name;
 				// Must run before the temp folder check, since atPathTmp comes from GearPath and

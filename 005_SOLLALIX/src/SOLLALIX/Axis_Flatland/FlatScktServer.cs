@@ -239,7 +239,7 @@ namespace SOLLALIX.Axis_Flatland
       try
       {
         var lbFirewall = ndElement.FindByName<RawLabel>("FirewallContent");
-        var arFW = new RawFirewall().ListRules(Environment.ProcessPath);
+        var arFW = new RawFirewall().ListRules(GearLauncher.atEntryLocation);
         var arString = new string[arFW.Length];
         foreach (var ndFW in arFW)
         {
