@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
+using System.Xml.Linq;
+using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
+using Xunit;
+
+namespace Model.Tests
+{
+    /// <summary>
+    /// The launcher menu's and the config page's interfaces as the program ships them, read from
+    /// its output: each clickable element is named after a public method of the class that answers
+    /// it in the built core, and the elements the pages look up are there with the type they are
+    /// read as.
+    /// </summary>
+    [Collection("Program model")]
+    public class LauncherMenuDataTests
+    {
+        private static string ProgramFolder()
+        {
+            string sTests = AppContext.BaseDirectory;
+            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
+            return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+        }
+
+        private static string[] PublicMethods(string parClass)
+        {
+            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramFolder(), "SOLLALIX.Core.dll")));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            TypeDefinition tdClass = mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
+                .Single(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
+            return tdClass.GetMethods().Select(h => mdReader.GetMethodDefinition(h))
+                .Where(m => (m.Attributes & System.Reflection.MethodAttributes.MemberAccessMask) == System.Reflection.MethodAttributes.Public)
+                .Select(m => mdReader.GetString(m.Name)).ToArray();
+        }
+
+        private static void AssertNamed(XElement parRoot, string parName, string parType)
+        {
+            XElement xElement = parRoot.DescendantsAndSelf().SingleOrDefault(e => (string)e.Attribute("Name") == parName);
+            Assert.True(xElement != null, parName);
+            Assert.Equal(parType, xElement.Name.LocalName);
+        }
+
+        [Fact]
+        public void ShippedLauncherMenuAndConfig_HoldTheNamesTheyAreReadBy()
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
+                XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
+                string[] arMenu = PublicMethods("HyperCube.Scene.FlatLauncherMenu");
+
+                // The menu: a selector Grid whose tabs (Border, Grid, Label) are menu handlers; the
+                // desktop help keys open tab 2, the help page.
+                XElement xMenu = Interface("FlatLauncherMenu");
+                AssertNamed(xMenu, "FlatMenuLeft", "Grid");
+                AssertNamed(xMenu, "FlatMenuArea", "ScrollViewer");
+                XElement[] arTab = xMenu.Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft").Elements("Border").ToArray();
+                Assert.Equal("hctbHelp", (string)arTab[2].Attribute("Name"));
+                foreach (XElement xTab in arTab)
+                {
+                    Assert.Contains((string)xTab.Attribute("Name"), arMenu);
+                    Assert.Equal("Label", xTab.Element("Grid").Elements().First().Name.LocalName);
+                }
+                foreach (string sSave in new[] { "LauncherSaveSession", "LauncherSaveAsSession", "LauncherSaveAsPack" })
+                {
+                    Assert.Contains(sSave, arMenu);
+                    AssertNamed(Interface("FlatLauncherSave"), sSave, "Label");
+                }
+
+                // Web and webcam pages: their clicks come from the sources FlatLauncherMenu answers.
+                XElement xWeb = Interface("FlatWebSplash");
+                Assert.Equal("FlatWebPrompt", (string)xWeb.Attribute("Name"));
+                AssertNamed(xWeb, "txtUrl", "TextBox");
+                AssertNamed(xWeb, "lblGO", "Label");
+                XElement xCam = Interface("FlatWebCam");
+                Assert.Equal("FlatWebCam", (string)xCam.Attribute("Name"));
+                AssertNamed(xCam, "FlatCaption", "TextBox");
+                XElement xBrowser = Interface("BrowserPanel");
+                AssertNamed(xBrowser, "NavigationBar", "Grid");
+                AssertNamed(xBrowser, "txtUrl", "TextBox");
+                AssertNamed(xBrowser, "lblProgress", "Label");
+
+                // The config page: its handlers are FlatScktServer's, and the elements it fills.
+                XElement xConfig = Interface("FlatLauncherConfig");
+                string[] arSckt = PublicMethods("SOLLALIX.Axis_Flatland.FlatScktServer");
+                foreach (string sHandler in new[] { "RunUpdate", "AdapterInit", "hcClose", "sollalixSpot", "hcLauncherJoyStick", "hcFirewallRule" })
+                {
+                    Assert.Contains(sHandler, arSckt);
+                    AssertNamed(xConfig, sHandler, "Label");
+                }
+                foreach (string sLabel in new[] { "AppVersion", "AdapterTitle", "JoyStickInfo", "FirewallContent" })
+                    AssertNamed(xConfig, sLabel, "Label");
+                AssertNamed(xConfig, "QRCodeImg", "Image");
+                AssertNamed(xConfig, "hcQRCodeGrid", "Grid");
+                AssertNamed(xConfig, "cmbLanguage", "ComboBox");
+                XElement xLanguage = xConfig.Descendants("ComboBox").Single();
+                Assert.Equal("Tag", (string)xLanguage.Attribute("SelectedValuePath"));
+                // The shipped user's culture is one of the languages offered.
+                string sCulture = (string)XDocument.Load(Path.Combine(sProgram, "User/LauncherUser.xml")).Root.Attribute("CultureId");
+                Assert.Contains(sCulture, xLanguage.Elements("ComboBoxItem").Select(e => (string)e.Attribute("Tag")));
+            }
+            finally { GearModelCore.Close(); }
+        }
+    }
+}
