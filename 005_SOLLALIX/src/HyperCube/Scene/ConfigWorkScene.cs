@@ -1,10 +1,7 @@
 using System;
 using SOLLALIX.Axis_Core;
 using SOLLALIX.Axis_Flatland;
-using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Xml;
-using SOLLALIX.Platform_2D;
 using SOLLALIX.View_Control;
 
 namespace HyperCube.Scene
