@@ -99,9 +99,9 @@ namespace Model.Tests
                 string[] arAction = CoreMembers("HyperCube.Scene.ActionLauncher", false);
                 XElement xOpen = Interface("MainWindowOpen");
                 Named(xOpen, "FlatFileArea");
-                foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
+                foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote", "RunIntegrity", "hcFlatBack" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
                 XElement xExit = Interface("FlatLauncherExit");
-                foreach (string sHandler in new[] { "hcLauncherExit", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
+                foreach (string sHandler in new[] { "hcLauncherExit", "RunIntegrity", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
                 XElement xLogin = Interface("FlatUserPass");
                 Assert.Equal("PasswordBox", Named(xLogin, "txtUserPass").Name.LocalName);
                 Named(xLogin, "txtUserName");
