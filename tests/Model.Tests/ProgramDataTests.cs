@@ -143,6 +143,13 @@ namespace Model.Tests
                     JSonParser ndJson = new JSonParser();
                     Assert.True(ndJson.Init(ndApp.scInterface["SectorImport"].atContent), ndLink.atId);
                     Assert.NotNull(ndJson.ParseAttributes<SectorOrigin>()[0]);
+                    // The render reads an interface as its text: markup shipped as child elements reads as nothing.
+                    foreach (RawXml ndInterface in ndApp.scInterface.ArrayNode().Where(n => n.atNodeName == "NodeInterface"))
+                    {
+                        string sContent = ndInterface.atContent.Trim();
+                        Assert.True(sContent.Length > 0, ndLink.atId + ":" + ndInterface.ValueStr("id"));
+                        if (sContent.StartsWith("<")) System.Xml.Linq.XElement.Parse(sContent);
+                    }
                 }
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
