@@ -112,16 +112,29 @@ namespace Parts.Tests
             return scOrigin;
         }
 
+        private static FileApplication App(string parAppXml)
+        {
+            string sDir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
+            return new FileApplication(Path.Combine(sDir, "002_HyperLibrary", "data", "Library", parAppXml), true);
+        }
+
         /// <summary>
         /// ImportCoverSet and InspectNode: each component's image link, pointed at the site of the
-        /// eadid, becomes an origin entry, children before their parent.
+        /// eadid, becomes an origin entry, children before their parent; a component stops reading
+        /// its children once the origin passes the application's MaxFaces.
         /// </summary>
         private static void Covers(AtomEadDoc parDoc, BookOrigin parOrigin)
         {
             NodeEadId ndEadId = parDoc.ndHeader.ndEadId;
+            int iMaxFaces = App("HyperLibrary.xml").scInterface.atMaxFaces;
             void Inspect(NodeC parNodeC)
             {
-                foreach (NodeC ndNode in parNodeC.ArrayNode()) Inspect(ndNode);
+                foreach (NodeC ndNode in parNodeC.ArrayNode())
+                {
+                    Inspect(ndNode);
+                    if (iMaxFaces < parOrigin.scSourceData.ndCount - 1) break;
+                }
                 if (string.IsNullOrWhiteSpace(parNodeC.ndDid.ndDao.atHref)) return;
                 ndEadId.ImageUrl(parNodeC.ndDid);
                 parOrigin.Add(parNodeC.ndDid.ndDao.atHref, parNodeC.ndDid);
@@ -175,6 +188,29 @@ namespace Parts.Tests
             Assert.Equal(arNode[0].atFileName, arNode[0].atDownFrom);
             Assert.Equal("/uploads/r/letter.jpg", GearString.ToUnicodeString(await ndEdge.GetByteArrayAsync(arNode[0].atDownFrom, 1)));
             Assert.Equal("letter.jpg", GearAux.SplitLast(arNode[0].atFileName, "/"));
+        }
+
+        /// <summary>
+        /// The names the library and stone dialogs and the stone's toolbar look up, shipped in
+        /// the interfaces (as the markup text the render reads) and menus of their applications.
+        /// </summary>
+        [Fact]
+        public void ShippedApplications_HoldWhatTheDialogsAndToolbarLookUp()
+        {
+            void Names(FileApplication parApp, string parInterface, params string[] parName)
+            {
+                string sMarkup = parApp.scInterface[parInterface].atContent;
+                foreach (string sName in parName) Assert.Contains("Name=\"" + sName + "\"", sMarkup);
+            }
+            FileApplication ndLibrary = App("HyperLibrary.xml");
+            Names(ndLibrary, "FlatStartSession", "PromptUrl", "FlatRight", "txtUrl", "lblGO");
+
+            FileApplication ndStone = App("HyperStone.xml");
+            Names(ndStone, "FlatStartSession", "PromptUrl", "SlabConfig", "FlatRight", "txtUrl", "lblGO");
+            Names(ndStone, "FlatSlabConfig", "ActFolderSource", "ActFolderDest", "SlabConfigOK");
+            Names(ndStone, "FlatSceneMenu", "FlatMenuLeft", "ActExport", "FlatMenuArea");
+            Names(ndStone, "FlatExport", "txtPath", "txtFilename", "txtFile_0", "txtFile_5", "ActPdfOK", "ActImgOK");
+            Assert.Equal(new[] { "BurgerMenu", "tbarCriteriaResult" }, ndStone.scMenu.GetMenuOptions("bar01").Select(n => n.atName));
         }
 
         [Fact]
