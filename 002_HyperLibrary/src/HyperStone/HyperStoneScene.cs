@@ -120,7 +120,7 @@ namespace HyperStone
 
 		public override bool ProjectSave(ZipFileProject parFileProject) { return base.ProjectSave(parFileProject); }
 
-		public override bool ShowDesktop(RawPoint parPoint) { return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, ""); }
+		public override bool ShowDesktop(RawPoint parPoint) { return axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar01"); }
 
 		public override bool SceneCommand(DiceCommand parCommand) { return base.SceneCommand(parCommand); }
 
