@@ -35,6 +35,8 @@ namespace HyperBook.Common {
             {
                 string fromFile = parSourceData.FullFileName();
                 string toFile = parSourceData.FileNameLocal(ndHyperApp.TmpPath());
+                // The download is recorded on the node, so the PDF import (FullFileName) reads the local copy.
+                parSourceData.DownloadInfo(fromFile, toFile);
 
                 parProgress.ActMessage($"Downloading: {fromFile}", parValue);
                 retValue = await ndHyperApp.OpenEdgeHttp(parProgress.ndCommand).DownloadFile(fromFile, toFile);
