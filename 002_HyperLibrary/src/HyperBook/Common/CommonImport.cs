@@ -52,12 +52,20 @@ namespace HyperBook.Common {
         /// </summary>
         internal async Task<bool> DownloadOriginAsync(RawProgressAsync parProgress)
         {
-            BookNodeData[] arNode = ((BookOrigin)scOrigin).ArrayNode();
-            for (int i = 0; i < arNode.Length; i++)
+            bool retValue = false;
+
+            try
             {
-                if (!await DownloadBookAsync(parProgress, arNode[i], i + 1)) { return false; }
+                BookNodeData[] arNode = ((BookOrigin)scOrigin).ArrayNode();
+                for (int i = 0; i < arNode.Length; i++)
+                {
+                    if (!await DownloadBookAsync(parProgress, arNode[i], i + 1)) { return retValue; }
+                }
+                retValue = true;
             }
-            return true;
+            catch (Exception ex)
+            { ndScreen.ShowException(ex, Name, nameof(DownloadOriginAsync)); }
+            return retValue;
         }
 
         public CommonImport(CommonDlgNew parDlgNew) : base(parDlgNew) {
