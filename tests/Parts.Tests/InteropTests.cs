@@ -9,6 +9,7 @@ using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Socket;
 using Xunit;
 using ZXing;
 using ZXing.Common;
@@ -45,7 +46,8 @@ namespace Parts.Tests
         [Fact]
         public void QRCodeReadsBackItsText()
         {
-            string sUri = "http://127.0.0.1:4043/HyperCube?lang=pt-BR";
+            // The form of the address the config page shows (GearSocket.GetHotSpotSettings).
+            string sUri = "sollalix://127.0.0.1/4044/" + GearSocket.UniqueHash(8);
             Assert.Equal(sUri, DecodeBmp(GearQRCode.GenerateByte(sUri)));
         }
 

@@ -10,7 +10,7 @@ using SOLLALIX.Platform_Enum;
 namespace SOLLALIX.Platform_Core
 {
     /// <summary>
-    /// A display of the system: its name, its area and its work area (in device pixels).
+    /// A display of the system: its name and its area (in device pixels).
     /// </summary>
     public class RawDevice
     {
@@ -41,7 +41,7 @@ namespace SOLLALIX.Platform_Core
             {
                 MONITORINFOEX miInfo = new MONITORINFOEX { Size = Marshal.SizeOf<MONITORINFOEX>() };
                 if (GetMonitorInfo(hMonitor, ref miInfo))
-                    scDevice.Add(miInfo.Device, new RawDevice(miInfo.Device, (miInfo.Flags & 1) != 0, Bounds(miInfo.Monitor), Bounds(miInfo.Work)));
+                    scDevice.Add(miInfo.Device, new RawDevice(miInfo.Device, (miInfo.Flags & 1) != 0, Bounds(miInfo.Monitor)));
                 return true;
             }, IntPtr.Zero);
             return scDevice;
@@ -49,7 +49,7 @@ namespace SOLLALIX.Platform_Core
 
         private static Rect Bounds(RECT parRect) { return new Rect(parRect.Left, parRect.Top, parRect.Right - parRect.Left, parRect.Bottom - parRect.Top); }
 
-        public RawDevice(string parName, bool parPrimary, Rect parArea, Rect parWorkArea)
+        public RawDevice(string parName, bool parPrimary, Rect parArea)
         {
             atName = parName;
             atPrimary = parPrimary;
