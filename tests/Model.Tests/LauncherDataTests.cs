@@ -137,9 +137,10 @@ namespace Model.Tests
                 foreach (string sKey in CoreMembers("SOLLALIX.Cube_Const.hcStringTable", true)) { Assert.True(ndApp.scString.ValueStr(sKey).Length > 0, sKey); }
                 Assert.Equal(5, ndApp.scTable["Space3DInfo"].scField.ArrayNode().Length);
 
-                // The static resources of the tiles and tabs.
+                // The static resources of the tiles, the tabs, the screen's messages and the desktop tab's info grid.
                 string[] arStyle = ndLauncher.RootUI()["SectorXamlStyle"].ArrayNode().Select(n => n.ValueStr("Key")).ToArray();
-                Assert.Subset(arStyle.ToHashSet(), new[] { "border_tile_128", "tile_black_25", "hover_6_72", "font_bw_12", "TabNormal", "TabSelect" }.ToHashSet());
+                Assert.Subset(arStyle.ToHashSet(), new[] { "border_tile_128", "tile_black_25", "hover_6_72", "font_bw_12", "TabNormal", "TabSelect",
+                    "screen_subtitle", "screen_progress", "tile_black_50", "font_nw_12" }.ToHashSet());
 
                 // The scene background the start draws (LandScreen.SceneBackGround), and the
                 // images the launcher and the desktop read.
