@@ -134,8 +134,8 @@ namespace HyperCube.Scene
 		{
 			bool ret = false;
 
-			// Only digit keys switch tabs; atKeyShift carries the tab index.
-			if (parCommand.atKey == sollalix_Key.DigitKey)
+			// Ctrl+Tab (LandScreen.KeyDownCtrl) moves to the next tab, with Shift to the previous.
+			if (parCommand.atKey == sollalix_Key.Tab)
             {
 				ret = ndFlatLauncher.ndFlatLauncherTab.SelectTab(parCommand.atKeyShift);
 			}
