@@ -67,7 +67,6 @@ namespace SOLLALIX.Axis_Flatland
         FieldHeightPlus,
         tbarFormToggle,
         BackEdit,
-        ButtonFlatView,
         ComboInfo,
         DataClear,
         Deleted,

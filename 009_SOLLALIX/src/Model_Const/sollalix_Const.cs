@@ -494,7 +494,6 @@ namespace SOLLALIX.Model_Const
         Pa1 = 172,
         OemClear = 173,
         DeadCharProcessed = 174,
-        DigitKey,
         SecondDot,
         TwosDot,
     }

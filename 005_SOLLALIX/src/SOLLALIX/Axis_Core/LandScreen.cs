@@ -636,9 +636,9 @@ namespace SOLLALIX.Axis_Core {
 								if ( ShowDesktop() ) {
 									GridViewport lato0 = axViewPort.GetSpaceTable().ndDiceGrid;
 									// F6 opens the desktop and shows the viewport's flat view
-									// there, but only if the viewport accepts the flat-view
-									// button.
-									if ( lato0.ActionViewport(new DiceCommand(hcFormButton.ButtonFlatView)) ) {
+									// there, but only if the viewport grid refills its rows and
+									// builds its flat.
+									if ( lato0.ActionViewport(new DiceCommand(hcFormButton.hcPromptSearch)) ) {
 										axDesktop.SetFlat(lato0);
 									} // viewport
 								}

@@ -32,6 +32,7 @@ namespace SOLLALIX.Cube_3D {
 					break;
 				case hcFormButton.Updated:
 				case hcFormButton.Deleted:
+				case hcFormButton.hcPromptSearch:
 					Refresh();
 					retValue = ActionDataGrid(parCommand);
 					break;
