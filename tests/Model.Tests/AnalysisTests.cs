@@ -1,9 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using SOLLALIX.Axis_Data;
+using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
+using SOLLALIX.Model_Core;
+using SOLLALIX.Model_Xml;
 using Xunit;
 
 namespace Model.Tests
@@ -13,6 +17,7 @@ namespace Model.Tests
     /// is made of: distinct row and column values, a filtered sum per cell, then the total column
     /// and total row its chart faces are drawn from.
     /// </summary>
+    [Collection("Program model")]
     public class AnalysisTests
     {
         [Fact]
@@ -99,6 +104,50 @@ namespace Model.Tests
 
             string[] arStartUp = ndApp["SectorStartUp"].ArrayNode().Select(n => n.ValueStr("Action")).ToArray();
             Assert.Equal(new[] { "tbarFaceAdd", "tbarChartAdd", "tbarChartAdd" }, arStartUp);
+        }
+
+        /// <summary>
+        /// The page the analyzer's render draws on, as PlatformRender builds it: the program's style
+        /// as the page template (AxisModel.InitStyle), then the application's DefaultStyle grid
+        /// styles (LoadAppStyle). A cube grid drawn on it (XamlTable) and the result buttons
+        /// (FlatForm.FormButton) name only styles keyed before them on that page.
+        /// </summary>
+        [Fact]
+        public void AnalyzerGrid_NamesOnlyStylesItsPageHolds()
+        {
+            string sTests = AppContext.BaseDirectory;
+            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
+            string sProgram = Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                XamlUserControl ndTemplate = new XamlUserControl();
+                Assert.True(ndTemplate.InitStyle(ndLauncher));
+                FileApplication ndApp = new FileApplication(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"), true);
+                XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
+                Assert.True(ndPage.scResource.LoadAppStyle());
+
+                SectorField scCube = new SectorField();
+                scCube.Add("Col0", "Region");
+                scCube.Add("Col1", "2020", sollalix_DataType.Double);
+                scCube.Add("hpa_cc_tcl_0001", "Total", sollalix_DataType.Double);
+                RawTable tbCube = new RawTable("Cube", scCube);
+                foreach (object[] arRow in new[] { new object[] { "North", 10d, 10d }, new object[] { "South", 12d, 12d }, new object[] { "Total", 22d, 22d } })
+                    tbCube.scRow.Add(arRow);
+                Assert.True(ndPage.SetTable("CubeGrid").TableData(tbCube));
+
+                XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
+                var scKey = new System.Collections.Generic.HashSet<string>();
+                foreach (XElement xNode in XDocument.Parse(ndPage.atXmlDocument).Descendants())
+                {
+                    foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
+                        Assert.Contains(xAttr.Value.Substring(16).TrimEnd('}'), scKey);
+                    if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
+                }
+                Assert.Contains("hover_6_36", scKey);
+            }
+            finally { GearModelCore.Close(); }
         }
     }
 }
