@@ -107,13 +107,14 @@ namespace Model.Tests
         }
 
         /// <summary>
-        /// The page the analyzer's render draws on, as PlatformRender builds it: the program's style
-        /// as the page template (AxisModel.InitStyle), then the application's DefaultStyle grid
-        /// styles (LoadAppStyle). A cube grid drawn on it (XamlTable) and the result buttons
-        /// (FlatForm.FormButton) name only styles keyed before them on that page.
+        /// The pages the analyzer's grids are drawn on, as PlatformRender builds them: the program's
+        /// style as the page template (AxisModel.InitStyle), then the application's DefaultStyle grid
+        /// styles (LoadAppStyle). A cube grid on the analyzer's page (XamlTable), the result buttons
+        /// (FlatForm.FormButton) and the remote file list on the launcher's page (ndCubeRender,
+        /// FlatDialog.XamlTableList over the launcher's file table) name only styles keyed before them.
         /// </summary>
         [Fact]
-        public void AnalyzerGrid_NamesOnlyStylesItsPageHolds()
+        public void AnalyzerGrids_NameOnlyStylesTheirPageHolds()
         {
             string sTests = AppContext.BaseDirectory;
             string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
@@ -124,9 +125,25 @@ namespace Model.Tests
             {
                 XamlUserControl ndTemplate = new XamlUserControl();
                 Assert.True(ndTemplate.InitStyle(ndLauncher));
-                FileApplication ndApp = new FileApplication(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"), true);
-                XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
-                Assert.True(ndPage.scResource.LoadAppStyle());
+                XamlUserControl Page(string parApp)
+                {
+                    FileApplication ndApp = new FileApplication(parApp, true);
+                    XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
+                    Assert.True(ndPage.scResource.LoadAppStyle());
+                    return ndPage;
+                }
+                void AssertKeyed(XamlUserControl parPage, params string[] parKey)
+                {
+                    XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
+                    var scKey = new System.Collections.Generic.HashSet<string>();
+                    foreach (XElement xNode in XDocument.Parse(parPage.atXmlDocument).Descendants())
+                    {
+                        foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
+                            Assert.Contains(xAttr.Value.Substring(16).TrimEnd('}'), scKey);
+                        if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
+                    }
+                    foreach (string sKey in parKey) Assert.Contains(sKey, scKey);
+                }
 
                 SectorField scCube = new SectorField();
                 scCube.Add("Col0", "Region");
@@ -135,17 +152,17 @@ namespace Model.Tests
                 RawTable tbCube = new RawTable("Cube", scCube);
                 foreach (object[] arRow in new[] { new object[] { "North", 10d, 10d }, new object[] { "South", 12d, 12d }, new object[] { "Total", 22d, 22d } })
                     tbCube.scRow.Add(arRow);
-                Assert.True(ndPage.SetTable("CubeGrid").TableData(tbCube));
+                XamlUserControl ndAnalyzer = Page(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"));
+                Assert.True(ndAnalyzer.SetTable("CubeGrid").TableData(tbCube));
+                AssertKeyed(ndAnalyzer, "hover_6_36");
 
-                XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
-                var scKey = new System.Collections.Generic.HashSet<string>();
-                foreach (XElement xNode in XDocument.Parse(ndPage.atXmlDocument).Descendants())
-                {
-                    foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
-                        Assert.Contains(xAttr.Value.Substring(16).TrimEnd('}'), scKey);
-                    if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
-                }
-                Assert.Contains("hover_6_36", scKey);
+                XamlUserControl ndLaunch = Page(ndLauncher.scPath["HyperCube"].FullPath());
+                SectorFile scList = new SectorFile();
+                scList.Add("Sales.xlsx", DateTime.Today, DateTime.Now);
+                XamlTable ndList = ndLaunch.SetTable("GridFileList");
+                Assert.True(ndList.TableData(ndLauncher.scTable.scFile.scField, scList.ArrayNode()));
+                Assert.Contains("<Span>Sales.xlsx</Span>", ndLaunch.atXmlDocument);
+                AssertKeyed(ndLaunch);
             }
             finally { GearModelCore.Close(); }
         }
