@@ -87,6 +87,11 @@ namespace Model.Tests
             foreach (string sName in new[] { "cmbFieldToRow", "cmbFieldToCol", "cmbFieldAggregate", "PlainSheetOk" })
                 Assert.Contains("Name=\"" + sName + "\"", sPlain);
 
+            // The scene menu (BurgerMenu): its selector, area and the tabs FlatSceneMenu answers.
+            string sMenu = ndApp.scInterface["FlatSceneMenu"].atContent;
+            foreach (string sName in new[] { "FlatMenuLeft", "FlatMenuArea", "ActConfig", "ActExit" })
+                Assert.Contains("Name=\"" + sName + "\"", sMenu);
+
             // The desktop and result toolbars, with the images their buttons are drawn from.
             foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12", "FilterResultButtons" })
             {
@@ -154,7 +159,7 @@ namespace Model.Tests
                     tbCube.scRow.Add(arRow);
                 XamlUserControl ndAnalyzer = Page(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"));
                 Assert.True(ndAnalyzer.SetTable("CubeGrid").TableData(tbCube));
-                AssertKeyed(ndAnalyzer, "hover_6_36");
+                AssertKeyed(ndAnalyzer, "hover_6_36", "pnl_black_25", "tile_black_50", "font_nw_12");
 
                 XamlUserControl ndLaunch = Page(ndLauncher.scPath["HyperCube"].FullPath());
                 SectorFile scList = new SectorFile();
