@@ -100,7 +100,8 @@ namespace Model.Tests
                 foreach (SectorMenu ndOption in arOption.Where(n => n.atImage.Length > 0))
                     Assert.True(File.Exists(Path.Combine(sProgram, ndOption.atImage)), ndOption.atImage);
             }
-            Assert.Contains("tbarAddChart", ndApp.scMenu.GetMenuOptions("bar12").Select(n => n.atName));
+            // The chart-type combo rests on its first entry (None), where FaceAdd sets it back.
+            Assert.Equal("SelectedIndex:0", ndApp.scMenu.GetMenuOptions("bar12").Single(n => n.atName == "tbarAddChart").atParams);
 
             var scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle");
             foreach (string sStyle in new[] { "Bar_Average", "Bar_Grid", "Bar_StdDev", "Bar_Serie", "Pie_Serie", "FormTitle" })
