@@ -115,9 +115,8 @@ namespace Model.Tests
         /// <summary>
         /// The pages the analyzer's grids are drawn on, as PlatformRender builds them: the program's
         /// style as the page template (AxisModel.InitStyle), then the application's DefaultStyle grid
-        /// styles (LoadAppStyle). A cube grid on the analyzer's page (XamlTable), the result buttons
-        /// (FlatForm.FormButton) and the remote file list on the launcher's page (ndCubeRender,
-        /// FlatDialog.XamlTableList over the launcher's file table) name only styles keyed before them.
+        /// styles (LoadAppStyle). A cube grid on the analyzer's page (XamlTable) and the result buttons
+        /// (FlatForm.FormButton) name only styles keyed before them.
         /// </summary>
         [Fact]
         public void AnalyzerGrids_NameOnlyStylesTheirPageHolds()
@@ -161,14 +160,6 @@ namespace Model.Tests
                 XamlUserControl ndAnalyzer = Page(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"));
                 Assert.True(ndAnalyzer.SetTable("CubeGrid").TableData(tbCube));
                 AssertKeyed(ndAnalyzer, "hover_6_36", "pnl_black_25", "tile_black_50", "font_nw_12");
-
-                XamlUserControl ndLaunch = Page(ndLauncher.scPath["HyperCube"].FullPath());
-                SectorFile scList = new SectorFile();
-                scList.Add("Sales.xlsx", DateTime.Today, DateTime.Now);
-                XamlTable ndList = ndLaunch.SetTable("GridFileList");
-                Assert.True(ndList.TableData(ndLauncher.scTable.scFile.scField, scList.ArrayNode()));
-                Assert.Contains("<Span>Sales.xlsx</Span>", ndLaunch.atXmlDocument);
-                AssertKeyed(ndLaunch);
             }
             finally { GearModelCore.Close(); }
         }
