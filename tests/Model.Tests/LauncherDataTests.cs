@@ -141,6 +141,8 @@ namespace Model.Tests
                 string[] arStyle = ndLauncher.RootUI()["SectorXamlStyle"].ArrayNode().Select(n => n.ValueStr("Key")).ToArray();
                 Assert.Subset(arStyle.ToHashSet(), new[] { "border_tile_128", "tile_black_25", "hover_6_72", "font_bw_12", "TabNormal", "TabSelect",
                     "screen_subtitle", "screen_progress", "tile_black_50", "font_nw_12" }.ToHashSet());
+                // One resource dictionary holds them: a key defined twice fails the page.
+                Assert.Equal(arStyle.Length, arStyle.Distinct().Count());
 
                 // The scene background the start draws (LandScreen.SceneBackGround), and the
                 // images the launcher and the desktop read.
