@@ -40,8 +40,8 @@ namespace SOLLALIX.Axis_Flatland {
 
         /// <summary>
         /// Builds or reuses the grid for the named table and places it on the desktop only when its
-        /// OpenGrid action reports true. A blank or whitespace name returns null and never touches
-        /// the desktop.
+        /// search action has built its result of the table's rows. A blank or whitespace name
+        /// returns null and never touches the desktop.
         /// </summary>
         public virtual T FaceDataGrid<Lndtbl, T>(string parTabName)
             where Lndtbl : LandDataTable
@@ -52,7 +52,7 @@ namespace SOLLALIX.Axis_Flatland {
                     retValue = this.FormDataGrid<Lndtbl, T>(parTabName);
                     // retValue can be null when the table is missing or is not of type Lndtbl; the
                     // resulting exception is caught and shown, and null is returned.
-                    if (retValue.ActionButton(hcFormButton.OpenGrid)) {
+                    if (retValue.ActionButton(hcFormButton.hcPromptSearch)) {
                         this.SetDesktop(retValue);
                     }
                 }
