@@ -48,9 +48,12 @@ namespace HyperBook
 			bool Result = false;
 			try
 			{
-				// Here the texture comes from the command's parameter string instead of rendered
-				// bytes.
-				if (SetTexture(parCommand.atParamString))
+				// Here the texture comes from the command's parameter string, the slide as canvas
+				// markup (SectorPPTXFile), drawn at the size it measures to.
+				System.Windows.FrameworkElement fwSlide = ndRender.Parse<SOLLALIX.Platform_2D.RawElement>(parCommand.atParamString).fwElement;
+				fwSlide.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+				fwSlide.Arrange(new System.Windows.Rect(fwSlide.DesiredSize));
+				if (Init(SOLLALIX.Platform_2D.GearWpfImaging.RenderImage(fwSlide, fwSlide.DesiredSize, 1, 1), 0, 0, ""))
 				{
 					Result = ContentPPTX(parCommand);
 				}
