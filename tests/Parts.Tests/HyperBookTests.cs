@@ -93,6 +93,8 @@ namespace Parts.Tests
 			foreach (string sName in new[] { "txtPath", "txtAllNum", "txtFilename", "lblFilename", "ActPdfOK", "ActImgOK" }.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { "txtFile_" + i, "lblFile_" + i })))
 				Assert.Contains(sName, arExport);
 
+			// The face grid's page holds MaxDataRows rows (FlatDataSheet); none would show none.
+			Assert.True(ndApp.scInterface.atMaxDataRows > 0);
 			SOLLALIX.Model_Collection.SectorNode scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle");
 			foreach (string sStyle in new[] { "ColHeader", "ColTotal", "Detail", "RowHeader", "RowTotal", "HighLight", "FormTitle" })
 				Assert.True(scStyle.ExistKey(sStyle), sStyle);
