@@ -51,9 +51,9 @@ namespace HyperBook.Common {
                         break;
                     case sollalix_PdfAction.PageDone:
                         // When nothing sets the orientation, the first page rendered decides it
-                        // for the whole import.
-                        if ((rcSceneFace.Count() == 0) && (atOrientation == sollalix_Orientation.None))
-                            atOrientation = ndPdfCore.CurPageOrientation();
+                        // for the whole import, and the project takes it as FileInfo does.
+                        if ((rcSceneFace.Count() == 0) && (atOrientation == sollalix_Orientation.None) && !atIsFileProject)
+                            ndLandScene.ndDiceProject.SetOrientation(atOrientation = ndPdfCore.CurPageOrientation());
 
                         ndFace = rcSceneFace.Add(atTableFaceId, atTexture, ndPdfCore.CurPageBytes());
                         ndSourceData.FaceProperties(ndFace);
