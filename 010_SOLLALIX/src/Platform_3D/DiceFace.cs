@@ -382,8 +382,11 @@ namespace SOLLALIX.Platform_3D
 		public Stream GetTexture()
 		{ return fwTexture.StreamSource; }
 
+		/// <summary>
+		/// A texture read from a file holds no stream of its own: that file is copied.
+		/// </summary>
 		public bool SaveTexture(string parFileName)
-		{ return GearPath.SaveBinary(parFileName, GetTexture()); }
+		{ return fwTexture.StreamSource == null ? GearPath.CopyFile(fwTexture.UriSource.LocalPath, parFileName) : GearPath.SaveBinary(parFileName, GetTexture()); }
 
 		public bool SetTexture(byte[] parTexture)
 		{ return Init(GearWpfImaging.CreateBitmap(parTexture)); }
