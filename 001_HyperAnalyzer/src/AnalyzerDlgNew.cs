@@ -156,6 +156,15 @@ namespace HyperAnalyzer
             {
                 switch (parCommand.atAction)
                 {
+                    case "GetHttpTextAsync":
+                        // The remote JSON start: its bytes become the origin, whose workbooks are
+                        // then downloaded as a remote pick's are.
+                        if (OriginByte<SectorOrigin>(parCommand))
+                        {
+                            base.scOrigin.atTmpPath = ndHyperApp.TmpPath();
+                            GridFileStream(new AsyncCommand("GridDownloadAsync"));
+                        }
+                        break;
                     case "GridDownloadAsync":
                         FileStreamComplete(parCommand);
                         break;

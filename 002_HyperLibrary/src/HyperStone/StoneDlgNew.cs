@@ -28,8 +28,8 @@ namespace HyperStone
 		private StoneImport ndImport => (StoneImport)base.ndImport;
 
 		/// <summary>
-		/// Runs when an async step finishes and chains the next step: slab XML download, then grid
-		/// download, then local images and viewport start.
+		/// Runs when an async step finishes and chains the next step: slab XML (or a JSON address's
+		/// origin) download, then grid download, then local images and viewport start.
 		/// </summary>
 		protected override bool ActProgressComplete(AsyncCommand parCommand)
 		{
@@ -41,6 +41,14 @@ namespace HyperStone
 				{
 					case "GetSlabXmlAsync":
 						bRetValue = DownloadSlabSet(DiceCommand.ParamFindByType<FileNaturalStone>(parCommand));
+						break;
+
+					case "GetHttpTextAsync":
+						// A JSON address: its bytes become the origin, whose images are then
+						// downloaded as a slab set's are.
+						if (!OriginByte<BookOrigin>(parCommand)) break;
+						scOrigin.atTmpPath = ndHyperApp.TmpPath();
+						bRetValue = GridFileStream(new AsyncCommand("GridDownloadAsync"));
 						break;
 
 					case "GridDownloadAsync":

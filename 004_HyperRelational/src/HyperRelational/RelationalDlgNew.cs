@@ -63,6 +63,7 @@ namespace HyperRelational
                     "FillDataAsync" => this.FillDataComplete(parCommand),
                     "OpenDatabaseAsync" or "APPAsync" or "CSVAsync" or "JSONAsync"
                     or "XLSXAsync" or "XMLAsync" => this.OpenLocalComplete(parCommand),
+                    "GetHttpTextAsync" => this.HttpTextComplete(parCommand),
                     "GridDownloadAsync" => FileStreamComplete(parCommand),
                     "OpenRemote" => this.OpenRemoteComplete(parCommand),
                     _ => false,
@@ -80,6 +81,28 @@ namespace HyperRelational
             // Once the grid download finishes, this starts XLSXAsync under its own action name, so
             // its completion opens the tables.
             return this.CreateProgressAsync(XLSXAsync, new AsyncCommand(nameof(XLSXAsync)));
+        }
+
+        /// <summary>
+        /// The remote JSON start: its bytes become the origin, whose workbook is then downloaded
+        /// as a remote pick's is, and opened by FileStreamComplete.
+        /// </summary>
+        bool HttpTextComplete(AsyncCommand parCommand)
+        {
+            bool lcStatus = false;
+            try
+            {
+                if (this.OriginByte<RelationalOrigin>(parCommand))
+                {
+                    this.scOrigin.atTmpPath = this.ndHyperApp.TmpPath();
+                    lcStatus = this.GridFileStream(new AsyncCommand("GridDownloadAsync"));
+                }
+            }
+            catch (Exception p_ex)
+            {
+                this.ndScreen.ShowException(p_ex, RelationalDlgNew.Name, nameof(HttpTextComplete));
+            }
+            return lcStatus;
         }
 
 
