@@ -71,7 +71,7 @@ namespace HyperAnalyzer
         }
         /// <summary>
         /// Becomes true only after a cube or plain sheet has loaded and the viewport has started.
-        /// ShiftScene keeps showing the dialog at Finalize while it is false.
+        /// ShiftScene shows the dialog again at Open while it is false.
         /// </summary>
         internal bool atTravelSucess
         {

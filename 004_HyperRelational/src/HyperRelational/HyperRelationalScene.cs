@@ -58,8 +58,8 @@ namespace HyperRelational
 
             try
                 {
-                // Only HyperLoad and NewEmpty are handled; any other start type leaves the result
-                // null and the command untouched.
+                // Only Auto and Prompt (the shipped StartType) are handled; any other start type
+                // leaves the result null and the command untouched.
                 switch (ndHyperApp.atStartType)
                     {
                     case sollalix_HyperStart.Auto:
