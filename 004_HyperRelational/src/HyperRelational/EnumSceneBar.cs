@@ -57,7 +57,5 @@ internal enum EnumSceneBar{
 	tbarMergeApp,
 	
 	OnBeforeBrowse,
-	DocumentComplete,
-	vobYes,
-	vobNo,
+	DocumentComplete
 }

@@ -268,12 +268,6 @@ namespace HyperRelational
                         ndResult = ndEvaluator.FaceApply();
                         break;
 
-                    // YES - NO
-                    case EnumSceneBar.vobYes:
-                    case EnumSceneBar.vobNo:
-                        ndResult = true;
-                        break;
-
                     // Lingua/Nazione
                     case EnumSceneBar.tbiLocale:
                     case EnumSceneBar.tbiCulture:

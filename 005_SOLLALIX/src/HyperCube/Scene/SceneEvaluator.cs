@@ -375,9 +375,9 @@ namespace HyperCube.Scene
 		internal bool
 			DialogSaveSession()
 		{
-			// A project still of the default type is saved as a session, and that type stays on
+			// A project of no type yet (a new one) is saved as a session, and that type stays on
 			// the project afterwards.
-			if (axProject.atType == hcProject.Default)
+			if (axProject.atType == hcProject.None)
 			{
 				axProject.atType = hcProject.Session;
 			}
