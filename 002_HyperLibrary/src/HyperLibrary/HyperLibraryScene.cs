@@ -661,10 +661,10 @@ namespace HyperLibrary
         ndResult 
             = base.HttpTextStart(parCommand);
 
-        // A null or already async result from the base is returned as is, and so is an empty
-        // address (no start data); only a plain command with an address is routed further here.
+        // A null result or the base's own download command is returned as is, and so is an empty
+        // address (no start data); only the caller's command with an address is routed further here.
         if( ndResult == null
-            || ( ndResult is AsyncCommand )
+            || ( ndResult != parCommand )
             || string . IsNullOrWhiteSpace( parCommand . atParamString )
           ) return ndResult;
 

@@ -170,9 +170,10 @@ namespace HyperStone
 				// An empty address (no start data) starts nothing.
 				if (oRetValue == null || string.IsNullOrWhiteSpace(parCommand.atParamString)) return oRetValue;
 
-				// If the base call did not already start an async command, the slab XML download
+				// If the base call did not already start an async command (it hands back the
+				// caller's own command, a click's being an AsyncCommand too), the slab XML download
 				// is started here with the same URL parameter.
-				if (!(oRetValue is AsyncCommand))
+				if (oRetValue == parCommand)
 				{
 					oRetValue = new AsyncCommand("GetSlabXmlAsync")
 					{
