@@ -662,7 +662,7 @@ namespace HyperLibrary
             = base.HttpTextStart(parCommand);
 
         // A null result or the base's own download command is returned as is, and so is an empty
-        // address (no start data); only the caller's command with an address is routed further here.
+        // address (no start data); only the caller's command with an address goes further here.
         if( ndResult == null
             || ( ndResult != parCommand )
             || string . IsNullOrWhiteSpace( parCommand . atParamString )
