@@ -71,7 +71,7 @@ namespace HyperAnalyzer
         }
         /// <summary>
         /// Becomes true only after a cube or plain sheet has loaded and the viewport has started.
-        /// ShiftScene keeps showing the dialog at Finalize while it is false.
+        /// ShiftScene shows the dialog again at Open while it is false.
         /// </summary>
         internal bool atTravelSucess
         {
@@ -156,6 +156,15 @@ namespace HyperAnalyzer
             {
                 switch (parCommand.atAction)
                 {
+                    case "GetHttpTextAsync":
+                        // The remote JSON start: its bytes become the origin, whose workbooks are
+                        // then downloaded as a remote pick's are.
+                        if (OriginByte<SectorOrigin>(parCommand))
+                        {
+                            base.scOrigin.atTmpPath = ndHyperApp.TmpPath();
+                            GridFileStream(new AsyncCommand("GridDownloadAsync"));
+                        }
+                        break;
                     case "GridDownloadAsync":
                         FileStreamComplete(parCommand);
                         break;

@@ -28,8 +28,8 @@ namespace HyperStone
 		private StoneImport ndImport => (StoneImport)base.ndImport;
 
 		/// <summary>
-		/// Runs when an async step finishes and chains the next step: slab XML download, then grid
-		/// download, then local images and viewport start.
+		/// Runs when an async step finishes and chains the next step: slab XML (or a JSON address's
+		/// origin) download, then grid download, then local images and viewport start.
 		/// </summary>
 		protected override bool ActProgressComplete(AsyncCommand parCommand)
 		{
@@ -41,6 +41,14 @@ namespace HyperStone
 				{
 					case "GetSlabXmlAsync":
 						bRetValue = DownloadSlabSet(DiceCommand.ParamFindByType<FileNaturalStone>(parCommand));
+						break;
+
+					case "GetHttpTextAsync":
+						// A JSON address: its bytes become the origin, whose images are then
+						// downloaded as a slab set's are.
+						if (!OriginByte<BookOrigin>(parCommand)) break;
+						scOrigin.atTmpPath = ndHyperApp.TmpPath();
+						bRetValue = GridFileStream(new AsyncCommand("GridDownloadAsync"));
 						break;
 
 					case "GridDownloadAsync":
@@ -162,9 +170,10 @@ namespace HyperStone
 				// An empty address (no start data) starts nothing.
 				if (oRetValue == null || string.IsNullOrWhiteSpace(parCommand.atParamString)) return oRetValue;
 
-				// If the base call did not already start an async command, the slab XML download
+				// If the base call did not already start an async command (it hands back the
+				// caller's own command, a click's being an AsyncCommand too), the slab XML download
 				// is started here with the same URL parameter.
-				if (!(oRetValue is AsyncCommand))
+				if (oRetValue == parCommand)
 				{
 					oRetValue = new AsyncCommand("GetSlabXmlAsync")
 					{
