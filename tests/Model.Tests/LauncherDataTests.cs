@@ -101,7 +101,12 @@ namespace Model.Tests
                 Named(xOpen, "FlatFileArea");
                 foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote", "RunIntegrity", "hcFlatBack" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
                 XElement xExit = Interface("FlatLauncherExit");
-                foreach (string sHandler in new[] { "hcLauncherExit", "RunIntegrity", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
+                foreach (string sHandler in new[] { "hcLauncherExit", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
+                // The launcher menu's and the scene menus' Exit tabs show the same page, answered by
+                // AxisScenery.ExecuteAction, which parses a launcher action (the back element is hidden there).
+                string[] arLauncherAction = CoreMembers("SOLLALIX.Internal.EnumLauncherAction", true);
+                foreach (XElement xNamed in xExit.Descendants().Where(e => e.Attribute("Name") != null && (string)e.Attribute("Name") != "hcFlatBack"))
+                    Assert.Contains((string)xNamed.Attribute("Name"), arLauncherAction);
                 XElement xLogin = Interface("FlatUserPass");
                 Assert.Equal("PasswordBox", Named(xLogin, "txtUserPass").Name.LocalName);
                 Named(xLogin, "txtUserName");
