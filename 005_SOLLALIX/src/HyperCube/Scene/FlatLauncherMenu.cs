@@ -156,9 +156,9 @@ namespace HyperCube.Scene {
         // The menu's own handlers (LauncherSaveSession, LauncherSaveAsSession, LauncherSaveAsPack)
         // are found by DiceFlat.Execute; FlatTabbed.Execute only selects tabs.
         ltSAction = new ActionEvent(((DiceFlat)this).Execute);
-        ltVAction = new ActionEvent(ltFlat.Execute);
-        // The two handlers differ: one goes to this menu and the other to the owning tab. The
-        // return value of MouseClick is ignored, so the page is shown whatever it returns.
+        ltVAction = new ActionEvent(((DiceFlat)ltFlat).Execute);
+        // The left click goes to this menu and the right click to the owning tab, both to their
+        // handlers by name. The return value of MouseClick is ignored, so the page is shown whatever it returns.
         ltExit.MouseClick(ltSAction, ltVAction);
         rsFlag = SetContent(ltExit);
       } catch (Exception ex) { ndScreen.ShowException(ex, nameof(FlatLauncherMenu), nameof(hctbSave));
