@@ -99,7 +99,7 @@ namespace Model.Tests
                 string[] arAction = CoreMembers("HyperCube.Scene.ActionLauncher", false);
                 XElement xOpen = Interface("MainWindowOpen");
                 Named(xOpen, "FlatFileArea");
-                foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote", "RunIntegrity", "hcFlatBack" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
+                foreach (string sHandler in new[] { "LauncherOpenLocal", "LauncherOpenRemote", "RunIntegrity" }) { Named(xOpen, sHandler); Assert.Contains(sHandler, arAction); }
                 XElement xExit = Interface("FlatLauncherExit");
                 foreach (string sHandler in new[] { "hcLauncherExit", "hcFlatBack" }) { Named(xExit, sHandler); Assert.Contains(sHandler, arAction); }
                 // The launcher menu's and the scene menus' Exit tabs show the same page, answered by
