@@ -6,7 +6,6 @@ namespace SOLLALIX.Cube_Const {
         None,
         Pack,
         Session,
-        Default,
         enumHyperStone,
         enumHyperSurface,
     }
