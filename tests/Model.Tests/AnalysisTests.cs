@@ -74,9 +74,7 @@ namespace Model.Tests
         [Fact]
         public void AnalyzerApp_ShipsWhatTheSceneLooksUp()
         {
-            string sTests = AppContext.BaseDirectory;
-            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
-            string sProgram = Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+            string sProgram = ProgramDataTests.ProgramFolder();
             FileApplication ndApp = new FileApplication(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"), true);
 
             // The dialogs are read as the markup text of their interface node.
@@ -121,9 +119,7 @@ namespace Model.Tests
         [Fact]
         public void AnalyzerGrids_NameOnlyStylesTheirPageHolds()
         {
-            string sTests = AppContext.BaseDirectory;
-            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
-            string sProgram = Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
+            string sProgram = ProgramDataTests.ProgramFolder();
             FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
             GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
             try

@@ -23,20 +23,13 @@ namespace Model.Tests
     [Collection("Program model")]
     public class LauncherDataTests
     {
-        private static string ProgramFolder()
-        {
-            string sTests = AppContext.BaseDirectory;
-            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
-            return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
-        }
-
         /// <summary>
         /// Public methods, or the member names of an enum, of a class of a built assembly (the
         /// core unless named).
         /// </summary>
-        private static string[] CoreMembers(string parClass, bool parFields, string parAssembly = "SOLLALIX.Core.dll")
+        internal static string[] CoreMembers(string parClass, bool parFields, string parAssembly = "SOLLALIX.Core.dll")
         {
-            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramFolder(), parAssembly)));
+            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramDataTests.ProgramFolder(), parAssembly)));
             MetadataReader mdReader = peFile.GetMetadataReader();
             TypeDefinition tdClass = mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
                 .Single(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
@@ -46,7 +39,7 @@ namespace Model.Tests
                 .Select(m => mdReader.GetString(m.Name)).ToArray();
         }
 
-        private static XElement Named(XElement parRoot, string parName)
+        internal static XElement Named(XElement parRoot, string parName)
         {
             XElement xElement = parRoot.DescendantsAndSelf().SingleOrDefault(e => (string)e.Attribute("Name") == parName);
             Assert.True(xElement != null, parName);
@@ -68,7 +61,7 @@ namespace Model.Tests
         [Fact]
         public void ShippedLauncher_HoldsEveryNameTheStartLooksUp()
         {
-            string sProgram = ProgramFolder();
+            string sProgram = ProgramDataTests.ProgramFolder();
             FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
             GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
             try
@@ -170,7 +163,7 @@ namespace Model.Tests
         [Fact]
         public void ShippedLauncher_BuildsTheRemoteFileList()
         {
-            string sProgram = ProgramFolder();
+            string sProgram = ProgramDataTests.ProgramFolder();
             FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
             GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
             try

@@ -20,42 +20,22 @@ namespace Model.Tests
     [Collection("Program model")]
     public class LauncherMenuDataTests
     {
-        private static string ProgramFolder()
-        {
-            string sTests = AppContext.BaseDirectory;
-            string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
-            return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
-        }
-
-        private static string[] PublicMethods(string parClass)
-        {
-            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramFolder(), "SOLLALIX.Core.dll")));
-            MetadataReader mdReader = peFile.GetMetadataReader();
-            TypeDefinition tdClass = mdReader.TypeDefinitions.Select(h => mdReader.GetTypeDefinition(h))
-                .Single(t => mdReader.GetString(t.Namespace) + "." + mdReader.GetString(t.Name) == parClass);
-            return tdClass.GetMethods().Select(h => mdReader.GetMethodDefinition(h))
-                .Where(m => (m.Attributes & System.Reflection.MethodAttributes.MemberAccessMask) == System.Reflection.MethodAttributes.Public)
-                .Select(m => mdReader.GetString(m.Name)).ToArray();
-        }
-
         private static void AssertNamed(XElement parRoot, string parName, string parType)
         {
-            XElement xElement = parRoot.DescendantsAndSelf().SingleOrDefault(e => (string)e.Attribute("Name") == parName);
-            Assert.True(xElement != null, parName);
-            Assert.Equal(parType, xElement.Name.LocalName);
+            Assert.Equal(parType, LauncherDataTests.Named(parRoot, parName).Name.LocalName);
         }
 
         [Fact]
         public void ShippedLauncherMenuAndConfig_HoldTheNamesTheyAreReadBy()
         {
-            string sProgram = ProgramFolder();
+            string sProgram = ProgramDataTests.ProgramFolder();
             FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
             GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
             try
             {
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
-                string[] arMenu = PublicMethods("HyperCube.Scene.FlatLauncherMenu");
+                string[] arMenu = LauncherDataTests.CoreMembers("HyperCube.Scene.FlatLauncherMenu", false);
 
                 // The menu: a selector Grid whose tabs (Border, Grid, Label) are menu handlers; the
                 // desktop help keys open tab 2, the help page.
@@ -90,7 +70,7 @@ namespace Model.Tests
 
                 // The config page: its handlers are FlatScktServer's, and the elements it fills.
                 XElement xConfig = Interface("FlatLauncherConfig");
-                string[] arSckt = PublicMethods("SOLLALIX.Axis_Flatland.FlatScktServer");
+                string[] arSckt = LauncherDataTests.CoreMembers("SOLLALIX.Axis_Flatland.FlatScktServer", false);
                 foreach (string sHandler in new[] { "RunUpdate", "AdapterInit", "hcClose", "sollalixSpot", "hcLauncherJoyStick", "hcFirewallRule" })
                 {
                     Assert.Contains(sHandler, arSckt);

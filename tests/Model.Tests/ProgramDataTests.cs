@@ -18,7 +18,7 @@ namespace Model.Tests
     [Collection("Program model")]
     public class ProgramDataTests
     {
-        private static string ProgramFolder()
+        internal static string ProgramFolder()
         {
             string sTests = AppContext.BaseDirectory;
             string sConfig = Path.GetFileName(Path.GetDirectoryName(Path.TrimEndingDirectorySeparator(sTests)));
