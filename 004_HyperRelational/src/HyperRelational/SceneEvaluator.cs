@@ -105,8 +105,8 @@ namespace HyperRelational
 		}
 
 		/// <summary>
-		/// Picks the next step by state: an already filtered grid is closed, a view under the row
-		/// limit is shown whole as a result grid, and a larger one opens the criteria prompt.
+		/// Picks the next step by state: an already filtered grid leaves its filter, a view under the
+		/// row limit is reset to the whole table in place, and a larger one opens the criteria prompt.
 		/// </summary>
 		bool CriteriaResult(RelationalDiceGrid parDiceGrid)
 		{
@@ -123,7 +123,7 @@ namespace HyperRelational
 				}
 				else if (parDiceGrid.ndRawTable.ndViewerCur.ndCount < scInterface.atMaxDataRows)
 				{
-					okSts = FilterResult(parDiceGrid, hcFormButton.hcPromptSearch);
+					okSts = FilterResult(parDiceGrid, hcFormButton.HideFilter);
 				}
 				else
 				{
@@ -208,7 +208,7 @@ namespace HyperRelational
 			{
 				RelationalDiceGrid dtPrompt = (RelationalDiceGrid)parDesktop;
 
-				if (dtPrompt.ActionButton(hcFormButton.tbarFormBack))
+				if (dtPrompt.ActionButton(hcFormButton.HideFilter))
 				{
 					okSts = SetFlat(dtPrompt);
 				}

@@ -77,9 +77,9 @@ namespace HyperRelational.Desktop
 				DiceEdit dtForm = dbTable.ndDiceEdit;
 
 				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
-				// The grid builds its result of the whole table list before it is shown, so it is
+				// The grid's exit action (leave the filter) runs before the grid is shown, so it is
 				// shown unfiltered.
-				dtGrid.ActionButton(hcFormButton.hcPromptSearch);
+				dtGrid.ActionButton(hcFormButton.HideFilter);
 				okSts = SetFlat(dtGrid);
 
 			}

@@ -562,6 +562,8 @@ namespace SOLLALIX.Axis_Flatland.Form
             }
             break;
           }
+          // A click on a grid row (FlatDataSheet.ActGridClick) comes as tbarGridEdit.
+          case hcFormButton.tbarGridEdit:
           case hcFormButton.hcGridOpen:
           {
             var ndEdit = ndLandTable.CreateOrGetEdit();
@@ -584,6 +586,7 @@ namespace SOLLALIX.Axis_Flatland.Form
           case hcFormButton.hcPromptSearch:
           case hcFormButton.hcPromptList:
           case hcFormButton.hcFindFilter:
+          case hcFormButton.HideFilter:
             if (FilterAndSortCriteria(parCommand) && base.RefreshDataSheet())
             {
               vrResult = CreateFlat();
