@@ -587,6 +587,7 @@ namespace SOLLALIX.Axis_Flatland.Form
           case hcFormButton.hcPromptList:
           case hcFormButton.hcFindFilter:
           case hcFormButton.HideFilter:
+          case hcFormButton.tbarGridRefresh:
             if (FilterAndSortCriteria(parCommand) && base.RefreshDataSheet())
             {
               vrResult = CreateFlat();
