@@ -102,6 +102,14 @@ namespace Parts.Tests
 			Columns("tbiMenuMan", "id", "Name", "ParentId", "Enabled");
 			foreach (string sTable in new[] { "tbiDatabaseTable", "tbiStartUp" })
 				Assert.NotNull(scTable[sTable]);
+			// A row clicked in an editor grid opens its edit form, whose toolbar (ToolBarEdit) holds
+			// the save (EditApply) and the way back to the grid (hcDataGrid).
+			foreach (string sTable in new[] { "tbiAppProps", "tbiStartUp", "tbiMenuMan", "tbiSharedRelation", "tbiSharedTable", "tbiTableCurProps", "tbiTableSchema" })
+			{
+				string[] arButton = scMenu.GetMenuOptions(new RawTable(scTable[sTable]).ndKeyValue.ValueStr("ToolBarEdit")).Select(m => m.atName).ToArray();
+				Assert.Contains("EditApply", arButton);
+				Assert.Contains("hcDataGrid", arButton);
+			}
 		}
 
 		/// <summary>
