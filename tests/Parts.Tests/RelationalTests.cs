@@ -84,8 +84,10 @@ namespace Parts.Tests
 		{
 			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
 			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
-			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar12", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
 				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
+			// The database table list's edit form (ToolBarEdit bar12) adds its table to the scene.
+			Assert.Contains(scMenu.GetMenuOptions("bar12"), m => m.atName == "tbarDbTableAdd");
 			Assert.NotNull(scMenu.GetMenuOption("mnuDataMan"));
 
 			SectorTable scTable = new SectorTable(ndApp["SectorTable"]);
@@ -152,6 +154,11 @@ namespace Parts.Tests
 			ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
 			ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
 			ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
+
+			// The burger menu's table list (DiceDatabase.GetTablesAsync), whose TABLE_NAME the row's
+			// edit form adds to the scene (RDBMSEdit.tbarDbTableAdd).
+			RawTable ndList = ndEdge.DbSchemaAsync(sollalix_DbSchema.Table, null, null).Result;
+			Assert.Contains(ndList.scRow.ArrayNode(), r => r.ValueStr("TABLE_NAME") == "rel_orders");
 
 			RawTable[] arTable = ndEdge.ArrayTable(sollalix_DbSchema.Table, 0);
 			Assert.Contains("item", arTable.Single(t => t.atName == "rel_orders").scColumn.ArrayKey());

@@ -74,6 +74,8 @@ namespace HyperRelational.Desktop
 			{
 				RDBMSTable dbTable = DiceCommand.ParamFindByType<RDBMSTable>(parCommand);
 
+				// A row clicked in the list opens this form, whose toolbar adds its table to the scene.
+				dbTable.ndKeyValue.SetDefault("ToolBarEdit", "bar12");
 				DiceEdit dtForm = dbTable.ndDiceEdit;
 
 				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
