@@ -115,6 +115,27 @@ namespace Parts.Tests
 		}
 
 		/// <summary>
+		/// A schema change as the schema editor makes it: the shipped tbiTableSchema rows filled
+		/// from a table's fields (LandTableSchema.Reload), one row edited, then applied to the table
+		/// (FlatTableSchema.Apply).
+		/// </summary>
+		[Fact]
+		public void SchemaChange_EditedRowAltersTheTable()
+		{
+			RawTable ndTable = TextTable.Parse(TempFile(".csv", "Item,Price\nPen,2.5\n"))[0];
+			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
+			RawTable ndSchema = new RawTable(new SectorTable(ndApp["SectorTable"])["tbiTableSchema"]);
+			ndSchema.scRow.AddArray(ndTable.scField.ArrayNode());
+			Assert.Equal(sollalix_DataType.String, ndTable.scField["Price"].atDataType);
+			ndSchema[1]["FieldLabel"] = "Cost";
+			ndSchema[1]["DataType"] = sollalix_DataType.Double.ToString();
+
+			Assert.True(ndTable.scColumn.AlterSector(new SectorField(ndSchema)));
+			Assert.Equal("Cost", ndTable.scField["Price"].atLabel);
+			Assert.Equal(sollalix_DataType.Double, ndTable.scField["Price"].atDataType);
+		}
+
+		/// <summary>
 		/// A connection file read as the dialog reads it (FlatDialog.ImportFromFile), then the
 		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
 		/// connection string RelationalNodeData builds.
