@@ -84,8 +84,10 @@ namespace Parts.Tests
 		{
 			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
 			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
-			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar12", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
 				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
+			// The database table list's edit form (ToolBarEdit bar12) adds its table to the scene.
+			Assert.Contains(scMenu.GetMenuOptions("bar12"), m => m.atName == "tbarDbTableAdd");
 			Assert.NotNull(scMenu.GetMenuOption("mnuDataMan"));
 
 			SectorTable scTable = new SectorTable(ndApp["SectorTable"]);
@@ -102,6 +104,35 @@ namespace Parts.Tests
 			Columns("tbiMenuMan", "id", "Name", "ParentId", "Enabled");
 			foreach (string sTable in new[] { "tbiDatabaseTable", "tbiStartUp" })
 				Assert.NotNull(scTable[sTable]);
+			// A row clicked in an editor grid opens its edit form, whose toolbar (ToolBarEdit) holds
+			// the save (EditApply) and the way back to the grid (hcDataGrid).
+			foreach (string sTable in new[] { "tbiAppProps", "tbiStartUp", "tbiMenuMan", "tbiSharedRelation", "tbiSharedTable", "tbiTableCurProps", "tbiTableSchema" })
+			{
+				string[] arButton = scMenu.GetMenuOptions(new RawTable(scTable[sTable]).ndKeyValue.ValueStr("ToolBarEdit")).Select(m => m.atName).ToArray();
+				Assert.Contains("EditApply", arButton);
+				Assert.Contains("hcDataGrid", arButton);
+			}
+		}
+
+		/// <summary>
+		/// A schema change as the schema editor makes it: the shipped tbiTableSchema rows filled
+		/// from a table's fields (LandTableSchema.Reload), one row edited, then applied to the table
+		/// (FlatTableSchema.Apply).
+		/// </summary>
+		[Fact]
+		public void SchemaChange_EditedRowAltersTheTable()
+		{
+			RawTable ndTable = TextTable.Parse(TempFile(".csv", "Item,Price\nPen,2.5\n"))[0];
+			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
+			RawTable ndSchema = new RawTable(new SectorTable(ndApp["SectorTable"])["tbiTableSchema"]);
+			ndSchema.scRow.AddArray(ndTable.scField.ArrayNode());
+			Assert.Equal(sollalix_DataType.String, ndTable.scField["Price"].atDataType);
+			ndSchema[1]["FieldLabel"] = "Cost";
+			ndSchema[1]["DataType"] = sollalix_DataType.Double.ToString();
+
+			Assert.True(ndTable.scColumn.AlterSector(new SectorField(ndSchema)));
+			Assert.Equal("Cost", ndTable.scField["Price"].atLabel);
+			Assert.Equal(sollalix_DataType.Double, ndTable.scField["Price"].atDataType);
 		}
 
 		/// <summary>
@@ -144,6 +175,11 @@ namespace Parts.Tests
 			ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
 			ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
 			ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
+
+			// The burger menu's table list (DiceDatabase.GetTablesAsync), whose TABLE_NAME the row's
+			// edit form adds to the scene (RDBMSEdit.tbarDbTableAdd).
+			RawTable ndList = ndEdge.DbSchemaAsync(sollalix_DbSchema.Table, null, null).Result;
+			Assert.Contains(ndList.scRow.ArrayNode(), r => r.ValueStr("TABLE_NAME") == "rel_orders");
 
 			RawTable[] arTable = ndEdge.ArrayTable(sollalix_DbSchema.Table, 0);
 			Assert.Contains("item", arTable.Single(t => t.atName == "rel_orders").scColumn.ArrayKey());

@@ -74,12 +74,14 @@ namespace HyperRelational.Desktop
 			{
 				RDBMSTable dbTable = DiceCommand.ParamFindByType<RDBMSTable>(parCommand);
 
+				// A row clicked in the list opens this form, whose toolbar adds its table to the scene.
+				dbTable.ndKeyValue.SetDefault("ToolBarEdit", "bar12");
 				DiceEdit dtForm = dbTable.ndDiceEdit;
 
 				RelationalDiceGrid dtGrid = dbTable.ndDiceGrid;
-				// The grid builds its result of the whole table list before it is shown, so it is
+				// The grid's exit action (leave the filter) runs before the grid is shown, so it is
 				// shown unfiltered.
-				dtGrid.ActionButton(hcFormButton.hcPromptSearch);
+				dtGrid.ActionButton(hcFormButton.HideFilter);
 				okSts = SetFlat(dtGrid);
 
 			}
