@@ -1,13 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
-using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Xml;
 using Xunit;
 
 namespace Model.Tests
@@ -91,7 +87,7 @@ namespace Model.Tests
                 Assert.Contains("Name=\"" + sName + "\"", sMenu);
 
             // The desktop and result toolbars, with the images their buttons are drawn from.
-            foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12", "FilterResultButtons" })
+            foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12" })
             {
                 SectorMenu[] arOption = ndApp.scMenu.GetMenuOptions(sBar);
                 Assert.NotEmpty(arOption);
@@ -102,62 +98,12 @@ namespace Model.Tests
             Assert.Equal("SelectedIndex:0", ndApp.scMenu.GetMenuOptions("bar12").Single(n => n.atName == "tbarAddChart").atParams);
 
             var scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle");
-            foreach (string sStyle in new[] { "Bar_Average", "Bar_Grid", "Bar_StdDev", "Bar_Serie", "Pie_Serie", "FormTitle" })
+            foreach (string sStyle in new[] { "Bar_Average", "Bar_Grid", "Bar_StdDev", "Bar_Serie", "Pie_Serie" })
                 Assert.True(scStyle.ExistKey(sStyle), sStyle);
             Assert.NotEmpty(scStyle.ValueAs<NodeStyle>("Pie_Serie").atExtraParam);
 
             string[] arStartUp = ndApp["SectorStartUp"].ArrayNode().Select(n => n.ValueStr("Action")).ToArray();
             Assert.Equal(new[] { "tbarFaceAdd", "tbarChartAdd", "tbarChartAdd" }, arStartUp);
-        }
-
-        /// <summary>
-        /// The pages the analyzer's grids are drawn on, as PlatformRender builds them: the program's
-        /// style as the page template (AxisModel.InitStyle), then the application's DefaultStyle grid
-        /// styles (LoadAppStyle). A cube grid on the analyzer's page (XamlTable) and the result buttons
-        /// (FlatForm.FormButton) name only styles keyed before them.
-        /// </summary>
-        [Fact]
-        public void AnalyzerGrids_NameOnlyStylesTheirPageHolds()
-        {
-            string sProgram = ProgramDataTests.ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
-            {
-                XamlUserControl ndTemplate = new XamlUserControl();
-                Assert.True(ndTemplate.InitStyle(ndLauncher));
-                XamlUserControl Page(string parApp)
-                {
-                    FileApplication ndApp = new FileApplication(parApp, true);
-                    XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
-                    Assert.True(ndPage.scResource.LoadAppStyle());
-                    return ndPage;
-                }
-                void AssertKeyed(XamlUserControl parPage, params string[] parKey)
-                {
-                    XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
-                    var scKey = new System.Collections.Generic.HashSet<string>();
-                    foreach (XElement xNode in XDocument.Parse(parPage.atXmlDocument).Descendants())
-                    {
-                        foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
-                            Assert.Contains(xAttr.Value.Substring(16).TrimEnd('}'), scKey);
-                        if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
-                    }
-                    foreach (string sKey in parKey) Assert.Contains(sKey, scKey);
-                }
-
-                SectorField scCube = new SectorField();
-                scCube.Add("Col0", "Region");
-                scCube.Add("Col1", "2020", sollalix_DataType.Double);
-                scCube.Add("hpa_cc_tcl_0001", "Total", sollalix_DataType.Double);
-                RawTable tbCube = new RawTable("Cube", scCube);
-                foreach (object[] arRow in new[] { new object[] { "North", 10d, 10d }, new object[] { "South", 12d, 12d }, new object[] { "Total", 22d, 22d } })
-                    tbCube.scRow.Add(arRow);
-                XamlUserControl ndAnalyzer = Page(Path.Combine(sProgram, "Analyzer/HyperAnalyzer.xml"));
-                Assert.True(ndAnalyzer.SetTable("CubeGrid").TableData(tbCube));
-                AssertKeyed(ndAnalyzer, "hover_6_36", "pnl_black_25", "tile_black_50", "font_nw_12");
-            }
-            finally { GearModelCore.Close(); }
         }
     }
 }

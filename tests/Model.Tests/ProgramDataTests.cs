@@ -3,8 +3,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
+using System.Xml.Linq;
 using SOLLALIX.Axis_Data;
+using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
@@ -155,6 +158,71 @@ namespace Model.Tests
                 Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
                 foreach (NodePlugIn ndPlugIn in ndLauncherApp.scPlugIn.ArrayNode())
                     Assert.True(AssemblyHoldsClass(ndPlugIn.atFileName, ndPlugIn.atMainClass), ndPlugIn.atMainClass);
+            }
+            finally { GearModelCore.Close(); }
+        }
+
+        /// <summary>
+        /// The data grids (DiceDataGrid on DesktopResult and FlatForm, its page a FlatDataSheet) read
+        /// from the application whose render builds them: the launcher's for its viewport grid (F6,
+        /// GridViewport on Space3DInfo), each scene's for the grids its desktop toolbar (bar01) opens.
+        /// There the page holds MaxDataRows rows; the grid page is the style file plus DefaultStyle
+        /// (PlatformRender), where the rows' styles (XamlTable, with _1/_2 for alternate rows), the
+        /// form title (DesktopForm.CreateRowInfo) and the button and panel styles (FlatForm) are keyed
+        /// before use; the result buttons (FilterResultButtons) and their context menu
+        /// (cmDynFilterResult) come from the application, else from the launcher. Every entry a menu
+        /// draws under a toolbar, tree or context menu (RackMenu) is enabled.
+        /// </summary>
+        [Fact]
+        public void ApplicationGrids_ShipWhatTheyRead()
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try
+            {
+                XamlUserControl ndTemplate = new XamlUserControl();
+                Assert.True(ndTemplate.InitStyle(ndLauncher));
+                SectorField scGrid = new SectorField();
+                scGrid.Add("Col0", "Name");
+                scGrid.Add("Col1", "Value", sollalix_DataType.Double);
+                scGrid.Add("Col2", "Total", sollalix_DataType.Double);
+                RawTable tbGrid = new RawTable("Grid", scGrid);
+                foreach (object[] arRow in new[] { new object[] { "a", 1d, 1d }, new object[] { "b", 2d, 2d }, new object[] { "c", 3d, 3d } })
+                    tbGrid.scRow.Add(arRow);
+
+                FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
+                SectorLauncherLink scLink = new SectorLauncherLink("en-US");
+                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                FileApplication[] arApp = new[] { ndLauncherApp }.Concat(scLink.ArrayNode().Select(n => new FileApplication(GearPath.FullPath(n.atAppFile), true))).ToArray();
+                foreach (FileApplication ndApp in arApp)
+                {
+                    foreach (SectorMenu ndRoot in ndApp.scMenu.ArrayNode().Where(n => n.ValueStr(SectorMenu.c_parentid).Length == 0 && !n.atName.EndsWith("Buttons")))
+                        Assert.All(ndApp.scMenu.GetMenuOptions(ndRoot.atName), n => Assert.True(n.atEnabled, ndApp.atName + ":" + n.atName));
+                    if (ndApp != ndLauncherApp && ndApp.scMenu.GetMenuOptions("bar01") == null) continue;
+
+                    Assert.True(ndApp.scInterface.atMaxDataRows > 0, ndApp.atName);
+                    XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
+                    Assert.True(ndPage.scResource.LoadAppStyle(), ndApp.atName);
+                    Assert.True(ndPage.SetTable("DataGrid").TableData(tbGrid), ndApp.atName);
+                    Assert.NotNull(ndPage.GetStyle("FormTitle"));
+                    XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
+                    var scKey = new System.Collections.Generic.HashSet<string>();
+                    foreach (XElement xNode in XDocument.Parse(ndPage.atXmlDocument).Descendants())
+                    {
+                        foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
+                            Assert.True(scKey.Contains(xAttr.Value.Substring(16).TrimEnd('}')), ndApp.atName + ":" + xAttr.Value);
+                        if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
+                    }
+                    Assert.Subset(scKey, new[] { "hover_6_36", "pnl_black_25" }.ToHashSet());
+
+                    SectorMenu[] arButton = ndApp.scMenu.GetMenuOptions("FilterResultButtons") ?? ndLauncherApp.scMenu.GetMenuOptions("FilterResultButtons");
+                    Assert.NotEmpty(arButton);
+                    foreach (string sImage in arButton.Select(n => n.atImage).Append("images/Common/Form/FormToggle.png"))
+                        Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), ndApp.atName + ":" + sImage);
+                    FileApplication ndMenuApp = ndApp.scMenu.GetMenuOption("cmDynFilterResult") != null ? ndApp : ndLauncherApp;
+                    Assert.NotEmpty(ndMenuApp.scMenu.GetMenuOptions("cmDynFilterResult"));
+                }
             }
             finally { GearModelCore.Close(); }
         }

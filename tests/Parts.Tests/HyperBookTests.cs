@@ -64,25 +64,21 @@ namespace Parts.Tests
 
 		/// <summary>
 		/// The names the book scene looks up in its shipped application XML, in the form the reading
-		/// code parses: the desktop toolbar bar01 (RackMenu.LoadToolBar draws only enabled buttons,
-		/// each named as the action it sends), the scene menu whose tab row FlatTabbed reads as a
-		/// grid, the export panel's boxes and buttons as children of FlatExport (RawPanelKeyValue,
-		/// the click's source), the face grid's result buttons and styles, and the portrait settings
-		/// with the Model3DInfo table.
+		/// code parses: the desktop toolbar bar01 (RackMenu.LoadToolBar, each button named as the
+		/// action it sends, drawn with its toolbar styles), the scene menu whose tab row FlatTabbed
+		/// reads as a grid, the export panel's boxes and buttons as children of FlatExport
+		/// (RawPanelKeyValue, the click's source), and the portrait settings with the Model3DInfo
+		/// table. The face grid's names are checked with every application's grids
+		/// (ProgramDataTests.ApplicationGrids_ShipWhatTheyRead).
 		/// </summary>
 		[Fact]
 		public void ShippedBookApplicationHoldsTheNamesTheSceneReads()
 		{
 			string sData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_HyperLibrary/data"));
 			FileApplication ndApp = new FileApplication(Path.Combine(sData, "Library", "HyperBook.xml"), true);
-			foreach (string sMenu in new[] { "bar01", "FilterResultButtons" })
-			{
-				SectorMenu[] arOption = ndApp.scMenu.GetMenuOptions(sMenu);
-				Assert.NotEmpty(arOption);
-				foreach (SectorMenu ndOption in arOption) { Assert.True(File.Exists(Path.Combine(sData, ndOption.atImage)), ndOption.atImage); }
-			}
 			SectorMenu[] arBar = ndApp.scMenu.GetMenuOptions("bar01");
-			Assert.All(arBar, n => Assert.True(n.atEnabled, n.atName));
+			Assert.NotEmpty(arBar);
+			foreach (SectorMenu ndOption in arBar) { Assert.True(File.Exists(Path.Combine(sData, ndOption.atImage)), ndOption.atImage); }
 			Assert.Subset(arBar.Select(n => n.atName).ToHashSet(), new[] { "BurgerMenu", "PortraitEnable", "FaceSlantDn", "FaceSlantUp", "tbarCriteriaResult", "tbarGoToFace", "tbarRetrieve" }.ToHashSet());
 
 			XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
@@ -93,13 +89,8 @@ namespace Parts.Tests
 			foreach (string sName in new[] { "txtPath", "txtAllNum", "txtFilename", "lblFilename", "ActPdfOK", "ActImgOK" }.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { "txtFile_" + i, "lblFile_" + i })))
 				Assert.Contains(sName, arExport);
 
-			// The face grid's page holds MaxDataRows rows (FlatDataSheet); none would show none.
-			Assert.True(ndApp.scInterface.atMaxDataRows > 0);
-			SOLLALIX.Model_Collection.SectorNode scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle");
-			foreach (string sStyle in new[] { "ColHeader", "ColTotal", "Detail", "RowHeader", "RowTotal", "HighLight", "FormTitle" })
-				Assert.True(scStyle.ExistKey(sStyle), sStyle);
 			string[] arXamlStyle = XElement.Load(Path.Combine(sData, "../../003_HyperCubeProgram/data/Style/Style.xml")).Descendants("XamlStyle").Select(e => (string)e.Attribute("Key")).ToArray();
-			Assert.Subset(arXamlStyle.ToHashSet(), new[] { "pnl_gray_75", "hover_6_44", "hover_6_36", "pnl_black_25", "GridLine" }.ToHashSet());
+			Assert.Subset(arXamlStyle.ToHashSet(), new[] { "pnl_gray_75", "hover_6_44" }.ToHashSet());
 
 			Assert.Contains(ndApp.ndKeyValue.ValueStr("PortraitMode"), new[] { "ScrollOnly", "FullMode" });
 			Assert.True(ndApp.ndKeyValue.ValueInt("PortraitSteps") > 0);

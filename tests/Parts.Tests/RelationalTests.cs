@@ -84,7 +84,7 @@ namespace Parts.Tests
 		{
 			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
 			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
-			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar12", "bar13", "bar14", "FormEditButtons", "FilterResultButtons" })
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar12", "bar13", "bar14", "FormEditButtons" })
 				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
 			// The database table list's edit form (ToolBarEdit bar12) adds its table to the scene.
 			Assert.Contains(scMenu.GetMenuOptions("bar12"), m => m.atName == "tbarDbTableAdd");
