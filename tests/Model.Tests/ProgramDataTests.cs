@@ -170,8 +170,9 @@ namespace Model.Tests
         /// (PlatformRender), where the rows' styles (XamlTable, with _1/_2 for alternate rows), the
         /// form title (DesktopForm.CreateRowInfo) and the button and panel styles (FlatForm) are keyed
         /// before use; the result buttons (FilterResultButtons) and their context menu
-        /// (cmDynFilterResult) come from the application, else from the launcher. Every entry a menu
-        /// draws under a toolbar, tree or context menu (RackMenu) is enabled.
+        /// (cmDynFilterResult) come from the application, else from the launcher, as do the edit
+        /// form's and the criteria prompt's. Every entry a menu draws under a toolbar, tree or context
+        /// menu (RackMenu) is enabled.
         /// </summary>
         [Fact]
         public void ApplicationGrids_ShipWhatTheyRead()
@@ -191,6 +192,7 @@ namespace Model.Tests
                 foreach (object[] arRow in new[] { new object[] { "a", 1d, 1d }, new object[] { "b", 2d, 2d }, new object[] { "c", 3d, 3d } })
                     tbGrid.scRow.Add(arRow);
 
+                string[] arFormButton = LauncherDataTests.CoreMembers("SOLLALIX.Axis_Flatland.hcFormButton", true, "SOLLALIX.View.dll");
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 SectorLauncherLink scLink = new SectorLauncherLink("en-US");
                 foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
@@ -222,6 +224,22 @@ namespace Model.Tests
                         Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), ndApp.atName + ":" + sImage);
                     FileApplication ndMenuApp = ndApp.scMenu.GetMenuOption("cmDynFilterResult") != null ? ndApp : ndLauncherApp;
                     Assert.NotEmpty(ndMenuApp.scMenu.GetMenuOptions("cmDynFilterResult"));
+
+                    // A row opens its edit form (DeprecatedDesktopEdit.CreateFormPanel), the result's
+                    // filter its criteria prompt (DesktopCriteria.CreatePanelInput): their buttons and
+                    // context menus come the same way, each entry a form button their handlers parse;
+                    // the prompt finds its FilterSort and SortOnly buttons by name.
+                    foreach (string sMenu in new[] { "FormEditButtons", "cmDynFormEdit", "FilterCriteriaButtons", "cmDynFilterCriteria" })
+                    {
+                        SectorMenu[] arEntry = (ndApp.scMenu.GetMenuOption(sMenu) != null ? ndApp : ndLauncherApp).scMenu.GetMenuOptions(sMenu);
+                        Assert.True(arEntry != null, ndApp.atName + ":" + sMenu);
+                        foreach (SectorMenu ndEntry in arEntry)
+                        {
+                            Assert.True(arFormButton.Contains(ndEntry.atName), ndApp.atName + ":" + sMenu + ":" + ndEntry.atName);
+                            if (sMenu.EndsWith("Buttons")) Assert.True(GearPath.FileExists(GearPath.FullPath(ndEntry.atImage)), ndApp.atName + ":" + ndEntry.atImage);
+                        }
+                        if (sMenu == "FilterCriteriaButtons") Assert.Subset(arEntry.Select(n => n.atName).ToHashSet(), new[] { "FilterSort", "SortOnly" }.ToHashSet());
+                    }
                 }
             }
             finally { GearModelCore.Close(); }

@@ -37,7 +37,13 @@ namespace z_SOLLALIX.Deprecated {
       } catch (Exception ex) { AxisMundi.ShowException(ex, nameof(Deprecated_ContextMenu), nameof(ContextMenuBinding)); }
     }
 
+    /// <summary>
+    /// A click on an item sends the item's name (its menu entry's Name) to the form's menu handler.
+    /// </summary>
     internal void ContextMenu_MouseDown(object sender, MouseEventArgs parArgs) {
+      try {
+        if (ItemsControl.ContainerFromElement((ItemsControl)sender, (DependencyObject)parArgs.OriginalSource) is MenuItem ltItem) { ndMenuClick(new DiceCommand(ltItem.Name)); }
+      } catch (Exception ex) { AxisMundi.ShowException(ex, nameof(Deprecated_ContextMenu), nameof(ContextMenu_MouseDown)); }
     }
 
     /// <summary>

@@ -448,6 +448,8 @@ namespace SOLLALIX.Axis_Flatland.Form
           case hcFormButton.hcPromptList:
           case hcFormButton.hcPromptSearch:
           case hcFormButton.hcPromptSort:
+          case hcFormButton.FilterSort:
+          case hcFormButton.SortOnly:
             parCommand.SetFlat(this);
             var dgResult = ndLandTable.CreateOrGetDataGrid();
             if (dgResult.ActionDataGrid(parCommand))
@@ -587,6 +589,8 @@ namespace SOLLALIX.Axis_Flatland.Form
           case hcFormButton.hcPromptList:
           case hcFormButton.hcFindFilter:
           case hcFormButton.HideFilter:
+          case hcFormButton.FilterSort:
+          case hcFormButton.SortOnly:
           case hcFormButton.tbarGridRefresh:
             if (FilterAndSortCriteria(parCommand) && base.RefreshDataSheet())
             {

@@ -109,7 +109,7 @@ namespace SOLLALIX.Axis_Flatland.Form
         }
 
         /// <summary>
-        /// OrderBy sets only the sort; Filter sets both sort and where; HideFilter goes back to the
+        /// SortOnly sets only the sort; FilterSort sets both sort and where; HideFilter goes back to the
         /// full viewer's where and order. An empty sort or filter throws and nothing is applied.
         /// </summary>
         protected bool FilterAndSortCriteria(DiceCommand parCommand)
@@ -122,7 +122,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                 wPrompt = parCommand.GetFlat<DicePrompt>();
                 switch (wAction)
                 {
-                    case hcFormButton.OrderBy:
+                    case hcFormButton.SortOnly:
                         if (wPrompt == null)
                             wPrompt = ndLandTable.CreateOrGetPrompt();
                         atOrderBy = wPrompt.OrderByClause(ref bSucess);
@@ -133,7 +133,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                             throw new CubeException(ndSollaLixInteract, hcStringTable.throw_enter_parameter, "Order");
                         break;
 
-                    case hcFormButton.Filter:
+                    case hcFormButton.FilterSort:
                         if (wPrompt == null)
                             wPrompt = ndLandTable.CreateOrGetPrompt();
                         atOrderBy = wPrompt.OrderByClause(ref bSucess);
