@@ -494,8 +494,6 @@ namespace SOLLALIX.Model_Const
         Pa1 = 172,
         OemClear = 173,
         DeadCharProcessed = 174,
-        SecondDot,
-        TwosDot,
     }
 
     /// <summary>
@@ -654,8 +652,6 @@ namespace SOLLALIX.Model_Const
         ZCubeTypeXMin,
         Image,
         RawFile,
-        enumTextFile,
-        enumTextXml,
         hcPptx,
         image_diffuse,
         image_map,

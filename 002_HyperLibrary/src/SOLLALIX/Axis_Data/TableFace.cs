@@ -101,23 +101,23 @@ namespace SOLLALIX.Axis_Data
 					string sFolderPath;
 					string sFileName;
 
-					// Only the stone project with plain-file textures points at the original
+					// Only a session project with plain-file (image_map) textures points at the original
 					// folder and page id; every other case uses the archive paths.
-					if (parProject == hcProject.enumHyperSurface)
+					if (parProject == hcProject.Pack)
 					{
 						sFolderPath = parFile.atZipPath;
 						sFileName = oRowFace.atZipPath;
 					}
-					else if (parProject == hcProject.enumHyperStone)
+					else if (parProject == hcProject.Session)
 					{
 						switch (parFile.atFaceType)
 						{
-							case sollalix_Texture.enumTextFile:
+							case sollalix_Texture.image_map:
 								sFolderPath = parFile.atFilePath;
 								sFileName = oRowFace.atPageId;
 								break;
 
-							case sollalix_Texture.enumTextXml:
+							case sollalix_Texture.image_diffuse:
 							default:
 								sFolderPath = parFile.atZipPath;
 								sFileName = oRowFace.atZipPath;
@@ -160,10 +160,10 @@ namespace SOLLALIX.Axis_Data
 				{
 					switch (parFile.atFaceType)
 					{
-						case sollalix_Texture.enumTextFile:
-							// Plain-file images are not copied into the archive for the stone
+						case sollalix_Texture.image_map:
+							// Plain-file images are not copied into the archive for a session
 							// project; ArrayImage reads them from their source folder instead.
-							if (parProject == hcProject.enumHyperStone) continue;
+							if (parProject == hcProject.Session) continue;
 
 							var sExtension = GearPath.FileExtension(oRowFace.atPageId);
 							// The extension is kept from the source page id, so a page "a.jpg" is
@@ -173,10 +173,10 @@ namespace SOLLALIX.Axis_Data
 							parFileProject.AddFile(parFile.atZipPath + oRowFace.atZipPath, GearPath.Combine(parFile.atFilePath, oRowFace.atPageId));
 							break;
 
-						case sollalix_Texture.enumTextXml:
+						case sollalix_Texture.image_diffuse:
 							oRowFace.atZipPath = parFileProject.SequentialContent("image_{0}.png");
 
-							// XML textures are rendered from the rack face at the row's index and
+							// Rendered (image_diffuse) textures are drawn again from the rack face at the row's index and
 							// always stored as PNG.
 							parFileProject.Add(parFile.atZipPath + oRowFace.atZipPath, parRcFace[oRowFace.atRowIndex].FaceTexture());
 							break;

@@ -6,7 +6,5 @@ namespace SOLLALIX.Cube_Const {
         None,
         Pack,
         Session,
-        enumHyperStone,
-        enumHyperSurface,
     }
 }

@@ -68,13 +68,13 @@ namespace SOLLALIX.Axis_Flatland.Form
                 {
                     // These keys step the filter to next or previous and cancel the key so it is
                     // not handled again.
-                    case sollalix_Key.SecondDot:
-                        success = (this as DesktopResult).FilterAction(new DiceCommand(hcFormButton.Next));
+                    case sollalix_Key.OemPeriod:
+                        success = (this as DesktopResult).FilterAction(new DiceCommand(hcFormButton.cmPageNext));
                         parCommand.atCancel = true;
                         break;
 
-                    case sollalix_Key.TwosDot:
-                        success = (this as DesktopResult).FilterAction(new DiceCommand(hcFormButton.Previous));
+                    case sollalix_Key.OemComma:
+                        success = (this as DesktopResult).FilterAction(new DiceCommand(hcFormButton.cmPagePrev));
                         parCommand.atCancel = true;
                         break;
                 }
