@@ -78,15 +78,13 @@ namespace HyperBook
             bool Result = false;
             try
             {
-                // Actions other than these four leave Result false.
+                // Actions other than these two leave Result false.
                 switch (parAction)
                 {
-                    case sollalix_WebBrowser.hcWebNavigate:
+                    case sollalix_WebBrowser.OnBeforeBrowse4x:
                         Result = OnNavigate4x(parCommand);
                         break;
-                    case sollalix_WebBrowser.hcWebBack:
-                    case sollalix_WebBrowser.hcWebForward:
-                    case sollalix_WebBrowser.hcWebTranslate:
+                    case sollalix_WebBrowser.DocumentComplete:
                         Result = OnNavigate(parCommand);
                         break;
                 }

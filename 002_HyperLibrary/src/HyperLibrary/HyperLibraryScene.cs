@@ -184,20 +184,20 @@ namespace HyperLibrary
     { bool ndResult = false;
 
       try {
-        // EvalScript takes the OnNavigate4x path; form submits, progress and browser commands go
-        // through the overridden OnNavigate; other actions return false.
+        // A link the browser is about to open (OnBeforeBrowse4x) takes the OnNavigate4x path; a
+        // loaded page (DocumentComplete) and progress go through the overridden OnNavigate; other
+        // actions return false.
         switch( parCommand . TestAction
                  <sollalix_WebBrowser>() 
         )
         { 
-          case sollalix_WebBrowser .EvalScript:
+          case sollalix_WebBrowser .OnBeforeBrowse4x:
 
             ndResult = OnNavigate4x( parCommand );
             break;
 
-          case sollalix_WebBrowser .FormSubmit:
+          case sollalix_WebBrowser .DocumentComplete:
           case sollalix_WebBrowser .LoadingProgress:
-          case sollalix_WebBrowser .CefCommand:
 
             ndResult = OnNavigate( parCommand );
             break;

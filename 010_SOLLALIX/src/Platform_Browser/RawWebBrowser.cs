@@ -70,27 +70,7 @@ namespace SOLLALIX.Platform_Browser
 		/// Chromium window new.
 		/// </summary>
 		WindowNew = 13,
-		ActionDropped,
-		ActionMove,
-		Close,
-		CommandRouted,
-		Focus,
-		HomeRes,
-		KeyDown,
-		MouseWheel,
-		NavigateError,
-		Navigated,
-		Navigating,
-		Scroll,
-		SearchRes,
-		CefCommand,
-		EvalScript,
-		FormSubmit,
 		LandBrowser,
-		hcWebBack,
-		hcWebForward,
-		hcWebNavigate,
-		hcWebTranslate,
 	}
 
 	/// <summary>

@@ -183,31 +183,13 @@ namespace SOLLALIX.Axis_Core {
 
             bool R = false;
             try {
-                // R starts true, so the ignored input events in the empty case below still count
-                // as handled.
                 R = true;
                 switch (parCommand.TestAction<sollalix_WebBrowser>()) {
-                    case sollalix_WebBrowser.Navigated:
-                    case sollalix_WebBrowser.Navigating:
+                    case sollalix_WebBrowser.LoadingProgress:
                         R = LoadingProgress(parCommand);
-                        break;
-                    case sollalix_WebBrowser.NavigateError:
-                    case sollalix_WebBrowser.Focus:
-                    case sollalix_WebBrowser.Close:
-                        R = ndCurInteract.SceneCommand(parCommand);
-                        break;
-                    case sollalix_WebBrowser.Scroll:
-                        R = ndCurInteract.SceneCommand(parCommand);
                         break;
                     case sollalix_WebBrowser.DocumentComplete:
                         R = DocumentComplete(parCommand);
-                        break;
-                    case sollalix_WebBrowser.ActionMove:
-                    case sollalix_WebBrowser.KeyDown:
-                    case sollalix_WebBrowser.ActionDropped:
-                    case sollalix_WebBrowser.MouseWheel:
-                    case sollalix_WebBrowser.CommandRouted:
-                        // Input events are taken here and left unforwarded to the desktop.
                         break;
                     default:
                         // Browser events not listed above go to the desktop.

@@ -74,13 +74,13 @@ namespace SOLLALIX.Axis_Flatland {
             return retValue;
         }
         /// <summary>
-        /// Only the HomeRes and SearchRes browser actions are accepted here. Every other action
-        /// throws, so overrides handle the rest before calling base.
+        /// Only the browser's DocumentComplete (sent to the scene when a page has loaded) is
+        /// accepted here. Every other action throws, so overrides handle the rest before calling base.
         /// </summary>
         public virtual bool SceneCommand(DiceCommand parCommand) {
             bool retValue = false;
             var cmd = (sollalix_WebBrowser)parCommand.TestAction<sollalix_WebBrowser>();
-            if (cmd == sollalix_WebBrowser.HomeRes || cmd == sollalix_WebBrowser.SearchRes) {
+            if (cmd == sollalix_WebBrowser.DocumentComplete) {
                 retValue = true;
             } else {
                 throw new NodeException("Command Not Implemented: " + parCommand.atAction);
