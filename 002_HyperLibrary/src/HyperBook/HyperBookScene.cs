@@ -197,28 +197,14 @@ namespace HyperBook
             bool Result = false;
             try
             {
-                // Only PDF and PNG rows are handled. Other MIME types add nothing here. An empty
+                // Only PNG rows are handled. Other MIME types add nothing here. An empty
                 // table goes straight to the base save.
                 foreach (RowFile curFile in ndTableFile.ArrayNode())
                 {
                     switch (curFile.atMime)
                     {
-                        case "application/pdf":
-                            switch (axProject.atType)
-                            {
-                                case hcProject.Pack:
-                                    if (curFile.atFaceType == sollalix_Texture.hcPptx)
-                                    {
-                                        // For local projects, a PDF belonging to a PPTX face is
-                                        // stored as a zero-length entry at its zip path.
-                                        parFileProject.Add(curFile.atZipPath, new byte[0]);
-                                    }
-                                    break;
-                            }
-                            break;
                         case "image/png":
                             // A failed PNG pack stops the save before the base archive is written.
-                            // The PDF branch never changes Result.
                             if (!(Result = ndTableFace.PackImage(axProject.atType, rcFace, parFileProject, curFile))) { return Result; }
                             break;
                     }

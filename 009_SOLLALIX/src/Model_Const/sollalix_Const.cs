@@ -652,7 +652,6 @@ namespace SOLLALIX.Model_Const
         ZCubeTypeXMin,
         Image,
         RawFile,
-        hcPptx,
         image_diffuse,
         image_map,
     }

@@ -19,14 +19,6 @@ namespace SOLLALIX.Platform_3D
 		Mouse2DPos = 11,
 		Mouse3DPos = 12,
 		ScreenAspect = 13,
-		Angle,
-		Camera,
-		Face,
-		Flip,
-		Look,
-		Scale,
-		Step,
-		Up,
 	}
 
 

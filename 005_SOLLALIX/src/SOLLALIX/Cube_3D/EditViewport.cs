@@ -39,31 +39,31 @@ namespace SOLLALIX.Cube_3D {
 					dY = elemRow.atY;
 					dZ = elemRow.atZ;
 					switch (elemRow.atCoordType) {
-					case sollalix_ViewPort.Camera:
+					case sollalix_ViewPort.CameraPosition:
 						axViewPort.ndCamera.MoveCamera(new RawPoint3D(dX,dY,dZ),ndCamera3D.atFieldOfView);
 						break;
-					case sollalix_ViewPort.Angle:
+					case sollalix_ViewPort.CameraRotate:
 						retValue = ndCamera3D.Rotate(dX,dY,dZ,elemRow.atAngle);
 						break;
-					case sollalix_ViewPort.Look:
+					case sollalix_ViewPort.FieldNearFar:
 						axViewPort.ndCamera.ndAnime.MoveCamera(ndCamera3D.atPosition,
 						                                       ndCamera3D.atLookDirection,
 																					 1000,dY,dZ,dX);
 						break;
-					case sollalix_ViewPort.Step:
+					case sollalix_ViewPort.LookDirection:
 						axViewPort.ndCamera.MoveCamera(ndCamera3D.atPosition, new RawPoint3D(dX,dY,dZ),
 																			 1000,ndCamera3D.atNearPlaneDistance,ndCamera3D.atFieldOfView);
 						break;
-					case sollalix_ViewPort.Up:
+					case sollalix_ViewPort.UpDirection:
 						ndCamera3D.atUpDirection = new RawPoint3D(dX,dY,dZ);
 						break;
-					case sollalix_ViewPort.Flip:
+					case sollalix_ViewPort.ModelMove:
 						ndCurrentFace.FaceFlipping(hcListOrder.Natural,dX,dY,dZ,ndCurrentFace.atRotateAngle);
 						break;
-					case sollalix_ViewPort.Scale:
+					case sollalix_ViewPort.ModelScale:
 						retValue = ndCurrentFace.ScaleX(dX,dY,dZ);
 						break;
-					case sollalix_ViewPort.Face:
+					case sollalix_ViewPort.ModelRotate:
 						ndCurrentFace.FaceFlipping(hcListOrder.Natural,ndCurrentFace.ndTranslate3D.OffSet3D(), 
 						                           elemRow.atAngle);
 						break;
@@ -80,11 +80,10 @@ namespace SOLLALIX.Cube_3D {
 
 			try {
 					switch (parCommand.ParseAction<hcFormButton>()) {
-					case hcFormButton.Update:
+					case hcFormButton.EditApply:
 						retValue = EditProperties();
 						break;
-					case hcFormButton.ComboInfo:
-					case hcFormButton.Loadpoint:
+					case hcFormButton.EditCopy:
 						var    elemRow        = ndLandViewport.ndCurRow;
 						double[] dXYZ         = axViewPort.ViewPortInfo(elemRow.atCoordType);
 						// One slot for the row's first value followed by the coordinate values, so

@@ -26,12 +26,10 @@ namespace SOLLALIX.Cube_3D {
 
 			try {
 				switch (parCommand.ParseAction<hcFormButton>()) {
-				case hcFormButton.NewRow:
+				case hcFormButton.tbarGridEdit:
 					ndLandTable.CreateOrGetEdit<EditViewport>();
 					retValue = ActionDataGrid(parCommand);
 					break;
-				case hcFormButton.Updated:
-				case hcFormButton.Deleted:
 				case hcFormButton.hcPromptSearch:
 					Refresh();
 					retValue = ActionDataGrid(parCommand);
