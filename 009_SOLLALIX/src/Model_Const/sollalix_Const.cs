@@ -561,8 +561,6 @@ namespace SOLLALIX.Model_Const
         RightClick,
         DragDesktop,
         DragFace,
-        DragCamera,
-        FaceSelect,
     }
     public enum sollalix_NodeType
     {

@@ -20,7 +20,6 @@ namespace SOLLALIX.Model_Platform
         Full,
         SetLaunch,
         ProjectOpen,
-        cmStarting,
         ErrorClose,
     }
 }

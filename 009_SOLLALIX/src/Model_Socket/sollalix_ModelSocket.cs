@@ -24,8 +24,6 @@ namespace SOLLALIX.Model_Socket
         ServerFileAnswer,
         ClientOK, // confirm end of communication between server and client
         ServerOK,
-        Hello,
-        Command,
     }
 
     public enum sollalix_SocketStatus
@@ -37,10 +35,6 @@ namespace SOLLALIX.Model_Socket
         Received,
         Sent,
         ServerDown,
-        Cli_enter,
-        Cli_left,
-        Close,
-        Connect,
         Shutdown,
     }
 }

@@ -19,9 +19,6 @@ namespace SOLLALIX.Platform_Enum
 		/// </summary>
 		Viewport = 3,
 		lcEditor,
-		lcLocal,
-		Dice,
-		Headset,
 	}
 
 }

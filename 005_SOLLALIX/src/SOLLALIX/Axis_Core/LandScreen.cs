@@ -351,10 +351,6 @@ namespace SOLLALIX.Axis_Core {
 						findes = GearAction.BackgroundAction(async () => await ndWindow.RemoveSplash());
 						break;
 					}
-					case sollalix_Launcher.lcLocal : {
-						findes = GearAction.BackgroundAction(async () => await ndWindow.RemoveSplash());
-						break;
-					}
 					case sollalix_Launcher.Viewport : {
 						DiceCommand lato0 = new DiceCommand (EnumLauncherAction.hcStartMenuHide) ;
 						// The steps run in order and short-circuit. The start menu is hidden, then
@@ -505,8 +501,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						findes = false;
 					break;
 					}
@@ -603,8 +598,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						switch ( parCommand.atKey ) {
 							case sollalix_Key.F5: {
 								findes = axWindow.ToggleScreen ();
@@ -685,8 +679,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						if ( parCommand.atKey == sollalix_Key.Tab ) {
 							findes = ndSollaLixInteract.KeyDown (parCommand) ;
 						} else if ( ndKeyboard.IsFocusInput() == false ) {
@@ -748,8 +741,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						findes = true;
 					break;
 					}
@@ -796,8 +788,7 @@ namespace SOLLALIX.Axis_Core {
 			bool texro = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -837,8 +828,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -872,8 +862,7 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = false ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -930,7 +919,7 @@ namespace SOLLALIX.Axis_Core {
 						}
 						break;
 					}
-					case sollalix_MouseAction.DragCamera: {
+					case sollalix_MouseAction.RightClick: {
 						if ( axViewPort == null ) {
 							return true;
 						}
@@ -974,16 +963,15 @@ namespace SOLLALIX.Axis_Core {
 			bool findes = true ;
 			try {
 				switch ( atLauncher ) {
-					case sollalix_Launcher.lcEditor :
-					case sollalix_Launcher.lcLocal : {
+					case sollalix_Launcher.lcEditor : {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
 						ndMouse.atClickCount = parCommand.atClickCount ;
-						// While selecting faces, a click goes to the face logic. Otherwise it
+						// A double click goes to the face logic. Otherwise a click
 						// selects a model and records the 3D start point for the drags that
 						// follow.
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.LeftDblClick ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;

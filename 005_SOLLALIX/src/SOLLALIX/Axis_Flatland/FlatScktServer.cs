@@ -179,11 +179,11 @@ namespace SOLLALIX.Axis_Flatland
         var atAction = objCommand.TestAction<sollalix_SocketCommand>();
         switch (atAction)
         {
-          case sollalix_SocketCommand.Hello:
+          case sollalix_SocketCommand.ClientHello:
             GearAction.CommandBackground(hcClose, new DiceCommand("hcClose"));
             vrResult = ndScreen.SocketHello().ParseJSon();
             break;
-          case sollalix_SocketCommand.Command:
+          case sollalix_SocketCommand.ClientCommand:
             vrResult = EvalClientCommand(objCommand);
             break;
           default:
@@ -207,14 +207,6 @@ namespace SOLLALIX.Axis_Flatland
         {
           case sollalix_SocketStatus.Received:
             vrResult = EvalCliMsg(parCommand);
-            break;
-          case sollalix_SocketStatus.Cli_enter:
-            break;
-          case sollalix_SocketStatus.Cli_left:
-            break;
-          case sollalix_SocketStatus.Close:
-            break;
-          case sollalix_SocketStatus.Connect:
             break;
         }
 
@@ -296,7 +288,7 @@ namespace SOLLALIX.Axis_Flatland
     }
     public bool hcClose(DiceCommand parCommand)
     {
-      if (ndScreen.atLauncher != sollalix_Launcher.Headset)
+      if (ndScreen.atLauncher != sollalix_Launcher.Viewport)
       {
         (ndParent as FlatLauncherTab)?.hcLauncherLogo(parCommand);
       }
@@ -422,7 +414,7 @@ namespace SOLLALIX.Axis_Flatland
       {
         var atVersion = $"{GearLauncher.Version()} ({GearLauncher.Architecture()})";
         vrResult = ndElement.FindByName<RawLabel>("AppVersion").SetValue(atVersion);
-        ndElement.FindByName<RawLabel>("hcClose").atVisible = ndScreen.atLauncher == sollalix_Launcher.Dice;
+        ndElement.FindByName<RawLabel>("hcClose").atVisible = ndScreen.atLauncher == sollalix_Launcher.lcEditor;
         if (ndServer != null)
         {
           ndElement.FindByName<RawLabel>("AdapterInit").SetValue("Stop");

@@ -103,7 +103,7 @@ namespace SOLLALIX.Cube_AppXml
             try
             {
                 if (!ndInteract.LoadViewport()) return retValue;
-                if (AxisMundi.atStateLoad == sollalix_AppState.cmStarting) return true;
+                if (AxisMundi.atStateLoad == sollalix_AppState.ProjectOpen) return true;
                 foreach (View_Action.NodeStartUp node in scStartUp.ArrayNode())
                 {
                     if (!ndInteract.SceneCommand(node)) break;
