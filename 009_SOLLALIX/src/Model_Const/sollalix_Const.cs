@@ -139,7 +139,6 @@ namespace SOLLALIX.Model_Const
         None,
         Demand,
         Startup,
-        Installed,
     }
 
     /// <summary>
@@ -173,7 +172,6 @@ namespace SOLLALIX.Model_Const
         None,
         ComboFixed,
         ComboTable,
-        KeyValue,
     }
 
     public enum sollalix_Controller
@@ -276,12 +274,7 @@ namespace SOLLALIX.Model_Const
         Password,
         Image,
         Hidden,
-        ComboKey,
         DateRange,
-        Memo,
-        RadioIndex,
-        Silverlight,
-        ButtonBox,
     }
     public enum sollalix_InterfaceType
     {
@@ -505,10 +498,6 @@ namespace SOLLALIX.Model_Const
         NoLock, // when Form is not editing, lock has no use (and the lock table is cleaned)
         OwnerLock, // detail tables, form filter, and dynamic form filter scenes
         Locked, // main data tables must be locked when user is editing data
-        Unlocked,
-        Readonly,
-        Sticktoscene,
-        Blockaltered,
     }
 
     public enum sollalix_LoginType
@@ -575,9 +564,7 @@ namespace SOLLALIX.Model_Const
         None,
         LandScape,
         Portrait,
-        PortraitInverse,
-        Plan,
-        Section
+        Plan
     }
     public enum sollalix_Protocol
     {
@@ -638,7 +625,6 @@ namespace SOLLALIX.Model_Const
         Connected,
         Shared,
         ContentFile,
-        ContentReferred,
     }
     public enum sollalix_Texture
     { 

@@ -219,8 +219,8 @@ namespace SOLLALIX.Platform_2D
             {
                 RawPoint vrSwitch;
 
-                // In Section orientation, width and height are swapped.
-                if (parOrientation == sollalix_Orientation.Section)
+                // In Portrait orientation, width and height are swapped.
+                if (parOrientation == sollalix_Orientation.Portrait)
                 {
                     vrSwitch = new RawPoint(parResolution.Y, parResolution.X);
                 }

@@ -309,7 +309,7 @@ namespace SOLLALIX.Platform_3D
 				// width of 1920 at position 3 the face is raised by 192 and pushed back by 96 more
 				// on Z.
 				lPos += lPos > 0 ? -1 : 1;
-				lZ = parOrientation == sollalix_Orientation.PortraitInverse ? lX : lY;
+				lZ = parOrientation == sollalix_Orientation.Portrait ? lX : lY;
 				lOffSet.Y = (lZ / 10) * Math.Abs(lPos);
 				lOffSet.Z -= (lZ / 20) * Math.Abs(lPos);
 

@@ -59,7 +59,7 @@ namespace SOLLALIX.Axis_Core
 			{
 				// Each flag is true only if its task was queued; if neither is waiting, startup
 				// ends at once.
-				if (ndDefaultUser.atBrowserEngineInit == sollalix_BrowserInit.Installed) { atBrowserAsync = BrowserEngineSelect(); }
+				if (ndDefaultUser.atBrowserEngineInit == sollalix_BrowserInit.Startup) { atBrowserAsync = BrowserEngineSelect(); }
 				if (ndDefaultUser.atCheckUpdate != sollalix_Update.None) { atUpdateAsync = AutoUpdate(); }
 				bool bWaitingAsync = (atBrowserAsync || atUpdateAsync);
 				retValue = bWaitingAsync;

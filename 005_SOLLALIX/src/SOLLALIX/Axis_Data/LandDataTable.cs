@@ -337,7 +337,7 @@ namespace SOLLALIX.Axis_Data
         {
             bool rcReturn = false;
             
-            if (parContentType == sollalix_TableSource.ContentFile || parContentType == sollalix_TableSource.ContentReferred)
+            if (parContentType == sollalix_TableSource.ContentFile)
             {
                 RackData crRoot = (scRoot == null) ? axProject.rcData : rcData;
 

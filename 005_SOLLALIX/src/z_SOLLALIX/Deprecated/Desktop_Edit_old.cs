@@ -151,17 +151,14 @@ namespace z_SOLLALIX.Deprecated
         private bool LockAllowCommand(string parCommand) {
             bool retVar = false;
             try {
-                // Unlocked and Readonly both allow the command; Sticktoscene allows it only in the
-                // owner scene; Blockaltered and unknown values deny it.
+                // NoLock (a table's default) allows the command; OwnerLock allows it only in the
+                // owner scene; Locked and other values deny it.
                 switch (ndKeyValue.ValueEnum<sollalix_LockScene>(parCommand)) {
-                    case sollalix_LockScene.Unlocked:
-                    case sollalix_LockScene.Readonly:
+                    case sollalix_LockScene.NoLock:
                         retVar = true;
                         break;
-                    case sollalix_LockScene.Sticktoscene:
+                    case sollalix_LockScene.OwnerLock:
                         retVar = ndLandTable.atOwnerScene.Equals(ndLandScene.atCurScene);
-                        break;
-                    case sollalix_LockScene.Blockaltered:
                         break;
                     default:
                         break;

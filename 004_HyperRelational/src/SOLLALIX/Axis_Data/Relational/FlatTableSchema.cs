@@ -213,7 +213,6 @@ namespace SOLLALIX.Axis_Data.Relational
                 {
                     case sollalix_Input.TextReadOnly:
                     case sollalix_Input.CheckBox:
-                    case sollalix_Input.ButtonBox:
                         // The formatted values go into a temporary column so the original values
                         // stay readable while the loop runs.
                         _riCleanCol = ndLandTable.scColumn.Add("tmp_" + _fieldName);

@@ -181,18 +181,18 @@ namespace SOLLALIX.Axis_Flatland.Form
                     switch (wNdField.atInputType)
                     {
                         case sollalix_Input.TextBox:
-                        case sollalix_Input.Memo:
+                        case sollalix_Input.TextReadOnly:
                             scInput[wNdField.atName].Parse<RawTextBox>().SetValue(parRow.FormatValue(wNdField));
                             break;
                         case sollalix_Input.CheckBox:
                             scInput[wNdField.atName].Parse<RawCheckBox>().SetValue(parRow.ValueBool(wNdField.atName));
                             break;
-                        // Combo keys rebuild their list for the row instead of only setting a
+                        // Combo boxes rebuild their list for the row instead of only setting a
                         // value, since the choices may depend on the row.
-                        case sollalix_Input.ComboKey:
+                        case sollalix_Input.ComboBox:
                             scInput[wNdField.atName].Parse<RawComboBox>().RefreshList(wNdField, parRow);
                             break;
-                        case sollalix_Input.RadioIndex:
+                        case sollalix_Input.ComboColor:
                             scInput[wNdField.atName].Parse<RawComboBox>().SetValue(parRow.ValueStr(wNdField.atName));
                             break;
                         case sollalix_Input.Password:
@@ -299,13 +299,13 @@ namespace SOLLALIX.Axis_Flatland.Form
                 foreach (var wKey in warVisible)
                 {
                     wFormField = new FormField(ndRender, scField[wKey]);
-                    // The first visible field that is not Memo or Silverlight becomes the default
+                    // The first visible field that is not read-only text or an image becomes the default
                     // focus field, unless one is already set.
                     if (atFieldFocus == null)
                         switch (wFormField.atInputType)
                         {
-                            case sollalix_Input.Memo:
-                            case sollalix_Input.Silverlight:
+                            case sollalix_Input.TextReadOnly:
+                            case sollalix_Input.Image:
                                 break;
                             default:
                                 atFieldFocus = wFormField.atName;

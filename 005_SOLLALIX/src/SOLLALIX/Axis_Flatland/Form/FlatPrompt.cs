@@ -91,14 +91,14 @@ namespace SOLLALIX.Axis_Flatland.Form
                 {
                     switch (wNdField.atInputType)
                     {
-                        case sollalix_Input.ComboKey:
-                        case sollalix_Input.RadioIndex:
+                        case sollalix_Input.ComboBox:
+                        case sollalix_Input.ComboColor:
                             // An unselected combo (index -1) and an empty text add no condition.
                             if (wPairValue.ValueIndex(wNdField.atName) == -1) continue;
                             value = wPanel.FindByName<RawComboBox>(wNdField.atName).atKey;
                             break;
                         case sollalix_Input.TextBox:
-                        case sollalix_Input.Memo:
+                        case sollalix_Input.TextReadOnly:
                             value = wPairValue.ValueStr(wNdField.atName);
                             if (value.Length == 0) continue;
                             break;
