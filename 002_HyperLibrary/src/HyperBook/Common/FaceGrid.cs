@@ -135,7 +135,7 @@ namespace HyperBook.Common
                         if (ndClone.LoadRow() && ndClone.FaceGoto())
                             bRetVal = ndParent.SetFlat(ndClone);
                         break;
-                    case hcFormButton.hcPrompt:
+                    case hcFormButton.hcGridPrompt:
                         DiceFlat ndPrompt = ndTableFace.ndDicePrompt;
                         bRetVal = ActionDataGrid(parCommand);
                         break;

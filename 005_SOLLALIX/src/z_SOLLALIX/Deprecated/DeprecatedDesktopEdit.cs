@@ -56,7 +56,7 @@ namespace z_SOLLALIX.Deprecated {
 
                 MenuItem curMnbn = null;
                 switch (parFormButton) {
-                    case hcFormButton.MasterVisible:
+                    case hcFormButton.tbarMasterVisible:
                         ndEdit.ndScroll.atVisible = !curMnbn.IsChecked;
                         // The title, status bar and bottom toolbar take the opposite visibility of
                         // the scroll area.
@@ -69,7 +69,7 @@ namespace z_SOLLALIX.Deprecated {
                         }
                         retVar = true;
                         break;
-                    case hcFormButton.DetailVisible:
+                    case hcFormButton.tbarDetailVisible:
                         retVar = true;
                         break;
                     default:
@@ -86,7 +86,7 @@ namespace z_SOLLALIX.Deprecated {
         internal bool BackEditVisible() {
             bool retVar = false;
             try {
-                RawElement curElement = ndEdit.ndElement.FindByName<RawElement>(hcFormButton.BackEdit.ToString());
+                RawElement curElement = ndEdit.ndElement.FindByName<RawElement>(hcFormButton.tbarFormBack.ToString());
                 if (curElement != null) {
                     // The back button is shown only when the form can filter, and a missing button
                     // is not an error.

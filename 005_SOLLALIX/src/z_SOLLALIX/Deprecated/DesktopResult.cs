@@ -68,7 +68,7 @@ namespace z_SOLLALIX.Deprecated
                         break;
                     case hcFormButton.cmPageNext: GridPageMove(1); break;
                     case hcFormButton.cmPagePrev: GridPageMove(-1); break;
-                    case hcFormButton.cmDetailPrompt:
+                    case hcFormButton.tbarGridCriteria:
                         if (atIsDetail) ((DiceEdit)ndSender).CreateOrGetDetailPrompt();
                         else
                         {

@@ -209,19 +209,16 @@ namespace z_SOLLALIX.Deprecated
 
                 curCMD = parCommand.ParseAction<hcFormButton>();
                 switch (curCMD) {
-                    case hcFormButton.HelpToggle:
-                        retVar = true;
-                        break;
                     case hcFormButton.EditCopy:
                         retVar = EditCopy();
                         break;
                     case hcFormButton.EditApply:
                         retVar = ApplyChanges();
                         break;
-                    case hcFormButton.MoreFields:
+                    case hcFormButton.tbarFieldsPerRowPlus:
                         retVar = FormFieldsPerRow(1);
                         break;
-                    case hcFormButton.LessFields:
+                    case hcFormButton.tbarFieldsPerRowLess:
                         retVar = FormFieldsPerRow(-1);
                         break;
                     // The form is attached to the command before it goes to the parent, so the
@@ -241,21 +238,12 @@ namespace z_SOLLALIX.Deprecated
                         parCommand.SetFlat(this);
                         retVar = curFlat.DesktopCommand(parCommand);
                         break;
-                    case hcFormButton.MasterVisible:
-                    case hcFormButton.DetailVisible:
+                    case hcFormButton.tbarMasterVisible:
+                    case hcFormButton.tbarDetailVisible:
                         DeprecatedDesktopEdit curEvent = new DeprecatedDesktopEdit(this);
                         retVar = curEvent.MasterDetailVisible(curCMD, parCommand);
                         break;
-                    case hcFormButton.BackEdit:
-                        retVar = true;
-                        break;
-                    case hcFormButton.ListToggle:
-                        retVar = true;
-                        break;
-                    case hcFormButton.FindToggle:
-                        retVar = true;
-                        break;
-                    case hcFormButton.InfoToggle:
+                    case hcFormButton.tbarFormBack:
                         retVar = true;
                         break;
                     default:

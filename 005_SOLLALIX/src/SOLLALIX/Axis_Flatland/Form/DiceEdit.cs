@@ -376,11 +376,11 @@ namespace SOLLALIX.Axis_Flatland.Form
 
         switch (atButton)
         {
-          case hcFormButton.InfoGo:
+          case hcFormButton.tbarInfoDisplayField:
             var ieEdit = (DiceEdit)ndParent;
             vrResult = ieEdit.ApplyDisplayField(ndLandTable);
             break;
-          case hcFormButton.InfoCancel:
+          case hcFormButton.tbarInfoClose:
             vrResult = ((DiceEdit)ndParent).DiceInfoClose();
             break;
           default:
@@ -413,7 +413,7 @@ namespace SOLLALIX.Axis_Flatland.Form
       try
       {
         var reParent = (DiceEdit)ndParent;
-        if (parCommand.ParseAction<hcFormButton>() == hcFormButton.hcPrompt)
+        if (parCommand.ParseAction<hcFormButton>() == hcFormButton.HideFilter)
         {
           vrResult = reParent.DetailResult(true);
         }
@@ -445,9 +445,7 @@ namespace SOLLALIX.Axis_Flatland.Form
       {
         switch (parCommand.ParseAction<hcFormButton>())
         {
-          case hcFormButton.hcPromptList:
           case hcFormButton.hcPromptSearch:
-          case hcFormButton.hcPromptSort:
             parCommand.SetFlat(this);
             var dgResult = ndLandTable.CreateOrGetDataGrid();
             if (dgResult.ActionDataGrid(parCommand))
@@ -489,7 +487,7 @@ namespace SOLLALIX.Axis_Flatland.Form
         var dlDetail = (DiceEdit)ndParent;
         switch (parCommand.ParseAction<hcFormButton>())
         {
-          case hcFormButton.hcPromptOpen:
+          case hcFormButton.tbarGridEdit:
             vrResult = dlDetail.DetailEdit();
             break;
           case hcFormButton.hcGridPrompt:
@@ -553,15 +551,6 @@ namespace SOLLALIX.Axis_Flatland.Form
         parCommand.SetFlat(this);
         switch (parCommand.ParseAction<hcFormButton>())
         {
-          case hcFormButton.hcResultSearch:
-          {
-            var ndEdit = ndLandTable.CreateOrGetEdit();
-            if (ndEdit.LoadRow_Deprecated(-2))
-            {
-              vrResult = ndParent.SetFlat(ndEdit);
-            }
-            break;
-          }
           // A click on a grid row (FlatDataSheet.ActGridClick) comes as tbarGridEdit.
           case hcFormButton.tbarGridEdit:
           case hcFormButton.hcGridOpen:
@@ -582,9 +571,7 @@ namespace SOLLALIX.Axis_Flatland.Form
             }
             break;
           }
-          case hcFormButton.hcPromptSort:
           case hcFormButton.hcPromptSearch:
-          case hcFormButton.hcPromptList:
           case hcFormButton.hcFindFilter:
           case hcFormButton.HideFilter:
           case hcFormButton.tbarGridRefresh:

@@ -122,7 +122,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                 wPrompt = parCommand.GetFlat<DicePrompt>();
                 switch (wAction)
                 {
-                    case hcFormButton.OrderBy:
+                    case hcFormButton.SortOnly:
                         if (wPrompt == null)
                             wPrompt = ndLandTable.CreateOrGetPrompt();
                         atOrderBy = wPrompt.OrderByClause(ref bSucess);
@@ -133,7 +133,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                             throw new CubeException(ndSollaLixInteract, hcStringTable.throw_enter_parameter, "Order");
                         break;
 
-                    case hcFormButton.Filter:
+                    case hcFormButton.FilterSort:
                         if (wPrompt == null)
                             wPrompt = ndLandTable.CreateOrGetPrompt();
                         atOrderBy = wPrompt.OrderByClause(ref bSucess);
