@@ -3,15 +3,15 @@ namespace z_SOLLALIX.Deprecated
     /// <summary>
     /// Scene commands of a record edit, by the row's state.
     /// </summary>
-    internal enum hcSceneCommand { None, SceneINS, SceneUPD }
+    internal enum hcSceneCommand { SceneINS, SceneUPD }
 
     /// <summary>
     /// Fields that a record edit fills by itself.
     /// </summary>
-    internal enum hcTableField { None, LastUpd }
+    internal enum hcTableField { LastUpd }
 
     /// <summary>
     /// Style ids of the form controls.
     /// </summary>
-    internal enum hcCtrlStyle { None, FormLabel }
+    internal enum hcCtrlStyle { FormLabel }
 }
