@@ -66,8 +66,8 @@ namespace SOLLALIX.Axis_Flatland.Form
             {
                 switch (parCommand.atKey)
                 {
-                    // These keys step the filter to next or previous and cancel the key so it is
-                    // not handled again.
+                    // Ctrl+. and Ctrl+, (LandScreen.KeyDownCtrl hands them to the desktop's current
+                    // flat) step the result to the next or previous page and cancel the key.
                     case sollalix_Key.OemPeriod:
                         success = (this as DesktopResult).FilterAction(new DiceCommand(hcFormButton.cmPageNext));
                         parCommand.atCancel = true;
