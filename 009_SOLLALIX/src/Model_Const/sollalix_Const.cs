@@ -550,6 +550,8 @@ namespace SOLLALIX.Model_Const
         RightClick,
         DragDesktop,
         DragFace,
+        DragCamera,
+        FaceSelect,
     }
     public enum sollalix_NodeType
     {

@@ -919,7 +919,7 @@ namespace SOLLALIX.Axis_Core {
 						}
 						break;
 					}
-					case sollalix_MouseAction.RightClick: {
+					case sollalix_MouseAction.DragCamera: {
 						if ( axViewPort == null ) {
 							return true;
 						}
@@ -968,10 +968,10 @@ namespace SOLLALIX.Axis_Core {
 					}
 					case sollalix_Launcher.Viewport : {
 						ndMouse.atClickCount = parCommand.atClickCount ;
-						// A double click goes to the face logic. Otherwise a click
+						// While selecting faces, a click goes to the face logic. Otherwise it
 						// selects a model and records the 3D start point for the drags that
 						// follow.
-						if ( ndMouse.atMouseAction == sollalix_MouseAction.LeftDblClick ) {
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;
