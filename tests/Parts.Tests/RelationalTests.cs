@@ -112,6 +112,9 @@ namespace Parts.Tests
 				Assert.Contains("EditApply", arButton);
 				Assert.Contains("hcDataGrid", arButton);
 			}
+			// The application properties grid (AppPropsDataGrid) saves the application from its
+			// result toolbar (ToolBarResult).
+			Assert.Contains(scMenu.GetMenuOptions(new RawTable(scTable["tbiAppProps"]).ndKeyValue.ValueStr("ToolBarResult")), m => m.atName == "tbarExportSchema");
 		}
 
 		/// <summary>
