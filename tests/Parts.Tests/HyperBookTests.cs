@@ -85,6 +85,8 @@ namespace Parts.Tests
 			XElement ndMenuLeft = Interface("FlatSceneMenu").Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");
 			Assert.Equal("Grid", ndMenuLeft.Name.LocalName);
 			Assert.Equal("ActExport", (string)ndMenuLeft.Elements().First(e => !e.Name.LocalName.Contains('.')).Attribute("Name"));
+			// The stage tab (BookSceneMenu.ActStage) opens the launcher's webcam page.
+			Assert.Contains("ActStage", ndMenuLeft.Elements().Select(e => (string)e.Attribute("Name")));
 			string[] arExport = Interface("FlatExport").Elements().Select(e => (string)e.Attribute("Name")).ToArray();
 			foreach (string sName in new[] { "txtPath", "txtAllNum", "txtFilename", "lblFilename", "ActPdfOK", "ActImgOK" }.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { "txtFile_" + i, "lblFile_" + i })))
 				Assert.Contains(sName, arExport);
