@@ -44,7 +44,7 @@ namespace SOLLALIX.Interop_PDFium
      {try
        {atException = null;
         fwDocument  = File.ReadAllBytes(atFileName);
-        using (IDocReader aReader = Reader(1))
+        using (IDocReader aReader = Reader())
          {atPageCount = aReader.GetPageCount();}
         return true;}
       catch (Exception e)
@@ -55,7 +55,7 @@ namespace SOLLALIX.Interop_PDFium
     public Task<bool> LoadPDFAsync()
      {return Task.Run(() => LoadPDF());}
 
-    private IDocReader Reader(int parPages)
+    private IDocReader Reader()
      {PageDimensions aDim = atRenderType == sollalix_PDFRender.Thumb ? new PageDimensions(180, 320) : new PageDimensions(1080, 1920);
       return string.IsNullOrEmpty(atPassword) ? DocLib.Instance.GetDocReader(fwDocument, aDim)
                                               : DocLib.Instance.GetDocReader(fwDocument, atPassword, aDim);}
@@ -73,7 +73,7 @@ namespace SOLLALIX.Interop_PDFium
        {int aLast = atPageEnd < 1 || atPageEnd > atPageCount ? atPageCount : atPageEnd;
         if (parMaxPages > 0) {aLast = Math.Min(aLast, atPageIni + parMaxPages - 1);}
         if (!(retValue = ndCore.ndAction(Command(sollalix_PdfAction.FileInfo, 0)))) {return retValue;}
-        using (IDocReader aReader = Reader(aLast))
+        using (IDocReader aReader = Reader())
          {for (int itPage = Math.Max(1, atPageIni); itPage <= aLast; itPage++)
            {ndCore.ndProgressAsync?.ActMessage($"{atFileName} {itPage}/{aLast}", (double)itPage / aLast);
             ndCurPage = await Task.Run(() => Render(aReader, itPage - 1));
