@@ -61,10 +61,7 @@ namespace Model.Tests
         [Fact]
         public void ShippedLauncher_HoldsEveryNameTheStartLooksUp()
         {
-            string sProgram = ProgramDataTests.ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            ProgramDataTests.WithProgram((_, ndLauncher) =>
             {
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
@@ -150,8 +147,7 @@ namespace Model.Tests
                     "images/Common/Desktop/TogBarDown.png", "images/Common/Desktop/TogBarUp.png", "images/Common/Desktop/TogHorizontal0.png",
                     "images/Common/Desktop/TogHorizontal1.png", "images/Common/Desktop/TogVertical0.png", "images/Common/Desktop/TogVertical1.png" })
                     Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), sImage);
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
 
         /// <summary>
@@ -163,10 +159,7 @@ namespace Model.Tests
         [Fact]
         public void ShippedLauncher_BuildsTheRemoteFileList()
         {
-            string sProgram = ProgramDataTests.ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            ProgramDataTests.WithProgram((_, ndLauncher) =>
             {
                 XamlUserControl ndTemplate = new XamlUserControl();
                 Assert.True(ndTemplate.InitStyle(ndLauncher));
@@ -186,8 +179,7 @@ namespace Model.Tests
                 Assert.Contains(">a.sollalix<", sPage);
                 foreach (Match mtStyle in Regex.Matches(sPage, "StaticResource ([^}]+)}"))
                     Assert.True(sPage.IndexOf($"x:Key=\"{mtStyle.Groups[1].Value}\"") is int iKey && iKey > -1 && iKey < mtStyle.Index, mtStyle.Groups[1].Value);
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
     }
 }

@@ -26,10 +26,7 @@ namespace Model.Tests
         [Fact]
         public void ShippedLauncherMenuAndConfig_HoldTheNamesTheyAreReadBy()
         {
-            string sProgram = ProgramDataTests.ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            ProgramDataTests.WithProgram((sProgram, ndLauncher) =>
             {
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
@@ -84,8 +81,7 @@ namespace Model.Tests
                 // The shipped user's culture is one of the languages offered.
                 string sCulture = (string)XDocument.Load(Path.Combine(sProgram, "User/LauncherUser.xml")).Root.Attribute("CultureId");
                 Assert.Contains(sCulture, xLanguage.Elements("ComboBoxItem").Select(e => (string)e.Attribute("Tag")));
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
     }
 }

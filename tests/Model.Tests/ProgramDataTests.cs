@@ -28,15 +28,35 @@ namespace Model.Tests
             return Path.GetFullPath(Path.Combine(sTests, "../../../../../003_HyperCubeProgram/bin", sConfig, "net10.0-windows"));
         }
 
+        /// <summary>
+        /// Runs a test on the launcher of the program's output (its folder and the launcher), with
+        /// the model the start builds on it, closed after.
+        /// </summary>
+        internal static void WithProgram(Action<string, FileLauncher> parTest)
+        {
+            string sProgram = ProgramFolder();
+            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
+            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
+            try { parTest(sProgram, ndLauncher); }
+            finally { GearModelCore.Close(); }
+        }
+
+        /// <summary>
+        /// The launcher menu's links, every file of the menu folder loaded.
+        /// </summary>
+        private static SectorLauncherLink LauncherLinks(FileLauncher parLauncher, string parCulture)
+        {
+            SectorLauncherLink scLink = new SectorLauncherLink(parCulture);
+            foreach (string sFile in Directory.GetFiles(parLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+            return scLink;
+        }
+
         [Fact]
         public void ShippedStartFiles_NameOnlyShippedFiles()
         {
-            string sData = ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sData, "HyperCube.config.xml"));
-            Assert.False(ndLauncher.atInitError);
-            GearModelCore.Init(new HttpModel(ndLauncher), sData, "hctmp");
-            try
+            WithProgram((_, ndLauncher) =>
             {
+                Assert.False(ndLauncher.atInitError);
                 // The user file is copied from its template on the first start.
                 string sRoaming = Directory.CreateTempSubdirectory().FullName;
                 Assert.True(ndLauncher.Init(sRoaming, "images/Themes/tesseract.gif"));
@@ -60,16 +80,14 @@ namespace Model.Tests
                 string[] arInterface = ndApp["SectorInterface"].ArrayNode().Select(n => n.ValueStr("id")).ToArray();
                 Assert.Subset(arInterface.ToHashSet(), new[] { "ScreenViewPort", "FlatLauncher", "LauncherTab", "DesktopBorder", "DesktopTab" }.ToHashSet());
 
-                SectorLauncherLink scLink = new SectorLauncherLink(ndLauncher.ndDefaultUser.atCultureId);
-                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                SectorLauncherLink scLink = LauncherLinks(ndLauncher, ndLauncher.ndDefaultUser.atCultureId);
                 Assert.Subset(scLink.ArrayKey().ToHashSet(), new[] { "HyperAnalyzer", "HyperRelational", "HyperBook", "HyperLibrary", "HyperStone" }.ToHashSet());
                 foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
                 {
                     Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atAppFile)), ndLink.atAppFile);
                     Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atImage)), ndLink.atImage);
                 }
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
 
         private static bool AssemblyHoldsClass(string parAssembly, string parClass)
@@ -101,10 +119,7 @@ namespace Model.Tests
         [Fact]
         public void LauncherFileTable_HoldsRowFileColumns()
         {
-            string sProgram = ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            WithProgram((_, ndLauncher) =>
             {
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 NodeTable ndNode = ndApp.scTable["sollalix_File"];
@@ -115,8 +130,7 @@ namespace Model.Tests
                 RawRow rwSecond = ndTable.scRow.Create();
                 Assert.True(rwFirst.SaveRow() && rwSecond.SaveRow());
                 Assert.NotEqual(rwFirst.ValueInt("pk_file"), rwSecond.ValueInt("pk_file"));
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
 
         /// <summary>
@@ -128,13 +142,9 @@ namespace Model.Tests
         [Fact]
         public void LauncherMenuLinks_StartClassInLaidOutAssembly()
         {
-            string sProgram = ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            WithProgram((_, ndLauncher) =>
             {
-                SectorLauncherLink scLink = new SectorLauncherLink("en-US");
-                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                SectorLauncherLink scLink = LauncherLinks(ndLauncher, "en-US");
                 foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
                 {
                     FileApplication ndApp = new FileApplication(GearPath.FullPath(ndLink.atAppFile), true);
@@ -158,8 +168,7 @@ namespace Model.Tests
                 Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
                 foreach (NodePlugIn ndPlugIn in ndLauncherApp.scPlugIn.ArrayNode())
                     Assert.True(AssemblyHoldsClass(ndPlugIn.atFileName, ndPlugIn.atMainClass), ndPlugIn.atMainClass);
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
 
         /// <summary>
@@ -177,10 +186,7 @@ namespace Model.Tests
         [Fact]
         public void ApplicationGrids_ShipWhatTheyRead()
         {
-            string sProgram = ProgramFolder();
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sProgram, "HyperCube.config.xml"));
-            GearModelCore.Init(new HttpModel(ndLauncher), sProgram, "hctmp");
-            try
+            WithProgram((_, ndLauncher) =>
             {
                 XamlUserControl ndTemplate = new XamlUserControl();
                 Assert.True(ndTemplate.InitStyle(ndLauncher));
@@ -194,8 +200,7 @@ namespace Model.Tests
 
                 string[] arFormButton = LauncherDataTests.CoreMembers("SOLLALIX.Axis_Flatland.hcFormButton", true, "SOLLALIX.View.dll");
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
-                SectorLauncherLink scLink = new SectorLauncherLink("en-US");
-                foreach (string sFile in Directory.GetFiles(ndLauncher.scPath["LauncherMenu"].FullPath(), "*.json")) { Assert.True(scLink.LoadFile(sFile), sFile); }
+                SectorLauncherLink scLink = LauncherLinks(ndLauncher, "en-US");
                 FileApplication[] arApp = new[] { ndLauncherApp }.Concat(scLink.ArrayNode().Select(n => new FileApplication(GearPath.FullPath(n.atAppFile), true))).ToArray();
                 foreach (FileApplication ndApp in arApp)
                 {
@@ -241,8 +246,7 @@ namespace Model.Tests
                         if (sMenu == "FilterCriteriaButtons") Assert.Subset(arEntry.Select(n => n.atName).ToHashSet(), new[] { "FilterSort", "SortOnly" }.ToHashSet());
                     }
                 }
-            }
-            finally { GearModelCore.Close(); }
+            });
         }
     }
 }
