@@ -46,7 +46,7 @@ namespace Parts.Tests
 		[InlineData("HyperStone.xml")]
 		public void ShippedFaceTableIsRenamedForTheSceneAndItsRowsGetKeys(string parFile)
 		{
-			string sFile = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_HyperLibrary/data/Library", parFile));
+			string sFile = RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parFile);
 			FileApplication ndApp = new FileApplication(sFile, true);
 			NodeTable ndNode = ndApp.scTable.RenameTable("hbt_face", "hbt_face_1");
 			Assert.NotNull(ndNode);
@@ -74,7 +74,7 @@ namespace Parts.Tests
 		[Fact]
 		public void ShippedBookApplicationHoldsTheNamesTheSceneReads()
 		{
-			string sData = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../002_HyperLibrary/data"));
+			string sData = RelationalTests.RepoFile("002_HyperLibrary", "data");
 			FileApplication ndApp = new FileApplication(Path.Combine(sData, "Library", "HyperBook.xml"), true);
 			SectorMenu[] arBar = ndApp.scMenu.GetMenuOptions("bar01");
 			Assert.NotEmpty(arBar);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using SharpDX.DirectInput;
 using SOLLALIX.Interop_Joystick;
@@ -21,13 +20,6 @@ namespace Parts.Tests
     /// </summary>
     public class InteropTests
     {
-        private static string ProgramData(string parFile)
-        {
-            string sDir = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(sDir, "003_HyperCubeProgram"))) { sDir = Path.GetDirectoryName(sDir.TrimEnd(Path.DirectorySeparatorChar)); }
-            return Path.Combine(sDir, "003_HyperCubeProgram", "data", parFile);
-        }
-
         /// <summary>
         /// The bitmap bytes of GenerateByte (a BMP) as one grey byte per pixel, top row first.
         /// </summary>
@@ -54,7 +46,7 @@ namespace Parts.Tests
         [Fact]
         public void JoystickStateGivesTheShippedMovesClicksAndKeys()
         {
-            RawXml ndInterop = GearXml.ParseFile(ProgramData("Interop/Interop.xml"));
+            RawXml ndInterop = GearXml.ParseFile(RelationalTests.RepoFile("003_HyperCubeProgram", "data", "Interop/Interop.xml"));
             List<DiceCommand> scSent = new List<DiceCommand>();
             SectorJoystick scJoystick = new SectorJoystick(parCommand => { scSent.Add(parCommand); return true; }, ndInterop["SectorJoystick"]);
             Assert.True(scJoystick.atMiliSecs > 0);

@@ -98,9 +98,7 @@ namespace Parts.Tests
         /// </summary>
         private static BookOrigin Origin(string parAppXml, string parSource)
         {
-            string sDir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
-            string sTemplate = XDocument.Load(Path.Combine(sDir, "002_HyperLibrary", "data", "Library", parAppXml))
+            string sTemplate = XDocument.Load(RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parAppXml))
                 .Descendants("NodeInterface").Single(e => (string)e.Attribute("id") == "SectorImport").Value;
             JSonParser ndParse = new JSonParser();
             Assert.True(ndParse.Init(sTemplate));
@@ -114,9 +112,7 @@ namespace Parts.Tests
 
         private static FileApplication App(string parAppXml)
         {
-            string sDir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
-            return new FileApplication(Path.Combine(sDir, "002_HyperLibrary", "data", "Library", parAppXml), true);
+            return new FileApplication(RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parAppXml), true);
         }
 
         /// <summary>

@@ -68,7 +68,10 @@ namespace Parts.Tests
 			Assert.Null(TextTable.Parse(TempFile(".txt", "a,b\n1,2\n")));
 		}
 
-		private static string RepoFile(params string[] parPath)
+		/// <summary>
+		/// A path under the repository's root (the folder of HyperCube.sln).
+		/// </summary>
+		internal static string RepoFile(params string[] parPath)
 		{
 			string sDir = AppContext.BaseDirectory;
 			while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
