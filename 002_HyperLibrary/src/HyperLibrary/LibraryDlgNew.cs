@@ -82,7 +82,7 @@ namespace HyperLibrary
     { var atResult = false;
 
       try {
-        atResult = CreateProgressAsync( c => ndImport . DownloadOriginAsync( c . ndProgressAsync ), new AsyncCommand( "GridDownloadAsync" ) { atParamString = scOrigin . atOrigin } );
+        atResult = CreateProgressAsync( c => ndImport . DownloadOriginAsync( c . ndProgressAsync ), new AsyncCommand( "GridDownloadAsync" ) );
       }
       catch( Exception ex ) 
         { ndScreen . ShowException( ex, Name, "ImportBookSet" ); }
