@@ -21,7 +21,6 @@ namespace HyperCube.Scene
 			bool ax_res = false;
 			try
 			{
-				parCommand.ndProgressAsync.ProgressTask(ActProgressAsync, ActProgressComplete);
 				EdgeHttp lo_edge = OpenEdge();
 				byte[] ax_bin = await lo_edge.GetByteArrayAsync(lo_edge.atBaseUrl + c_jsondeploy, 0);
 				ax_res = parCommand.ParamAdd(ax_bin);
@@ -38,7 +37,6 @@ namespace HyperCube.Scene
 			bool ax_res = false;
 			try
 			{
-				parCommand.ndProgressAsync.ProgressTask(ActProgressAsync, ActProgressComplete);
 				NodePackage lo_pack = DiceCommand.ParamFindByType<NodePackage>(parCommand);
 				ax_res = await OpenEdge().DownloadFile(lo_pack.atUrl, lo_pack.GetTmpFileName(atTempFolder));
 			}
