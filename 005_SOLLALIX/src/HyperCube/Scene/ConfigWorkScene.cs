@@ -14,7 +14,6 @@ namespace HyperCube.Scene
 	public class ConfigWorkScene : DiceFlat
 	{
 		private const string Name = "ConfigWorkScene";
-		private LandScene ndLandScene { get; set; }
 
 		/// <summary>
 		/// Builds the page; its clicks go to the FlatScktServer that built it.
@@ -34,7 +33,6 @@ namespace HyperCube.Scene
 
 		public ConfigWorkScene(LandScene parLandScene, DiceRender parRender) : base(parRender)
 		{
-			ndLandScene = parLandScene;
 		}
 	}
 }
