@@ -5,6 +5,6 @@ namespace SOLLALIX.Cube_Const {
     public enum hcProject {
         None,
         Pack,
-        Session,
+        Session
     }
 }
