@@ -68,7 +68,8 @@ namespace Parts.Tests
 		/// action it sends, drawn with its toolbar styles), the scene menu whose tab row FlatTabbed
 		/// reads as a grid, the export panel's boxes and buttons as children of FlatExport
 		/// (RawPanelKeyValue, the click's source), and the portrait settings with the Model3DInfo
-		/// table. The face grid's names are checked with every application's grids
+		/// table. The face grid's result buttons hold hcGridPrompt, which opens its criteria prompt
+		/// (FaceGrid.FaceExecute); its other names are checked with every application's grids
 		/// (ProgramDataTests.ApplicationGrids_ShipWhatTheyRead).
 		/// </summary>
 		[Fact]
@@ -80,6 +81,7 @@ namespace Parts.Tests
 			Assert.NotEmpty(arBar);
 			foreach (SectorMenu ndOption in arBar) { Assert.True(File.Exists(Path.Combine(sData, ndOption.atImage)), ndOption.atImage); }
 			Assert.Subset(arBar.Select(n => n.atName).ToHashSet(), new[] { "BurgerMenu", "PortraitEnable", "FaceSlantDn", "FaceSlantUp", "tbarCriteriaResult", "tbarGoToFace", "tbarRetrieve" }.ToHashSet());
+			Assert.Contains("hcGridPrompt", ndApp.scMenu.GetMenuOptions("FilterResultButtons").Select(n => n.atName));
 
 			XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
 			XElement ndMenuLeft = Interface("FlatSceneMenu").Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");

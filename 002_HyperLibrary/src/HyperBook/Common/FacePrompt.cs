@@ -160,7 +160,7 @@ namespace HyperBook.Common
             {
                 switch (parCommand.TestAction<hcFormButton>())
                 {
-                    case hcFormButton.tbarFormApply:
+                    case hcFormButton.FilterSort:
                         // The prompt closes only after the text fill succeeds. On failure the
                         // command returns false.
                         if (!FillPdfText())
