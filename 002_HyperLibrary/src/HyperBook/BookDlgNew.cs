@@ -146,8 +146,9 @@ namespace HyperBook
                 EdgeHttp htpEdge = ndHyperApp.OpenEdgeHttp(parCommand);
 
                 XamlTable xtbPromptRequest = await FileListAsync(htpEdge, ndCubeRender.scStyle, "");
+                // Shown by the completion's OpenRemote case, on the UI thread.
                 if (xtbPromptRequest != null)
-                    boReturn = SetContent(c_flatFileArea, ndCubeRender.CreateGrid(xtbPromptRequest), Execute);
+                    boReturn = parCommand.ParamAdd(xtbPromptRequest);
             }
             catch (Exception exc)
             {
