@@ -187,7 +187,7 @@ namespace Parts.Tests
         }
 
         /// <summary>
-        /// The names the library and stone dialogs and the stone's toolbar look up, shipped in
+        /// The names the library and stone dialogs, toolbars and scene menus look up, shipped in
         /// the interfaces (as the markup text the render reads) and menus of their applications.
         /// </summary>
         [Fact]
@@ -204,9 +204,12 @@ namespace Parts.Tests
             FileApplication ndStone = App("HyperStone.xml");
             Names(ndStone, "FlatStartSession", "PromptUrl", "SlabConfig", "FlatRight", "txtUrl", "lblGO");
             Names(ndStone, "FlatSlabConfig", "ActFolderSource", "ActFolderDest", "SlabConfigOK");
-            Names(ndStone, "FlatSceneMenu", "FlatMenuLeft", "ActExport", "FlatMenuArea");
-            Names(ndStone, "FlatExport", "txtPath", "txtFilename", "txtFile_0", "txtFile_5", "ActPdfOK", "ActImgOK");
-            Assert.Equal(new[] { "BurgerMenu", "tbarCriteriaResult" }, ndStone.scMenu.GetMenuOptions("bar01").Select(n => n.atName));
+            foreach (FileApplication ndApp in new[] { ndLibrary, ndStone })
+            {
+                Names(ndApp, "FlatSceneMenu", "FlatMenuLeft", "ActExport", "FlatMenuArea");
+                Names(ndApp, "FlatExport", "txtPath", "txtFilename", "txtFile_0", "txtFile_5", "ActPdfOK", "ActImgOK");
+                Assert.Equal(new[] { "BurgerMenu", "tbarCriteriaResult" }, ndApp.scMenu.GetMenuOptions("bar01").Select(n => n.atName));
+            }
         }
 
         [Fact]

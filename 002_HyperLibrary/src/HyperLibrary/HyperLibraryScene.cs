@@ -177,7 +177,7 @@ namespace HyperLibrary
           ( parPoint . X
           , parPoint . Y
           , ndHyperApp
-          , "" );
+          , "bar01" );
 
 
     public override bool SceneCommand( DiceCommand parCommand )
