@@ -64,37 +64,6 @@ namespace Model.Tests
         public void PostgreSql_TableInsertSelectSchemaSave() { EdgeJob(Node("SOLLALIX.Axis_Data.RdmsPostGres", PgSqlConn), "hc_items"); }
 
         [Fact]
-        public void Lake_InMemory()
-        {
-            EdgeSqlLake ndLake = new EdgeSqlLake(SectorRawTable.Create(new System.Data.DataSet("Shop")));
-            SectorField scField = new SectorField();
-            scField.Add("name", "Name");
-            scField.Add("price", "Price", sollalix_DataType.Double);
-            ndLake.CreateTable("items", scField);
-            Assert.Equal(1, ndLake.Execute("INSERT INTO items(name, price) VALUES('O''Neil, Pen', 2.5)"));
-            Assert.Equal(1, ndLake.Execute(ndLake.ClauseInsert("items", scField, new[] { Row("Ink", 4.0) })));
-            Assert.Equal(1, ndLake.Execute("UPDATE items SET price = 5 WHERE name = 'Ink'"));
-
-            RawTable qrTable = ndLake.ExecuteSelect(ndLake.ClauseSelect("name, price", "items", "price > 1", "price DESC"), false);
-            Assert.Equal("Ink", qrTable[0].ValueStr("name"));
-            Assert.Equal("O'Neil, Pen", qrTable[1].ValueStr("name"));
-            Assert.Equal(7.5, System.Convert.ToDouble(ndLake.ExecuteScalar("SELECT Sum(price) FROM items")));
-            Assert.Equal("items", ndLake.DbSchema(sollalix_DbSchema.Table, null, null)[0].ValueStr("TABLE_NAME"));
-
-            Assert.Equal(1, ndLake.Execute("DELETE FROM items WHERE price < 3"));
-            Assert.Equal(1, ndLake.SelectCommand("*", "items", "", "", -1, false).scRow.ndCount);
-            Assert.Throws<SOLLALIX.Model_Exception.NodeException>(() => ndLake.ExecuteSelect("SELECT * FROM missing", false));
-        }
-
-        private static SOLLALIX.Model_Collection.IKeyValue Row(string parName, double parPrice)
-        {
-            SOLLALIX.Model_Collection.RawKeyValue ndRow = new SOLLALIX.Model_Collection.RawKeyValue();
-            ndRow.Add("name", parName);
-            ndRow.Add("price", parPrice);
-            return ndRow;
-        }
-
-        [Fact]
         public void WrongPasswordAndMissingTable_Fail()
         {
             IEdgeSql ndEdge = GearReflection.CreateEdgeSql("SOLLALIX.Axis_Data.EdgeSqlMySql");

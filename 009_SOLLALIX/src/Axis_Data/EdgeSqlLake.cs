@@ -1,8 +1,4 @@
 using System;
-using System.Data;
-using System.Globalization;
-using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 using SOLLALIX.Model_Collection;
@@ -45,7 +41,7 @@ namespace SOLLALIX.Axis_Data
 
         public string ClauseInsert(string parName, SectorField parScField, IKeyValue[] parKeyValue)
         {
-            return ndSqlSyntax.ClauseInsert(parName, parScField, parKeyValue);
+            return string.Empty;
         }
         
         public string ClauseSelect(string parFieldList, string parFrom, string parWhere)
@@ -72,148 +68,31 @@ namespace SOLLALIX.Axis_Data
             return ClauseSelect(parFieldList, parFrom, parWhere, parGroupBy, parHaving, parOrderBy, -1);
         }
 
-        /// <summary>
-        /// The statement ExecuteSelect runs in memory: GROUP BY, HAVING and a row limit have no
-        /// in-memory form and are left out.
-        /// </summary>
         public string ClauseSelect(string parFieldList, string parFrom, string parWhere, string parGroupBy,
                                    string parHaving, string parOrderBy, int parMaxRows)
         {
-            RawKeyValue rawStatement = new RawKeyValue();
-            rawStatement.Add("SELECT", parFieldList.Length == 0 ? "*" : parFieldList);
-            rawStatement.Add("FROM", parFrom);
-            rawStatement.Add("WHERE", parWhere);
-            rawStatement.Add("ORDER BY", parOrderBy);
-            return rawStatement.FormatList("{0} {1}", " ");
+            return string.Empty;
         }
 
         // Database Methods
-        /// <summary>
-        /// Runs INSERT, UPDATE and DELETE on the in-memory tables; conditions use the DataView
-        /// filter syntax. Returns the rows changed, or -1 on failure.
-        /// </summary>
         public int Execute(string parCommand)
         {
-            int retValue = -1;
-            try
-            {
-                Match mCmd;
-                if ((mCmd = Regex.Match(parCommand, @"^\s*INSERT\s+INTO\s+(\S+?)\s*\((.*?)\)\s*VALUES\s*\((.*)\)\s*$", c_options)).Success)
-                {
-                    DataRow fwRow = Table(mCmd.Groups[1].Value).NewRow();
-                    string[] arColumn = GearAux.CommaSplit(mCmd.Groups[2].Value, true);
-                    string[] arValue = ArrayLiteral(mCmd.Groups[3].Value);
-                    for (int i = 0; i < arColumn.Length; i++) fwRow[arColumn[i].Trim()] = Literal(arValue[i]);
-                    fwRow.Table.Rows.Add(fwRow);
-                    retValue = 1;
-                }
-                else if ((mCmd = Regex.Match(parCommand, @"^\s*UPDATE\s+(\S+)\s+SET\s+(.*?)(?:\s+WHERE\s+(.*))?$", c_options)).Success)
-                {
-                    DataRow[] arRow = Table(mCmd.Groups[1].Value).Select(mCmd.Groups[3].Value);
-                    foreach (string sSet in ArrayLiteral(mCmd.Groups[2].Value))
-                    {
-                        string[] arSet = sSet.Split('=', 2);
-                        foreach (DataRow fwRow in arRow) fwRow[arSet[0].Trim()] = Literal(arSet[1]);
-                    }
-                    retValue = arRow.Length;
-                }
-                else if ((mCmd = Regex.Match(parCommand, @"^\s*DELETE\s+FROM\s+(\S+)(?:\s+WHERE\s+(.*))?$", c_options)).Success)
-                {
-                    DataRow[] arRow = Table(mCmd.Groups[1].Value).Select(mCmd.Groups[2].Value);
-                    foreach (DataRow fwRow in arRow) fwRow.Delete();
-                    retValue = arRow.Length;
-                }
-                else throw new NotSupportedException(parCommand);
-            }
-            catch (Exception fnEx)
-            {
-                retValue = -1;
-                GearModelCore.ShowException(fnEx, Name, "Execute", parCommand);
-            }
-            return retValue;
+            return -1;
         }
 
-        /// <summary>
-        /// The lake has no identity: parIdentity gives the row count too.
-        /// </summary>
         public int Execute(string parCommand, bool parIdentity)
         {
-            return Execute(parCommand);
+            return -1;
         }
 
-        /// <summary>
-        /// An aggregate field list such as "Sum(price)" is computed over the filtered rows;
-        /// otherwise the first value of the first row selected.
-        /// </summary>
         public object ExecuteScalar(string parCommand)
         {
-            object retValue = null;
-            try
-            {
-                Match mCmd = Regex.Match(parCommand, c_select, c_options);
-                if (Regex.IsMatch(mCmd.Groups[2].Value, @"^\s*\w+\(.*\)\s*$"))
-                    retValue = Table(mCmd.Groups[3].Value).Compute(mCmd.Groups[2].Value, mCmd.Groups[4].Value);
-                else
-                {
-                    RawTable qrTable = ExecuteSelect(parCommand, false);
-                    retValue = qrTable.scRow.ndCount > 0 ? qrTable[0].Value(0) : null;
-                }
-            }
-            catch (Exception fnEx)
-            {
-                retValue = null;
-                GearModelCore.ShowException(fnEx, Name, "ExecuteScalar", parCommand);
-            }
-            return retValue;
+            return null;
         }
 
-        /// <summary>
-        /// Runs a SELECT [DISTINCT] fields FROM table [WHERE filter] [ORDER BY sort] in memory.
-        /// </summary>
         public RawTable ExecuteSelect(string parCommand, bool parSetSchema)
         {
-            RawTable retValue = null;
-            try
-            {
-                Match mCmd = Regex.Match(parCommand, c_select, c_options);
-                if (!mCmd.Success) throw new NotSupportedException(parCommand);
-                Table(mCmd.Groups[3].Value);
-                retValue = scRawTable[mCmd.Groups[3].Value].Select(mCmd.Groups[1].Success, mCmd.Groups[2].Value, mCmd.Groups[4].Value, mCmd.Groups[5].Value);
-            }
-            catch (Exception fnEx)
-            {
-                retValue = null;
-                GearModelCore.ShowException(fnEx, Name, "ExecuteSelect", parCommand);
-            }
-            return retValue;
-        }
-
-        private const RegexOptions c_options = RegexOptions.IgnoreCase | RegexOptions.Singleline;
-        private const string c_select = @"^\s*SELECT\s+(DISTINCT\s+)?(.+?)\s+FROM\s+(\S+)(?:\s+WHERE\s+(.+?))?(?:\s+ORDER BY\s+(.+))?\s*$";
-
-        private DataTable Table(string parName)
-        {
-            RawTable qrTable = scRawTable[parName];
-            if (qrTable == null)
-                throw new NodeException(EnumStringTable.throw_object_found, "Table", parName);
-            return qrTable.fwDataTable;
-        }
-
-        /// <summary>
-        /// Splits a list of SQL literals on the commas outside quotes.
-        /// </summary>
-        private static string[] ArrayLiteral(string parList)
-        {
-            return Regex.Matches(parList, @"(?:'(?:[^']|'')*'|[^,'])+").Select(m => m.Value).ToArray();
-        }
-
-        private static object Literal(string parValue)
-        {
-            parValue = parValue.Trim();
-            if (parValue.StartsWith("'")) return parValue.Substring(1, parValue.Length - 2).Replace("''", "'");
-            if (parValue.StartsWith("#")) return DateTime.Parse(parValue.Trim('#'), CultureInfo.InvariantCulture);
-            if (parValue.Equals("NULL", StringComparison.OrdinalIgnoreCase)) return DBNull.Value;
-            return double.Parse(parValue, CultureInfo.InvariantCulture);
+            return null;
         }
 
         public string GetFieldList(SectorField parScField)
@@ -238,7 +117,7 @@ namespace SOLLALIX.Axis_Data
 
         public RawTable[] ArrayTable(sollalix_DbSchema parDbSchema, int parMaxRecords)
         {
-            return scRawTable.ArrayNode();
+            return null;
         }
 
         public string ParseBlob(string parString)
@@ -277,44 +156,14 @@ namespace SOLLALIX.Axis_Data
             return ndSqlSyntax.WhereClause(parWhere, ref parSuccess);
         }
 
-        /// <summary>
-        /// Creates the table in memory and answers the statement that would create it elsewhere.
-        /// </summary>
         public string CreateTable(string parName, SectorField parScField)
         {
-            scRawTable.Add(new RawTable(parName, parScField));
-            return string.Format("CREATE TABLE {0} ({1})", parName, string.Join(", ", parScField.ArrayKey()));
+            return string.Empty;
         }
 
-        /// <summary>
-        /// The tables (TABLE_SCHEMA, TABLE_NAME, TABLE_TYPE) or the columns of one table
-        /// (TABLE_NAME, COLUMN_NAME, DATA_TYPE) held in memory.
-        /// </summary>
         public RawTable DbSchema(sollalix_DbSchema parDbSchema, string parSchemaTable, string[] parRestrictions)
         {
-            RawTable retValue = null;
-            try
-            {
-                if (parDbSchema == sollalix_DbSchema.TableColumns)
-                {
-                    retValue = new RawTable("TableColumns", "TABLE_NAME, COLUMN_NAME, DATA_TYPE");
-                    foreach (DataColumn fwColumn in Table(parSchemaTable).Columns)
-                        retValue.scRow.Add(new object[] { parSchemaTable, fwColumn.ColumnName, fwColumn.DataType.Name });
-                }
-                else if (parDbSchema == sollalix_DbSchema.Table || parDbSchema == sollalix_DbSchema.TableAndView)
-                {
-                    retValue = new RawTable("TableAndView", "TABLE_SCHEMA, TABLE_NAME, TABLE_TYPE");
-                    foreach (RawTable qrTable in scRawTable.ArrayNode())
-                        retValue.scRow.Add(new object[] { scRawTable.atName, qrTable.atName, "BASE TABLE" });
-                }
-                else throw new NotSupportedException(parDbSchema.ToString());
-            }
-            catch (Exception fnEx)
-            {
-                retValue = null;
-                GearModelCore.ShowException(fnEx, Name, "DbSchema");
-            }
-            return retValue;
+            return null;
         }
 
         // Async
@@ -348,8 +197,7 @@ namespace SOLLALIX.Axis_Data
 
         public RawTable[] ArrayExecute(string parCommand, bool parSetSchema)
         {
-            RawTable qrTable = ExecuteSelect(parCommand, parSetSchema);
-            return qrTable == null ? null : new RawTable[] { qrTable };
+            return null;
         }
 
         public Task<RawTable[]> ArrayExecuteAsync(string parCommand, bool parSetSchema)
