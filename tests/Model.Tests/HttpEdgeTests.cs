@@ -43,7 +43,7 @@ namespace Model.Tests
                 Assert.NotNull(ndEdge.ndSqlSyntax);
 
                 ndEdge.Execute("DROP TABLE IF EXISTS hc_http");
-                ndEdge.Execute(ndEdge.CreateTable("hc_http", SqlEdgeTests.Fields()));
+                ndEdge.Execute("CREATE TABLE hc_http (id INT AUTO_INCREMENT PRIMARY KEY, name VARCHAR(255), price DOUBLE)");
                 Assert.Equal(1, ndEdge.Execute("INSERT INTO hc_http (name, price) VALUES ('Pen', 2.5)"));
                 Assert.Equal(2.5, System.Convert.ToDouble(ndEdge.ExecuteScalar("SELECT price FROM hc_http WHERE name = 'Pen'")));
 

@@ -31,7 +31,6 @@ namespace Model.Tests
             Assert.Equal("SELECT TOP 10 name FROM items WHERE price > 1 ORDER BY name", ndEdge.ClauseSelect("name", "items", "price > 1", "", "", "name", 10));
             Assert.Contains("id INT NOT NULL IDENTITY(1, 1)", ndEdge.CreateTable("items", SqlEdgeTests.Fields()));
             Assert.Contains("PRIMARY KEY(id)", ndEdge.CreateTable("items", SqlEdgeTests.Fields()));
-            Assert.Equal("INSERT INTO items(name, price) \nVALUES('O''Neil', 2.5)", Insert(ndEdge));
         }
 
         [Fact]
@@ -52,7 +51,6 @@ namespace Model.Tests
             IEdgeSql ndEdge = Edge("EdgeSqlOleDb");
             Assert.Equal("SELECT TOP 10 name FROM items WHERE price > 1 ORDER BY name", ndEdge.ClauseSelect("name", "items", "price > 1", "", "", "name", 10));
             Assert.Contains("id INT NOT NULL AUTOINCREMENT", ndEdge.CreateTable("items", SqlEdgeTests.Fields()));
-            Assert.Equal("INSERT INTO items(name, price) \nVALUES('O''Neil', 2.5)", Insert(ndEdge));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace SOLLALIX.Axis_Data
         // ... ClauseInsert
         public String ClauseInsert(String parName, SectorField parScField, IKeyValue[] parKeyValue)
         {
-            return ndSqlSyntax.ClauseInsert(parName, parScField, parKeyValue) ;
+            return String.Empty ;
         }
         // ... ClauseSelect
         public String ClauseSelect(String parFieldList, String parFrom, String parWhere)

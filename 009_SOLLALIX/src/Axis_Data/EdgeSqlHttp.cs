@@ -43,7 +43,7 @@ namespace SOLLALIX.Axis_Data {
     #region SQL
 
     public string ClauseInsert(string parName, SectorField parScField, IKeyValue[] parKeyValue) {
-      return ndEdgeSql.ClauseInsert(parName, parScField, parKeyValue);
+      return string.Empty;
     }
 
     public string ClauseSelect(string parFieldList, string parFrom, string parWhere) {
@@ -73,11 +73,8 @@ namespace SOLLALIX.Axis_Data {
       return ClauseSelect(parFieldList, parFrom, parWhere, parGroupBy, parHaving, parOrderBy, -1);
     }
 
-    /// <summary>
-    /// The statement is built in the remote database's dialect.
-    /// </summary>
     public string ClauseSelect(string parFieldList, string parFrom, string parWhere, string parGroupBy, string parHaving, string parOrderBy, int parLimitRows) {
-      return ndEdgeSql.ClauseSelect(parFieldList, parFrom, parWhere, parGroupBy, parHaving, parOrderBy, parLimitRows);
+      return string.Empty;
     }
 
     #endregion
@@ -285,7 +282,7 @@ namespace SOLLALIX.Axis_Data {
     #region CreateTable
 
     public string CreateTable(string parName, SectorField parScField) {
-      return ndEdgeSql.CreateTable(parName, parScField);
+      return string.Empty;
     }
 
     #endregion

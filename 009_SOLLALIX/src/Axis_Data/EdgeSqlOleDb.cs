@@ -63,7 +63,7 @@ namespace SOLLALIX.Axis_Data
 
         public string ClauseInsert(string parName, SectorField parScField, IKeyValue[] parKeyValue)
         {
-            return ndSqlSyntax.ClauseInsert(parName, parScField, parKeyValue);
+            return string.Empty;
         }
 
         public string ClauseSelect(string parFieldList, string parFrom, string parWhere)

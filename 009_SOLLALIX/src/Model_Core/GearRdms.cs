@@ -368,19 +368,6 @@ namespace SOLLALIX.Model_Core {
                 string.Join(", ", parKey), string.Join(", ", parValue));
         }
         /// <summary>
-        /// insert clauses, one per key/value set, each formatted against the field definitions
-        /// and joined with ";\n"
-        /// </summary>
-        internal static string ClauseInsert(this SqlSyntax parSyntax,
-                string parName, SectorField parScField, IKeyValue[] parKeyValue) {
-            RawIndex rawStmtList = new RawIndex();
-            foreach (IKeyValue itmKeyValue in parKeyValue) {
-                RawKeyValue itmFormatValue = parSyntax.FormatSql(parScField, itmKeyValue);
-                rawStmtList.Add(ClauseInsert(parName, itmFormatValue.ArrayKey(), itmFormatValue.ArrayOf<string>()));
-            }
-            return rawStmtList.Join(";\n");
-        }
-        /// <summary>
         /// Update clause
         /// </summary>
         /// <param name="parKeyValueSql"></param>
