@@ -18,11 +18,6 @@ namespace SOLLALIX.Platform_Core
     {
         private const string Name = "PlatformWindow";
 
-        /// <summary>
-        /// Render of the window's interface, set by the window that builds it.
-        /// </summary>
-        protected PlatformRender ndRender { get; set; }
-
         public sollalix_ResizeMode atResize
         {
             get { return GearBase.ParseEnum<sollalix_ResizeMode>(ResizeMode); }
@@ -39,7 +34,7 @@ namespace SOLLALIX.Platform_Core
             set { WindowStyle = GearBase.ParseEnum<WindowStyle>(value); }
         }
 
-        public virtual PlatformRender GetSollaLixRender() { return ndRender; }
+        public virtual PlatformRender GetSollaLixRender() { return null; }
 
         #region actions
         private bool Invoke(Delegate parAction, DiceCommand parCommand)
