@@ -486,7 +486,7 @@ namespace SOLLALIX.Model_Const
         NoName = 171,
         Pa1 = 172,
         OemClear = 173,
-        DeadCharProcessed = 174,
+        DeadCharProcessed = 174
     }
 
     /// <summary>
@@ -497,7 +497,7 @@ namespace SOLLALIX.Model_Const
         None,
         NoLock, // when Form is not editing, lock has no use (and the lock table is cleaned)
         OwnerLock, // detail tables, form filter, and dynamic form filter scenes
-        Locked, // main data tables must be locked when user is editing data
+        Locked // main data tables must be locked when user is editing data
     }
 
     public enum sollalix_LoginType

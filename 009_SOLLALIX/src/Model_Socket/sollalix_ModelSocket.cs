@@ -23,7 +23,7 @@ namespace SOLLALIX.Model_Socket
         ClientFileAnswer,
         ServerFileAnswer,
         ClientOK, // confirm end of communication between server and client
-        ServerOK,
+        ServerOK
     }
 
     public enum sollalix_SocketStatus

@@ -18,7 +18,7 @@ namespace SOLLALIX.Platform_3D
 		ModelRotate = 10,
 		Mouse2DPos = 11,
 		Mouse3DPos = 12,
-		ScreenAspect = 13,
+		ScreenAspect = 13
 	}
 
 
