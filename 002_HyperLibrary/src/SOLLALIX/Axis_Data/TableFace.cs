@@ -101,7 +101,7 @@ namespace SOLLALIX.Axis_Data
 					string sFolderPath;
 					string sFileName;
 
-					// Only a session project with plain-file (image_map) textures points at the original
+					// Only the stone project with plain-file textures points at the original
 					// folder and page id; every other case uses the archive paths.
 					if (parProject == hcProject.Pack)
 					{
@@ -161,7 +161,7 @@ namespace SOLLALIX.Axis_Data
 					switch (parFile.atFaceType)
 					{
 						case sollalix_Texture.image_map:
-							// Plain-file images are not copied into the archive for a session
+							// Plain-file images are not copied into the archive for the stone
 							// project; ArrayImage reads them from their source folder instead.
 							if (parProject == hcProject.Session) continue;
 
@@ -176,7 +176,7 @@ namespace SOLLALIX.Axis_Data
 						case sollalix_Texture.image_diffuse:
 							oRowFace.atZipPath = parFileProject.SequentialContent("image_{0}.png");
 
-							// Rendered (image_diffuse) textures are drawn again from the rack face at the row's index and
+							// XML textures are rendered from the rack face at the row's index and
 							// always stored as PNG.
 							parFileProject.Add(parFile.atZipPath + oRowFace.atZipPath, parRcFace[oRowFace.atRowIndex].FaceTexture());
 							break;

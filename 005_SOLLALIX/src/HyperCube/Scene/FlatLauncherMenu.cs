@@ -149,16 +149,16 @@ namespace HyperCube.Scene {
       try {
         ActionEvent     ltSAction, ltVAction;
         RawElement      ltExit = ndRender.ParseInterface("FlatLauncherSave");
-        // The tabbed flat is found by climbing from the clicked element to the element that
-        // FlatTabbed.FlatElement tagged with its flat.
+        // The tabbed flat is found by climbing from the clicked element. If none is found, ltFlat
+        // is null and its Execute throws, which is caught below.
         FlatTabbed      ltFlat = parCommand.GetElement<RawElement>().ParentOfTypeName<FlatTabbed>();
 
         // The menu's own handlers (LauncherSaveSession, LauncherSaveAsSession, LauncherSaveAsPack)
         // are found by DiceFlat.Execute; FlatTabbed.Execute only selects tabs.
         ltSAction = new ActionEvent(((DiceFlat)this).Execute);
         ltVAction = new ActionEvent(((DiceFlat)ltFlat).Execute);
-        // The left click goes to this menu and the right click to the owning tab, both to their
-        // handlers by name. The return value of MouseClick is ignored, so the page is shown whatever it returns.
+        // The two handlers differ: one goes to this menu and the other to the owning tab. The
+        // return value of MouseClick is ignored, so the page is shown whatever it returns.
         ltExit.MouseClick(ltSAction, ltVAction);
         rsFlag = SetContent(ltExit);
       } catch (Exception ex) { ndScreen.ShowException(ex, nameof(FlatLauncherMenu), nameof(hctbSave));

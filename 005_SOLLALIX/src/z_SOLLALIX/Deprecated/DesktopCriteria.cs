@@ -56,7 +56,7 @@ namespace z_SOLLALIX.Deprecated
                     RawMarkup curInput;
                     switch (item.atInputType) {
                         case sollalix_Input.ComboBox:
-                            // Only fixed-list and table (key-value) combos get a row input; other combo
+                            // Only fixed-list and key-value combos get a row input; other combo
                             // kinds skip the input and AND/OR cells, leaving only the label.
                             switch (item.atComboType) {
                                 case sollalix_ComboType.ComboFixed:

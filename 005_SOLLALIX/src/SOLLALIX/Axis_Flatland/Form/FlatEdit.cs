@@ -187,7 +187,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                         case sollalix_Input.CheckBox:
                             scInput[wNdField.atName].Parse<RawCheckBox>().SetValue(parRow.ValueBool(wNdField.atName));
                             break;
-                        // Combo boxes rebuild their list for the row instead of only setting a
+                        // Combo keys rebuild their list for the row instead of only setting a
                         // value, since the choices may depend on the row.
                         case sollalix_Input.ComboBox:
                             scInput[wNdField.atName].Parse<RawComboBox>().RefreshList(wNdField, parRow);
@@ -299,8 +299,8 @@ namespace SOLLALIX.Axis_Flatland.Form
                 foreach (var wKey in warVisible)
                 {
                     wFormField = new FormField(ndRender, scField[wKey]);
-                    // The first visible field that is not read-only text or an image becomes the default
-                    // focus field, unless one is already set.
+                    // The first visible field that is not read-only text or an image becomes the
+                    // default focus field, unless one is already set.
                     if (atFieldFocus == null)
                         switch (wFormField.atInputType)
                         {
