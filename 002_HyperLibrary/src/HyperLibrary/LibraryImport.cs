@@ -111,6 +111,52 @@ namespace HyperLibrary
             return retValue;
         }
 
+        /// <summary>
+        /// Fetches the node's file into the temp folder. Errors are shown on screen and reported as
+        /// false rather than thrown to the caller.
+        /// </summary>
+        internal async Task<bool> DownloadBookAsync(RawProgressAsync parProgress, BookNodeData parSourceData, double parValue)
+        {
+            bool retValue = false;
+
+            try
+            {
+                string fromFile = parSourceData.FullFileName();
+                string toFile = parSourceData.FileNameLocal(ndHyperApp.TmpPath());
+                // The download is recorded on the node, so the PDF import (FullFileName) reads the
+                // local copy.
+                parSourceData.DownloadInfo(fromFile, toFile);
+
+                parProgress.ActMessage($"Downloading: {fromFile}", parValue);
+                retValue = await ndHyperApp.OpenEdgeHttp(parProgress.ndCommand).DownloadFile(fromFile, toFile);
+            }
+            catch (Exception ex)
+            { ndScreen.ShowException(ex, Name, nameof(DownloadBookAsync)); }
+            return retValue;
+        }
+
+        /// <summary>
+        /// Every file of the origin in turn, fetched into the temp folder; stops at the first
+        /// that fails.
+        /// </summary>
+        internal async Task<bool> DownloadOriginAsync(RawProgressAsync parProgress)
+        {
+            bool retValue = false;
+
+            try
+            {
+                BookNodeData[] arNode = scOrigin.ArrayNode();
+                for (int i = 0; i < arNode.Length; i++)
+                {
+                    if (!await DownloadBookAsync(parProgress, arNode[i], i + 1)) { return retValue; }
+                }
+                retValue = true;
+            }
+            catch (Exception ex)
+            { ndScreen.ShowException(ex, Name, nameof(DownloadOriginAsync)); }
+            return retValue;
+        }
+
         internal async Task<bool> ImportCoverAsync(EdgeHttp parEdgeHttp, BookNodeData parNode, double parProgress)
         {
             bool retValue = false;
@@ -122,8 +168,8 @@ namespace HyperLibrary
                 // added.
                 if (GearLibrary.IsAudioFile(fileName)) { return true; }
                 if (GearLibrary.IsDocFile(fileName)) { return true; }
-                // The image is fetched from its link as the origin recorded it (DownloadFrom), so a local
-                // finding aid's components are fetched from their site too.
+                // The image is fetched from its link as the origin recorded it (DownloadFrom), so a
+                // local finding aid's components are fetched from their site too.
                 bytes = await parEdgeHttp.GetByteArrayAsync(parNode.atDownFrom, parProgress);
                 // The face goes into the table named by atTableFaceId, which Init sets, so Init
                 // has to run first.
