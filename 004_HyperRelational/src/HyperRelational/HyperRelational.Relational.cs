@@ -12,9 +12,6 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.Platform_3D;
 
-// The connection and import classes that hold no WPF type are tested in tests/Parts.Tests.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Parts.Tests")]
-
 namespace HyperRelational
 {
 	public class RelationalNodeData : NodeSourceData
