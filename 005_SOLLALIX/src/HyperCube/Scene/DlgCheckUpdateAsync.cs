@@ -25,7 +25,10 @@ namespace HyperCube.Scene
 				byte[] ax_bin = await lo_edge.GetByteArrayAsync(lo_edge.atBaseUrl + c_jsondeploy, 0);
 				ax_res = parCommand.ParamAdd(ax_bin);
 			}
-			catch (Exception ex) { ShowException(ex, Name, "CheckUpdateAsync"); }
+			catch (Exception ex)
+			{
+				ShowException(ex, Name, "CheckUpdateAsync");
+			}
 			return ax_res;
 		}
 
@@ -40,7 +43,10 @@ namespace HyperCube.Scene
 				NodePackage lo_pack = DiceCommand.ParamFindByType<NodePackage>(parCommand);
 				ax_res = await OpenEdge().DownloadFile(lo_pack.atUrl, lo_pack.GetTmpFileName(atTempFolder));
 			}
-			catch (Exception ex) { ShowException(ex, Name, "DownloadMsiAsync"); }
+			catch (Exception ex)
+			{
+				ShowException(ex, Name, "DownloadMsiAsync");
+			}
 			return ax_res;
 		}
 	}
