@@ -83,7 +83,6 @@ namespace HyperCube.Program
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
-			// The keyboard is taken first: the command reads the modifiers through it.
 			PlatformKeyboard ndKeyboard = GearViewCore.ndKeyboard;
 			DiceCommand ndCommand = new DiceCommand(GearKeyboard.ParseKey(e.Key == Key.System ? e.SystemKey : e.Key));
 			if (ndKeyboard.IsFNKey(ndCommand.atKey)) { e.Handled = ndScreen.KeyDownFN(ndCommand); }

@@ -10,7 +10,6 @@ namespace SOLLALIX.Platform_Core
     public static class GearPlatform
     {
         private const string Name = "GearPlatform";
-        private static PlatformKeyboard fwKeyboard;
 
         /// <summary>
         /// The current window: the last platform window made current (activated).
@@ -18,20 +17,9 @@ namespace SOLLALIX.Platform_Core
         public static PlatformWindow ndWindow { get; internal set; }
 
         /// <summary>
-        /// WPF keyboard, also handed to the program's model on first use.
+        /// WPF keyboard; the program's model gets it at its start (AxisModel.Init).
         /// </summary>
-        public static PlatformKeyboard ndKeyboard
-        {
-            get
-            {
-                if (fwKeyboard == null)
-                {
-                    fwKeyboard = new PlatformKeyboard();
-                    GearModelCore.axModel?.SetKeyboard(fwKeyboard);
-                }
-                return fwKeyboard;
-            }
-        }
+        public static PlatformKeyboard ndKeyboard { get; } = new PlatformKeyboard();
 
         /// <summary>
         /// The platform window that holds the element; the current window when it has none.

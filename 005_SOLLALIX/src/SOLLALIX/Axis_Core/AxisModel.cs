@@ -323,6 +323,8 @@ namespace SOLLALIX.Axis_Core
                 // Order matters here. The launcher must load before SetOrientation reads the user
                 // resolution and before InitStyle uses the launcher.
                 atHttp = false;
+                // The commands read the modifier keys through the model's keyboard.
+                SetKeyboard(GearPlatform.ndKeyboard);
                 scLauncher = new FileLauncher(GearPath.FullPath("HyperCube.config.xml"));
 #region ThrowErrors
                 // A config file that failed to load returns false quietly. No exception is raised,
