@@ -112,6 +112,13 @@ namespace Model.Tests
                 Assert.Equal("Grid", Named(xDesktop, "RowMainMenu").Name.LocalName);
                 Assert.Equal("Grid", Named(xDesktop, "DesktopGrid").Name.LocalName);
                 Assert.Equal("ScrollViewer", Named(xDesktop, "DesktopViewer").Name.LocalName);
+                // The Grid ndDesktopViewerGrid reads; AxisDesktop's rows c_RowTabMenu (1), c_RowTbarTop (2) and
+                // c_RowContent (3); RowMainMenu's first column left to the tab strip added there.
+                int Cell(string parName, string parCell) => (int?)Named(xDesktop, parName).Attribute("Grid." + parCell) ?? 0;
+                Assert.Equal("Grid", Named(xDesktop, "DesktopViewer").Elements().Single().Name.LocalName);
+                Assert.Equal(4, Named(xDesktop, "DesktopGrid").Element("Grid.RowDefinitions")?.Elements().Count());
+                Assert.Equal(3, Named(xDesktop, "RowMainMenu").Element("Grid.ColumnDefinitions")?.Elements().Count());
+                Assert.Equal(new[] { 1, 3, 1, 2 }, new[] { Cell("RowMainMenu", "Row"), Cell("DesktopViewer", "Row"), Cell("DesktopTabAdd", "Column"), Cell("DesktopToggle", "Column") });
                 Named(xDesktop, "DesktopTabAdd");
                 string[] arState = CoreMembers("SOLLALIX.Axis_Core.DesktopState", false);
                 foreach (string sToggle in new[] { "DeskTogBarTop", "DeskTogHorizontal", "DeskTogVertical", "DeskTogScreen" })
