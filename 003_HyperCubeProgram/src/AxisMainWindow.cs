@@ -52,6 +52,8 @@ namespace HyperCube.Program
 			try
 			{
 				if (!(ndScreen.Init() && ndScreen.axDesktop.Init() && ndScreen.SwitchScreen(sollalix_Launcher.lcEditor))) { return retValue; }
+				// From here the screen follows the window's size, which the full screen reads (ndSize).
+				SizeChanged += (sender, e) => WindowResize(e.NewSize.Width, e.NewSize.Height);
 				retValue = GearAux.Length(parFileName) == 0 || OpenLink(parFileName);
 			}
 			catch (Exception err) { ShowException(err, Name, "Init"); }
