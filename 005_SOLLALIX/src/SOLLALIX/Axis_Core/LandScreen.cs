@@ -870,6 +870,7 @@ namespace SOLLALIX.Axis_Core {
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
+						ndMouse.LeftButtonUp () ;
 						lato0 = axViewPort.GetMousePosition () ;
 						if ( axViewPort.ndCurrentFace != null ) {
 							findes = ShowFaceInfo(lato0);
@@ -970,13 +971,16 @@ namespace SOLLALIX.Axis_Core {
 						ndMouse.atClickCount = parCommand.atClickCount ;
 						// While selecting faces, a click goes to the face logic. Otherwise it
 						// selects a model and records the 3D start point for the drags that
-						// follow.
+						// follow; a press on a face starts its drag.
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;
 							axViewPort.ClickSelectModel (lato0) ;
 							ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+							if ( axViewPort.ndCurrentFace != null ) {
+								ndMouse.atMouseAction = sollalix_MouseAction.DragFace ;
+							}
 						}
 					break;
 					}
@@ -992,7 +996,9 @@ namespace SOLLALIX.Axis_Core {
 			try {
 				RawPoint lato0 = axViewPort.GetMousePosition () ;
 				axViewPort.ClickSelectModel (lato0) ;
-				ndMouse.atMouseAction = sollalix_MouseAction.RightClick ;
+				// A right press drags the camera until the button is released (RightUp).
+				ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+				ndMouse.atMouseAction = sollalix_MouseAction.DragCamera ;
 			} catch ( Exception lato1 ) {
 				findes = false;
 				this.ShowException (lato1, Name, "RightClick") ;
