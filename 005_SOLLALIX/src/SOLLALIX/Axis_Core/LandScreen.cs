@@ -606,15 +606,14 @@ namespace SOLLALIX.Axis_Core {
 							}
 							case sollalix_Key.F12: {
 								findes = true;
-								// Ctrl+Shift+F12 copies the page template. F12 and every other
-								// function key count as handled in these modes.
+								// Ctrl+Shift+F12 copies the page template; F12 counts as handled.
+								// Other function keys (Alt+F4) are left to the window.
 								if ( parCommand.atKeyCtrl && parCommand.atKeyShift ) {
 									GearClipboard.SetCleanText(XamlConstant.atPageTemplate);
 								}
 								break;
 							}
 							default: {
-								findes = true;
 								break;
 							}
 						} // switch
