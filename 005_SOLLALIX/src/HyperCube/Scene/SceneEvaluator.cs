@@ -258,13 +258,17 @@ namespace HyperCube.Scene
 
 				NodeLauncherLink lcNodeLink = axScenery.scLauncherLink[lcExtra[1]];
 
-				if (lcNodeLink.atLoginType == sollalix_LoginType.HyperAppRepos)
+				// Every link that asks for a login checks the user and password against its
+				// application's users (HyperAppRepos; nothing supplies a Custom login).
+				if (lcNodeLink.atLoginType != sollalix_LoginType.None)
 				{
 					// The application for a link is loaded once and cached on the link, so later
-					// logins for the same action reuse it.
+					// logins for the same action reuse it; it reports a refused login on the
+					// launcher's scene.
 					if (lcNodeLink.ndHyperApp == null)
                     {
 						lcNodeLink.ndHyperApp = HyperApplication.LoadApp(lcNodeLink.atAppFile, true);
+						((HyperApplication)lcNodeLink.ndHyperApp).Init(ndSollaLixScene);
 					}
 
 					if (!((HyperApplication)lcNodeLink.ndHyperApp).ValidateLogin(lcUserName, lcUserPass))
@@ -279,11 +283,14 @@ namespace HyperCube.Scene
 				}
 				else
                 {
-					// When the project starts directly, the result is the command's cancel flag as
-					// left by ProjectStart, not the return of ProjectStart.
-					axScenery.ProjectStart(parCommand);
+					// The started scene's dialog takes the login page's place, with its way back.
+					FlatDialog lcDialog = axScenery.ProjectStart(parCommand);
 
-					ret = parCommand.atCancel;
+					if (lcDialog != null)
+					{
+						lcDialog.ndBackAction = ndDialogLogin.ndBackAction;
+						ret = ndDialogLogin.ndElement.Parent().SetContent(lcDialog.ndElement);
+					}
 				}
 			}
 			catch (Exception e)
