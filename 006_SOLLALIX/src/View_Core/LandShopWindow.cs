@@ -14,13 +14,15 @@ namespace SOLLALIX.View_Core
     public class LandShopWindow : PlatShopWindow
     {
         /// <summary>
-        /// The shop window stands over its main window.
+        /// The shop window stands over its main window and shows the element, taken from where
+        /// it stood (the desktop's border, LandScreen.EjectShopWindow).
         /// </summary>
-        public bool Init(LandWindow parWindow)
+        public bool Init(LandWindow parWindow, RawElement parContent)
         {
             Owner = parWindow;
             Left = parWindow.Left; Top = parWindow.Top;
             Width = parWindow.ActualWidth; Height = parWindow.ActualHeight;
+            parContent.Disconnect(); Content = parContent.fwElement;
             return true;
         }
 

@@ -423,14 +423,16 @@ namespace SOLLALIX.Axis_Core {
 		internal bool EjectShopWindow() {
 			bool findes = false ;
 			try {
-				// Toggles the desktop. If its border is hosted in a window, that window is closed.
-				// Otherwise a new shop window is created on the current window and shown.
+				// Toggles the desktop. If its border is hosted in a window, it goes back to the
+				// screen's shop window grid and that window is closed. Otherwise a new shop window
+				// is created on the current window, takes the border and is shown.
 				if ( axDesktop.ndDesktopBorder.Parent().IsWindow() ) {
+					ShopWindowAdd (axDesktop.ndDesktopBorder) ;
 					axShopWindow.Close();
 					axShopWindow = null;
 				} else {
 					axShopWindow = AxisMundi.CreateShopWindow () ;
-					axShopWindow.Init (axWindow.ndCurrent) ;
+					axShopWindow.Init (axWindow.ndCurrent, axDesktop.ndDesktopBorder) ;
 					axShopWindow.Show () ;
 				}
 				findes = true;
