@@ -23,6 +23,8 @@ namespace HyperCube.Program
 		private LandScreen ndScreen { get; set; }
 		private bool atStarted { get; set; }
 
+		#region init
+
 		public override void SetLndScreen(DiceScreen parScreen)
 		{
 			ndScreen = (LandScreen)parScreen;
@@ -40,10 +42,16 @@ namespace HyperCube.Program
 		protected override async void OnContentRendered(EventArgs e)
 		{
 			base.OnContentRendered(e);
-			if (atStarted) { return; }
+			if (atStarted)
+			{
+				return;
+			}
 			atStarted = true;
 			// The errors are shown on the way; a start that fails ends the program.
-			if (!await AxisMundi.Init()) { LauncherExit(); }
+			if (!await AxisMundi.Init())
+			{
+				LauncherExit();
+			}
 		}
 
 		public override bool Init(string parFileName)
@@ -51,12 +59,18 @@ namespace HyperCube.Program
 			bool retValue = false;
 			try
 			{
-				if (!(ndScreen.Init() && ndScreen.axDesktop.Init() && ndScreen.SwitchScreen(sollalix_Launcher.lcEditor))) { return retValue; }
+				if (!(ndScreen.Init() && ndScreen.axDesktop.Init() && ndScreen.SwitchScreen(sollalix_Launcher.lcEditor)))
+				{
+					return retValue;
+				}
 				// From here the screen follows the window's size, which the full screen reads (ndSize).
 				SizeChanged += (sender, e) => WindowResize(e.NewSize.Width, e.NewSize.Height);
 				retValue = GearAux.Length(parFileName) == 0 || OpenLink(parFileName);
 			}
-			catch (Exception err) { ShowException(err, Name, "Init"); }
+			catch (Exception err)
+			{
+				ShowException(err, Name, "Init");
+			}
 			return retValue;
 		}
 
@@ -66,7 +80,10 @@ namespace HyperCube.Program
 		/// </summary>
 		private bool OpenLink(string parLink)
 		{
-			if (GearPath.IsSollaLixProtocol(parLink)) { return ndScreen.ndSollaLixScene.ndInteract.AddWorkScene(AxisMundi.ProtocolUrl(parLink)); }
+			if (GearPath.IsSollaLixProtocol(parLink))
+			{
+				return ndScreen.ndSollaLixScene.ndInteract.AddWorkScene(AxisMundi.ProtocolUrl(parLink));
+			}
 			return AxisMundi.ProjectOpen(parLink.Substring("file://".Length));
 		}
 
@@ -78,6 +95,9 @@ namespace HyperCube.Program
 			return base.InitProtocol(parProtocol) && GearDispatcher.SendAction(() => OpenLink(parProtocol));
 		}
 
+		#endregion
+		#region keys
+
 		/// <summary>
 		/// Function keys, then Ctrl, then Alt combinations, then plain keys go to the screen; with
 		/// Alt held WPF names the key in SystemKey.
@@ -87,11 +107,26 @@ namespace HyperCube.Program
 			base.OnKeyDown(e);
 			PlatformKeyboard ndKeyboard = GearViewCore.ndKeyboard;
 			DiceCommand ndCommand = new DiceCommand(GearKeyboard.ParseKey(e.Key == Key.System ? e.SystemKey : e.Key));
-			if (ndKeyboard.IsFNKey(ndCommand.atKey)) { e.Handled = ndScreen.KeyDownFN(ndCommand); }
-			else if (ndCommand.atKeyCtrl) { e.Handled = ndScreen.KeyDownCtrl(ndCommand); }
-			else if (ndCommand.atKeyAlt) { e.Handled = ndScreen.KeyDownAlt(ndCommand); }
-			else { e.Handled = ndScreen.KeyDown(ndCommand); }
+			if (ndKeyboard.IsFNKey(ndCommand.atKey))
+			{
+				e.Handled = ndScreen.KeyDownFN(ndCommand);
+			}
+			else if (ndCommand.atKeyCtrl)
+			{
+				e.Handled = ndScreen.KeyDownCtrl(ndCommand);
+			}
+			else if (ndCommand.atKeyAlt)
+			{
+				e.Handled = ndScreen.KeyDownAlt(ndCommand);
+			}
+			else
+			{
+				e.Handled = ndScreen.KeyDown(ndCommand);
+			}
 		}
+
+		#endregion
+		#region exit
 
 		public override bool LauncherReset()
 		{
@@ -103,5 +138,7 @@ namespace HyperCube.Program
 			DiceLauncher.LauncherExit(0);
 			return true;
 		}
+
+		#endregion
 	}
 }
