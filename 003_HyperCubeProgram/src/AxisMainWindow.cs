@@ -6,6 +6,7 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_Enum;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Platform_Core;
+using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Render;
 using SOLLALIX.View_Core;
 
@@ -64,6 +65,7 @@ namespace HyperCube.Program
 					return retValue;
 				}
 				// From here the screen follows the window's size, which the full screen reads (ndSize).
+				ndSize = new RawPoint(ActualWidth, ActualHeight);
 				SizeChanged += (sender, e) => WindowResize(e.NewSize.Width, e.NewSize.Height);
 				retValue = GearAux.Length(parFileName) == 0 || OpenLink(parFileName);
 			}
