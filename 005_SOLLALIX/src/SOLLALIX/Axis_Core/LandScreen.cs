@@ -423,14 +423,16 @@ namespace SOLLALIX.Axis_Core {
 		internal bool EjectShopWindow() {
 			bool findes = false ;
 			try {
-				// Toggles the desktop. If its border is hosted in a window, that window is closed.
-				// Otherwise a new shop window is created on the current window and shown.
+				// Toggles the desktop. If its border is hosted in a window, it goes back to the
+				// screen's shop window grid and that window is closed. Otherwise a new shop window
+				// is created on the current window, takes the border and is shown.
 				if ( axDesktop.ndDesktopBorder.Parent().IsWindow() ) {
+					ShopWindowAdd (axDesktop.ndDesktopBorder) ;
 					axShopWindow.Close();
 					axShopWindow = null;
 				} else {
 					axShopWindow = AxisMundi.CreateShopWindow () ;
-					axShopWindow.Init (axWindow.ndCurrent) ;
+					axShopWindow.Init (axWindow.ndCurrent, axDesktop.ndDesktopBorder) ;
 					axShopWindow.Show () ;
 				}
 				findes = true;
@@ -606,15 +608,14 @@ namespace SOLLALIX.Axis_Core {
 							}
 							case sollalix_Key.F12: {
 								findes = true;
-								// Ctrl+Shift+F12 copies the page template. F12 and every other
-								// function key count as handled in these modes.
+								// Ctrl+Shift+F12 copies the page template; F12 counts as handled.
+								// Other function keys (Alt+F4) are left to the window.
 								if ( parCommand.atKeyCtrl && parCommand.atKeyShift ) {
 									GearClipboard.SetCleanText(XamlConstant.atPageTemplate);
 								}
 								break;
 							}
 							default: {
-								findes = true;
 								break;
 							}
 						} // switch
@@ -870,6 +871,7 @@ namespace SOLLALIX.Axis_Core {
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
+						ndMouse.LeftButtonUp () ;
 						lato0 = axViewPort.GetMousePosition () ;
 						if ( axViewPort.ndCurrentFace != null ) {
 							findes = ShowFaceInfo(lato0);
@@ -970,13 +972,16 @@ namespace SOLLALIX.Axis_Core {
 						ndMouse.atClickCount = parCommand.atClickCount ;
 						// While selecting faces, a click goes to the face logic. Otherwise it
 						// selects a model and records the 3D start point for the drags that
-						// follow.
+						// follow; a press on a face starts its drag.
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
 							RawPoint lato0 = axViewPort.GetMousePosition () ;
 							axViewPort.ClickSelectModel (lato0) ;
 							ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+							if ( axViewPort.ndCurrentFace != null ) {
+								ndMouse.atMouseAction = sollalix_MouseAction.DragFace ;
+							}
 						}
 					break;
 					}
@@ -992,7 +997,9 @@ namespace SOLLALIX.Axis_Core {
 			try {
 				RawPoint lato0 = axViewPort.GetMousePosition () ;
 				axViewPort.ClickSelectModel (lato0) ;
-				ndMouse.atMouseAction = sollalix_MouseAction.RightClick ;
+				// A right press drags the camera until the button is released (RightUp).
+				ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+				ndMouse.atMouseAction = sollalix_MouseAction.DragCamera ;
 			} catch ( Exception lato1 ) {
 				findes = false;
 				this.ShowException (lato1, Name, "RightClick") ;
