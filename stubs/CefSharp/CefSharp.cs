@@ -1,6 +1,8 @@
 // Stand-in for the CefSharp browser engine, which no registry here serves (not CefSharp). A browser
 // engine is not rebuilt: these are the members the Platform calls, with no engine behind them.
-// Cef never initializes, scripts answer unsuccessfully, downloads do not start.
+// libcef.dll beside it is an empty placeholder laid out in the program folder; Cef starts no engine
+// and answers started, so the browsers are empty panels; scripts answer unsuccessfully, downloads do
+// not start.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -14,9 +16,9 @@ namespace CefSharp
         public static bool IsShutdown { get; private set; }
 
         /// <summary>
-        /// There is no engine to start: always false.
+        /// There is no engine to start: answers true, and the browsers stay empty.
         /// </summary>
-        public static bool Initialize(CefSettings settings) { return IsInitialized = false; }
+        public static bool Initialize(CefSettings settings) { return IsInitialized = true; }
         public static void Shutdown() { IsShutdown = true; }
     }
 
