@@ -73,6 +73,8 @@ namespace Model.Tests
                 }
                 foreach (string sLabel in new[] { "AppVersion", "AdapterTitle", "JoyStickInfo", "FirewallContent" })
                     AssertNamed(xConfig, sLabel, "Label");
+                // AppVersion shows GearLauncher.Version, the version of the core's assembly.
+                Assert.NotEqual(new Version(0, 0, 0, 0), System.Reflection.AssemblyName.GetAssemblyName(Path.Combine(sProgram, "SOLLALIX.Core.dll")).Version);
                 AssertNamed(xConfig, "QRCodeImg", "Image");
                 AssertNamed(xConfig, "hcQRCodeGrid", "Grid");
                 AssertNamed(xConfig, "cmbLanguage", "ComboBox");
