@@ -284,9 +284,18 @@ namespace LibPlugIn
 
                     TestXaml("NodeInterface", node.atId, xamlXml);
 
-                    if (!TestRender(parHyperApp, xamlXml))
+                    // A render that throws (WPF, where it does not load) is a Render fault too, and
+                    // the check goes on to the next interface.
+                    try
                     {
-                        scAppCheck.Add("Render", node.atId, AxisMundi.atLastError);
+                        if (!TestRender(parHyperApp, xamlXml))
+                        {
+                            scAppCheck.Add("Render", node.atId, AxisMundi.atLastError);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        scAppCheck.Add("Render", node.atId, ex.Message);
                     }
                     AxisMundi.ErrorClear();
                 }
@@ -396,9 +405,9 @@ namespace LibPlugIn
         }
 
         /// <summary>
-        /// Returns an empty string for an empty name or a URL. A leading "/" is removed so that the
-        /// name is combined relative to parPath. A missing file is reported, but its path is still
-        /// returned.
+        /// Returns an empty string for an empty name or a URL. A site-of-origin address and a leading
+        /// "/" (not a whole path, which a folder's listing gives) are read relative to parPath. A
+        /// missing file is reported, but its path is still returned.
         /// </summary>
         private string TestFile(string parPath, string parFileName)
         {
@@ -416,7 +425,8 @@ namespace LibPlugIn
                     return string.Empty;
                 }
 
-                if (parFileName.StartsWith("/"))
+                parFileName = parFileName.Replace("pack://siteoforigin:,,,/", "");
+                if (parFileName.StartsWith("/") && !System.IO.Path.IsPathFullyQualified(parFileName))
                 {
                     parFileName = parFileName.Substring(1);
                 }

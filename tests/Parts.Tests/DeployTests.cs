@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using LibPlugIn;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Markup_WPF;
@@ -11,8 +14,7 @@ namespace Parts.Tests
 {
     /// <summary>
     /// The application package check (the launcher's PlugInDeploy, CubeDeploy) on a small package
-    /// the test lays out: the files and folders the package names and lacks are reported, the ones
-    /// it has are not.
+    /// the test lays out, whose missing files and folders are reported, and on the program's own.
     /// </summary>
     [Collection("Program model")]
     public class DeployTests
@@ -23,6 +25,29 @@ namespace Parts.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(sFile));
             File.WriteAllText(sFile, parText);
             return sFile;
+        }
+
+        /// <summary>
+        /// The check as the launcher runs it on a package's HyperCube.config.xml, with the model
+        /// and the page template the start builds on the package.
+        /// </summary>
+        private static string PackageCheck(string parConfig)
+        {
+            FileLauncher ndLauncher = new FileLauncher(parConfig);
+            GearModelCore.Init(new VirtualAxisModel(), Path.GetDirectoryName(parConfig), "hctmp");
+            try
+            {
+                // As the start does (AxisModel.InitStyle): the page template each application's
+                // render is built on comes from the package's style.
+                XamlUserControl ndStyle = new XamlUserControl();
+                Assert.True(ndStyle.InitStyle(ndLauncher));
+                XamlConstant.atPageTemplate = ndStyle.atXmlDocument;
+
+                DiceCommand ndCommand = new DiceCommand("hcLauncherDeploy") { atParamString = parConfig };
+                new CubeDeploy().PlugInCommand(ndCommand);
+                return ndCommand.atXmlDocument;
+            }
+            finally { GearModelCore.Close(); }
         }
 
         [Fact]
@@ -44,27 +69,31 @@ namespace Parts.Tests
             Directory.CreateDirectory(Path.Combine(sPack, "LauncherMenu"));
             Directory.CreateDirectory(Path.Combine(sPack, "images"));
 
-            FileLauncher ndLauncher = new FileLauncher(sConfig);
-            GearModelCore.Init(new VirtualAxisModel(), sPack, "hctmp");
             try
             {
-                // As the start does (AxisModel.InitStyle): the page template each application's
-                // render is built on comes from the package's style.
-                XamlUserControl ndStyle = new XamlUserControl();
-                Assert.True(ndStyle.InitStyle(ndLauncher));
-                XamlConstant.atPageTemplate = ndStyle.atXmlDocument;
-
-                DiceCommand ndCommand = new DiceCommand("hcLauncherDeploy") { atParamString = sConfig };
-                new CubeDeploy().PlugInCommand(ndCommand);
-                string sReport = ndCommand.atXmlDocument;
-
+                string sReport = PackageCheck(sConfig);
                 foreach (string sMissing in new[] { "images/launcher.png", "Interop/Interop.xml" })
                     Assert.Contains($"Target=\"{Path.Combine(sPack, sMissing)}\" Message=\"File not Found\"", sReport);
                 Assert.Contains($"Target=\"{Path.Combine(sPack, "Browser")}\" Message=\"Folder not found\"", sReport);
-                foreach (string sPresent in new[] { "splash.gif", "Style/Style.xml", "Launcher/HyperCube.xml", "LauncherMenu\"" })
-                    Assert.DoesNotContain(Path.Combine(sPack, sPresent), sReport);
             }
-            finally { GearModelCore.Close(); Directory.Delete(sPack, true); }
+            finally { Directory.Delete(sPack, true); }
+        }
+
+        /// <summary>
+        /// The check on the program's own output (SceneEvaluator.CreateDeploy): every file, folder,
+        /// menu and view its applications name is there and reads, and no style sheet or import
+        /// template is rendered. WPF does not load here, so each view's render fails on that, the
+        /// only fault left.
+        /// </summary>
+        [Fact]
+        public void PackageCheck_FindsNoFaultInTheProgram()
+        {
+            string sProgram = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Parts.Tests"), "003_HyperCubeProgram");
+            XElement[] arApp = XElement.Parse(PackageCheck(Path.Combine(sProgram, "HyperCube.config.xml"))).Descendants("HyperApplication").ToArray();
+            Assert.Equal(6, arApp.Length);
+            foreach (XElement xFault in arApp.Descendants("NodeAppCheck"))
+                Assert.True((string)xFault.Parent.Attribute("Type") == "Render" && ((string)xFault.Attribute("Message")).Contains("PresentationFramework")
+                    && !new[] { "DefaultStyle", "SectorImport" }.Contains((string)xFault.Attribute("Target")), xFault.ToString());
         }
     }
 }
