@@ -100,6 +100,8 @@ namespace Model.Tests
                 string[] arLauncherAction = CoreMembers("SOLLALIX.Internal.EnumLauncherAction", true);
                 foreach (XElement xNamed in xExit.Descendants().Where(e => e.Attribute("Name") != null && (string)e.Attribute("Name") != "hcFlatBack"))
                     Assert.Contains((string)xNamed.Attribute("Name"), arLauncherAction);
+                // A click on an unnamed element goes to the page's name, which is none: they take no clicks.
+                Assert.All(xExit.Descendants().Where(e => e.Attribute("Name") == null), e => Assert.Equal("False", (string)e.Attribute("IsHitTestVisible")));
                 XElement xLogin = Interface("FlatUserPass");
                 Assert.Equal("PasswordBox", Named(xLogin, "txtUserPass").Name.LocalName);
                 Named(xLogin, "txtUserName");
