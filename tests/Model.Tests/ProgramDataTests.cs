@@ -82,11 +82,6 @@ namespace Model.Tests
 
                 SectorLauncherLink scLink = LauncherLinks(ndLauncher, ndLauncher.ndDefaultUser.atCultureId);
                 Assert.Subset(scLink.ArrayKey().ToHashSet(), new[] { "HyperAnalyzer", "HyperRelational", "HyperBook", "HyperLibrary", "HyperStone" }.ToHashSet());
-                foreach (NodeLauncherLink ndLink in scLink.ArrayNode())
-                {
-                    Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atAppFile)), ndLink.atAppFile);
-                    Assert.True(GearPath.FileExists(GearPath.FullPath(ndLink.atImage)), ndLink.atImage);
-                }
             });
         }
 

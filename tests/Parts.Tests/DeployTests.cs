@@ -81,9 +81,9 @@ namespace Parts.Tests
 
         /// <summary>
         /// The check on the program's own output (SceneEvaluator.CreateDeploy): every file, folder,
-        /// menu and view its applications name is there and reads, and no style sheet or import
-        /// template is rendered. WPF does not load here, so each view's render fails on that, the
-        /// only fault left.
+        /// menu and view its launcher menu links and applications name is there and reads, and no
+        /// style sheet or import template is rendered. WPF does not load here, so each view's render
+        /// fails on that, the only fault left.
         /// </summary>
         [Fact]
         public void PackageCheck_FindsNoFaultInTheProgram()
