@@ -192,6 +192,7 @@ namespace HyperAnalyzer
                 {
                     atAggKey += "_Count";
                     scField.Add(atAggKey, atAggKey, sollalix_DataType.Double).atFormat = "N";
+                    tbPivot.scColumn.Add(scField[atAggKey]);
                     foreach (RawRow objRow in tbPivot.scRow.ArrayNode())
                         objRow[atAggKey] = 1;
                     tbPivot.scRow.Update();

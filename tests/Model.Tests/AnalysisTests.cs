@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
@@ -65,6 +68,26 @@ namespace Model.Tests
             // the total row carries.
             Assert.Equal(3, tbResult.scRow.ndCount);
             Assert.Equal(new[] { 22d, 23d, 45d }, new[] { tbResult[2].ValueDbl(1), tbResult[2].ValueDbl(2), tbResult[2].ValueDbl("hpa_cc_tcl_0001") });
+        }
+
+        /// <summary>
+        /// A plain sheet whose aggregate field is also its row or column field sums a "_Count"
+        /// column of 1s (NodeSheet.LoadSectorCube). NodeSheet runs only inside a scene, so the
+        /// join is read from the built plug-in: the count field is added to the table's columns
+        /// (SectorColumn.Add), where the rows' 1s are written, not only to its field list.
+        /// </summary>
+        [Fact]
+        public void PlainSheet_CountColumnJoinsTheTable()
+        {
+            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll")));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            string TypeName(EntityHandle parType) => parType.Kind == HandleKind.TypeReference ? mdReader.GetString(mdReader.GetTypeReference((TypeReferenceHandle)parType).Name) : "";
+            MethodDefinition mdLoad = mdReader.MethodDefinitions.Select(mdReader.GetMethodDefinition)
+                .Single(m => mdReader.GetString(m.Name) == "LoadSectorCube" && mdReader.GetString(mdReader.GetTypeDefinition(m.GetDeclaringType()).Name) == "NodeSheet");
+            int[] arAdd = mdReader.MemberReferences.Where(h => mdReader.GetString(mdReader.GetMemberReference(h).Name) == "Add" && TypeName(mdReader.GetMemberReference(h).Parent) == "SectorColumn")
+                .Select(h => MetadataTokens.GetToken(h)).ToArray();
+            byte[] arIL = peFile.GetMethodBody(mdLoad.RelativeVirtualAddress).GetILBytes();
+            Assert.Contains(Enumerable.Range(0, arIL.Length - 4), i => arIL[i] == 0x6F && arAdd.Contains(BitConverter.ToInt32(arIL, i + 1)));
         }
 
         [Fact]
