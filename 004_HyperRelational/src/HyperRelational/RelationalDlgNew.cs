@@ -185,6 +185,15 @@ namespace HyperRelational
         }
         #endregion
 
+        /// <summary>
+        /// The Json button's pick is a data file, added to the origin as a CSV or XML pick is; any
+        /// other .json pick (a connection file) is read as the origin.
+        /// </summary>
+        protected override bool FileTextStart<T>(string[] parFileName, string parMime)
+        {
+            return this.atProjectType == EnumProject.JSON ? this.OriginApp<T>(parFileName, parFileName[0], parMime) : base.FileTextStart<T>(parFileName, parMime);
+        }
+
         private bool DialogOpenFile(EnumStringTable parFilter, string parMime)
         {
             bool lcStatus = false;
