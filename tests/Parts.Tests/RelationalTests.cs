@@ -5,10 +5,13 @@ using System.Linq;
 using HyperRelational;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;
+using SOLLALIX.Markup_Core;
+using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
+using SOLLALIX.View_Control;
 using Xunit;
 
 namespace Parts.Tests
@@ -41,6 +44,22 @@ namespace Parts.Tests
 			Assert.Equal("Ink, blue", arTable[0][1].ValueStr("Item"));
 		}
 
+		/// <summary>
+		/// A text import's tables calculated as RelationalManager.AlterTableByAppAsync does, then each
+		/// laid out in turn as a face's grid page is (FlatDataSheet.FillDataGrid through the
+		/// application's render, on a blank page where the start's style init is not run); the pages.
+		/// </summary>
+		private static string Grid(RawTable[] parTable)
+		{
+			XamlConstant.atPageTemplate ??= new XamlUserControl().atXmlDocument;
+			DiceRender ndRender = new DiceRender(new FileApplication(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"), true).scInterface);
+			return string.Concat(parTable.Select(t => ndRender.ParseTable(t.Calculate(true), 0, t.scRow.ndCount).atXmlDocument));
+		}
+
+		/// <summary>
+		/// A JSON data file, as the Json button's pick reaches the text import (RelationalDlgNew
+		/// FileTextStart, then SceneImport.TextAsync), calculated and laid out.
+		/// </summary>
 		[Fact]
 		public void Json_EachArrayBecomesATable()
 		{
@@ -50,8 +69,12 @@ namespace Parts.Tests
 			Assert.Equal(2, arTable[0].scRow.ndCount);
 			Assert.Equal("Bianchi", arTable[0][1].ValueStr("Name"));
 			Assert.Equal("Pen", arTable[1][0].ValueStr("Item"));
+			Assert.Contains("<Span>Bianchi</Span>", Grid(arTable));
 		}
 
+		/// <summary>
+		/// An XML data file, as the Xml button's pick reaches the text import, calculated and laid out.
+		/// </summary>
 		[Fact]
 		public void Xml_EachNodeNameBecomesATable()
 		{
@@ -60,6 +83,7 @@ namespace Parts.Tests
 			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
 			Assert.Equal(2, arTable[1].scRow.ndCount);
 			Assert.Equal("Ink", arTable[1][1].ValueStr("Item"));
+			Assert.Contains("<Span>Ink</Span>", Grid(arTable));
 		}
 
 		[Fact]

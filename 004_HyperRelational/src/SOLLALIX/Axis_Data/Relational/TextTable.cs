@@ -58,7 +58,10 @@ namespace SOLLALIX.Axis_Data.Relational
 			foreach (RawXml ndNode in parRoot.ArrayNode())
 			{
 				if (!scTable.TryGetValue(ndNode.atNodeName, out RawTable ndTable))
+				{
 					scTable.Add(ndNode.atNodeName, ndTable = new RawTable(ndNode.atNodeName, string.Join(",", ndNode.ArrayKey())));
+					ndTable.SetField(ndTable.scColumn.ParseSector());
+				}
 				RawRow ndRow = ndTable.scRow.Create();
 				foreach (string sKey in ndNode.ArrayKey())
 					ndRow[sKey] = ndNode.Value(sKey);
