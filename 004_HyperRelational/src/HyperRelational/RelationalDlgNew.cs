@@ -171,7 +171,16 @@ namespace HyperRelational
         /// </summary>
         public bool OpenDatabase(DiceCommand parCommand)
         {
-            return this.ndPanel.Apply(this.scOrigin[0]) && this.CreateProgressAsync(this.OpenDatabaseAsync, new AsyncCommand(nameof(OpenDatabaseAsync)));
+            bool lcStatus = false;
+            try
+            {
+                lcStatus = this.ndPanel.Apply(this.scOrigin[0]) && this.CreateProgressAsync(this.OpenDatabaseAsync, new AsyncCommand(nameof(OpenDatabaseAsync)));
+            }
+            catch (Exception p_ex)
+            {
+                this.ndScreen.ShowException(p_ex, RelationalDlgNew.Name, nameof(OpenDatabase));
+            }
+            return lcStatus;
         }
 
         public async Task<bool> OpenDatabaseAsync(AsyncCommand parCommand)
@@ -289,14 +298,15 @@ namespace HyperRelational
             try
             {
                 // An auto-fill source must finish FillDataAsync before the viewport starts.
-                // Otherwise the viewport starts at once.
+                // Otherwise the viewport starts at once, with no face, and the desktop shows the
+                // scene's own bar, whose menu reaches the database's tables, console and relations.
                 if (this.IsAutoFill(parCommand))
                 {
                     lcStatus = this.CreateProgressAsync(this.FillDataAsync, new AsyncCommand("FillDataAsync"));
                 }
                 else
                 {
-                    lcStatus = this.InitViewPort();
+                    lcStatus = this.InitViewPort() && this.ndScene.ShowDesktop(this.ndScene.axViewPort.GetMousePosition());
                 }
             }
             catch (Exception p_ex)
