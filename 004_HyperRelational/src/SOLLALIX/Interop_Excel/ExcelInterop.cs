@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Flatland;
@@ -32,7 +33,11 @@ namespace SOLLALIX.Interop_Excel
             {
                 arTable = await ndDlgNew.ndLandScene.axModel.ParseBookAsync<RawTable>(ndProgress.ActMessage, zpBook, true, true, ndDlgNew.ndHyperApp.scInterface.atMaxStrLen);
             }
-            finally { zpBook.Close(); }
+            catch (Exception err)
+            {
+                ndDlgNew.ndScreen.ShowException(err, Name, "ReadXlsx");
+            }
+            zpBook.Close();
             return arTable != null && arTable.Length > 0;
         }
 
