@@ -171,7 +171,16 @@ namespace HyperRelational
         /// </summary>
         public bool OpenDatabase(DiceCommand parCommand)
         {
-            return this.ndPanel.Apply(this.scOrigin[0]) && this.CreateProgressAsync(this.OpenDatabaseAsync, new AsyncCommand(nameof(OpenDatabaseAsync)));
+            bool lcStatus = false;
+            try
+            {
+                lcStatus = this.ndPanel.Apply(this.scOrigin[0]) && this.CreateProgressAsync(this.OpenDatabaseAsync, new AsyncCommand(nameof(OpenDatabaseAsync)));
+            }
+            catch (Exception p_ex)
+            {
+                this.ndScreen.ShowException(p_ex, RelationalDlgNew.Name, nameof(OpenDatabase));
+            }
+            return lcStatus;
         }
 
         public async Task<bool> OpenDatabaseAsync(AsyncCommand parCommand)
@@ -184,6 +193,15 @@ namespace HyperRelational
             return lcStatus;
         }
         #endregion
+
+        /// <summary>
+        /// The Json button's pick is a data file, added to the origin as a CSV or XML pick is; any
+        /// other .json pick (a connection file) is read as the origin.
+        /// </summary>
+        protected override bool FileTextStart<T>(string[] parFileName, string parMime)
+        {
+            return this.atProjectType == EnumProject.JSON ? this.OriginApp<T>(parFileName, parFileName[0], parMime) : base.FileTextStart<T>(parFileName, parMime);
+        }
 
         private bool DialogOpenFile(EnumStringTable parFilter, string parMime)
         {
@@ -280,14 +298,15 @@ namespace HyperRelational
             try
             {
                 // An auto-fill source must finish FillDataAsync before the viewport starts.
-                // Otherwise the viewport starts at once.
+                // Otherwise the viewport starts at once, with no face, and the desktop shows the
+                // scene's own bar, whose menu reaches the database's tables, console and relations.
                 if (this.IsAutoFill(parCommand))
                 {
                     lcStatus = this.CreateProgressAsync(this.FillDataAsync, new AsyncCommand("FillDataAsync"));
                 }
                 else
                 {
-                    lcStatus = this.InitViewPort();
+                    lcStatus = this.InitViewPort() && this.ndScene.ShowDesktop(this.ndScene.axViewPort.GetMousePosition());
                 }
             }
             catch (Exception p_ex)
