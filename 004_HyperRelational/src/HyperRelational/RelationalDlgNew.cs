@@ -190,6 +190,9 @@ namespace HyperRelational
 
             ndSector = ((RelationalOrigin)this.scOrigin)[0];
             lcStatus = await ndImport.ConnectDbAsync(parCommand.ndProgressAsync.ActMessage, ndSector);
+            // The completion (IsAutoFill) reads how the connection went and its type.
+            parCommand.SetValue("ConnStatus", lcStatus ? "Connected" : "Failed");
+            parCommand.SetValue("ConnType", ndSector.atEdgeSql);
             return lcStatus;
         }
         #endregion
