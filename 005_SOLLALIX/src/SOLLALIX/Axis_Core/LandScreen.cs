@@ -270,8 +270,8 @@ namespace SOLLALIX.Axis_Core {
 		}
 
 		internal bool WebCamHide() {
-			((RawBorder)ndShopWindow ["WebCamHolder"]).atWidth = 0 ;
-			((RawBorder)ndShopWindow ["WebCamHolder"]).atHeight = 0 ;
+			ndShopWindow ["WebCamHolder"].atWidth = 0 ;
+			ndShopWindow ["WebCamHolder"].atHeight = 0 ;
 			return true ;
 		}
 
@@ -864,6 +864,8 @@ namespace SOLLALIX.Axis_Core {
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
+						// A right press (RightClick) starts a camera drag here too; the release ends it.
+						ndMouse.LeftButtonUp () ;
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -927,6 +929,8 @@ namespace SOLLALIX.Axis_Core {
 						}
 						lato0 = axViewPort.ParseCenter (findes2) ;
 						lato1 = ndMouse.DeltaCenter (lato0, true) ;
+						// Each move drags the camera by the step since the last one.
+						ndMouse.ndPos3DStart = lato0 ;
 						axViewPort.ndCamera.MoveByDrag (lato1) ;
 						break;
 					}
