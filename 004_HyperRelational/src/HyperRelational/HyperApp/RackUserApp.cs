@@ -226,7 +226,9 @@ namespace HyperRelational.HyperApp
                 RawTable nRawTableJoin = ndDataJoin.JoinTable(nLandRelation, parJoinType);
                 SectorField nSector = nRawTableJoin.scColumn.ParseSector<SectorField, NodeField>();
 
-                nLandTableJoin = new RelationalTable(nRawTableJoin, nSector);
+                // The join is a plain RawTable: it takes its fields, then the scene's application.
+                nRawTableJoin.SetField(nSector);
+                nLandTableJoin = new RelationalTable(nRawTableJoin, ndHyperApp);
 
                 if (nLandTableJoin.ndDiceGrid.ActionButton(hcFormButton.hcPromptSearch))
                 {

@@ -280,8 +280,9 @@ namespace SOLLALIX.Axis_Data.RDBMS
         internal async Task<bool> InitAsync(ActProgressMessage parActProgress, RelationalNodeData parNodeData)
         {
             bool retValue = false;
-            // Passes 0 as the row limit for the table list. What 0 means is decided by ArrayTable.
-            int MaxRecords=0;
+            // The listed tables are read with up to DbMaxRows rows: the relations bind them, and a
+            // join (RackUserApp.SharedJoin) reads their rows in memory.
+            int MaxRecords=atDbMaxRows;
             try
             {
                 ndActProgress = parActProgress;
