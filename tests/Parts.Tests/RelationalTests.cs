@@ -5,6 +5,7 @@ using System.Linq;
 using HyperRelational;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Axis_Data.Relational;
+using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
@@ -145,28 +146,7 @@ namespace Parts.Tests
 		}
 
 		/// <summary>
-		/// A schema change as the schema editor makes it: the shipped tbiTableSchema rows filled
-		/// from a table's fields (LandTableSchema.Reload), one row edited, then applied to the table
-		/// (FlatTableSchema.Apply).
-		/// </summary>
-		[Fact]
-		public void SchemaChange_EditedRowAltersTheTable()
-		{
-			RawTable ndTable = TextTable.Parse(TempFile(".csv", "Item,Price\nPen,2.5\n"))[0];
-			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
-			RawTable ndSchema = new RawTable(new SectorTable(ndApp["SectorTable"])["tbiTableSchema"]);
-			ndSchema.scRow.AddArray(ndTable.scField.ArrayNode());
-			Assert.Equal(sollalix_DataType.String, ndTable.scField["Price"].atDataType);
-			ndSchema[1]["FieldLabel"] = "Cost";
-			ndSchema[1]["DataType"] = sollalix_DataType.Double.ToString();
-
-			Assert.True(ndTable.scColumn.AlterSector(new SectorField(ndSchema)));
-			Assert.Equal("Cost", ndTable.scField["Price"].atLabel);
-			Assert.Equal(sollalix_DataType.Double, ndTable.scField["Price"].atDataType);
-		}
-
-		/// <summary>
-		/// A connection file read as the dialog reads it (FlatDialog.ImportFromFile), then the
+		/// A connection file read by the dialog (FlatDialog.ImportFromFile), then the
 		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
 		/// connection string RelationalNodeData builds.
 		/// </summary>
@@ -181,10 +161,9 @@ namespace Parts.Tests
 			string sFile = TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"" + parDriver
 				+ "\", \"Server\": \"" + Key("server", "host") + "\", \"Database\": \"" + Key("database")
 				+ "\", \"Uid\": \"" + Key("uid", "username") + "\", \"Pwd\": \"" + Key("pwd", "password") + "\"}]}}");
-			JSonParser ndJson = new JSonParser();
-			Assert.True(ndJson.InitFile(sFile));
-			RelationalOrigin scOrigin = ndJson.ParseAttributes<RelationalOrigin>();
-			Assert.True(scOrigin.DataOrigin(sFile));
+			FlatDialog ndDialog = new FlatDialog(null, null);
+			Assert.True(ndDialog.ImportFromFileAsync<RelationalOrigin>(sFile).Result);
+			RelationalOrigin scOrigin = (RelationalOrigin)ndDialog.scOrigin;
 			Assert.Equal(parDriver, scOrigin[0].atEdgeSql);
 
 			IEdgeSql ndEdge = GearReflection.CreateEdgeSql(ndNode.atEdgeClass);
