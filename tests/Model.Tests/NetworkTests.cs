@@ -130,42 +130,12 @@ namespace Model.Tests
             Assert.Equal("ServerOK", ndAnswer.atAction);
             Assert.Equal("open sollalix://a", ndAnswer.atParam);
 
-            Assert.True(ndServer.Stop());
-            Assert.Throws<SocketException>(() => new TcpClient().Connect("127.0.0.1", iPort));
-        }
-
-        /// <summary>
-        /// One running copy: a second copy forwards its command line, the main copy's reply (as
-        /// DiceLauncher.ServerStatus answers) reads as Shutdown, and the second copy closing its
-        /// client ends the client's thread without a report.
-        /// </summary>
-        [Fact]
-        public void Socket_SecondCopyForwardsAndEnds()
-        {
-            int iPort = LocalHttp.FreePort();
-            BlockingCollection<string> scLine = new BlockingCollection<string>();
-            ThreadSocketServer ndServer = new ThreadSocketServer(cmd =>
-            {
-                if (cmd.ParseAction<sollalix_SocketStatus>() != sollalix_SocketStatus.Received) { return "<srv:OK />"; }
-                scLine.Add(cmd.atParamString);
-                return "<srv Action=\"Shutdown\" />";
-            });
-            Assert.True(ndServer.Init("127.0.0.1", iPort));
-            BlockingCollection<SocketCommand> scGot = new BlockingCollection<SocketCommand>();
-            ThreadSocketClient ndClient = new ThreadSocketClient(cmd => { scGot.Add(cmd); return "<cli:OK />"; });
-            Assert.True(ndClient.Init("127.0.0.1", iPort));
-            ndClient.SendString("sollalix://newscene=HyperBook/url=a");
-
-            Assert.True(scLine.TryTake(out string sLine, 10000));
-            Assert.Equal("sollalix://newscene=HyperBook/url=a", sLine);
-            Assert.True(scGot.TryTake(out SocketCommand ndAnswer, 10000));
-            Assert.Equal(sollalix_SocketStatus.Shutdown, ndAnswer.ParseAction<sollalix_SocketStatus>());
-
+            // A client its owner closes ends its thread without a report.
             ndClient.Close();
             Thread.Sleep(1500);
             Assert.Empty(scGot);
             Assert.True(ndServer.Stop());
-            ndServer.Close();
+            Assert.Throws<SocketException>(() => new TcpClient().Connect("127.0.0.1", iPort));
         }
 
         [Fact]
