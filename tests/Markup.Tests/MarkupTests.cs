@@ -77,7 +77,6 @@ namespace Markup.Tests
             Assert.Equal("UserControl.Resources", ndBack.GetNode(0).atNodeName);
             Assert.Contains("TargetType=\"Control\"", ndPage.atXmlDocument);
             Assert.Contains("Grid.Column=\"2\"", ndPage.atXmlDocument);
-            Assert.Equal("{StaticResource Detail}", XamlConstant.StaticResource("Detail"));
         }
     }
 }

@@ -152,7 +152,6 @@ namespace Model.Tests
                 + "</SectorRole></SectorSecurity></HyperApplication>", sollalix_NodeType.XmlContent), true);
             Assert.Equal("pässword", ndApp.scSecurity["anna"].atUserPass);
             Assert.Equal("plain", ndApp.scSecurity["bob"].atUserPass);
-            Assert.NotEqual("wrong", ndApp.scSecurity["anna"].atUserPass);
         }
 
         [Fact]

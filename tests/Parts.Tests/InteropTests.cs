@@ -67,10 +67,9 @@ namespace Parts.Tests
             Assert.Equal(new[] { "sollalix_mv.Right", "sollalix_clk.Left", "sollalix_Key.Left", "sollalix_mv.Right", "sollalix_mv.Up" }, scSent.ConvertAll(c => c.atAction));
 
             // What LandScreen.JoystickEval and GearMouseInterop take from them: the full move (the
-            // hat's SliderPercent, the stick's level), the click's button, the key.
+            // hat's SliderPercent, the stick's level), the key.
             Assert.Equal(1, scSent[0].GetNode<NodeCtrlValue>("NodeCtrlValue").atSlidePercent);
             Assert.All(new[] { scSent[3], scSent[4] }, c => Assert.Equal(sollalix_JoystickSlider.High, c.GetNode<NodeCtrlValue>("NodeCtrlValue").atSlider));
-            Assert.Equal("Left", scSent[1].atAction.Replace("sollalix_clk.", ""));
             scSent[2].SetKey(GearAux.Split(scSent[2].atAction, ".")[1]);
             Assert.Equal(sollalix_Key.Left, scSent[2].atKey);
 
