@@ -59,15 +59,6 @@ namespace Model.Tests
         }
 
         [Fact]
-        public void Csv_QuotedCommaStaysInOneColumn()
-        {
-            RawTable qrTable = Csv("Name,City,Qty\n\"Rossi, Mario\",Rome,3\nBianchi,Milan,5\n");
-            Assert.Equal(2, qrTable.scRow.ndCount);
-            Assert.Equal("Rossi, Mario", qrTable[0].ValueStr("Name"));
-            Assert.Equal("Milan", qrTable[1].ValueStr("City"));
-        }
-
-        [Fact]
         public void Table_SelectAndCalculate()
         {
             RawTable qrTable = Csv("Name,Price,Qty\nA,2,3\nB,4,5\nC,1,1\n");

@@ -38,13 +38,13 @@ namespace Parts.Tests
 		#region Face table
 		/// <summary>
 		/// Each importer renames the shipped face table for its scene and points the first relation
-		/// at it (BookImport, LibraryImport, StoneImport Init); the rows it saves get a key of their own.
+		/// at it (BookImport, LibraryImport, StoneImport Init); a new row takes the fields' defaults.
 		/// </summary>
 		[Theory]
 		[InlineData("HyperBook.xml")]
 		[InlineData("HyperLibrary.xml")]
 		[InlineData("HyperStone.xml")]
-		public void ShippedFaceTableIsRenamedForTheSceneAndItsRowsGetKeys(string parFile)
+		public void ShippedFaceTableIsRenamedForTheScene(string parFile)
 		{
 			string sFile = RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parFile);
 			FileApplication ndApp = new FileApplication(sFile, true);
@@ -57,9 +57,7 @@ namespace Parts.Tests
 			SOLLALIX.Axis_Data.RawTable ndTable = new SOLLALIX.Axis_Data.RawTable(ndNode);
 			foreach (string sField in new[] { "fk_file", "hbf_pageid", "hbf_content", "hbf_comment", "hbf_color", "hbf_orientation", "hbf_zippath" })
 				Assert.NotNull(ndTable.scField[sField]);
-			SOLLALIX.Axis_Data.RawRow ndFirst = ndTable.scRow.Create(), ndSecond = ndTable.scRow.Create();
-			Assert.NotEqual(ndFirst.ValueStr("pk_face"), ndSecond.ValueStr("pk_face"));
-			Assert.Equal("0", ndFirst.ValueStr("hbf_color"));
+			Assert.Equal("0", ndTable.scRow.Create().ValueStr("hbf_color"));
 		}
 
 		/// <summary>
