@@ -10,19 +10,13 @@ using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
+using static TestSupport;
 
 namespace Model.Tests
 {
     [Collection("Program model")]
     public class DataTests
     {
-        internal static string TempFile(string parExt, string parContent)
-        {
-            string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + parExt);
-            File.WriteAllText(sFile, parContent);
-            return sFile;
-        }
-
         internal static string TempZip(string parExt, params string[] parNameContent)
         {
             string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + parExt);
@@ -184,7 +178,7 @@ namespace Model.Tests
         public void Csv_EmptyFieldKeepsColumns()
         {
             ImportCSV ndCsv = new ImportCSV();
-            ndCsv.InitFile(DataTests.TempFile(".csv", "Name,City,Qty\r\nRossi,,3\r\n"));
+            ndCsv.InitFile(TempFile(".csv", "Name,City,Qty\r\nRossi,,3\r\n"));
             RawTable qrTable = ndCsv.ParseTable("Items");
             Assert.Equal("", qrTable[0].ValueStr("City"));
             Assert.Equal("3", qrTable[0].ValueStr("Qty"));

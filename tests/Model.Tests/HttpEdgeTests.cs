@@ -37,7 +37,7 @@ namespace Model.Tests
             try
             {
                 string sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
-                using DataServer.DataServer srv = new DataServer.DataServer(sUrl, SqlEdgeTests.MySqlConn);
+                using DataServer.DataServer srv = new DataServer.DataServer(sUrl, TestSupport.MySqlConn);
                 IEdgeSql ndEdge = GearReflection.CreateEdgeSql("SOLLALIX.Axis_Data.EdgeSqlHttp");
                 Assert.True(ndEdge.Init(SqlEdgeTests.Node("SOLLALIX.Axis_Data.EdgeSqlMySql", ""), sUrl));
                 Assert.NotNull(ndEdge.ndSqlSyntax);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
@@ -13,71 +11,12 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Socket;
 using SOLLALIX.Model_Xml;
 using Xunit;
+using static TestSupport;
 
 namespace Model.Tests
 {
-    /// <summary>
-    /// A small HTTP server on 127.0.0.1 that answers by path and keeps each request body.
-    /// </summary>
-    public sealed class LocalHttp : IDisposable
-    {
-        private readonly HttpListener fwListener = new HttpListener();
-        public readonly ConcurrentDictionary<string, string> scBody = new ConcurrentDictionary<string, string>();
-        public string atUrl { get; }
-
-        public LocalHttp()
-        {
-            int iPort = FreePort();
-            atUrl = $"http://127.0.0.1:{iPort}/";
-            fwListener.Prefixes.Add(atUrl);
-            fwListener.Start();
-            Task.Run(Serve);
-        }
-
-        internal static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int iPort = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return iPort;
-        }
-
-        private async Task Serve()
-        {
-            while (fwListener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = await fwListener.GetContextAsync(); } catch { return; }
-                string sPath = ctx.Request.Url.AbsolutePath;
-                scBody[sPath] = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                string sType = "text/xml", sAnswer;
-                if (sPath == "/data.json") { sType = "application/json"; sAnswer = "{\"Title\":\"Remote\",\"Count\":3}"; }
-                else if (sPath == "/data.xml") sAnswer = "<SectorFile><NodeFile id=\"a.xlsx\"/></SectorFile>";
-                else if (sPath == "/file.bin") { sType = "application/octet-stream"; sAnswer = new string('x', 20000); }
-                else if (sPath.StartsWith("/rest/")) sAnswer = $"<Answer path=\"{sPath}\"/>";
-                else if (sPath == "/fail.xml") sAnswer = "<Err Message=\"refused\"/>";
-                else sAnswer = "ok";
-                byte[] b = Encoding.UTF8.GetBytes(sAnswer);
-                ctx.Response.ContentType = sType;
-                ctx.Response.ContentLength64 = b.Length;
-                ctx.Response.OutputStream.Write(b, 0, b.Length);
-                ctx.Response.Close();
-            }
-        }
-
-        public void Dispose() { fwListener.Stop(); }
-    }
-
     public class NetworkTests
     {
-        private static FileUser User()
-        {
-            FileUser ndUser = new FileUser(new RawXml("<LauncherUser/>", sollalix_NodeType.XmlContent));
-            ndUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
-            return ndUser;
-        }
-
         [Fact]
         public async Task Http_RestJsonXmlDownloadUpload()
         {

@@ -1,10 +1,10 @@
-using System;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
+using static TestSupport;
 
 namespace Model.Tests
 {
@@ -15,9 +15,6 @@ namespace Model.Tests
     /// </summary>
     public class SqlEdgeTests
     {
-        internal static string MySqlConn => Environment.GetEnvironmentVariable("HC_MYSQL") ?? "server=localhost;database=hctest;uid=hc;pwd=hcpass";
-        internal static string PgSqlConn => Environment.GetEnvironmentVariable("HC_PGSQL") ?? "Host=localhost;Database=hctest;Username=hc;Password=hcpass";
-
         internal static NodeEdgeSql Node(string parClass, string parConn)
         {
             return new NodeEdgeSql(new RawXml($"<NodeEdgeSql id=\"db\" EdgeClass=\"{parClass}\" ConnString=\"{parConn}\"/>", sollalix_NodeType.XmlContent));

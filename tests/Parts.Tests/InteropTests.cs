@@ -16,7 +16,8 @@ using ZXing.Common;
 namespace Parts.Tests
 {
     /// <summary>
-    /// Jobs 25 and 26: the config page's QR code and the joystick's mapping, both in the Interop part.
+    /// The config page's QR code of the hot-spot address, read back, and the joystick's moves,
+    /// clicks and keys from the shipped mapping: both in the Interop part.
     /// </summary>
     public class InteropTests
     {

@@ -1,17 +1,10 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
 using HyperBook.Common;
 using HyperLibrary.Atom;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Xml;
 using Xunit;
 
 namespace Parts.Tests
@@ -22,52 +15,6 @@ namespace Parts.Tests
     /// </summary>
     public class LibraryStoneTests
     {
-        /// <summary>
-        /// A site on 127.0.0.1 that serves a finding aid at /index.php/fonds-1;ead?sf_format=xml
-        /// and an image at any other path (its bytes are its path).
-        /// </summary>
-        private sealed class LocalSite : IDisposable
-        {
-            private readonly HttpListener fwListener = new HttpListener();
-            public string atUrl { get; }
-            public string atEad { get; set; }
-
-            public LocalSite()
-            {
-                TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-                l.Start();
-                int iPort = ((IPEndPoint)l.LocalEndpoint).Port;
-                l.Stop();
-                atUrl = $"http://127.0.0.1:{iPort}/";
-                fwListener.Prefixes.Add(atUrl);
-                fwListener.Start();
-                Task.Run(Serve);
-            }
-
-            private async Task Serve()
-            {
-                while (fwListener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = await fwListener.GetContextAsync(); } catch { return; }
-                    string sPath = ctx.Request.Url.AbsolutePath;
-                    byte[] b = Encoding.UTF8.GetBytes(sPath.EndsWith(";ead") ? atEad : sPath);
-                    ctx.Response.ContentLength64 = b.Length;
-                    ctx.Response.OutputStream.Write(b, 0, b.Length);
-                    ctx.Response.Close();
-                }
-            }
-
-            public void Dispose() { fwListener.Stop(); }
-        }
-
-        private static FileUser User()
-        {
-            FileUser ndUser = new FileUser(new RawXml("<LauncherUser/>", sollalix_NodeType.XmlContent));
-            ndUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
-            return ndUser;
-        }
-
         private static FileApplication App(string parAppXml)
         {
             return new FileApplication(RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parAppXml), true);
@@ -83,9 +30,8 @@ namespace Parts.Tests
         [Fact]
         public async Task FindingAid_CoverFromTheSiteOfItsEadId()
         {
-            using LocalSite srv = new LocalSite();
-            string sFile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "fonds-1.xml");
-            File.WriteAllText(sFile, $@"<ead xmlns=""urn:isbn:1-931666-22-9""><eadheader><eadid url=""{srv.atUrl}index.php/fonds-1"">F1</eadid></eadheader>
+            using LocalHttp srv = new LocalHttp();
+            string sFile = TestSupport.TempFile(".xml", $@"<ead xmlns=""urn:isbn:1-931666-22-9""><eadheader><eadid url=""{srv.atUrl}index.php/fonds-1"">F1</eadid></eadheader>
 <archdesc level=""fonds""><dsc><c level=""item""><did><dao href=""{srv.atUrl.Replace("127.0.0.1", "localhost")}uploads/r/letter.jpg""/></did></c></dsc></archdesc></ead>");
             AtomEadDoc ndDoc = new AtomEadDoc(sFile);
             FlatDialog ndDialog = new FlatDialog(null, null);
@@ -96,7 +42,7 @@ namespace Parts.Tests
             BookNodeData ndCover = ((BookOrigin)ndDialog.scOrigin).Add(ndDid.ndDao.atHref, ndDid);
             Assert.Equal("letter.jpg", ndCover.atFileName);
             Assert.Equal(srv.atUrl + "uploads/r/letter.jpg", ndCover.atDownFrom);
-            EdgeHttp ndEdge = new EdgeHttp(srv.atUrl, "en", User());
+            EdgeHttp ndEdge = new EdgeHttp(srv.atUrl, "en", TestSupport.User());
             Assert.Equal("/uploads/r/letter.jpg", GearString.ToUnicodeString(await ndEdge.GetByteArrayAsync(ndCover.atDownFrom, 1)));
         }
 

@@ -14,6 +14,7 @@ using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using SOLLALIX.View_Control;
 using Xunit;
+using static TestSupport;
 
 namespace Parts.Tests
 {
@@ -24,16 +25,6 @@ namespace Parts.Tests
 	/// </summary>
 	public class RelationalTests
 	{
-		private static string MySqlConn => Environment.GetEnvironmentVariable("HC_MYSQL") ?? "server=localhost;database=hctest;uid=hc;pwd=hcpass";
-		private static string PgSqlConn => Environment.GetEnvironmentVariable("HC_PGSQL") ?? "Host=localhost;Database=hctest;Username=hc;Password=hcpass";
-
-		private static string TempFile(string parExt, string parContent)
-		{
-			string sFile = Path.Combine(Path.GetTempPath(), "hc_rel_" + Guid.NewGuid().ToString("N") + parExt);
-			File.WriteAllText(sFile, parContent);
-			return sFile;
-		}
-
 		[Fact]
 		public void Csv_FileBecomesOneTableNamedAfterIt()
 		{
