@@ -111,6 +111,8 @@ namespace Model.Tests
 
                 // Desktop: its parts, tab strip with a close element, toggles and toolbar.
                 XElement xDesktop = Interface("DesktopBorder");
+                // Closed as AxisDesktop starts (atIsOpen false) until ShowDesktop.
+                Assert.Equal("Collapsed", (string)xDesktop.Attribute("Visibility"));
                 Assert.Equal("Grid", Named(xDesktop, "RowMainMenu").Name.LocalName);
                 Assert.Equal("Grid", Named(xDesktop, "DesktopGrid").Name.LocalName);
                 Assert.Equal("ScrollViewer", Named(xDesktop, "DesktopViewer").Name.LocalName);
@@ -135,7 +137,11 @@ namespace Model.Tests
                 XElement xToolBar = Named(Interface("tbar0"), "tbar0");
                 Assert.NotEmpty(xToolBar.Elements());
                 foreach (XElement xButton in xToolBar.Elements()) { Assert.Contains((string)xButton.Attribute("Name"), arToolBar); }
-                Assert.NotNull(ndApp.scInterface["ScreenViewPort"]);
+                // The viewport's root group as SectorRoot reads it: child 0 the lights group, child 1 the empty faces group.
+                XElement[] arRoot = Interface("ScreenViewPort").Element("ModelVisual3D").Element("ModelVisual3D.Content").Elements().Single().Elements().ToArray();
+                Assert.Equal(new[] { "Model3DGroup", "Model3DGroup" }, arRoot.Select(e => e.Name.LocalName));
+                Assert.EndsWith("Light", arRoot[0].Elements().First().Name.LocalName);
+                Assert.Empty(arRoot[1].Elements());
 
                 // Every text of the launcher's string table, and the viewport's table (F6).
                 foreach (string sKey in CoreMembers("SOLLALIX.Cube_Const.hcStringTable", true)) { Assert.True(ndApp.scString.ValueStr(sKey).Length > 0, sKey); }
