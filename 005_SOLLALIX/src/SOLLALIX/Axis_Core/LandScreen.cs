@@ -608,14 +608,15 @@ namespace SOLLALIX.Axis_Core {
 							}
 							case sollalix_Key.F12: {
 								findes = true;
-								// Ctrl+Shift+F12 copies the page template; F12 counts as handled.
-								// Other function keys (Alt+F4) are left to the window.
+								// Ctrl+Shift+F12 copies the page template. F12 and every other
+								// function key count as handled in these modes.
 								if ( parCommand.atKeyCtrl && parCommand.atKeyShift ) {
 									GearClipboard.SetCleanText(XamlConstant.atPageTemplate);
 								}
 								break;
 							}
 							default: {
+								findes = true;
 								break;
 							}
 						} // switch
@@ -870,6 +871,10 @@ namespace SOLLALIX.Axis_Core {
 					}
 					case sollalix_Launcher.Viewport : {
 						RawPoint lato0 ;
+						// A right drag only moved the camera: its release ends it.
+						if ( ndMouse.atMouseAction == sollalix_MouseAction.DragCamera ) {
+							return ndMouse.LeftButtonUp () ;
+						}
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
@@ -923,14 +928,19 @@ namespace SOLLALIX.Axis_Core {
 						}
 						break;
 					}
+					case sollalix_MouseAction.RightClick:
 					case sollalix_MouseAction.DragCamera: {
 						if ( axViewPort == null ) {
 							return true;
 						}
 						lato0 = axViewPort.ParseCenter (findes2) ;
-						lato1 = ndMouse.DeltaCenter (lato0, true) ;
-						// Each move drags the camera by the step since the last one.
+						lato1 = ndMouse.DeltaCenter (lato0, false) ;
+						// Each move drags the camera by the step since the last one; a right
+						// press that moves becomes a camera drag.
 						ndMouse.ndPos3DStart = lato0 ;
+						if ( lato1.LengthSquared > 0.0 ) {
+							ndMouse.atMouseAction = sollalix_MouseAction.DragCamera ;
+						}
 						axViewPort.ndCamera.MoveByDrag (lato1) ;
 						break;
 					}
@@ -1001,9 +1011,9 @@ namespace SOLLALIX.Axis_Core {
 			try {
 				RawPoint lato0 = axViewPort.GetMousePosition () ;
 				axViewPort.ClickSelectModel (lato0) ;
-				// A right press drags the camera until the button is released (RightUp).
+				// A right press that moves drags the camera until the button is released (RightUp).
 				ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
-				ndMouse.atMouseAction = sollalix_MouseAction.DragCamera ;
+				ndMouse.atMouseAction = sollalix_MouseAction.RightClick ;
 			} catch ( Exception lato1 ) {
 				findes = false;
 				this.ShowException (lato1, Name, "RightClick") ;
