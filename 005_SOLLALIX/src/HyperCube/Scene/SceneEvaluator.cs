@@ -258,13 +258,10 @@ namespace HyperCube.Scene
 
 				NodeLauncherLink lcNodeLink = axScenery.scLauncherLink[lcExtra[1]];
 
-				// Every link that asks for a login checks the user and password against its
-				// application's users (HyperAppRepos; nothing supplies a Custom login).
-				if (lcNodeLink.atLoginType != sollalix_LoginType.None)
+				if (lcNodeLink.atLoginType == sollalix_LoginType.HyperAppRepos)
 				{
 					// The application for a link is loaded once and cached on the link, so later
-					// logins for the same action reuse it; it reports a refused login on the
-					// launcher's scene.
+					// logins for the same action reuse it.
 					if (lcNodeLink.ndHyperApp == null)
                     {
 						lcNodeLink.ndHyperApp = HyperApplication.LoadApp(lcNodeLink.atAppFile, true);
