@@ -149,7 +149,7 @@ namespace SOLLALIX.Axis_Flatland
             ndMapKeyAction.MouseButtonState(parCommand);
             break;
           case "m_scroll":
-            ndMapKeyAction.MouseScroll(parCommand);
+            GearAction.BackgroundAction(() => ndMapKeyAction.MouseScroll(parCommand));
             break;
           default:
             var objCommand = new DiceCommand(arCommand[1]);
