@@ -2,7 +2,7 @@
 // engine is not rebuilt: these are the members the Platform calls, with no engine behind them.
 // libcef.dll beside it is an empty placeholder laid out in the program folder; Cef starts no engine
 // and answers started, so the browsers are empty panels; scripts answer unsuccessfully, downloads do
-// not start.
+// not start, and with no pages loaded there is no history to go back, forward or reload.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -131,6 +131,12 @@ namespace CefSharp
             browser.Address = url;
         }
         public static void StartDownload(this IWebBrowser browser, string url) { }
+        /// <summary>
+        /// No engine loads pages, so there is no history: nothing to go back, forward or reload.
+        /// </summary>
+        public static void Back(this IWebBrowser browser) { }
+        public static void Forward(this IWebBrowser browser) { }
+        public static void Reload(this IWebBrowser browser) { }
     }
 }
 

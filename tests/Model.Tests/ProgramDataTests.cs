@@ -72,7 +72,8 @@ namespace Model.Tests
                 Assert.NotNull(ndStyle["SectorFlatTabbed"]);
                 Assert.NotEmpty(ndStyle["SectorXamlStyle"].ArrayNode());
                 RawXml ndInterop = ndLauncher.ndInterop.GetFileXml();
-                Assert.NotNull(ndInterop["ChromiumEngine"]);
+                // The engine switch (GearCefBrowser.Init) that gives the webcam page (RawChromiumBrowser.InitWebCam) the camera.
+                Assert.Equal("1", ndInterop["ChromiumEngine"]["SectorCefLineArg"].ArrayNode().Single(n => n.ValueStr("Id") == "enable-media-stream").ValueStr("Value"));
                 Assert.NotNull(ndInterop["SectorSocket"]);
 
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].PathByLangCode(ndLauncher.ndDefaultUser), true);

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using CefSharp;
+using SOLLALIX.Model_Command;
 using SOLLALIX.Platform_2D;
 using SOLLALIX.Platform_Browser;
 using SOLLALIX.Platform_Core;
@@ -70,6 +71,37 @@ namespace SOLLALIX.Platform_Chromium
 			fwBrowser.MaxWidth = parMaxWidth;
 			fwBrowser.MaxHeight = parMaxHeight;
 			return fwBrowser.Init(parActEvent, parKeyDown);
+		}
+		/// <summary>
+		/// The command's action on the engine's history: Back, Forward or Refresh.
+		/// </summary>
+		public override bool History(NodeCommand parCommand)
+		{
+			bool bDone = true;
+			try
+			{
+				switch (parCommand.atAction)
+				{
+					case "Back": fwBrowser.Back(); break;
+					case "Forward": fwBrowser.Forward(); break;
+					case "Refresh": fwBrowser.Reload(); break;
+					default: bDone = false; break;
+				}
+			}
+			catch (Exception err) { bDone = false; GearPlatform.ShowException(err, Name, "History"); }
+			return bDone;
+		}
+		/// <summary>
+		/// Shows the camera: a page whose video fills the browser, asked of the engine at parWidth
+		/// and the stage's aspect ("w" 16:9, else 4:3).
+		/// </summary>
+		public override bool InitWebCam(double parWidth, string parAspect)
+		{
+			string sAspect = parAspect == "w" ? "16 / 9" : "4 / 3";
+			return LoadHtml("<html><body style=\"margin:0;overflow:hidden;background:black\">"
+				+ "<video id=\"cam\" autoplay muted style=\"width:100%;height:100%;object-fit:cover\"></video><script>"
+				+ $"navigator.mediaDevices.getUserMedia({{ video: {{ width: {(int)parWidth}, aspectRatio: {sAspect} }} }})"
+				+ ".then(s => document.getElementById('cam').srcObject = s);</script></body></html>", "https://webcam.sollalix/");
 		}
 
 		public RawChromiumBrowser(PlatformWindow parWindow, string parName) : base(new InteropChromiumBrowser(parWindow), parName) { }
