@@ -111,8 +111,8 @@ namespace Model.Tests
                 "xl/workbook.xml", $"<workbook {c_main} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Prices\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"Dates\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>",
                 "xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{Rel(1)}{Rel(2)}</Relationships>",
                 "xl/sharedStrings.xml", $"<sst {c_main}><si><t>Item</t></si><si><t>Price</t></si><si><t>Pen</t></si><si><t>Day</t></si></sst>",
-                "xl/styles.xml", $"<styleSheet {c_main}><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"2\"/></cellXfs></styleSheet>",
-                "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>2.5</v></c></row></sheetData></worksheet>",
+                "xl/styles.xml", $"<styleSheet {c_main}><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"4\"/></cellXfs></styleSheet>",
+                "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c></row></sheetData></worksheet>",
                 "xl/worksheets/sheet2.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>3</v></c></row><row r=\"2\"><c r=\"A2\" s=\"1\"><v>45293</v></c></row></sheetData></worksheet>");
             ProgramDataTests.WithProgram((sProgram, ndLauncher) =>
             {
@@ -120,7 +120,7 @@ namespace Model.Tests
                 Assert.Equal(new[] { "Prices", "Dates" }, arTable.Select(t => t.atName));
                 Assert.Equal("Item", arTable[0].scField["A"].atLabel);
                 Assert.Equal("Pen", arTable[0][0].ValueStr("A"));
-                Assert.Equal(2.5, arTable[0][0].ValueDbl("B"));
+                Assert.Equal(1234.5, arTable[0][0].ValueDbl("B"));
                 Assert.Equal(new System.DateTime(2024, 1, 2), arTable[1][0].Value("A"));
 
                 // Each sheet takes the page in turn, as each face's grid takes the scene's render.
@@ -131,7 +131,7 @@ namespace Model.Tests
                     Assert.True(ndPage.SetTable(t.atName).TableData(t.Calculate(true), 0, t.scRow.ndCount));
                     return ndPage.atXmlDocument;
                 }).ToArray();
-                Assert.Contains("<Span>2.50</Span>", arGrid[0]);
+                Assert.Contains("<Span>1,234.50</Span>", arGrid[0]);
                 Assert.Contains("<Span>010224</Span>", arGrid[1]);
             });
         }

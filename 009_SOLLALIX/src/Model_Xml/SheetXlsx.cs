@@ -383,8 +383,8 @@ namespace SOLLALIX.Model_Xml {
 
 		private string translateMask(string parMask) {
 			try {
-				// Only the first section of the mask is kept.
-				parMask = GearAux.SyntaxSplit(parMask)[0]; // Remove any colour...
+				// Only the first section of the mask is kept; sections are separated by ";" alone.
+				parMask = parMask.Split(';')[0]; // Remove any colour...
 				parMask = parMask.Replace("_", "");
 				parMask = parMask.Replace("-", "");
 				parMask = parMask.Replace("*", "");
