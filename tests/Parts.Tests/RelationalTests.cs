@@ -50,18 +50,20 @@ namespace Parts.Tests
 
 		/// <summary>
 		/// A JSON data file, as the Json button's pick reaches the text import (RelationalDlgNew
-		/// FileTextStart, then SceneImport.TextAsync), calculated and laid out.
+		/// FileTextStart, then SceneImport.TextAsync), calculated and laid out; a later object's own
+		/// key (City) adds its column.
 		/// </summary>
 		[Fact]
 		public void Json_EachArrayBecomesATable()
 		{
-			string sFile = TempFile(".json", "{\"Customer\":[{\"Id\":1,\"Name\":\"Rossi\"},{\"Id\":2,\"Name\":\"Bianchi\"}],\"Orders\":[{\"CustId\":1,\"Item\":\"Pen\"}]}");
+			string sFile = TempFile(".json", "{\"Customer\":[{\"Id\":1,\"Name\":\"Rossi\"},{\"Id\":2,\"Name\":\"Bianchi\",\"City\":\"Roma\"}],\"Orders\":[{\"CustId\":1,\"Item\":\"Pen\"}]}");
 			RawTable[] arTable = TextTable.Parse(sFile);
 			Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
 			Assert.Equal(2, arTable[0].scRow.ndCount);
 			Assert.Equal("Bianchi", arTable[0][1].ValueStr("Name"));
+			Assert.Equal("Roma", arTable[0][1].ValueStr("City"));
 			Assert.Equal("Pen", arTable[1][0].ValueStr("Item"));
-			Assert.Contains("<Span>Bianchi</Span>", Grid(arTable));
+			Assert.Contains("<Span>Roma</Span>", Grid(arTable));
 		}
 
 		/// <summary>

@@ -50,7 +50,7 @@ namespace SOLLALIX.Axis_Data.Relational
 		}
 
 		/// <summary>
-		/// One table for each node name under the root; the first row of a table gives its columns.
+		/// One table for each node name under the root; each key of a node is a column of its table.
 		/// </summary>
 		private static RawTable[] ParseRows(RawXml parRoot)
 		{
@@ -62,6 +62,9 @@ namespace SOLLALIX.Axis_Data.Relational
 					scTable.Add(ndNode.atNodeName, ndTable = new RawTable(ndNode.atNodeName, string.Join(",", ndNode.ArrayKey())));
 					ndTable.SetField(ndTable.scColumn.ParseSector());
 				}
+				foreach (string sKey in ndNode.ArrayKey())
+					if (!ndTable.scColumn.ExistKey(sKey))
+						ndTable.scColumn.Add(ndTable.scField.Add(sKey));
 				RawRow ndRow = ndTable.scRow.Create();
 				foreach (string sKey in ndNode.ArrayKey())
 					ndRow[sKey] = ndNode.Value(sKey);
