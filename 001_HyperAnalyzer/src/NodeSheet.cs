@@ -276,10 +276,12 @@ namespace HyperAnalyzer
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";
                 objDefinition.Add(objColumn);
-                objColumn = new NodeField("hpa_cc_trw_0001");
+                // The total row's marker column stays out of the analysis: a hidden field is not
+                // among the visible fields the selections, the last column and the totals read.
+                objColumn = new NodeField(ConstScene.TotalRow);
                 objColumn.atLabel = "Total";
                 objColumn.atDataType = sollalix_DataType.Double;
-                objColumn.atInputType = sollalix_Input.TextBox;
+                objColumn.atInputType = sollalix_Input.Hidden;
                 objColumn.atExpression = "=AggregateCol(Sum)";
                 objColumn.atExpRange = "1:-1";
                 objColumn.atFormat = "N";

@@ -36,6 +36,29 @@ namespace Model.Tests
             Assert.Contains(Enumerable.Range(0, arIL.Length - 4), i => arIL[i] == 0x6F && arAdd.Contains(BitConverter.ToInt32(arIL, i + 1)));
         }
 
+        /// <summary>
+        /// The cube's total-row marker (ConstScene.TotalRow, which AggregateCol sets to 1 on the
+        /// Total row) is a hidden field in NodeSheet.CreateCube, so the visible fields the by-row
+        /// and by-column analyses read (SelectByRow, SelectByCol, IsLastColumn) end on the Total
+        /// column: by row, the shares divide by the row's Total, not by the marker, and add up to
+        /// 100 %. Read from the built plug-in, as above.
+        /// </summary>
+        [Fact]
+        public void Cube_TotalRowMarkerIsHidden()
+        {
+            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll")));
+            MetadataReader mdReader = peFile.GetMetadataReader();
+            MethodDefinition mdCube = mdReader.MethodDefinitions.Select(mdReader.GetMethodDefinition)
+                .Single(m => mdReader.GetString(m.Name) == "CreateCube" && mdReader.GetString(mdReader.GetTypeDefinition(m.GetDeclaringType()).Name) == "NodeSheet");
+            byte[] arIL = peFile.GetMethodBody(mdCube.RelativeVirtualAddress).GetILBytes();
+            string Token(int i) => (arIL[i + 4] == 0x70) ? mdReader.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(arIL, i + 1) & 0xFFFFFF))
+                : (arIL[i + 4] == 0x0A) ? mdReader.GetString(mdReader.GetMemberReference(MetadataTokens.MemberReferenceHandle(BitConverter.ToInt32(arIL, i + 1) & 0xFFFFFF)).Name) : "";
+            int iMarker = Enumerable.Range(0, arIL.Length - 4).Single(i => arIL[i] == 0x72 && Token(i) == "hpa_cc_trw_0001");
+            int iInput = Enumerable.Range(iMarker, arIL.Length - 4 - iMarker).First(i => arIL[i] == 0x6F && Token(i) == "set_atInputType");
+            // ldc.i4.s 10: sollalix_Input.Hidden
+            Assert.Equal(new byte[] { 0x1F, (byte)SOLLALIX.Model_Const.sollalix_Input.Hidden }, arIL[(iInput - 2)..iInput]);
+        }
+
         [Fact]
         public void AnalyzerApp_ShipsWhatTheSceneLooksUp()
         {
