@@ -46,17 +46,10 @@ namespace Model.Tests
         [Fact]
         public void Cube_TotalRowMarkerIsHidden()
         {
-            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll")));
-            MetadataReader mdReader = peFile.GetMetadataReader();
-            MethodDefinition mdCube = mdReader.MethodDefinitions.Select(mdReader.GetMethodDefinition)
-                .Single(m => mdReader.GetString(m.Name) == "CreateCube" && mdReader.GetString(mdReader.GetTypeDefinition(m.GetDeclaringType()).Name) == "NodeSheet");
-            byte[] arIL = peFile.GetMethodBody(mdCube.RelativeVirtualAddress).GetILBytes();
-            string Token(int i) => (arIL[i + 4] == 0x70) ? mdReader.GetUserString(MetadataTokens.UserStringHandle(BitConverter.ToInt32(arIL, i + 1) & 0xFFFFFF))
-                : (arIL[i + 4] == 0x0A) ? mdReader.GetString(mdReader.GetMemberReference(MetadataTokens.MemberReferenceHandle(BitConverter.ToInt32(arIL, i + 1) & 0xFFFFFF)).Name) : "";
-            int iMarker = Enumerable.Range(0, arIL.Length - 4).Single(i => arIL[i] == 0x72 && Token(i) == "hpa_cc_trw_0001");
-            int iInput = Enumerable.Range(iMarker, arIL.Length - 4 - iMarker).First(i => arIL[i] == 0x6F && Token(i) == "set_atInputType");
+            using MethodIL ndCube = new MethodIL(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll"), "NodeSheet", "CreateCube");
+            int iInput = ndCube.Find(0x6F, "set_atInputType", ndCube.Find(0x72, "hpa_cc_trw_0001"));
             // ldc.i4.s 10: sollalix_Input.Hidden
-            Assert.Equal(new byte[] { 0x1F, (byte)SOLLALIX.Model_Const.sollalix_Input.Hidden }, arIL[(iInput - 2)..iInput]);
+            Assert.Equal(new byte[] { 0x1F, (byte)SOLLALIX.Model_Const.sollalix_Input.Hidden }, ndCube.arIL[(iInput - 2)..iInput]);
         }
 
         [Fact]
