@@ -273,8 +273,7 @@ namespace SOLLALIX.Model_Const
         CheckBox,
         Password,
         Image,
-        Hidden,
-        DateRange,
+        Hidden
     }
     public enum sollalix_InterfaceType
     {

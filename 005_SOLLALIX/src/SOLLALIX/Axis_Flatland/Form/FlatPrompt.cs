@@ -104,7 +104,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                             break;
                         // A date range needs a start value; the end may be empty and the pair is
                         // joined as "start;end".
-                        case sollalix_Input.DateRange:
+                        case sollalix_Input.TextRange:
                             value = wPairValue.ValueStr(wNdField.atName + "_0");
                             if (value.Length == 0) continue;
                             var warValues = wPairValue.ValueStr(wNdField.atName + "_1");
@@ -145,7 +145,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                 pScField = ndLandTable.scField.Duplicate();
                 foreach (var wNdField in warNdField)
                     if (wNdField.atComboType == sollalix_ComboType.None)
-                        pScField[wNdField.atName].atInputType = sollalix_Input.DateRange;
+                        pScField[wNdField.atName].atInputType = sollalix_Input.TextRange;
                 success = true;
             }
             catch (Exception ex)
