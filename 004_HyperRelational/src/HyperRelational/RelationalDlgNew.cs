@@ -301,13 +301,15 @@ namespace HyperRelational
             try
             {
                 // An auto-fill source must finish FillDataAsync before the viewport starts.
-                // Otherwise the viewport starts at once, with no face, and the desktop shows the
-                // scene's own bar, whose menu reaches the database's tables, console and relations.
+                // Otherwise a connected database starts the viewport at once, with no face, and the
+                // desktop shows the scene's own bar, whose menu reaches the database's tables,
+                // console and relations; a failed connect leaves the dialog up with the driver's
+                // message.
                 if (this.IsAutoFill(parCommand))
                 {
                     lcStatus = this.CreateProgressAsync(this.FillDataAsync, new AsyncCommand("FillDataAsync"));
                 }
-                else
+                else if (parCommand.ValueEquals("ConnStatus", "Connected"))
                 {
                     lcStatus = this.InitViewPort() && this.ndScene.ShowDesktop(this.ndScene.axViewPort.GetMousePosition());
                 }

@@ -61,7 +61,7 @@ namespace SOLLALIX.Cube_AppXml
             try
             {
                 ndEdgeSql = await axModel.CreateEdgeSqlAsync(atConnectionId, parFileName, parRemoteConnId);
-                if (ndEdgeSql.SetActMessage(parActProgress)) retValue = atEdgeSqlNew = ndEdgeSql != null;
+                if (ndEdgeSql != null && ndEdgeSql.SetActMessage(parActProgress)) retValue = atEdgeSqlNew = true;
             }
             catch (Exception err) { ndScreen.ShowException(err, Name, "OpenEdgeSql"); }
             return retValue;
