@@ -36,6 +36,22 @@ namespace Model.Tests
             Assert.Contains(Enumerable.Range(0, arIL.Length - 4), i => arIL[i] == 0x6F && arAdd.Contains(BitConverter.ToInt32(arIL, i + 1)));
         }
 
+        /// <summary>
+        /// The cube's total-row marker (ConstScene.TotalRow, which AggregateCol sets to 1 on the
+        /// Total row) is a hidden field in NodeSheet.CreateCube, so the visible fields the by-row
+        /// and by-column analyses read (SelectByRow, SelectByCol, IsLastColumn) end on the Total
+        /// column: by row, the shares divide by the row's Total, not by the marker, and add up to
+        /// 100 %. Read from the built plug-in, as above.
+        /// </summary>
+        [Fact]
+        public void Cube_TotalRowMarkerIsHidden()
+        {
+            using MethodIL ndCube = new MethodIL(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll"), "NodeSheet", "CreateCube");
+            int iInput = ndCube.Find(0x6F, "set_atInputType", ndCube.Find(0x72, "hpa_cc_trw_0001"));
+            // ldc.i4.s 10: sollalix_Input.Hidden
+            Assert.Equal(new byte[] { 0x1F, (byte)SOLLALIX.Model_Const.sollalix_Input.Hidden }, ndCube.arIL[(iInput - 2)..iInput]);
+        }
+
         [Fact]
         public void AnalyzerApp_ShipsWhatTheSceneLooksUp()
         {
