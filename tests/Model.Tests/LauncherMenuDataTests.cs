@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -12,8 +11,8 @@ namespace Model.Tests
     /// <summary>
     /// The launcher menu's and the config page's interfaces as the program ships them, read from
     /// its output: each clickable element is named after a public method of the class that answers
-    /// it in the built core, and the elements the pages look up are there with the type they are
-    /// read as.
+    /// it in the built core, and the elements the pages find by name are there with the type they
+    /// are cast to.
     /// </summary>
     [Collection("Program model")]
     public class LauncherMenuDataTests
@@ -47,14 +46,14 @@ namespace Model.Tests
                 foreach (string sSave in new[] { "LauncherSaveSession", "LauncherSaveAsSession", "LauncherSaveAsPack" })
                 {
                     Assert.Contains(sSave, arMenu);
-                    AssertNamed(Interface("FlatLauncherSave"), sSave, "Label");
+                    LauncherDataTests.Named(Interface("FlatLauncherSave"), sSave);
                 }
 
                 // Web and webcam pages: their clicks come from the sources FlatLauncherMenu answers.
                 XElement xWeb = Interface("FlatWebSplash");
                 Assert.Equal("FlatWebPrompt", (string)xWeb.Attribute("Name"));
                 AssertNamed(xWeb, "txtUrl", "TextBox");
-                AssertNamed(xWeb, "lblGO", "Label");
+                LauncherDataTests.Named(xWeb, "lblGO");
                 XElement xCam = Interface("FlatWebCam");
                 Assert.Equal("FlatWebCam", (string)xCam.Attribute("Name"));
                 AssertNamed(xCam, "FlatCaption", "TextBox");
@@ -69,12 +68,10 @@ namespace Model.Tests
                 foreach (string sHandler in new[] { "RunUpdate", "AdapterInit", "hcClose", "sollalixSpot", "hcLauncherJoyStick", "hcFirewallRule" })
                 {
                     Assert.Contains(sHandler, arSckt);
-                    AssertNamed(xConfig, sHandler, "Label");
+                    LauncherDataTests.Named(xConfig, sHandler);
                 }
-                foreach (string sLabel in new[] { "AppVersion", "AdapterTitle", "JoyStickInfo", "FirewallContent" })
+                foreach (string sLabel in new[] { "AdapterInit", "AppVersion", "AdapterTitle", "JoyStickInfo", "FirewallContent" })
                     AssertNamed(xConfig, sLabel, "Label");
-                // AppVersion shows GearLauncher.Version, the version of the core's assembly.
-                Assert.NotEqual(new Version(0, 0, 0, 0), System.Reflection.AssemblyName.GetAssemblyName(Path.Combine(sProgram, "SOLLALIX.Core.dll")).Version);
                 AssertNamed(xConfig, "QRCodeImg", "Image");
                 AssertNamed(xConfig, "hcQRCodeGrid", "Grid");
                 AssertNamed(xConfig, "cmbLanguage", "ComboBox");

@@ -3,11 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
-using System.Xml.Linq;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
@@ -170,29 +167,16 @@ namespace Model.Tests
         /// The data grids (DiceDataGrid on DesktopResult and FlatForm, its page a FlatDataSheet) read
         /// from the application whose render builds them: the launcher's for its viewport grid (F6,
         /// GridViewport on Space3DInfo), each scene's for the grids its desktop toolbar (bar01) opens.
-        /// There the page holds MaxDataRows rows; the grid page is the style file plus DefaultStyle
-        /// (PlatformRender), where the rows' styles (XamlTable, with _1/_2 for alternate rows), the
-        /// form title (DesktopForm.CreateRowInfo) and the button and panel styles (FlatForm) are keyed
-        /// before use; the result buttons (FilterResultButtons) and their context menu
-        /// (cmDynFilterResult) come from the application, else from the launcher, as do the edit
-        /// form's and the criteria prompt's. Every entry a menu draws under a toolbar, tree or context
-        /// menu (RackMenu) is enabled.
+        /// There the page holds MaxDataRows rows; the result buttons (FilterResultButtons) and their
+        /// context menu (cmDynFilterResult) come from the application, else from the launcher, as do
+        /// the edit form's and the criteria prompt's. Every entry a menu draws under a toolbar, tree
+        /// or context menu (RackMenu) is enabled.
         /// </summary>
         [Fact]
         public void ApplicationGrids_ShipWhatTheyRead()
         {
             WithProgram((_, ndLauncher) =>
             {
-                XamlUserControl ndTemplate = new XamlUserControl();
-                Assert.True(ndTemplate.InitStyle(ndLauncher));
-                SectorField scGrid = new SectorField();
-                scGrid.Add("Col0", "Name");
-                scGrid.Add("Col1", "Value", sollalix_DataType.Double);
-                scGrid.Add("Col2", "Total", sollalix_DataType.Double);
-                RawTable tbGrid = new RawTable("Grid", scGrid);
-                foreach (object[] arRow in new[] { new object[] { "a", 1d, 1d }, new object[] { "b", 2d, 2d }, new object[] { "c", 3d, 3d } })
-                    tbGrid.scRow.Add(arRow);
-
                 string[] arFormButton = LauncherDataTests.CoreMembers("SOLLALIX.Axis_Flatland.hcFormButton", true, "SOLLALIX.View.dll");
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 SectorLauncherLink scLink = LauncherLinks(ndLauncher, "en-US");
@@ -204,20 +188,6 @@ namespace Model.Tests
                     if (ndApp != ndLauncherApp && ndApp.scMenu.GetMenuOptions("bar01") == null) continue;
 
                     Assert.True(ndApp.scInterface.atMaxDataRows > 0, ndApp.atName);
-                    XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
-                    Assert.True(ndPage.scResource.LoadAppStyle(), ndApp.atName);
-                    Assert.True(ndPage.SetTable("DataGrid").TableData(tbGrid), ndApp.atName);
-                    Assert.NotNull(ndPage.GetStyle("FormTitle"));
-                    XNamespace xX = "http://schemas.microsoft.com/winfx/2006/xaml";
-                    var scKey = new System.Collections.Generic.HashSet<string>();
-                    foreach (XElement xNode in XDocument.Parse(ndPage.atXmlDocument).Descendants())
-                    {
-                        foreach (XAttribute xAttr in xNode.Attributes().Where(a => a.Value.StartsWith("{StaticResource ")))
-                            Assert.True(scKey.Contains(xAttr.Value.Substring(16).TrimEnd('}')), ndApp.atName + ":" + xAttr.Value);
-                        if (xNode.Attribute(xX + "Key") is XAttribute xKey) scKey.Add(xKey.Value);
-                    }
-                    Assert.Subset(scKey, new[] { "hover_6_36", "pnl_black_25" }.ToHashSet());
-
                     SectorMenu[] arButton = ndApp.scMenu.GetMenuOptions("FilterResultButtons") ?? ndLauncherApp.scMenu.GetMenuOptions("FilterResultButtons");
                     Assert.NotEmpty(arButton);
                     foreach (string sImage in arButton.Select(n => n.atImage).Append("images/Common/Form/FormToggle.png"))

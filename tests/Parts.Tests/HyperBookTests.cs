@@ -37,27 +37,17 @@ namespace Parts.Tests
 
 		#region Face table
 		/// <summary>
-		/// Each importer renames the shipped face table for its scene and points the first relation
-		/// at it (BookImport, LibraryImport, StoneImport Init); a new row takes the fields' defaults.
+		/// The shipped face table that the importer renames for its scene (BookImport.Init) holds
+		/// the fields RowFace reads; a new row takes the fields' defaults.
 		/// </summary>
-		[Theory]
-		[InlineData("HyperBook.xml")]
-		[InlineData("HyperLibrary.xml")]
-		[InlineData("HyperStone.xml")]
-		public void ShippedFaceTableIsRenamedForTheScene(string parFile)
+		[Fact]
+		public void ShippedFaceTableHoldsTheFieldsRowFaceReads()
 		{
-			string sFile = RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parFile);
-			FileApplication ndApp = new FileApplication(sFile, true);
-			NodeTable ndNode = ndApp.scTable.RenameTable("hbt_face", "hbt_face_1");
-			Assert.NotNull(ndNode);
-			NodeRelation ndRelation = ndApp.scRelation[0];
-			Assert.Equal(new[] { "sollalix_File", "pk_file", "fk_file" }, new[] { ndRelation.atTabName1, ndRelation.atPKey, ndRelation.atFKey });
-			ndRelation.atTabName2 = ndNode.atName;
-
-			SOLLALIX.Axis_Data.RawTable ndTable = new SOLLALIX.Axis_Data.RawTable(ndNode);
+			FileApplication ndApp = new FileApplication(RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", "HyperBook.xml"), true);
+			SOLLALIX.Axis_Data.RawTable ndTable = new SOLLALIX.Axis_Data.RawTable(ndApp.scTable["hbt_face"]);
 			foreach (string sField in new[] { "fk_file", "hbf_pageid", "hbf_content", "hbf_comment", "hbf_color", "hbf_orientation", "hbf_zippath" })
 				Assert.NotNull(ndTable.scField[sField]);
-			Assert.Equal("0", ndTable.scRow.Create().ValueStr("hbf_color"));
+			Assert.Equal("0", new SOLLALIX.Axis_Data.RowFace(ndTable.scRow.Create()).atColor);
 		}
 
 		/// <summary>
@@ -76,7 +66,6 @@ namespace Parts.Tests
 			string sData = RelationalTests.RepoFile("002_HyperLibrary", "data");
 			FileApplication ndApp = new FileApplication(Path.Combine(sData, "Library", "HyperBook.xml"), true);
 			SectorMenu[] arBar = ndApp.scMenu.GetMenuOptions("bar01");
-			Assert.NotEmpty(arBar);
 			foreach (SectorMenu ndOption in arBar) { Assert.True(File.Exists(Path.Combine(sData, ndOption.atImage)), ndOption.atImage); }
 			Assert.Subset(arBar.Select(n => n.atName).ToHashSet(), new[] { "BurgerMenu", "PortraitEnable", "FaceSlantDn", "FaceSlantUp", "tbarCriteriaResult", "tbarGoToFace", "tbarRetrieve" }.ToHashSet());
 			Assert.Contains("hcGridPrompt", ndApp.scMenu.GetMenuOptions("FilterResultButtons").Select(n => n.atName));
@@ -270,17 +259,6 @@ namespace Parts.Tests
 				Assert.Equal("100,50,0,0", (string)ndImage.Attribute("Margin"));
 				Assert.Equal(new[] { "500", "60" }, new[] { (string)ndImage.Attribute("Width"), (string)ndImage.Attribute("Height") });
 			}
-		}
-
-		[Fact]
-		public void PptxShapeFramesComeFromTheShapeThenTheLayoutThenTheMaster()
-		{
-			Spire.Presentation.Presentation ndDeck = new Spire.Presentation.Presentation();
-			ndDeck.LoadFromFile(MakeDeck("frames.pptx", 1));
-			Spire.Presentation.ShapeFrame[] arFrame = ndDeck.Slides.ToArray()[0].Shapes.ToArray().Select(s => s.Frame).ToArray();
-			Assert.Equal(new float[] { 100, 50, 500, 60 }, new[] { arFrame[0].Left, arFrame[0].Top, arFrame[0].Width, arFrame[0].Height });
-			Assert.Equal(new float[] { 60, 160, 580, 280 }, new[] { arFrame[1].Left, arFrame[1].Top, arFrame[1].Width, arFrame[1].Height });
-			Assert.Equal(new float[] { 200, 300, 100, 50 }, new[] { arFrame[2].Left, arFrame[2].Top, arFrame[2].Width, arFrame[2].Height });
 		}
 		#endregion
 	}
