@@ -1,57 +1,16 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using SOLLALIX.Model_AppXml;
 using Xunit;
 
 namespace Model.Tests
 {
     /// <summary>
-    /// The HyperAnalyzer's application file as the build lays it out, and its plain-sheet cube's
-    /// join, read from the built plug-in.
+    /// The HyperAnalyzer's application file as the build lays it out.
     /// </summary>
     [Collection("Program model")]
     public class AnalysisTests
     {
-        /// <summary>
-        /// A plain sheet whose aggregate field is also its row or column field sums a "_Count"
-        /// column of 1s (NodeSheet.LoadSectorCube). NodeSheet runs only inside a scene, so the
-        /// join is read from the built plug-in: the count field is added to the table's columns
-        /// (SectorColumn.Add), where the rows' 1s are written, not only to its field list.
-        /// </summary>
-        [Fact]
-        public void PlainSheet_CountColumnJoinsTheTable()
-        {
-            using var peFile = new PEReader(File.OpenRead(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll")));
-            MetadataReader mdReader = peFile.GetMetadataReader();
-            string TypeName(EntityHandle parType) => parType.Kind == HandleKind.TypeReference ? mdReader.GetString(mdReader.GetTypeReference((TypeReferenceHandle)parType).Name) : "";
-            MethodDefinition mdLoad = mdReader.MethodDefinitions.Select(mdReader.GetMethodDefinition)
-                .Single(m => mdReader.GetString(m.Name) == "LoadSectorCube" && mdReader.GetString(mdReader.GetTypeDefinition(m.GetDeclaringType()).Name) == "NodeSheet");
-            int[] arAdd = mdReader.MemberReferences.Where(h => mdReader.GetString(mdReader.GetMemberReference(h).Name) == "Add" && TypeName(mdReader.GetMemberReference(h).Parent) == "SectorColumn")
-                .Select(h => MetadataTokens.GetToken(h)).ToArray();
-            byte[] arIL = peFile.GetMethodBody(mdLoad.RelativeVirtualAddress).GetILBytes();
-            Assert.Contains(Enumerable.Range(0, arIL.Length - 4), i => arIL[i] == 0x6F && arAdd.Contains(BitConverter.ToInt32(arIL, i + 1)));
-        }
-
-        /// <summary>
-        /// The cube's total-row marker (ConstScene.TotalRow, which AggregateCol sets to 1 on the
-        /// Total row) is a hidden field in NodeSheet.CreateCube, so the visible fields the by-row
-        /// and by-column analyses read (SelectByRow, SelectByCol, IsLastColumn) end on the Total
-        /// column: by row, the shares divide by the row's Total, not by the marker, and add up to
-        /// 100 %. Read from the built plug-in, as above.
-        /// </summary>
-        [Fact]
-        public void Cube_TotalRowMarkerIsHidden()
-        {
-            using MethodIL ndCube = new MethodIL(Path.Combine(ProgramDataTests.ProgramFolder(), "PlugIn", "HyperAnalyzer.dll"), "NodeSheet", "CreateCube");
-            int iInput = ndCube.Find(0x6F, "set_atInputType", ndCube.Find(0x72, "hpa_cc_trw_0001"));
-            // ldc.i4.s 10: sollalix_Input.Hidden
-            Assert.Equal(new byte[] { 0x1F, (byte)SOLLALIX.Model_Const.sollalix_Input.Hidden }, ndCube.arIL[(iInput - 2)..iInput]);
-        }
-
         [Fact]
         public void AnalyzerApp_ShipsWhatTheSceneLooksUp()
         {

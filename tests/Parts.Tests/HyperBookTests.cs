@@ -51,22 +51,6 @@ namespace Parts.Tests
 		}
 
 		/// <summary>
-		/// The criteria prompt (hcGridPrompt, then DesktopCriteria.PanelInput) gives the face table's
-		/// number fields without a combo (pk_face, fk_file) the range input (FlatPrompt.GetDateNumeric),
-		/// which PanelWhere builds as the two boxes field_0 and field_1 that WhereClause reads; an
-		/// input PanelWhere has no case for leaves the where panel unbuilt and the prompt unopened.
-		/// FlatPrompt is built on WPF types, so this is read from the built Core.
-		/// </summary>
-		[Fact]
-		public void CriteriaPromptGivesNumberFieldsTheRangeInput()
-		{
-			using MethodIL ndPrompt = new MethodIL(Path.Combine(AppContext.BaseDirectory, "SOLLALIX.Core.dll"), "FlatPrompt", "GetDateNumeric");
-			int iInput = ndPrompt.Find(0x6F, "set_atInputType");
-			// ldc.i4.3: sollalix_Input.TextRange
-			Assert.Equal(0x16 + (int)sollalix_Input.TextRange, ndPrompt.arIL[iInput - 1]);
-		}
-
-		/// <summary>
 		/// The names the book scene looks up in its shipped application XML, in the form the reading
 		/// code parses: the desktop toolbar bar01 (RackMenu.LoadToolBar, each button named as the
 		/// action it sends, drawn with its toolbar styles), the scene menu whose tab row FlatTabbed

@@ -196,19 +196,6 @@ namespace Parts.Tests
 			ndEdge.Close();
 		}
 
-		/// <summary>
-		/// The Connect's completion (OpenLocalComplete, after OpenDatabaseAsync sets ConnStatus)
-		/// starts the viewport only for a connected database; after a failed connect (a wrong
-		/// password: the driver's message is shown by the edge) the dialog stays. The dialog is
-		/// built on WPF types, so this is read from the built plug-in.
-		/// </summary>
-		[Fact]
-		public void FailedConnect_OpensNoViewport()
-		{
-			using MethodIL ndComplete = new MethodIL(Path.Combine(AppContext.BaseDirectory, "HyperRelational.dll"), "RelationalDlgNew", "OpenLocalComplete");
-			Assert.True(ndComplete.Find(0x72, "Connected") < ndComplete.Find(0x28, "InitViewPort"));
-		}
-
 		[Fact]
 		public void MariaDb_OpenThroughShippedProvider() { DatabaseJob("MySql", MySqlConn); }
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using System.Text;
 using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
@@ -93,41 +89,4 @@ internal sealed class LocalHttp : IDisposable
     }
 
     public void Dispose() { fwListener.Stop(); }
-}
-
-/// <summary>
-/// The IL of one method of a built assembly, for a class built on WPF types, which cannot load here:
-/// Find gives the offset of the first opcode from parFrom whose token names the string or member.
-/// </summary>
-internal sealed class MethodIL : IDisposable
-{
-    private readonly PEReader peFile;
-    private readonly MetadataReader mdReader;
-    internal readonly byte[] arIL;
-
-    internal MethodIL(string parFile, string parType, string parMethod)
-    {
-        peFile = new PEReader(File.OpenRead(parFile));
-        mdReader = peFile.GetMetadataReader();
-        MethodDefinition mdMethod = mdReader.MethodDefinitions.Select(mdReader.GetMethodDefinition)
-            .Single(m => mdReader.GetString(m.Name) == parMethod && mdReader.GetString(mdReader.GetTypeDefinition(m.GetDeclaringType()).Name) == parType);
-        arIL = peFile.GetMethodBody(mdMethod.RelativeVirtualAddress).GetILBytes();
-    }
-
-    private string Token(int parAt)
-    {
-        int iRow = BitConverter.ToInt32(arIL, parAt + 1) & 0xFFFFFF;
-        return arIL[parAt + 4] switch
-        {
-            0x70 => mdReader.GetUserString(MetadataTokens.UserStringHandle(iRow)),
-            0x0A => mdReader.GetString(mdReader.GetMemberReference(MetadataTokens.MemberReferenceHandle(iRow)).Name),
-            0x06 => mdReader.GetString(mdReader.GetMethodDefinition(MetadataTokens.MethodDefinitionHandle(iRow)).Name),
-            _ => "",
-        };
-    }
-
-    internal int Find(byte parOpCode, string parName, int parFrom = 0) =>
-        Enumerable.Range(parFrom, arIL.Length - 4 - parFrom).First(i => arIL[i] == parOpCode && Token(i) == parName);
-
-    public void Dispose() { peFile.Dispose(); }
 }
