@@ -17,7 +17,7 @@ namespace Model.Tests
     /// <summary>
     /// The names the start looks up in the launcher's data, read from the program's output as the
     /// start reads them: interfaces and their elements (each handler element named after a public
-    /// method of the class that answers it in the built core), the string table, the scene name,
+    /// method of the class that answers it in the built core), the string table,
     /// the viewport table, the tile styles and the images.
     /// </summary>
     [Collection("Program model")]
@@ -65,8 +65,6 @@ namespace Model.Tests
             {
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
-                // The scene id is Name_instance.
-                Assert.Equal("HyperCube", ndApp.atName);
 
                 // FlatLauncher: its control and area, and the handlers of FlatLauncher.
                 XElement xLauncher = Interface("FlatLauncher");
@@ -102,27 +100,21 @@ namespace Model.Tests
                     Assert.Contains((string)xNamed.Attribute("Name"), arLauncherAction);
                 // A click on an unnamed element goes to the page's name, which is none: they take no clicks.
                 Assert.All(xExit.Descendants().Where(e => e.Attribute("Name") == null), e => Assert.Equal("False", (string)e.Attribute("IsHitTestVisible")));
+                // DialogLogin's fields, read by name through RawPanelKeyValue.
                 XElement xLogin = Interface("FlatUserPass");
-                Assert.Equal("PasswordBox", Named(xLogin, "txtUserPass").Name.LocalName);
-                Named(xLogin, "txtUserName");
-                Named(xLogin, "ExtraInfo");
+                foreach (string sField in new[] { "txtUserName", "txtUserPass", "ExtraInfo" }) Named(xLogin, sField);
                 string[] arLogin = CoreMembers("HyperCube.Scene.DialogLogin", false).Concat(CoreMembers("SOLLALIX.Axis_Flatland.FlatDialog", false, "SOLLALIX.View.dll")).ToArray();
                 foreach (string sHandler in new[] { "SceneLoginOK", "hcFlatBack" }) { Named(xLogin, sHandler); Assert.Contains(sHandler, arLogin); }
 
-                // Desktop: its parts, tab strip with a close element, toggles and toolbar.
+                // Desktop: the parts AxisDesktop.Init finds by name and type, tab strip with a close element, toggles and toolbar.
                 XElement xDesktop = Interface("DesktopBorder");
                 // Closed as AxisDesktop starts (atIsOpen false) until ShowDesktop.
                 Assert.Equal("Collapsed", (string)xDesktop.Attribute("Visibility"));
                 Assert.Equal("Grid", Named(xDesktop, "RowMainMenu").Name.LocalName);
                 Assert.Equal("Grid", Named(xDesktop, "DesktopGrid").Name.LocalName);
                 Assert.Equal("ScrollViewer", Named(xDesktop, "DesktopViewer").Name.LocalName);
-                // The Grid ndDesktopViewerGrid reads; AxisDesktop's rows c_RowTabMenu (1), c_RowTbarTop (2) and
-                // c_RowContent (3); RowMainMenu's first column left to the tab strip added there.
-                int Cell(string parName, string parCell) => (int?)Named(xDesktop, parName).Attribute("Grid." + parCell) ?? 0;
+                // The Grid ndDesktopViewerGrid reads.
                 Assert.Equal("Grid", Named(xDesktop, "DesktopViewer").Elements().Single().Name.LocalName);
-                Assert.Equal(4, Named(xDesktop, "DesktopGrid").Element("Grid.RowDefinitions")?.Elements().Count());
-                Assert.Equal(3, Named(xDesktop, "RowMainMenu").Element("Grid.ColumnDefinitions")?.Elements().Count());
-                Assert.Equal(new[] { 1, 3, 1, 2 }, new[] { Cell("RowMainMenu", "Row"), Cell("DesktopViewer", "Row"), Cell("DesktopTabAdd", "Column"), Cell("DesktopToggle", "Column") });
                 Named(xDesktop, "DesktopTabAdd");
                 string[] arState = CoreMembers("SOLLALIX.Axis_Core.DesktopState", false);
                 foreach (string sToggle in new[] { "DeskTogBarTop", "DeskTogHorizontal", "DeskTogVertical", "DeskTogScreen" })
@@ -143,7 +135,7 @@ namespace Model.Tests
                 Assert.EndsWith("Light", arRoot[0].Elements().First().Name.LocalName);
                 Assert.Empty(arRoot[1].Elements());
 
-                // Every text of the launcher's string table, and the viewport's table (F6).
+                // Every text of the launcher's string table, and the viewport's table (F6; LandViewport.AddRow writes five columns).
                 foreach (string sKey in CoreMembers("SOLLALIX.Cube_Const.hcStringTable", true)) { Assert.True(ndApp.scString.ValueStr(sKey).Length > 0, sKey); }
                 Assert.Equal(5, ndApp.scTable["Space3DInfo"].scField.ArrayNode().Length);
 

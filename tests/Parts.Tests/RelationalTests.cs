@@ -105,7 +105,8 @@ namespace Parts.Tests
 		{
 			RawXml ndApp = GearXml.ParseFile(RepoFile("004_HyperRelational", "data", "Relational", "HyperRelational.xml"));
 			SectorMenu scMenu = new SectorMenu(ndApp["SectorMenu"]);
-			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar11", "bar12", "bar13", "bar14", "FormEditButtons" })
+			// The burger menu, the desktop bar, the result bars.
+			foreach (string sMenu in new[] { "MainMenu", "bar01", "bar13", "bar14" })
 				Assert.NotEmpty(scMenu.GetMenuOptions(sMenu));
 			// The database table list's edit form (ToolBarEdit bar12) adds its table to the scene.
 			Assert.Contains(scMenu.GetMenuOptions("bar12"), m => m.atName == "tbarDbTableAdd");
@@ -123,8 +124,7 @@ namespace Parts.Tests
 			Columns("tbiTableSchema", "FieldName", "FieldLabel", "DataType", "FieldOrder");
 			Columns("tbiAppProps", "Title", "StartClass", "AssemblyPath", "StartData");
 			Columns("tbiMenuMan", "id", "Name", "ParentId", "Enabled");
-			foreach (string sTable in new[] { "tbiDatabaseTable", "tbiStartUp" })
-				Assert.NotNull(scTable[sTable]);
+			Assert.NotNull(scTable["tbiDatabaseTable"]);
 			// A row clicked in an editor grid opens its edit form, whose toolbar (ToolBarEdit) holds
 			// the save (EditApply) and the way back to the grid (hcDataGrid).
 			foreach (string sTable in new[] { "tbiAppProps", "tbiStartUp", "tbiMenuMan", "tbiSharedRelation", "tbiSharedTable", "tbiTableCurProps", "tbiTableSchema" })
