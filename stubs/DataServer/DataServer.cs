@@ -1,13 +1,21 @@
-// Stand-in for the remote data server that EdgeSqlHttp talks to (not the real server): a small
-// HTTP server that answers the edge's requests for real by running them on a MySQL/MariaDB
-// database. Requests are form posts to <base>app/<lang>/<action>; each answer is an XML data set
-// (with its schema), or a table named "Err" (Message, Class, Function) when the work fails.
+// Stand-in for the program's remote data server (not the real server): a small HTTP server on
+// this machine that answers for real what the program sends it.
+// - The HTTP SQL edge (EdgeSqlHttp): form posts to <base>app/<lang>/<action>, run on a MySQL/MariaDB
+//   database; each answer is an XML data set (with its schema), or a table named "Err" (Message,
+//   Class, Function) when the work fails.
+// - The remote file list and file read (EdgeHttp.FolderListAsync, FileStreamAsync): form posts to
+//   <base>rest/<lang>/filelist (FileExtensionList) and <base>rest/<lang>/filestream (FileName),
+//   answered with the folder's files as a SectorFile (text/xml) and with a file's bytes.
+// - A plain GET: the file at that path under the folder (downloads, help, update).
+// Start: dotnet run --project stubs/DataServer -- <url> <folder> <mysql connection>
 using System;
 using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using MySql.Data.MySqlClient;
@@ -18,13 +26,26 @@ namespace DataServer
     {
         private readonly HttpListener fwListener = new HttpListener();
         private readonly string atConnString;
+        private readonly string atFolder;
 
         /// <summary>
-        /// Listens on parUrl (for example http://127.0.0.1:5000/) and runs requests on parConnString.
+        /// Starts the server from the command line: url, folder, MySQL/MariaDB connection.
         /// </summary>
-        public DataServer(string parUrl, string parConnString)
+        public static void Main(string[] parArgs)
+        {
+            using DataServer srv = new DataServer(parArgs[0], parArgs[1], parArgs[2]);
+            Console.WriteLine($"Data server on {parArgs[0]}, folder {srv.atFolder}");
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Listens on parUrl (for example http://127.0.0.1:5000/), serves the files of parFolder and
+        /// runs the SQL requests on parConnString.
+        /// </summary>
+        public DataServer(string parUrl, string parFolder, string parConnString)
         {
             atConnString = parConnString;
+            atFolder = Path.GetFullPath(parFolder);
             fwListener.Prefixes.Add(parUrl);
             fwListener.Start();
             Task.Run(Serve);
@@ -36,6 +57,12 @@ namespace DataServer
             {
                 HttpListenerContext ctx;
                 try { ctx = await fwListener.GetContextAsync(); } catch { return; }
+                if (ctx.Request.HttpMethod == "GET" || ctx.Request.Url.Segments.ElementAtOrDefault(1) == "rest/")
+                {
+                    try { Files(ctx); } catch { ctx.Response.StatusCode = 500; }
+                    ctx.Response.Close();
+                    continue;
+                }
                 DataSet ds;
                 string sAction = ctx.Request.Url.Segments.Last();
                 try
@@ -54,6 +81,48 @@ namespace DataServer
                 ds.WriteXml(ctx.Response.OutputStream, XmlWriteMode.WriteSchema);
                 ctx.Response.Close();
             }
+        }
+
+        /// <summary>
+        /// A GET answers the file at its path; rest/<lang>/filelist the folder's files with the
+        /// extensions asked (all when none); rest/<lang>/filestream the named file. A missing file is 404.
+        /// </summary>
+        private void Files(HttpListenerContext parCtx)
+        {
+            string sFile = Path.Combine(atFolder, Uri.UnescapeDataString(parCtx.Request.Url.AbsolutePath.TrimStart('/')));
+            byte[] arAnswer;
+            if (parCtx.Request.HttpMethod == "POST")
+            {
+                NameValueCollection scForm = HttpUtility.ParseQueryString(new StreamReader(parCtx.Request.InputStream).ReadToEnd());
+                if (parCtx.Request.Url.Segments.Last() == "filelist")
+                {
+                    parCtx.Response.ContentType = "text/xml";
+                    arAnswer = System.Text.Encoding.UTF8.GetBytes(FileList(scForm["FileExtensionList"]));
+                    parCtx.Response.OutputStream.Write(arAnswer, 0, arAnswer.Length);
+                    return;
+                }
+                sFile = Path.Combine(atFolder, Path.GetFileName(scForm["FileName"] ?? ""));
+            }
+            if (!File.Exists(sFile)) { parCtx.Response.StatusCode = 404; return; }
+            string sExt = Path.GetExtension(sFile).ToLowerInvariant();
+            parCtx.Response.ContentType = sExt == ".xml" ? "text/xml" : sExt == ".json" ? "application/json" : "application/octet-stream";
+            arAnswer = File.ReadAllBytes(sFile);
+            parCtx.Response.ContentLength64 = arAnswer.Length;
+            parCtx.Response.OutputStream.Write(arAnswer, 0, arAnswer.Length);
+        }
+
+        /// <summary>
+        /// The folder's files as the Model's SectorFile reads them: one NodeFile a file. The list
+        /// takes extensions as "*.xlsx;*.pdf", ".xlsx" or "xlsx", split on "," or ";".
+        /// </summary>
+        private string FileList(string parExtensions)
+        {
+            string[] arExt = (parExtensions ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(e => e.Contains('*') ? e : "*." + e.TrimStart('.')).DefaultIfEmpty("*.*").ToArray();
+            string sList = string.Concat(arExt.SelectMany(e => Directory.GetFiles(atFolder, e)).Distinct().OrderBy(f => f).Select(f => new FileInfo(f)).Select(f =>
+                $"<NodeFile Name=\"{SecurityElement.Escape(f.Name)}\" Extension=\"{SecurityElement.Escape(f.Extension)}\" DateCreation=\"{f.CreationTime:s}\" "
+                + $"DateUpdate=\"{f.LastWriteTime:s}\" FileSize=\"{f.Length}\" Attributes=\"{f.Attributes}\" />"));
+            return $"<SectorFile CurrentPath=\"/\" Filter=\"{SecurityElement.Escape(string.Join(";", arExt))}\">{sList}</SectorFile>";
         }
 
         private DataSet Answer(string parAction, NameValueCollection parForm)
@@ -141,6 +210,16 @@ namespace DataServer
                 : parConn.GetSchema("Tables", new[] { null, parConn.Database });
             if (sType == "Table") dt = dt.Select("TABLE_TYPE = 'BASE TABLE'").CopyToDataTableOrEmpty(dt);
             if (sType == "View") dt = dt.Select("TABLE_TYPE = 'VIEW'").CopyToDataTableOrEmpty(dt);
+            // The relations (foreign keys) of the database, as the MySQL edge lists them.
+            if (sType == "Relation")
+            {
+                MySqlCommand cmd = Command(parConn, "SELECT ROW_NUMBER() OVER (ORDER BY REFERENCED_TABLE_NAME, POSITION_IN_UNIQUE_CONSTRAINT) AS RelationId, "
+                    + "REFERENCED_TABLE_NAME AS TabName1, REFERENCED_COLUMN_NAME AS PKey, TABLE_NAME AS TabName2, COLUMN_NAME AS FKey, "
+                    + "'' AS DisplayField, '' AS DetailTitle, '' AS DetailTemplate, 0 AS AutoRelMax FROM information_schema.key_column_usage "
+                    + "WHERE table_schema = @db AND REFERENCED_TABLE_NAME IS NOT NULL ORDER BY TabName1, POSITION_IN_UNIQUE_CONSTRAINT");
+                cmd.Parameters.AddWithValue("@db", parConn.Database);
+                return Select(cmd, true);
+            }
             ds.Tables.Add(dt);
             return ds;
         }

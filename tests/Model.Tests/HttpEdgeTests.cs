@@ -1,10 +1,13 @@
+using System;
 using System.IO;
-using SOLLALIX.Axis_Data;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
+using static TestSupport;
 
 namespace Model.Tests
 {
@@ -20,42 +23,72 @@ namespace Model.Tests
         public HttpModel(FileLauncher parLauncher) { scLauncher = parLauncher; atHttp = true; }
     }
 
+    /// <summary>
+    /// The remote server's jobs against the data server stand-in on a folder: the file list and a
+    /// file's read (the launcher's "Open from the server", HyperBook's and HyperAnalyzer's lists),
+    /// the help interface and the check for update, at the addresses the shipped config names.
+    /// </summary>
     [Collection("Program model")]
     public class HttpEdgeTests
     {
-        [Fact]
-        public void HttpEdge_RunsOnTheDataServer()
+        /// <summary>
+        /// The path of the shipped config's edge URL parId (a loopback address), where the stand-in
+        /// serves its folder's file of that path.
+        /// </summary>
+        private static string ShippedPath(string parId)
         {
-            string sDir = Directory.CreateTempSubdirectory().FullName;
-            File.WriteAllText(Path.Combine(sDir, "user.xml"), "<LauncherUser/>");
-            File.WriteAllText(Path.Combine(sDir, "launcher.xml"), $"<HyperCubeConfig LauncherUser=\"default\"><SectorUser><NodeUser id=\"default\" FileName=\"{sDir}/user.xml\"/></SectorUser></HyperCubeConfig>");
-            FileLauncher ndLauncher = new FileLauncher(Path.Combine(sDir, "launcher.xml"));
-            Directory.CreateDirectory(Path.Combine(sDir, "roaming"));
-            Assert.True(ndLauncher.Init(Path.Combine(sDir, "roaming"), ""));
-            ndLauncher.ndDefaultUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
-            GearModelCore.Init(new HttpModel(ndLauncher), sDir, "hctmp");
-            try
-            {
-                string sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
-                using DataServer.DataServer srv = new DataServer.DataServer(sUrl, TestSupport.MySqlConn);
-                IEdgeSql ndEdge = GearReflection.CreateEdgeSql("SOLLALIX.Axis_Data.EdgeSqlHttp");
-                Assert.True(ndEdge.Init(SqlEdgeTests.Node("SOLLALIX.Axis_Data.EdgeSqlMySql", ""), sUrl));
-                Assert.NotNull(ndEdge.ndSqlSyntax);
+            string sAddress = null;
+            ProgramDataTests.WithProgram((_, ndLauncher) => sAddress = ndLauncher.scEdgeUrl[parId].atServerUrl);
+            Assert.True(new Uri(sAddress).IsLoopback);
+            return new Uri(sAddress).AbsolutePath.TrimStart('/');
+        }
 
-                ndEdge.Execute("DROP TABLE IF EXISTS hc_http");
-                ndEdge.Execute("CREATE TABLE hc_http (id INT AUTO_INCREMENT PRIMARY KEY, name VARCHAR(255), price DOUBLE)");
-                Assert.Equal(1, ndEdge.Execute("INSERT INTO hc_http (name, price) VALUES ('Pen', 2.5)"));
-                Assert.Equal(2.5, System.Convert.ToDouble(ndEdge.ExecuteScalar("SELECT price FROM hc_http WHERE name = 'Pen'")));
+        [Fact]
+        public async Task RemoteFolder_ListsAndReadsItsFiles_HelpByItsAddress()
+        {
+            string sDir = Directory.CreateTempSubdirectory().FullName, sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
+            File.WriteAllBytes(Path.Combine(sDir, "sales.xlsx"), new byte[] { 80, 75, 3, 4, 9 });
+            File.WriteAllText(Path.Combine(sDir, "book.json"), "{}");
+            using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
+            EdgeHttp ndHttp = new EdgeHttp(sUrl, "en", User());
 
-                RawTable qrTable = ndEdge.SelectCommand("*", "hc_http", "name = 'Pen'", "", -1, true);
-                Assert.Equal("hc_http", qrTable.atName);
-                Assert.Equal("Pen", qrTable[0].ValueStr("name"));
-                Assert.Contains(ndEdge.DbSchema(sollalix_DbSchema.Table, null, null).scRow.ArrayNode(), r => r.ValueStr("TABLE_NAME") == "hc_http");
+            NodeFile[] arFile = (await ndHttp.FolderListAsync("")).ArrayNode();
+            Assert.Equal(new[] { "book.json", "sales.xlsx" }, arFile.Select(f => f.atName));
+            Assert.Equal(File.GetLastWriteTime(Path.Combine(sDir, "sales.xlsx")).ToString("s"), arFile[1].atDateUpdate.ToString("s"));
+            Assert.Equal("sales.xlsx", Assert.Single((await ndHttp.FolderListAsync("*.xlsx")).ArrayNode()).atName);
+            Assert.Equal(new byte[] { 80, 75, 3, 4, 9 }, await ndHttp.ValueBinaryAsync("sales.xlsx"));
 
-                Assert.Throws<SOLLALIX.Model_Exception.NodeException>(() => ndEdge.ExecuteSelect("SELECT * FROM hc_missing", false));
-                ndEdge.Close();
-            }
-            finally { GearModelCore.Close(); }
+            string sHelp = ShippedPath("Help");
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(sDir, sHelp)));
+            File.WriteAllText(Path.Combine(sDir, sHelp), "<NodeInterface id=\"Help\" FlatType=\"Content\"><![CDATA[<Grid Name=\"Help\"/>]]></NodeInterface>");
+            Assert.Equal("Grid", (await ndHttp.GetXmlUrlAsync<NodeInterface>(sUrl + sHelp)).GetXaml<RawXml>().atNodeName);
+        }
+
+        /// <summary>
+        /// DlgCheckUpdate: deployinfo.json from the Update address, parsed as CompareVersion does;
+        /// the package of this culture and architecture (LoadPackage) names the installer, which
+        /// DownloadMsiAsync downloads.
+        /// </summary>
+        [Fact]
+        public async Task Update_DeployInfoNamesTheInstallerDownloaded()
+        {
+            string sDir = Directory.CreateTempSubdirectory().FullName, sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
+            using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
+            string sPath = ShippedPath("Update"), sKey = "en-US_" + GearReflection.AssemblyArchitecture(Assembly.GetEntryAssembly());
+            Directory.CreateDirectory(Path.Combine(sDir, sPath));
+            File.WriteAllText(Path.Combine(sDir, sPath, "deployinfo.json"),
+                "{\"Version\": \"9.0.0.0\", \"NodePackage\": [{\"id\": \"" + sKey + "\", \"Url\": \"" + sUrl + sPath + "HyperCube.msi\"}]}");
+            File.WriteAllText(Path.Combine(sDir, sPath, "HyperCube.msi"), "installer");
+
+            EdgeHttp ndHttp = new EdgeHttp(sUrl + sPath, "en-US", User());
+            JSonParser ndJson = new JSonParser();
+            Assert.True(ndJson.InitByte(await ndHttp.GetByteArrayAsync(ndHttp.atBaseUrl + "deployinfo.json", 0)));
+            SectorDeployInfo ndDeploy = ndJson.ParseAttributes<SectorDeployInfo>();
+            Assert.Equal("9.0.0.0", ndDeploy.atVersion);
+            NodePackage ndPackage = ndDeploy[sKey];
+            string sTmp = Directory.CreateTempSubdirectory().FullName;
+            Assert.True(await ndHttp.DownloadFile(ndPackage.atUrl, ndPackage.GetTmpFileName(sTmp)));
+            Assert.Equal("installer", File.ReadAllText(Path.Combine(sTmp, "HyperCube.msi")));
         }
     }
 }

@@ -200,4 +200,57 @@ namespace Parts.Tests
 		[Fact]
 		public void PostgreSql_OpenThroughShippedProvider() { DatabaseJob("PostGres", PgSqlConn); }
 	}
+
+	/// <summary>
+	/// A "url" connection of the database panel as DiceDatabase opens it: AxisModel.CreateEdgeSqlAsync
+	/// with the shipped config, the connection string RelationalNodeData builds and the provider the
+	/// dialog's atRemoteConnId names, through the data server stand-in on the live MariaDB; then the
+	/// table list (LoadTableList) and the relations (SetMasterDetail) of DiceDatabase.InitAsync.
+	/// </summary>
+	[Collection("Program model")]
+	public class RemoteDatabaseTests
+	{
+		private class UrlModel : SOLLALIX.Axis_Core.AxisModel
+		{
+			public UrlModel(FileLauncher parLauncher) { scLauncher = parLauncher; }
+			public override string ShowException(Exception parErr, string parClass, string parMethod, string parExtraInfo) { throw parErr; }
+		}
+
+		[Fact]
+		public void Url_OpensMariaDbThroughTheDataServer()
+		{
+			string sConfig = RelationalTests.RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml");
+			FileLauncher ndLauncher = new FileLauncher(sConfig);
+			UrlModel ndModel = new UrlModel(ndLauncher);
+			GearModelCore.Init(ndModel, Path.GetDirectoryName(sConfig), "hctmp");
+			try
+			{
+				Assert.True(ndLauncher.Init(Directory.CreateTempSubdirectory().FullName, ""));
+				ndLauncher.ndDefaultUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
+				string sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
+				using DataServer.DataServer srv = new DataServer.DataServer(sUrl, Path.GetTempPath(), MySqlConn);
+				FlatDialog ndDialog = new FlatDialog(null, null);
+				Assert.True(ndDialog.ImportFromFileAsync<RelationalOrigin>(TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"url\", \"Server\": \""
+					+ sUrl + "\", \"Database\": \"MySql\"}]}}")).Result);
+				RelationalNodeData ndConn = ((RelationalOrigin)ndDialog.scOrigin)[0];
+				IEdgeSql ndEdge = ndModel.CreateEdgeSqlAsync(ndConn.atEdgeSql, ndConn.ConnString(), ndConn.atDatabase).Result;
+				Assert.IsType<EdgeSqlHttp>(ndEdge);
+
+				ndEdge.Execute("DROP TABLE IF EXISTS url_orders");
+				ndEdge.Execute("DROP TABLE IF EXISTS url_customer");
+				ndEdge.Execute("CREATE TABLE url_customer (id INT PRIMARY KEY, name VARCHAR(20))");
+				ndEdge.Execute("CREATE TABLE url_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES url_customer(id))");
+				ndEdge.Execute("INSERT INTO url_customer VALUES (1, 'Rossi')");
+				ndEdge.Execute("INSERT INTO url_orders VALUES (10, 1, 'Pen')");
+
+				RawTable ndOrders = ndEdge.ArrayTable(sollalix_DbSchema.Table, 1000).Single(t => t.atName == "url_orders");
+				Assert.Equal("Pen", ndOrders[0].ValueStr("item"));
+				SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
+				Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
+				Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "url_customer" && r.atTabName2 == "url_orders");
+				ndEdge.Close();
+			}
+			finally { GearModelCore.Close(); }
+		}
+	}
 }

@@ -42,6 +42,11 @@ namespace HyperRelational
 				{
 					retValue = FullFileName();
 				}
+				// A "url" connection (EdgeSqlHttp) is the remote data server's address alone.
+				else if (atEdgeSql == "url")
+				{
+					retValue = atServer;
+				}
 				else
 				{
 					// Builds "Server=...;Database=...;Uid=...;Pwd=...;" and then appends the extra

@@ -45,10 +45,10 @@ namespace HyperRelational
         private EnumProject atProjectType { get; set; }
         private PanelConnection ndPanel { get; set; }
         /// <summary>
-        /// Reads column 1 of the current row of the land table. This throws if that table or its
-        /// current row is not set.
+        /// The provider behind a "url" connection's server (a NodeEdgeSql id of the launcher config,
+        /// e.g. MySql), whose SQL syntax the HTTP edge takes: the connection's Database field.
         /// </summary>
-        internal string atRemoteConnId => this.ndLandTable.ndCurRow.ValueStr(1);
+        internal string atRemoteConnId => this.scOrigin[0].atDatabase;
         
         protected override bool ActProgressComplete(AsyncCommand parCommand)
         {

@@ -202,8 +202,26 @@ namespace SOLLALIX.Axis_Data {
     #endregion
     #region ArrayTable
 
+    /// <summary>
+    /// The schema's tables read through the server, as the providers' SqlSyntax.ArrayTable reads
+    /// them: each table is named after its TABLE_NAME and keeps its qualified name in dbTable.
+    /// </summary>
     public RawTable[] ArrayTable(sollalix_DbSchema parDbSchema, int parMaxRecords) {
-      return ndEdgeSql.ArrayTable(parDbSchema, parMaxRecords);
+      RawTable[] retValue;
+      try {
+        var arRow = DbSchema(parDbSchema, null, null).scRow.ArrayNode();
+        retValue = new RawTable[arRow.Length];
+        for (int i = 0; i < arRow.Length; i++) {
+          string sDbTable = GetDbTable(arRow[i].ValueStr("TABLE_SCHEMA"), arRow[i].ValueStr("TABLE_NAME"));
+          retValue[i] = SelectCommand("*", sDbTable, "", "", parMaxRecords, true);
+          retValue[i].atName = arRow[i].ValueStr("TABLE_NAME");
+          retValue[i].dbTable = sDbTable;
+        }
+      } catch (Exception x) {
+        retValue = null;
+        GearModelCore.ShowException(x, Name, "ArrayTable");
+      }
+      return retValue;
     }
 
     #endregion

@@ -17,7 +17,10 @@ namespace HyperCube.Scene
 	internal partial class DlgCheckUpdate : FlatDialog
 	{
 		private const string Name = "DlgCheckUpdate";
-		private const string c_deployurl = "https://updates.example/download/";
+		/// <summary>
+		/// The update server is the launcher config's Update edge URL.
+		/// </summary>
+		private const string c_deployurl = "Update";
 		private const string c_jsondeploy = "deployinfo.json";
 		private const string c_jsonrequest = "request_{0}.json";
 		/// <summary>

@@ -9,9 +9,9 @@ namespace HyperCube.Scene
 	internal partial class DlgCheckUpdate
 	{
 		/// <summary>
-		/// The update server is the deploy address.
+		/// The update server is the deploy address, the launcher config's edge URL c_deployurl.
 		/// </summary>
-		private EdgeHttp OpenEdge() { return new EdgeHttp(c_deployurl, ndDefaultUser.atCultureId, ndDefaultUser); }
+		private EdgeHttp OpenEdge() { return new EdgeHttp(axModel.scLauncher.scEdgeUrl[c_deployurl].atServerUrl, ndDefaultUser.atCultureId, ndDefaultUser); }
 
 		/// <summary>
 		/// Fetches deployinfo.json; its bytes go with the command to CompareVersion.

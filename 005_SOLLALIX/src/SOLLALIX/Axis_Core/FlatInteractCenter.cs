@@ -18,6 +18,7 @@ namespace SOLLALIX.Axis_Core {
 
         private const string Name = "FlatInteractCenter";
         private const string hc_HelpAsync = "hctbHelpAsync";
+        private const string c_helpurl = "Help";
 
         private HyperApplication ndHyperApp => ndLandApp as HyperApplication;
         private AxisDesktop axDesktop => ndHyperApp.axDesktop;
@@ -103,7 +104,8 @@ namespace SOLLALIX.Axis_Core {
             bool R = false;
             try {
                 ndLauncherMenu = parLauncherMenu;
-                string uri = "https://help.example/launcher/pt/FlatLauncherHelp.xml";
+                // The help interface's address is the launcher config's Help edge URL.
+                string uri = AxisMundi.axModel.scLauncher.scEdgeUrl[c_helpurl].atServerUrl;
                 AsyncCommand ndAsyncCommand = new AsyncCommand(hc_HelpAsync) {
                     atParamString = uri,
                     atSilentAsync = true
