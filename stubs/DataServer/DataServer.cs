@@ -6,7 +6,8 @@
 // - The remote file list and file read (EdgeHttp.FolderListAsync, FileStreamAsync): form posts to
 //   <base>rest/<lang>/filelist (FileExtensionList) and <base>rest/<lang>/filestream (FileName),
 //   answered with the folder's files as a SectorFile (text/xml) and with a file's bytes.
-// - A plain GET: the file at that path under the folder (downloads, help, update).
+// - A plain GET: the file at that path under the folder (downloads, help, update); the dialogs'
+//   downloads of a listed file, <base>rest/<lang>/filestream/<name>, answer the listed file <name>.
 // Start: dotnet run --project stubs/DataServer -- <url> <folder> <mysql connection>
 using System;
 using System.Collections.Specialized;
@@ -15,6 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -84,12 +86,14 @@ namespace DataServer
         }
 
         /// <summary>
-        /// A GET answers the file at its path; rest/<lang>/filelist the folder's files with the
+        /// A GET answers the file at its path (filestream/ left out); rest/<lang>/filelist the folder's files with the
         /// extensions asked (all when none); rest/<lang>/filestream the named file. A missing file is 404.
         /// </summary>
         private void Files(HttpListenerContext parCtx)
         {
-            string sFile = Path.Combine(atFolder, Uri.UnescapeDataString(parCtx.Request.Url.AbsolutePath.TrimStart('/')));
+            // The dialogs download a listed file or an origin's file from <folder>/filestream/<name>
+            // (FlatDialog.GridFileStream): that is <folder>/<name>, and rest/<lang>/ is the listed folder.
+            string sFile = Path.Combine(atFolder, Regex.Replace(Uri.UnescapeDataString(parCtx.Request.Url.AbsolutePath.TrimStart('/')), "^(rest/[^/]+/)?(.*)filestream/", "$2"));
             byte[] arAnswer;
             if (parCtx.Request.HttpMethod == "POST")
             {
