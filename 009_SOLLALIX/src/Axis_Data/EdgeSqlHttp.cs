@@ -227,8 +227,11 @@ namespace SOLLALIX.Axis_Data {
     #endregion
     #region ArrayExecute
 
+    /// <summary>
+    /// The statement runs on the server, as ExecuteSelect does; ndEdgeSql holds only the SQL syntax.
+    /// </summary>
     public RawTable[] ArrayExecute(string parDbCommand, bool parSetSchema) {
-      return ndEdgeSql.ArrayExecute(parDbCommand, parSetSchema);
+      return new RawTable[] { ExecuteSelect(parDbCommand, parSetSchema) };
     }
 
     #endregion
