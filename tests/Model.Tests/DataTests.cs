@@ -1,10 +1,8 @@
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.IO.Compression;
 using System.Text;
 using SOLLALIX.Axis_Data;
-using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
@@ -17,16 +15,6 @@ namespace Model.Tests
     [Collection("Program model")]
     public class DataTests
     {
-        internal static string TempZip(string parExt, params string[] parNameContent)
-        {
-            string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + parExt);
-            using (ZipArchive zip = ZipFile.Open(sFile, ZipArchiveMode.Create))
-                for (int i = 0; i < parNameContent.Length; i += 2)
-                    using (StreamWriter w = new StreamWriter(zip.CreateEntry(parNameContent[i]).Open(), new UTF8Encoding(false)))
-                        w.Write(parNameContent[i + 1]);
-            return sFile;
-        }
-
         private static RawTable Csv(string parContent)
         {
             ImportCSV ndCsv = new ImportCSV();
@@ -94,46 +82,6 @@ namespace Model.Tests
             Assert.Equal("Book", ndXml.ValueStr("Title"));
             Assert.Equal(12, ndXml.ValueInt("Pages"));
             Assert.Equal("Eco", ndXml["Author"].ValueStr("Name"));
-        }
-
-        /// <summary>
-        /// A two-sheet workbook read as the dialogs read it (AxisModel.ParseBookAsync: TableImport,
-        /// with the number formats of the Interop.xml the program ships), each sheet then calculated
-        /// and laid out as a face's grid page is (PlatformRender.ParseTable, with the scene's
-        /// DefaultStyle).
-        /// </summary>
-        [Fact]
-        public void Xlsx_BookThroughShippedFormats()
-        {
-            const string c_main = "xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"";
-            string Rel(int parId) => $"<Relationship Id=\"rId{parId}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet{parId}.xml\"/>";
-            string sFile = TempZip(".xlsx",
-                "xl/workbook.xml", $"<workbook {c_main} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Prices\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"Dates\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>",
-                "xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{Rel(1)}{Rel(2)}</Relationships>",
-                "xl/sharedStrings.xml", $"<sst {c_main}><si><t>Item</t></si><si><t>Price</t></si><si><t>Pen</t></si><si><t>Day</t></si></sst>",
-                "xl/styles.xml", $"<styleSheet {c_main}><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"4\"/></cellXfs></styleSheet>",
-                "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c></row></sheetData></worksheet>",
-                "xl/worksheets/sheet2.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>3</v></c></row><row r=\"2\"><c r=\"A2\" s=\"1\"><v>45293</v></c></row></sheetData></worksheet>");
-            ProgramDataTests.WithProgram((sProgram, ndLauncher) =>
-            {
-                RawTable[] arTable = new TableImport(ndLauncher, sFile).ExcelBookAsync<RawTable>(true, true, 255).Result;
-                Assert.Equal(new[] { "Prices", "Dates" }, arTable.Select(t => t.atName));
-                Assert.Equal("Item", arTable[0].scField["A"].atLabel);
-                Assert.Equal("Pen", arTable[0][0].ValueStr("A"));
-                Assert.Equal(1234.5, arTable[0][0].ValueDbl("B"));
-                Assert.Equal(new System.DateTime(2024, 1, 2), arTable[1][0].Value("A"));
-
-                // Each sheet takes the page in turn, as each face's grid takes the scene's render.
-                FileApplication ndApp = new FileApplication(Path.Combine(sProgram, "Relational", "HyperRelational.xml"), true);
-                string[] arGrid = arTable.Select(t =>
-                {
-                    XamlUserControl ndPage = new XamlUserControl { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
-                    Assert.True(ndPage.SetTable(t.atName).TableData(t.Calculate(true), 0, t.scRow.ndCount));
-                    return ndPage.atXmlDocument;
-                }).ToArray();
-                Assert.Contains("<Span>1,234.50</Span>", arGrid[0]);
-                Assert.Contains("<Span>010224</Span>", arGrid[1]);
-            });
         }
 
         [Fact]

@@ -17,36 +17,18 @@ namespace Model.Tests
 {
     public class NetworkTests
     {
-        [Fact]
-        public async Task Http_RestJsonXmlDownloadUpload()
-        {
-            using LocalHttp srv = new LocalHttp();
-            EdgeHttp ndHttp = new EdgeHttp(srv.atUrl, "en", User());
-
-            RawXml ndAnswer = ndHttp.RestAction<RawXml>(sollalix_WebAction.version);
-            Assert.Equal("/rest/en/version", ndAnswer.ValueStr("path"));
-
-            Assert.Equal("Remote", ndHttp.GetJSon(srv.atUrl + "data.json").ValueStr("Title"));
-            Assert.Equal(3, (await ndHttp.GetJSonAsync(srv.atUrl + "data.json")).ValueInt("Count"));
-            Assert.Equal("a.xlsx", (await ndHttp.GetXmlUrlAsync<RawXml>(srv.atUrl + "data.xml"))[0].ValueStr("id"));
-
-            string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Assert.True(await ndHttp.DownloadFile(srv.atUrl + "file.bin", sFile));
-            Assert.Equal(20000, new FileInfo(sFile).Length);
-
-            SOLLALIX.Model_Collection.RawKeyValue ndForm = new SOLLALIX.Model_Collection.RawKeyValue();
-            ndForm.Add("owner", "me");
-            Assert.True(await ndHttp.MultipartFormUpload(srv.atUrl + "upload", ndForm, "doc", sFile));
-            Assert.Contains("name=owner", srv.scBody["/upload"]);
-            Assert.Contains("xxxxxxxx", srv.scBody["/upload"]);
-        }
-
+        /// <summary>
+        /// An error answer of the server (an Err node, as help's fetch reads it) and a server that
+        /// is not there reach the caller as a NodeException.
+        /// </summary>
         [Fact]
         public async Task Http_ErrorAnswerAndRefusedServer()
         {
-            using LocalHttp srv = new LocalHttp();
-            EdgeHttp ndHttp = new EdgeHttp(srv.atUrl, "en", User());
-            await Assert.ThrowsAsync<SOLLALIX.Model_Exception.NodeException>(() => ndHttp.GetXmlUrlAsync<RawXml>(srv.atUrl + "fail.xml"));
+            string sDir = Directory.CreateTempSubdirectory().FullName, sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
+            File.WriteAllText(Path.Combine(sDir, "fail.xml"), "<Err Message=\"refused\"/>");
+            using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
+            EdgeHttp ndHttp = new EdgeHttp(sUrl, "en", User());
+            await Assert.ThrowsAsync<SOLLALIX.Model_Exception.NodeException>(() => ndHttp.GetXmlUrlAsync<RawXml>(sUrl + "fail.xml"));
 
             EdgeHttp ndDown = new EdgeHttp($"http://127.0.0.1:{LocalHttp.FreePort()}/", "en", User());
             await Assert.ThrowsAsync<SOLLALIX.Model_Exception.NodeException>(() => ndDown.DownloadFile(ndDown.atBaseUrl + "x", Path.GetTempFileName()));

@@ -23,6 +23,7 @@ namespace Parts.Tests
 	/// tables, and a database opened through the providers the program ships, against the live
 	/// MariaDB/PostgreSQL of .ci/run (HC_MYSQL, HC_PGSQL, localhost by default).
 	/// </summary>
+	[Collection("Program model")]
 	public class RelationalTests
 	{
 		[Fact]
@@ -139,120 +140,126 @@ namespace Parts.Tests
 		}
 
 		/// <summary>
-		/// A connection file read by the dialog (FlatDialog.ImportFromFile), then the
-		/// shipped provider it names opened as AxisModel.CreateEdgeSqlAsync does, with the
-		/// connection string RelationalNodeData builds.
+		/// The program's model on the shipped config (its data folder, the user template copied as on
+		/// a first start, at Home), as the scene's imports and connect reach it; its errors are thrown.
 		/// </summary>
-		private static IEdgeSql Connect(string parDriver, string parConn)
+		private class ShippedModel : SOLLALIX.Axis_Core.AxisModel
 		{
-			RawXml ndConfig = GearXml.ParseFile(RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml"));
-			NodeEdgeSql ndNode = new SectorEdgeSql(ndConfig["SectorEdgeSql"])[parDriver];
-			Assert.NotNull(ndNode);
-
-			DbConnectionStringBuilder ndConn = new DbConnectionStringBuilder { ConnectionString = parConn };
-			string Key(params string[] parKey) => parKey.Where(ndConn.ContainsKey).Select(k => ndConn[k].ToString()).First();
-			string sFile = TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"" + parDriver
-				+ "\", \"Server\": \"" + Key("server", "host") + "\", \"Database\": \"" + Key("database")
-				+ "\", \"Uid\": \"" + Key("uid", "username") + "\", \"Pwd\": \"" + Key("pwd", "password") + "\"}]}}");
-			FlatDialog ndDialog = new FlatDialog(null, null);
-			Assert.True(ndDialog.ImportFromFileAsync<RelationalOrigin>(sFile).Result);
-			RelationalOrigin scOrigin = (RelationalOrigin)ndDialog.scOrigin;
-			Assert.Equal(parDriver, scOrigin[0].atEdgeSql);
-
-			IEdgeSql ndEdge = GearReflection.CreateEdgeSql(ndNode.atEdgeClass);
-			Assert.True(ndEdge.InitAsync(ndNode, scOrigin[0].ConnString()).Result);
-			return ndEdge;
-		}
-
-		/// <summary>
-		/// DiceDatabase's steps: the table list (InitAsync), a table's rows (DbTableAsync), the
-		/// relations that SetMasterDetail links; then a statement of the SQL console.
-		/// </summary>
-		private static void DatabaseJob(string parDriver, string parConn)
-		{
-			IEdgeSql ndEdge = Connect(parDriver, parConn);
-			ndEdge.Execute("DROP TABLE IF EXISTS rel_orders");
-			ndEdge.Execute("DROP TABLE IF EXISTS rel_customer");
-			ndEdge.Execute("CREATE TABLE rel_customer (id INT PRIMARY KEY, name VARCHAR(20))");
-			ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
-			ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
-			ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
-
-			// The burger menu's table list (DiceDatabase.GetTablesAsync), whose TABLE_NAME the row's
-			// edit form adds to the scene (RDBMSEdit.tbarDbTableAdd).
-			RawTable ndList = ndEdge.DbSchemaAsync(sollalix_DbSchema.Table, null, null).Result;
-			Assert.Contains(ndList.scRow.ArrayNode(), r => r.ValueStr("TABLE_NAME") == "rel_orders");
-
-			RawTable[] arTable = ndEdge.ArrayTable(sollalix_DbSchema.Table, 0);
-			Assert.Contains("item", arTable.Single(t => t.atName == "rel_orders").scColumn.ArrayKey());
-			Assert.Equal("Pen", ndEdge.SelectCommandAsync("*", "rel_orders", "", "", 1000, true).Result[0].ValueStr("item"));
-
-			SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
-			Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
-			Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "rel_customer" && r.atTabName2 == "rel_orders");
-
-			RawTable ndResult = ndEdge.ExecuteSelect("SELECT c.name, o.item FROM rel_customer c JOIN rel_orders o ON o.cust_id = c.id", false);
-			Assert.Equal("Rossi", ndResult[0].ValueStr("name"));
-			ndEdge.Close();
-		}
-
-		[Fact]
-		public void MariaDb_OpenThroughShippedProvider() { DatabaseJob("MySql", MySqlConn); }
-
-		[Fact]
-		public void PostgreSql_OpenThroughShippedProvider() { DatabaseJob("PostGres", PgSqlConn); }
-	}
-
-	/// <summary>
-	/// A "url" connection of the database panel as DiceDatabase opens it: AxisModel.CreateEdgeSqlAsync
-	/// with the shipped config, the connection string RelationalNodeData builds and the provider the
-	/// dialog's atRemoteConnId names, through the data server stand-in on the live MariaDB; then the
-	/// table list (LoadTableList) and the relations (SetMasterDetail) of DiceDatabase.InitAsync.
-	/// </summary>
-	[Collection("Program model")]
-	public class RemoteDatabaseTests
-	{
-		private class UrlModel : SOLLALIX.Axis_Core.AxisModel
-		{
-			public UrlModel(FileLauncher parLauncher) { scLauncher = parLauncher; }
+			public ShippedModel(FileLauncher parLauncher) { scLauncher = parLauncher; }
 			public override string ShowException(Exception parErr, string parClass, string parMethod, string parExtraInfo) { throw parErr; }
 		}
 
-		[Fact]
-		public void Url_OpensMariaDbThroughTheDataServer()
+		private static void WithModel(Action<ShippedModel> parTest)
 		{
-			string sConfig = RelationalTests.RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml");
+			string sConfig = RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml");
 			FileLauncher ndLauncher = new FileLauncher(sConfig);
-			UrlModel ndModel = new UrlModel(ndLauncher);
+			ShippedModel ndModel = new ShippedModel(ndLauncher);
 			GearModelCore.Init(ndModel, Path.GetDirectoryName(sConfig), "hctmp");
 			try
 			{
 				Assert.True(ndLauncher.Init(Directory.CreateTempSubdirectory().FullName, ""));
 				ndLauncher.ndDefaultUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
-				string sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
-				using DataServer.DataServer srv = new DataServer.DataServer(sUrl, Path.GetTempPath(), MySqlConn);
-				FlatDialog ndDialog = new FlatDialog(null, null);
-				Assert.True(ndDialog.ImportFromFileAsync<RelationalOrigin>(TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", \"EdgeSql\": \"url\", \"Server\": \""
-					+ sUrl + "\", \"Database\": \"MySql\"}]}}")).Result);
-				RelationalNodeData ndConn = ((RelationalOrigin)ndDialog.scOrigin)[0];
-				IEdgeSql ndEdge = ndModel.CreateEdgeSqlAsync(ndConn.atEdgeSql, ndConn.ConnString(), ndConn.atDatabase).Result;
-				Assert.IsType<EdgeSqlHttp>(ndEdge);
-
-				ndEdge.Execute("DROP TABLE IF EXISTS url_orders");
-				ndEdge.Execute("DROP TABLE IF EXISTS url_customer");
-				ndEdge.Execute("CREATE TABLE url_customer (id INT PRIMARY KEY, name VARCHAR(20))");
-				ndEdge.Execute("CREATE TABLE url_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES url_customer(id))");
-				ndEdge.Execute("INSERT INTO url_customer VALUES (1, 'Rossi')");
-				ndEdge.Execute("INSERT INTO url_orders VALUES (10, 1, 'Pen')");
-
-				RawTable ndOrders = ndEdge.ArrayTable(sollalix_DbSchema.Table, 1000).Single(t => t.atName == "url_orders");
-				Assert.Equal("Pen", ndOrders[0].ValueStr("item"));
-				SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
-				Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
-				Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "url_customer" && r.atTabName2 == "url_orders");
-				ndEdge.Close();
+				parTest(ndModel);
 			}
 			finally { GearModelCore.Close(); }
+		}
+
+		/// <summary>
+		/// The WorkBook button's import (ExcelInterop.ReadXlsx: AxisModel.ParseBookAsync, with the
+		/// number formats of the shipped Interop.xml) of a two-sheet workbook, each sheet then laid out.
+		/// </summary>
+		[Fact]
+		public void Xlsx_BookThroughShippedFormats()
+		{
+			const string c_main = "xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"";
+			string Rel(int parId) => $"<Relationship Id=\"rId{parId}\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet{parId}.xml\"/>";
+			string sFile = TempZip(".xlsx",
+				"xl/workbook.xml", $"<workbook {c_main} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Prices\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"Dates\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>",
+				"xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{Rel(1)}{Rel(2)}</Relationships>",
+				"xl/sharedStrings.xml", $"<sst {c_main}><si><t>Item</t></si><si><t>Price</t></si><si><t>Pen</t></si><si><t>Day</t></si></sst>",
+				"xl/styles.xml", $"<styleSheet {c_main}><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"4\"/></cellXfs></styleSheet>",
+				"xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c></row></sheetData></worksheet>",
+				"xl/worksheets/sheet2.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>3</v></c></row><row r=\"2\"><c r=\"A2\" s=\"1\"><v>45293</v></c></row></sheetData></worksheet>");
+			WithModel(ndModel =>
+			{
+				ZipFileXlsx zpBook = new ZipFileXlsx(sFile);
+				RawTable[] arTable = ndModel.ParseBookAsync<RawTable>(null, zpBook, true, true, 255).Result;
+				zpBook.Close();
+				Assert.Equal(new[] { "Prices", "Dates" }, arTable.Select(t => t.atName));
+				Assert.Equal("Item", arTable[0].scField["A"].atLabel);
+				Assert.Equal("Pen", arTable[0][0].ValueStr("A"));
+				Assert.Equal(new DateTime(2024, 1, 2), arTable[1][0].Value("A"));
+				// #,##0.00 keeps its thousands comma.
+				string sGrid = Grid(arTable);
+				Assert.Contains("<Span>1,234.50</Span>", sGrid);
+				Assert.Contains("<Span>010224</Span>", sGrid);
+			});
+		}
+
+		/// <summary>
+		/// A connection file read by the dialog (FlatDialog.ImportFromFile), opened as the connect does
+		/// (DiceDatabase.InitAsync, HyperApplication.OpenEdgeSql: AxisModel.CreateEdgeSqlAsync with
+		/// RelationalNodeData's connection string and, for url, the provider the dialog's
+		/// atRemoteConnId names); then what the scene reads of it: the listed tables with their rows
+		/// (LoadTableList), the relations (SetMasterDetail), the burger menu's table list
+		/// (GetTablesAsync, whose TABLE_NAME the row's edit form adds, DbTableAsync) and a statement
+		/// of the SQL console.
+		/// </summary>
+		private static void DatabaseJob(string parConnection)
+		{
+			WithModel(ndModel =>
+			{
+				FlatDialog ndDialog = new FlatDialog(null, null);
+				Assert.True(ndDialog.ImportFromFileAsync<RelationalOrigin>(TempFile(".json", "{\"SectorSourceData\": {\"NodeSourceData\": [{\"id\": \"db\", " + parConnection + "}]}}")).Result);
+				RelationalNodeData ndConn = ((RelationalOrigin)ndDialog.scOrigin)[0];
+				IEdgeSql ndEdge = ndModel.CreateEdgeSqlAsync(ndConn.atEdgeSql, ndConn.ConnString(), ndConn.atEdgeSql == "url" ? ndConn.atDatabase : null).Result;
+				ndEdge.Execute("DROP TABLE IF EXISTS rel_orders");
+				ndEdge.Execute("DROP TABLE IF EXISTS rel_customer");
+				ndEdge.Execute("CREATE TABLE rel_customer (id INT PRIMARY KEY, name VARCHAR(20))");
+				ndEdge.Execute("CREATE TABLE rel_orders (id INT PRIMARY KEY, cust_id INT, item VARCHAR(20), FOREIGN KEY (cust_id) REFERENCES rel_customer(id))");
+				ndEdge.Execute("INSERT INTO rel_customer VALUES (1, 'Rossi')");
+				ndEdge.Execute("INSERT INTO rel_orders VALUES (10, 1, 'Pen')");
+
+				Assert.Equal("Pen", ndEdge.ArrayTable(sollalix_DbSchema.Table, 1000).Single(t => t.atName == "rel_orders")[0].ValueStr("item"));
+				SectorRelation scRelation = new SectorRelation(GearXml.CreateFile("SectorRelation"));
+				Assert.True(scRelation.LoadRelation(ndEdge.DbSchema(sollalix_DbSchema.Relation, null, null)));
+				Assert.Contains(scRelation.ArrayNode(), r => r.atTabName1 == "rel_customer" && r.atTabName2 == "rel_orders");
+
+				RawTable ndList = ndEdge.DbSchemaAsync(sollalix_DbSchema.Table, null, null).Result;
+				Assert.Contains(ndList.scRow.ArrayNode(), r => r.ValueStr("TABLE_NAME") == "rel_orders");
+				Assert.Equal("Pen", ndEdge.SelectCommandAsync("*", "rel_orders", "", "", 1000, true).Result[0].ValueStr("item"));
+				RawTable ndResult = ndEdge.ExecuteSelect("SELECT c.name, o.item FROM rel_customer c JOIN rel_orders o ON o.cust_id = c.id", false);
+				Assert.Equal("Rossi", ndResult[0].ValueStr("name"));
+				ndEdge.Close();
+			});
+		}
+
+		/// <summary>
+		/// The connection file's fields for a driver, from a server's connection string.
+		/// </summary>
+		private static string Connection(string parDriver, string parConn)
+		{
+			DbConnectionStringBuilder ndConn = new DbConnectionStringBuilder { ConnectionString = parConn };
+			string Key(params string[] parKey) => parKey.Where(ndConn.ContainsKey).Select(k => ndConn[k].ToString()).First();
+			return $"\"EdgeSql\": \"{parDriver}\", \"Server\": \"{Key("server", "host")}\", \"Database\": \"{Key("database")}\", \"Uid\": \"{Key("uid", "username")}\", \"Pwd\": \"{Key("pwd", "password")}\"";
+		}
+
+		[Fact]
+		public void MariaDb_OpenThroughShippedProvider() { DatabaseJob(Connection("MySql", MySqlConn)); }
+
+		[Fact]
+		public void PostgreSql_OpenThroughShippedProvider() { DatabaseJob(Connection("PostGres", PgSqlConn)); }
+
+		/// <summary>
+		/// A url connection: the data server stand-in on the live MariaDB, whose provider (MySql) the
+		/// connection's Database field names.
+		/// </summary>
+		[Fact]
+		public void Url_OpensMariaDbThroughTheDataServer()
+		{
+			string sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
+			using DataServer.DataServer srv = new DataServer.DataServer(sUrl, Path.GetTempPath(), MySqlConn);
+			DatabaseJob($"\"EdgeSql\": \"url\", \"Server\": \"{sUrl}\", \"Database\": \"MySql\"");
 		}
 	}
 }

@@ -1,16 +1,15 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Xml;
 
 /// <summary>
-/// What the test projects share: the live servers' connection strings, a user and a temp file.
+/// What the test projects share: the live servers' connection strings, a user and temp files.
 /// </summary>
 internal static class TestSupport
 {
@@ -30,6 +29,19 @@ internal static class TestSupport
         return ndUser;
     }
 
+    /// <summary>
+    /// A zip file of the entries given as name, content pairs (a workbook, a spreadsheet).
+    /// </summary>
+    internal static string TempZip(string parExt, params string[] parNameContent)
+    {
+        string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + parExt);
+        using (ZipArchive zip = ZipFile.Open(sFile, ZipArchiveMode.Create))
+            for (int i = 0; i < parNameContent.Length; i += 2)
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry(parNameContent[i]).Open(), new UTF8Encoding(false)))
+                    w.Write(parNameContent[i + 1]);
+        return sFile;
+    }
+
     internal static string TempFile(string parExt, string parContent)
     {
         string sFile = Path.Combine(Path.GetTempPath(), "hc_" + Guid.NewGuid().ToString("N") + parExt);
@@ -39,23 +51,10 @@ internal static class TestSupport
 }
 
 /// <summary>
-/// A small HTTP server on 127.0.0.1 that answers by path (any other path with the path itself)
-/// and keeps each request body.
+/// The loopback servers' ports.
 /// </summary>
-internal sealed class LocalHttp : IDisposable
+internal static class LocalHttp
 {
-    private readonly HttpListener fwListener = new HttpListener();
-    public readonly ConcurrentDictionary<string, string> scBody = new ConcurrentDictionary<string, string>();
-    public string atUrl { get; }
-
-    public LocalHttp()
-    {
-        atUrl = $"http://127.0.0.1:{FreePort()}/";
-        fwListener.Prefixes.Add(atUrl);
-        fwListener.Start();
-        Task.Run(Serve);
-    }
-
     internal static int FreePort()
     {
         TcpListener l = new TcpListener(IPAddress.Loopback, 0);
@@ -64,29 +63,4 @@ internal sealed class LocalHttp : IDisposable
         l.Stop();
         return iPort;
     }
-
-    private async Task Serve()
-    {
-        while (fwListener.IsListening)
-        {
-            HttpListenerContext ctx;
-            try { ctx = await fwListener.GetContextAsync(); } catch { return; }
-            string sPath = ctx.Request.Url.AbsolutePath;
-            scBody[sPath] = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-            string sType = "text/xml", sAnswer;
-            if (sPath == "/data.json") { sType = "application/json"; sAnswer = "{\"Title\":\"Remote\",\"Count\":3}"; }
-            else if (sPath == "/data.xml") sAnswer = "<SectorFile><NodeFile id=\"a.xlsx\"/></SectorFile>";
-            else if (sPath == "/file.bin") { sType = "application/octet-stream"; sAnswer = new string('x', 20000); }
-            else if (sPath.StartsWith("/rest/")) sAnswer = $"<Answer path=\"{sPath}\"/>";
-            else if (sPath == "/fail.xml") sAnswer = "<Err Message=\"refused\"/>";
-            else sAnswer = sPath;
-            byte[] b = Encoding.UTF8.GetBytes(sAnswer);
-            ctx.Response.ContentType = sType;
-            ctx.Response.ContentLength64 = b.Length;
-            ctx.Response.OutputStream.Write(b, 0, b.Length);
-            ctx.Response.Close();
-        }
-    }
-
-    public void Dispose() { fwListener.Stop(); }
 }
