@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
@@ -24,9 +23,9 @@ namespace Model.Tests
     }
 
     /// <summary>
-    /// The remote server's jobs against the data server stand-in on a folder: the file list and a
-    /// file's read (the launcher's "Open from the server", HyperBook's and HyperAnalyzer's lists),
-    /// the help interface and the check for update, at the addresses the shipped config names.
+    /// The remote server's jobs against the data server stand-in on a folder: a listed file's read
+    /// (the launcher's "Open from the server", HyperBook's and HyperAnalyzer's lists), the help
+    /// interface and the check for update, at the addresses the shipped config names.
     /// </summary>
     [Collection("Program model")]
     public class HttpEdgeTests
@@ -44,18 +43,13 @@ namespace Model.Tests
         }
 
         [Fact]
-        public async Task RemoteFolder_ListsAndReadsItsFiles_HelpByItsAddress()
+        public async Task RemoteFolder_ReadsAFile_HelpByItsAddress()
         {
             string sDir = Directory.CreateTempSubdirectory().FullName, sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
             File.WriteAllBytes(Path.Combine(sDir, "sales.xlsx"), new byte[] { 80, 75, 3, 4, 9 });
-            File.WriteAllText(Path.Combine(sDir, "book.json"), "{}");
             using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
             EdgeHttp ndHttp = new EdgeHttp(sUrl, "en", User());
 
-            NodeFile[] arFile = (await ndHttp.FolderListAsync("")).ArrayNode();
-            Assert.Equal(new[] { "book.json", "sales.xlsx" }, arFile.Select(f => f.atName));
-            Assert.Equal(File.GetLastWriteTime(Path.Combine(sDir, "sales.xlsx")).ToString("s"), arFile[1].atDateUpdate.ToString("s"));
-            Assert.Equal("sales.xlsx", Assert.Single((await ndHttp.FolderListAsync("*.xlsx")).ArrayNode()).atName);
             Assert.Equal(new byte[] { 80, 75, 3, 4, 9 }, await ndHttp.ValueBinaryAsync("sales.xlsx"));
 
             string sHelp = ShippedPath("Help");

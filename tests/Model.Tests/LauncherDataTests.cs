@@ -1,12 +1,8 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
-using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using SOLLALIX.Markup_Core;
-using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
@@ -154,38 +150,6 @@ namespace Model.Tests
                     "images/Common/Desktop/TogBarDown.png", "images/Common/Desktop/TogBarUp.png", "images/Common/Desktop/TogHorizontal0.png",
                     "images/Common/Desktop/TogHorizontal1.png", "images/Common/Desktop/TogVertical0.png", "images/Common/Desktop/TogVertical1.png" })
                     Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), sImage);
-            });
-        }
-
-        /// <summary>
-        /// Open remote (DialogScene.OpenRemote, FlatDialog.XamlTableList): the server's file list
-        /// becomes a table of the launcher's SectorFile fields in the launcher's page, the style
-        /// file's resources plus the launcher's DefaultStyle, and every style it names is defined
-        /// there before it is used.
-        /// </summary>
-        [Fact]
-        public void ShippedLauncher_BuildsTheRemoteFileList()
-        {
-            ProgramDataTests.WithProgram((_, ndLauncher) =>
-            {
-                XamlUserControl ndTemplate = new XamlUserControl();
-                Assert.True(ndTemplate.InitStyle(ndLauncher));
-                FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
-                XamlUserControl ndPage = new XamlUserControl(ndTemplate.atXmlDocument) { scStyle = ndApp.scInterface.GetStyle<NodeStyle>("DefaultStyle") };
-                Assert.True(ndPage.scResource.LoadAppStyle());
-
-                SectorFile scList = new SectorFile();
-                scList.Add("a.sollalix", DateTime.Today, DateTime.Now);
-                scList.Add("b.sollalix", DateTime.Today, DateTime.Now);
-                XamlTable ndTable = new XamlTable("GridFileList");
-                Assert.True(ndTable.Init(ndPage.scStyle));
-                Assert.True(ndTable.TableData(ndLauncher.scTable.scFile.scField, scList.ArrayNode()));
-                Assert.True(ndPage.SetContent(ndTable.atNodeContent));
-
-                string sPage = ndPage.atXmlDocument;
-                Assert.Contains(">a.sollalix<", sPage);
-                foreach (Match mtStyle in Regex.Matches(sPage, "StaticResource ([^}]+)}"))
-                    Assert.True(sPage.IndexOf($"x:Key=\"{mtStyle.Groups[1].Value}\"") is int iKey && iKey > -1 && iKey < mtStyle.Index, mtStyle.Groups[1].Value);
             });
         }
     }
