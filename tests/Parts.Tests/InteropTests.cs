@@ -8,6 +8,7 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Socket;
 using Xunit;
+using static TestSupport;
 using ZXing;
 using ZXing.Common;
 
@@ -35,7 +36,7 @@ namespace Parts.Tests
         }
 
         [Fact]
-        public void QRCodeReadsBackItsText()
+        public void QRCode_ReadsBackItsText()
         {
             // The form of the address the config page shows (GearSocket.GetHotSpotSettings).
             string sUri = "sollalix://127.0.0.1/4044/" + GearSocket.UniqueHash(8);
@@ -43,9 +44,9 @@ namespace Parts.Tests
         }
 
         [Fact]
-        public void JoystickStateGivesTheShippedMovesClicksAndKeys()
+        public void JoystickState_GivesTheShippedMovesClicksAndKeys()
         {
-            RawXml ndInterop = GearXml.ParseFile(RelationalTests.RepoFile("003_HyperCubeProgram", "data", "Interop/Interop.xml"));
+            RawXml ndInterop = GearXml.ParseFile(RepoFile("003_HyperCubeProgram", "data", "Interop/Interop.xml"));
             List<DiceCommand> scSent = new List<DiceCommand>();
             SectorJoystick scJoystick = new SectorJoystick(parCommand => { scSent.Add(parCommand); return true; }, ndInterop["SectorJoystick"]);
             NodeJoyStick ndJoystick = scJoystick[0];

@@ -4,6 +4,7 @@ using HyperLibrary.Atom;
 using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Model_AppXml;
 using Xunit;
+using static TestSupport;
 
 namespace Parts.Tests
 {
@@ -15,7 +16,7 @@ namespace Parts.Tests
     {
         private static FileApplication App(string parAppXml)
         {
-            return new FileApplication(RelationalTests.RepoFile("002_HyperLibrary", "data", "Library", parAppXml), true);
+            return new FileApplication(RepoFile("002_HyperLibrary", "data", "Library", parAppXml), true);
         }
 
         /// <summary>

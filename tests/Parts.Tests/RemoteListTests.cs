@@ -11,7 +11,10 @@ using static TestSupport;
 
 namespace Parts.Tests
 {
-    /// <summary>Open remote (DialogScene.OpenRemote, new-session dialogs): the server's file list.</summary>
+    /// <summary>
+    /// Open remote (DialogScene.OpenRemote, the scenes' new-session dialogs): the server's file list
+    /// in the launcher's page, each style it names keyed before it is used.
+    /// </summary>
     [Collection("Program model")]
     public class RemoteListTests
     {
@@ -27,7 +30,7 @@ namespace Parts.Tests
             string[] arFile = { "sales.xlsx", "book.json" };
             foreach (string sFile in arFile) File.WriteAllText(Path.Combine(sDir, sFile), sFile);
             using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
-            string sConfig = RelationalTests.RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml");
+            string sConfig = RepoFile("003_HyperCubeProgram", "data", "HyperCube.config.xml");
             FileLauncher ndLauncher = new FileLauncher(sConfig);
             GearModelCore.Init(new VirtualAxisModel(), Path.GetDirectoryName(sConfig), "hctmp");
             try
@@ -43,7 +46,7 @@ namespace Parts.Tests
                 string sPage = ndPage.atXmlDocument;
                 Assert.All(arFile, s => Assert.Contains($">{s}<", sPage));
                 foreach (Match mtStyle in Regex.Matches(sPage, "StaticResource ([^}]+)}"))
-                    Assert.InRange(sPage.IndexOf($"x:Key=\"{mtStyle.Groups[1]}\""), 0, mtStyle.Index);
+                    Assert.True(sPage.IndexOf($"x:Key=\"{mtStyle.Groups[1]}\"") is int iKey && iKey > -1 && iKey < mtStyle.Index, mtStyle.Groups[1].Value);
             }
             finally { GearModelCore.Close(); }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -40,6 +41,16 @@ internal static class TestSupport
                 using (StreamWriter w = new StreamWriter(zip.CreateEntry(parNameContent[i]).Open(), new UTF8Encoding(false)))
                     w.Write(parNameContent[i + 1]);
         return sFile;
+    }
+
+    /// <summary>
+    /// A path under the repository's root (the folder of HyperCube.sln).
+    /// </summary>
+    internal static string RepoFile(params string[] parPath)
+    {
+        string sDir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(sDir, "HyperCube.sln"))) sDir = Path.GetDirectoryName(sDir);
+        return Path.Combine(new[] { sDir }.Concat(parPath).ToArray());
     }
 
     internal static string TempFile(string parExt, string parContent)
