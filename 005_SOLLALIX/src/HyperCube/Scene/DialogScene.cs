@@ -45,7 +45,7 @@ namespace HyperCube.Scene
 				{
 					try
 					{
-						XamlTable lo_grid = await FileListAsync(ndHyperApp.OpenEdgeHttp(new AsyncCommand(parCommand)), ndRender.scStyle, "");
+						XamlTable lo_grid = await FileListAsync(ndHyperApp.OpenEdgeHttp(null), ndRender.scStyle, "");
 						if (lo_grid != null)
 							SetContent(c_flatFileArea, ndRender.CreateGrid(lo_grid), Execute);
 					}
@@ -75,7 +75,7 @@ namespace HyperCube.Scene
 				{
 					try
 					{
-						ax_file = await ndHyperApp.OpenEdgeHttp(new AsyncCommand(parCommand)).ValueBinaryAsync(lo_name);
+						ax_file = await ndHyperApp.OpenEdgeHttp(null).ValueBinaryAsync(lo_name);
 						var lo_fileName = GearPath.PathTmp(lo_name);
 						if (GearPath.SaveBinary(lo_fileName, ax_file))
 							AxisMundi.ProjectOpen(lo_fileName);
