@@ -21,13 +21,11 @@ internal static class TestSupport
     internal static string PgSqlConn => Environment.GetEnvironmentVariable("HC_PGSQL") ?? "Host=localhost;Database=hctest;Username=hc;Password=hcpass";
 
     /// <summary>
-    /// A launcher user at its Home location, which sets no proxy.
+    /// A launcher user whose location is not known, as on a machine without a gateway: no proxy.
     /// </summary>
     internal static FileUser User()
     {
-        FileUser ndUser = new FileUser(new RawXml("<LauncherUser/>", sollalix_NodeType.XmlContent));
-        ndUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
-        return ndUser;
+        return new FileUser(new RawXml("<LauncherUser/>", sollalix_NodeType.XmlContent));
     }
 
     /// <summary>

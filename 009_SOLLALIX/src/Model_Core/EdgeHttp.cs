@@ -906,7 +906,7 @@ namespace SOLLALIX.Model_Core
             {
                 // Check for proxy access need
                 strValue = parUser.atProxyServer;
-                if (strValue.Length == 0 || GearAux.IsEqualStr(strValue, "(none)"))
+                if (GearAux.Length(strValue) == 0 || GearAux.IsEqualStr(strValue, "(none)"))
                     return true;
 
                 atUseProxy = true;
