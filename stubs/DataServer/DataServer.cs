@@ -209,9 +209,14 @@ namespace DataServer
         {
             DataSet ds = new DataSet();
             string sType = parForm["DbSchemaType"];
-            DataTable dt = sType == "ByRestriction"
-                ? parConn.GetSchema(parForm["DbSchemaTable"], parForm["DbSchemaRestrict"]?.Split(',').Select(r => r.Length == 0 ? null : r).ToArray())
-                : parConn.GetSchema("Tables", new[] { null, parConn.Database });
+            DataTable dt = sType switch
+            {
+                "ByRestriction" => parConn.GetSchema(parForm["DbSchemaTable"], parForm["DbSchemaRestrict"]?.Split(',').Select(r => r.Length == 0 ? null : r).ToArray()),
+                // The collections the database offers, and a table's columns.
+                "Root" => parConn.GetSchema(),
+                "TableColumns" => parConn.GetSchema("Columns", new[] { null, parConn.Database, parForm["DbSchemaTable"] }),
+                _ => parConn.GetSchema("Tables", new[] { null, parConn.Database }),
+            };
             if (sType == "Table") dt = dt.Select("TABLE_TYPE = 'BASE TABLE'").CopyToDataTableOrEmpty(dt);
             if (sType == "View") dt = dt.Select("TABLE_TYPE = 'VIEW'").CopyToDataTableOrEmpty(dt);
             // The relations (foreign keys) of the database, as the MySQL edge lists them.

@@ -310,8 +310,8 @@ namespace SOLLALIX.Axis_Data {
     #region DbSchema
 
     /// <summary>
-    /// The table name and restrictions are sent only for ByRestriction. Restrictions are
-    /// comma-joined, and a null array is simply omitted.
+    /// The table name and restrictions are sent for ByRestriction and TableColumns, the kinds that
+    /// name a table. Restrictions are comma-joined, and a null array is simply omitted.
     /// </summary>
     public RawTable DbSchema(sollalix_DbSchema parDbSchema, string parSchemaTable, string[] parRestrictions) {
       RawTable  retValue;
@@ -319,7 +319,7 @@ namespace SOLLALIX.Axis_Data {
         HttpKeyValue   scKeyValue = new HttpKeyValue();
         scKeyValue.Init(sollalix_Controller.app, "MyApp", sollalix_WebAction.DbSchema);
         scKeyValue.Add("DbSchemaType", parDbSchema);
-        if (parDbSchema == sollalix_DbSchema.ByRestriction) {
+        if (parDbSchema == sollalix_DbSchema.ByRestriction || parDbSchema == sollalix_DbSchema.TableColumns) {
           scKeyValue.Add("DbSchemaTable", parSchemaTable);
           if (parRestrictions != null) {
             scKeyValue.Add("DbSchemaRestrict", string.Join(",", parRestrictions));
