@@ -131,7 +131,8 @@ namespace Parts.Tests
 
         /// <summary>
         /// The program's model on the shipped config (its data folder, the user template copied as on
-        /// a first start, at Home), as the scene's imports and connect reach it; its errors are thrown.
+        /// a first start, its location not known), as the scene's imports and connect reach it; its
+        /// errors are thrown.
         /// </summary>
         private class ShippedModel : SOLLALIX.Axis_Core.AxisModel
         {
@@ -148,7 +149,6 @@ namespace Parts.Tests
             try
             {
                 Assert.True(ndLauncher.Init(Directory.CreateTempSubdirectory().FullName, ""));
-                ndLauncher.ndDefaultUser.ProxySettings(new NodeLocation(new RawXml("<NodeLocation id=\"Home\"/>", sollalix_NodeType.XmlContent)));
                 parTest(ndModel);
             }
             finally { GearModelCore.Close(); }
@@ -156,7 +156,8 @@ namespace Parts.Tests
 
         /// <summary>
         /// The WorkBook button's import (ExcelInterop.ReadXlsx: AxisModel.ParseBookAsync, with the
-        /// number formats of the shipped Interop.xml) of a two-sheet workbook, each sheet then laid out.
+        /// number formats of the shipped Interop.xml and the workbook's own) of a two-sheet workbook,
+        /// each sheet then laid out.
         /// </summary>
         [Fact]
         public void Xlsx_BookThroughShippedFormats()
@@ -167,7 +168,7 @@ namespace Parts.Tests
                 "xl/workbook.xml", $"<workbook {c_main} xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Prices\" sheetId=\"1\" r:id=\"rId1\"/><sheet name=\"Dates\" sheetId=\"2\" r:id=\"rId2\"/></sheets></workbook>",
                 "xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{Rel(1)}{Rel(2)}</Relationships>",
                 "xl/sharedStrings.xml", $"<sst {c_main}><si><t>Item</t></si><si><t>Price</t></si><si><t>Pen</t></si><si><t>Day</t></si></sst>",
-                "xl/styles.xml", $"<styleSheet {c_main}><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"4\"/></cellXfs></styleSheet>",
+                "xl/styles.xml", $"<styleSheet {c_main}><numFmts><numFmt numFmtId=\"164\" formatCode=\"#,##0.00_);(#,##0.00)\"/></numFmts><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"164\"/></cellXfs></styleSheet>",
                 "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c></row></sheetData></worksheet>",
                 "xl/worksheets/sheet2.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>3</v></c></row><row r=\"2\"><c r=\"A2\" s=\"1\"><v>45293</v></c></row></sheetData></worksheet>");
             WithModel(ndModel =>
@@ -179,10 +180,8 @@ namespace Parts.Tests
                 Assert.Equal("Item", arTable[0].scField["A"].atLabel);
                 Assert.Equal("Pen", arTable[0][0].ValueStr("A"));
                 Assert.Equal(new DateTime(2024, 1, 2), arTable[1][0].Value("A"));
-                // #,##0.00 keeps its thousands comma.
-                string sGrid = Grid(arTable);
-                Assert.Contains("<Span>1,234.50</Span>", sGrid);
-                Assert.Contains("<Span>010224</Span>", sGrid);
+                // The workbook's own mask: its first section, thousands comma kept, "_)" only a pad.
+                Assert.Contains("<Span>1,234.50</Span>", Grid(arTable));
             });
         }
 

@@ -694,7 +694,8 @@ namespace SOLLALIX.Axis_Data
                     }
                 }
 
-                // Every source field except the first becomes one output row. theFieldCount is the
+                // Every visible source field except the first becomes one output row (a hidden field,
+                // such as the cube's total-row marker, stays out). theFieldCount is the
                 // number of source rows plus one for the label column. For example, 3 rows give
                 // output columns 0 to 3.
                 NodeField[] theFields = scField.ArrayNode(1, -1);
@@ -704,6 +705,7 @@ namespace SOLLALIX.Axis_Data
                 retValue = new RawTable("Transposed_" + atName, theScField);
                 foreach (NodeField theField in theFields)
                 {
+                    if (!theField.IsFieldVisible(sollalix_Visible.Visible)) continue;
                     theNewRow = retValue.scRow.Create();
                     theNewRow.SetValue(0, theField.atLabel);
 

@@ -385,7 +385,7 @@ namespace SOLLALIX.Model_Xml {
 			try {
 				// Only the first section of the mask is kept; sections are separated by ";" alone.
 				parMask = parMask.Split(';')[0]; // Remove any colour...
-				parMask = parMask.Replace("_", "");
+				parMask = System.Text.RegularExpressions.Regex.Replace(parMask, "_.", ""); // "_x" pads the width of x
 				parMask = parMask.Replace("-", "");
 				parMask = parMask.Replace("*", "");
 				parMask = parMask.Replace("D", "d");
