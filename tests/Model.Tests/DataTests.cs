@@ -41,7 +41,7 @@ namespace Model.Tests
         }
 
         [Fact]
-        public void Table_SelectAndCalculate()
+        public void Table_SelectCalculateAndTranspose()
         {
             RawTable qrTable = Csv("Name,Price,Qty\nA,2,3\nB,4,5\nC,1,1\n");
             RawTable qrSel = qrTable.Select(false, "Name", "Name <> 'C'", "Name DESC");
@@ -52,6 +52,10 @@ namespace Model.Tests
             ndTotal.atExpression = "Convert(Price, 'System.Double') * Convert(Qty, 'System.Double')";
             RawTable qrCalc = qrTable.Calculate(true);
             Assert.Equal(20.0, qrCalc[1].ValueDbl("Total"));
+
+            // A hidden field (the analyzer cube's total-row marker) stays out of a transpose.
+            qrCalc.scField["Qty"].atInputType = sollalix_Input.Hidden;
+            Assert.Equal(new[] { "Price", "Total" }, qrCalc.Transpose(sollalix_DataType.String).scRow.ArrayNode().Select(r => r.ValueStr(0)));
         }
 
         [Fact]
