@@ -130,6 +130,12 @@ namespace Model.Tests
                 Assert.Equal(new[] { "Model3DGroup", "Model3DGroup" }, arRoot.Select(e => e.Name.LocalName));
                 Assert.EndsWith("Light", arRoot[0].Elements().First().Name.LocalName);
                 Assert.Empty(arRoot[1].Elements());
+                // The camera's rotation as RawCamera.atRotate3D reads it, at rest about the vertical axis.
+                XElement xRotate = Interface("ScreenViewPort").Element("Viewport3D.Camera").Element("PerspectiveCamera")
+                    .Element("PerspectiveCamera.Transform").Element("Transform3DGroup").Elements().First();
+                Assert.Equal("RotateTransform3D", xRotate.Name.LocalName);
+                XElement xAngle = xRotate.Element("RotateTransform3D.Rotation").Element("AxisAngleRotation3D");
+                Assert.Equal(("0,1,0", "0"), ((string)xAngle.Attribute("Axis"), (string)xAngle.Attribute("Angle")));
 
                 // Every text of the launcher's string table, and the viewport's table (F6; LandViewport.AddRow writes five columns).
                 foreach (string sKey in CoreMembers("SOLLALIX.Cube_Const.hcStringTable", true)) { Assert.True(ndApp.scString.ValueStr(sKey).Length > 0, sKey); }

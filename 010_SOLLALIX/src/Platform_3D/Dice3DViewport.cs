@@ -311,6 +311,18 @@ namespace SOLLALIX.Platform_3D
                     case hcCameraMove.CamRotateRight:
                         f = ndCamera.Rotate90(EnumMove90.CW);
                         break;
+                    case hcCameraMove.ResetCamera:
+                    case hcCameraMove.Back:
+                    case hcCameraMove.READ:
+                        f = ndCamera.MoveAuto(hcCameraMove.CamFace0);
+                        break;
+                    case hcCameraMove.CameraMoveVertical:
+                        f = ndCamera.MoveByStep(hcCameraMove.HndCamY2, parStep);
+                        break;
+                    case hcCameraMove.CameraMoveZoom:
+                    case hcCameraMove.CameraMoveForward:
+                        f = ndCamera.MoveByStep(hcCameraMove.HndCamZ2, parStep);
+                        break;
                     default:
                         // The move kind comes from a six-letter prefix of the enum name; a name
                         // shorter than six characters throws. "HndCam" moves by step, "QuaCam" by

@@ -88,7 +88,7 @@ namespace SOLLALIX.Cube_3D {
 					}
 				}
 	
-				retValue = ndCamera.MoveAuto(iRotate);
+				retValue = MoveCamera(iRotate);
 			}
 			catch (Exception fail) {
 				ndScreen.ShowException(fail,Name,nameof(CameraFaceGoto));
