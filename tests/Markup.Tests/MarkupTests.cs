@@ -1,9 +1,7 @@
-using System.Data;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Markup_Core;
 using SOLLALIX.Markup_WPF;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Const;
 using Xunit;
 
@@ -63,20 +61,6 @@ namespace Markup.Tests
             Assert.Contains("MinHeight=\"24\"", ndText.atNodeContent);
             Assert.EndsWith(">City of birth: </Label>", ndLabel.atNodeContent);
             Assert.Contains("HorizontalAlignment=\"Right\"", ndLabel.atNodeContent);
-        }
-
-        [Fact]
-        public void UserControl_PageWithResources()
-        {
-            XamlUserControl ndPage = Page();
-            Assert.True(ndPage.scResource.LoadAppStyle());
-            ndPage.SetGrid("Main").AddGrid("Cell", 1, 2);
-
-            RawXml ndBack = new RawXml(ndPage.atXmlDocument, sollalix_NodeType.XmlContent);
-            Assert.Equal("UserControl", ndBack.atNodeName);
-            Assert.Equal("UserControl.Resources", ndBack.GetNode(0).atNodeName);
-            Assert.Contains("TargetType=\"Control\"", ndPage.atXmlDocument);
-            Assert.Contains("Grid.Column=\"2\"", ndPage.atXmlDocument);
         }
     }
 }

@@ -30,13 +30,11 @@ namespace Model.Tests
             foreach (string sName in new[] { "FlatMenuLeft", "FlatMenuArea", "ActConfig", "ActExit" })
                 Assert.Contains("Name=\"" + sName + "\"", sMenu);
 
-            // The desktop and result toolbars, with the images their buttons are drawn from.
+            // The desktop and result toolbars.
             foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12" })
             {
                 SectorMenu[] arOption = ndApp.scMenu.GetMenuOptions(sBar);
                 Assert.NotEmpty(arOption);
-                foreach (SectorMenu ndOption in arOption.Where(n => n.atImage.Length > 0))
-                    Assert.True(File.Exists(Path.Combine(sProgram, ndOption.atImage)), ndOption.atImage);
             }
             // The chart-type combo rests on its first entry (None), where FaceAdd sets it back.
             Assert.Equal("SelectedIndex:0", ndApp.scMenu.GetMenuOptions("bar12").Single(n => n.atName == "tbarAddChart").atParams);

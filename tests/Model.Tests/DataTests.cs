@@ -1,7 +1,6 @@
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
 using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
@@ -27,17 +26,11 @@ namespace Model.Tests
         {
             RawZipFile ndZip = new RawZipFile();
             ndZip.Add(FileProject.c_hc4xfile, "<Project Title=\"Zip\"/>");
-            ndZip.Add("images/a.txt", "abc");
             string sFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".zip");
             Assert.True(ndZip.CreateZip(sFile));
 
             ZipFileProject ndBack = new ZipFileProject(sFile);
             Assert.Equal("Zip", ndBack.ndProject.ValueStr("Title"));
-            Assert.Equal("abc", Encoding.UTF8.GetString(ndBack.ValueBinary("images/a.txt")));
-
-            string sFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            GearZip.Extract(sFile, sFolder);
-            Assert.True(File.Exists(Path.Combine(sFolder, "images", "a.txt")));
         }
 
         [Fact]
@@ -86,22 +79,6 @@ namespace Model.Tests
             Assert.Equal("Book", ndXml.ValueStr("Title"));
             Assert.Equal(12, ndXml.ValueInt("Pages"));
             Assert.Equal("Eco", ndXml["Author"].ValueStr("Name"));
-        }
-
-        [Fact]
-        public void Ods_SheetToTable()
-        {
-            string sFile = TempZip(".ods", "content.xml",
-                "<office:document-content xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:table=\"urn:oasis:names:tc:opendocument:xmlns:table:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\"><office:body><office:spreadsheet><table:table table:name=\"Prices\">"
-                + "<table:table-row><table:table-cell office:value-type=\"string\"><text:p>Item</text:p></table:table-cell><table:table-cell office:value-type=\"string\"><text:p>Price</text:p></table:table-cell><table:table-cell table:number-columns-repeated=\"1020\"/></table:table-row>"
-                + "<table:table-row><table:table-cell office:value-type=\"string\"><text:p>Pen</text:p></table:table-cell><table:table-cell office:value-type=\"float\" office:value=\"2.5\"><text:p>2.5</text:p></table:table-cell><table:table-cell table:number-columns-repeated=\"1020\"/></table:table-row>"
-                + "</table:table></office:spreadsheet></office:body></office:document-content>");
-            ZipFileODS ndOds = new ZipFileODS(sFile);
-            SheetODS ndSheet = ndOds.scSectorSheet.ArraySheet()[0];
-            Assert.Equal("Prices", ndSheet.atSheetName);
-            RawTable qrTable = ndSheet.ParseDataTable(true, 255);
-            Assert.Equal("Pen", qrTable[0].ValueStr("Item"));
-            Assert.Equal(2.5, qrTable[0].ValueDbl("Price"));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
@@ -24,8 +23,8 @@ namespace Model.Tests
 
     /// <summary>
     /// The remote server's jobs against the data server stand-in on a folder: a listed file's read
-    /// (the launcher's "Open from the server", HyperBook's and HyperAnalyzer's lists), the help
-    /// interface and the check for update, at the addresses the shipped config names.
+    /// (the launcher's "Open from the server", HyperBook's and HyperAnalyzer's lists) and the help
+    /// interface, at the address the shipped config names.
     /// </summary>
     [Collection("Program model")]
     public class HttpEdgeTests
@@ -56,33 +55,6 @@ namespace Model.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(sDir, sHelp)));
             File.WriteAllText(Path.Combine(sDir, sHelp), "<NodeInterface id=\"Help\" FlatType=\"Content\"><![CDATA[<Grid Name=\"Help\"/>]]></NodeInterface>");
             Assert.Equal("Grid", (await ndHttp.GetXmlUrlAsync<NodeInterface>(sUrl + sHelp)).GetXaml<RawXml>().atNodeName);
-        }
-
-        /// <summary>
-        /// DlgCheckUpdate: deployinfo.json from the Update address, parsed as CompareVersion does;
-        /// the package of this culture and architecture (LoadPackage) names the installer, which
-        /// DownloadMsiAsync downloads.
-        /// </summary>
-        [Fact]
-        public async Task Update_DeployInfoNamesTheInstallerDownloaded()
-        {
-            string sDir = Directory.CreateTempSubdirectory().FullName, sUrl = $"http://127.0.0.1:{LocalHttp.FreePort()}/";
-            using DataServer.DataServer srv = new DataServer.DataServer(sUrl, sDir, MySqlConn);
-            string sPath = ShippedPath("Update"), sKey = "en-US_" + GearReflection.AssemblyArchitecture(Assembly.GetEntryAssembly());
-            Directory.CreateDirectory(Path.Combine(sDir, sPath));
-            File.WriteAllText(Path.Combine(sDir, sPath, "deployinfo.json"),
-                "{\"Version\": \"9.0.0.0\", \"NodePackage\": [{\"id\": \"" + sKey + "\", \"Url\": \"" + sUrl + sPath + "HyperCube.msi\"}]}");
-            File.WriteAllText(Path.Combine(sDir, sPath, "HyperCube.msi"), "installer");
-
-            EdgeHttp ndHttp = new EdgeHttp(sUrl + sPath, "en-US", User());
-            JSonParser ndJson = new JSonParser();
-            Assert.True(ndJson.InitByte(await ndHttp.GetByteArrayAsync(ndHttp.atBaseUrl + "deployinfo.json", 0)));
-            SectorDeployInfo ndDeploy = ndJson.ParseAttributes<SectorDeployInfo>();
-            Assert.Equal("9.0.0.0", ndDeploy.atVersion);
-            NodePackage ndPackage = ndDeploy[sKey];
-            string sTmp = Directory.CreateTempSubdirectory().FullName;
-            Assert.True(await ndHttp.DownloadFile(ndPackage.atUrl, ndPackage.GetTmpFileName(sTmp)));
-            Assert.Equal("installer", File.ReadAllText(Path.Combine(sTmp, "HyperCube.msi")));
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Reflection.PortableExecutable;
 using System.Xml.Linq;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Xml;
 using Xunit;
 
 namespace Model.Tests

@@ -2,8 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using SOLLALIX.Model_AppXml;
-using SOLLALIX.Model_Core;
-using SOLLALIX.Model_Xml;
 using Xunit;
 
 namespace Model.Tests

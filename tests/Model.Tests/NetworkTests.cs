@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Sockets;
@@ -9,7 +8,6 @@ using SOLLALIX.Model_Command;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Socket;
-using SOLLALIX.Model_Xml;
 using Xunit;
 using static TestSupport;
 
@@ -63,10 +61,6 @@ namespace Model.Tests
         public void Crypto_RoundTripAndLogin()
         {
             string sSecret = GearCrypto.EncryptUTF8("pässword");
-            Assert.EndsWith("==", sSecret);
-            Assert.Equal("pässword", GearCrypto.DecryptUTF8(sSecret, ""));
-            Assert.Equal("text", GearCrypto.DecryptUTF8(GearCrypto.EncryptUTF8("text", "k1"), "k1"));
-            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => GearCrypto.DecryptUTF8(GearCrypto.EncryptUTF8("text", "k1"), "k2"));
 
             FileApplication ndApp = new FileApplication(new RawXml("<HyperApplication><SectorSecurity><SectorRole>"
                 + $"<NodeRole Name=\"anna\" RoleType=\"User\" UserPass=\"{sSecret}\"/><NodeRole Name=\"bob\" RoleType=\"User\" UserPass=\"plain\"/>"

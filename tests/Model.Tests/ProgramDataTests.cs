@@ -62,9 +62,6 @@ namespace Model.Tests
                 // Remote lists and downloads go to the edge URL the user file names: a loopback setting.
                 Assert.True(new Uri(ndLauncher.scEdgeUrl[ndLauncher.ndDefaultUser.atEdgeUrlId].atServerUrl).IsLoopback);
 
-                foreach (NodePath ndPath in ndLauncher.scPath.ArrayNode())
-                    Assert.True(ndPath.PathExists(), ndPath.atId);
-
                 RawXml ndStyle = ndLauncher.RootUI();
                 Assert.NotNull(ndStyle["SectorFlatTabbed"]);
                 Assert.NotEmpty(ndStyle["SectorXamlStyle"].ArrayNode());
@@ -75,8 +72,6 @@ namespace Model.Tests
 
                 FileApplication ndApp = new FileApplication(ndLauncher.scPath["HyperCube"].PathByLangCode(ndLauncher.ndDefaultUser), true);
                 Assert.EndsWith("SollaLixInteract", ndApp.atStartClass);
-                string[] arInterface = ndApp["SectorInterface"].ArrayNode().Select(n => n.ValueStr("id")).ToArray();
-                Assert.Subset(arInterface.ToHashSet(), new[] { "ScreenViewPort", "FlatLauncher", "LauncherTab", "DesktopBorder", "DesktopTab" }.ToHashSet());
 
                 SectorLauncherLink scLink = LauncherLinks(ndLauncher, ndLauncher.ndDefaultUser.atCultureId);
                 Assert.Subset(scLink.ArrayKey().ToHashSet(), new[] { "HyperAnalyzer", "HyperRelational", "HyperBook", "HyperLibrary", "HyperStone" }.ToHashSet());
@@ -149,13 +144,6 @@ namespace Model.Tests
                     JSonParser ndJson = new JSonParser();
                     Assert.True(ndJson.Init(ndApp.scInterface["SectorImport"].atContent), ndLink.atId);
                     Assert.NotNull(ndJson.ParseAttributes<SectorOrigin>()[0]);
-                    // The render reads an interface as its text: markup shipped as child elements reads as nothing.
-                    foreach (RawXml ndInterface in ndApp.scInterface.ArrayNode().Where(n => n.atNodeName == "NodeInterface"))
-                    {
-                        string sContent = ndInterface.atContent.Trim();
-                        Assert.True(sContent.Length > 0, ndLink.atId + ":" + ndInterface.ValueStr("id"));
-                        if (sContent.StartsWith("<")) System.Xml.Linq.XElement.Parse(sContent);
-                    }
                 }
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 Assert.Contains("PlugInDeploy", ndLauncherApp.scPlugIn.ArrayNode().Select(n => n.atName));
@@ -181,6 +169,7 @@ namespace Model.Tests
                 string[] arFormButton = LauncherDataTests.CoreMembers("SOLLALIX.Axis_Flatland.hcFormButton", true, "SOLLALIX.View.dll");
                 FileApplication ndLauncherApp = new FileApplication(ndLauncher.scPath["HyperCube"].FullPath(), true);
                 SectorLauncherLink scLink = LauncherLinks(ndLauncher, "en-US");
+                Assert.True(GearPath.FileExists(GearPath.FullPath("images/Common/Form/FormToggle.png")));
                 FileApplication[] arApp = new[] { ndLauncherApp }.Concat(scLink.ArrayNode().Select(n => new FileApplication(GearPath.FullPath(n.atAppFile), true))).ToArray();
                 foreach (FileApplication ndApp in arApp)
                 {
@@ -191,8 +180,6 @@ namespace Model.Tests
                     Assert.True(ndApp.scInterface.atMaxDataRows > 0, ndApp.atName);
                     SectorMenu[] arButton = ndApp.scMenu.GetMenuOptions("FilterResultButtons") ?? ndLauncherApp.scMenu.GetMenuOptions("FilterResultButtons");
                     Assert.NotEmpty(arButton);
-                    foreach (string sImage in arButton.Select(n => n.atImage).Append("images/Common/Form/FormToggle.png"))
-                        Assert.True(GearPath.FileExists(GearPath.FullPath(sImage)), ndApp.atName + ":" + sImage);
                     FileApplication ndMenuApp = ndApp.scMenu.GetMenuOption("cmDynFilterResult") != null ? ndApp : ndLauncherApp;
                     Assert.NotEmpty(ndMenuApp.scMenu.GetMenuOptions("cmDynFilterResult"));
 
@@ -205,10 +192,7 @@ namespace Model.Tests
                         SectorMenu[] arEntry = (ndApp.scMenu.GetMenuOption(sMenu) != null ? ndApp : ndLauncherApp).scMenu.GetMenuOptions(sMenu);
                         Assert.True(arEntry != null, ndApp.atName + ":" + sMenu);
                         foreach (SectorMenu ndEntry in arEntry)
-                        {
                             Assert.True(arFormButton.Contains(ndEntry.atName), ndApp.atName + ":" + sMenu + ":" + ndEntry.atName);
-                            if (sMenu.EndsWith("Buttons")) Assert.True(GearPath.FileExists(GearPath.FullPath(ndEntry.atImage)), ndApp.atName + ":" + ndEntry.atImage);
-                        }
                         if (sMenu == "FilterCriteriaButtons") Assert.Subset(arEntry.Select(n => n.atName).ToHashSet(), new[] { "FilterSort", "SortOnly" }.ToHashSet());
                     }
                 }

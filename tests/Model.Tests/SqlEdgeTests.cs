@@ -1,4 +1,3 @@
-using SOLLALIX.Axis_Data;
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
 using SOLLALIX.Model_Core;

@@ -52,13 +52,11 @@ namespace Parts.Tests
         }
 
         /// <summary>
-        /// The names the book scene looks up in its shipped application XML, in the form the reading
-        /// code parses: the desktop toolbar bar01 (RackMenu.LoadToolBar, each button named as the
-        /// action it sends, drawn with its toolbar styles), the scene menu whose tab row FlatTabbed
-        /// reads as a grid, the export panel's boxes and buttons as children of FlatExport
-        /// (RawPanelKeyValue, the click's source), and the portrait settings with the Model3DInfo
-        /// table. The face grid's result buttons hold hcGridPrompt, which opens its criteria prompt
-        /// (FaceGrid.FaceExecute); its other names are checked with every application's grids
+        /// The names the book scene alone looks up in its shipped application XML (those it shares
+        /// with the library and stone scenes: LibraryStoneTests): its desktop toolbar bar01, the
+        /// stage tab of its scene menu, the face grid's result button hcGridPrompt, which opens its
+        /// criteria prompt (FaceGrid.FaceExecute), and the portrait settings with the Model3DInfo
+        /// table. The face grid's other names are checked with every application's grids
         /// (ProgramDataTests.ApplicationGrids_ShipWhatTheyRead).
         /// </summary>
         [Fact]
@@ -66,20 +64,12 @@ namespace Parts.Tests
         {
             string sData = RepoFile("002_HyperLibrary", "data");
             FileApplication ndApp = new FileApplication(Path.Combine(sData, "Library", "HyperBook.xml"), true);
-            SectorMenu[] arBar = ndApp.scMenu.GetMenuOptions("bar01");
-            foreach (SectorMenu ndOption in arBar) { Assert.True(File.Exists(Path.Combine(sData, ndOption.atImage)), ndOption.atImage); }
-            Assert.Subset(arBar.Select(n => n.atName).ToHashSet(), new[] { "BurgerMenu", "PortraitEnable", "FaceSlantDn", "FaceSlantUp", "tbarCriteriaResult", "tbarGoToFace", "tbarRetrieve" }.ToHashSet());
+            Assert.Subset(ndApp.scMenu.GetMenuOptions("bar01").Select(n => n.atName).ToHashSet(), new[] { "PortraitEnable", "FaceSlantDn", "FaceSlantUp", "tbarGoToFace", "tbarRetrieve" }.ToHashSet());
             Assert.Contains("hcGridPrompt", ndApp.scMenu.GetMenuOptions("FilterResultButtons").Select(n => n.atName));
 
-            XElement Interface(string parId) => XElement.Parse(ndApp.scInterface[parId].atContent.Trim());
-            XElement ndMenuLeft = Interface("FlatSceneMenu").Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");
-            Assert.Equal("Grid", ndMenuLeft.Name.LocalName);
-            Assert.Equal("ActExport", (string)ndMenuLeft.Elements().First(e => !e.Name.LocalName.Contains('.')).Attribute("Name"));
             // The stage tab (BookSceneMenu.ActStage) opens the launcher's webcam page.
+            XElement ndMenuLeft = XElement.Parse(ndApp.scInterface["FlatSceneMenu"].atContent.Trim()).Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");
             Assert.Contains("ActStage", ndMenuLeft.Elements().Select(e => (string)e.Attribute("Name")));
-            string[] arExport = Interface("FlatExport").Elements().Select(e => (string)e.Attribute("Name")).ToArray();
-            foreach (string sName in new[] { "txtPath", "txtAllNum", "txtFilename", "lblFilename", "ActPdfOK", "ActImgOK" }.Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { "txtFile_" + i, "lblFile_" + i })))
-                Assert.Contains(sName, arExport);
 
             string[] arXamlStyle = XElement.Load(Path.Combine(sData, "../../003_HyperCubeProgram/data/Style/Style.xml")).Descendants("XamlStyle").Select(e => (string)e.Attribute("Key")).ToArray();
             Assert.Subset(arXamlStyle.ToHashSet(), new[] { "pnl_gray_75", "hover_6_44" }.ToHashSet());
@@ -134,11 +124,10 @@ namespace Parts.Tests
         private static A.Offset Off(long parX, long parY) => new A.Offset { X = parX * c_emu, Y = parY * c_emu };
         private static A.Extents Ext(long parW, long parH) => new A.Extents { Cx = parW * c_emu, Cy = parH * c_emu };
 
-        /// <summary>A placeholder shape; with a frame when parFrame holds left, top, width, height.</summary>
-        private static P.Shape Placeholder(uint parId, P.PlaceholderShape parPh, params long[] parFrame)
+        /// <summary>A placeholder shape with its frame: left, top, width, height.</summary>
+        private static P.Shape Placeholder(uint parId, P.PlaceholderShape parPh, long parX, long parY, long parW, long parH)
         {
-            P.ShapeProperties ndProps = new P.ShapeProperties();
-            if (parFrame.Length == 4) { ndProps.Append(new A.Transform2D(Off(parFrame[0], parFrame[1]), Ext(parFrame[2], parFrame[3]))); }
+            P.ShapeProperties ndProps = new P.ShapeProperties(new A.Transform2D(Off(parX, parY), Ext(parW, parH)));
             return new P.Shape(
                 new P.NonVisualShapeProperties(new P.NonVisualDrawingProperties { Id = parId, Name = "ph" + parId },
                     new P.NonVisualShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties(parPh)),
@@ -154,9 +143,8 @@ namespace Parts.Tests
         }
 
         /// <summary>
-        /// A deck whose slides hold, in order: a title placeholder without a frame (the master's
-        /// frame 100,50,500,60 applies), a body placeholder without a frame (the layout's
-        /// 60,160,580,280), and a group at 200,300,100,50 whose child sits at 0,0,10,10.
+        /// A deck whose slides hold, in order: a title placeholder at 100,50,500,60, a body
+        /// placeholder at 60,160,580,280, and a group at 200,300,100,50 whose child sits at 0,0,10,10.
         /// </summary>
         private string MakeDeck(string parName, int parSlides)
         {
@@ -166,21 +154,17 @@ namespace Parts.Tests
                 PresentationPart ndPres = ndDoc.AddPresentationPart();
                 SlideMasterPart ndMaster = ndPres.AddNewPart<SlideMasterPart>("rId1");
                 SlideLayoutPart ndLayout = ndMaster.AddNewPart<SlideLayoutPart>("rId1");
-                ndLayout.SlideLayout = new P.SlideLayout(new P.CommonSlideData(Tree(
-                    Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.Title }),
-                    Placeholder(3, new P.PlaceholderShape { Index = 1U }, 60, 160, 580, 280))));
+                ndLayout.SlideLayout = new P.SlideLayout(new P.CommonSlideData(Tree()));
                 ndLayout.AddPart(ndMaster);
-                ndMaster.SlideMaster = new P.SlideMaster(new P.CommonSlideData(Tree(
-                    Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.Title }, 100, 50, 500, 60),
-                    Placeholder(3, new P.PlaceholderShape { Type = P.PlaceholderValues.Body, Index = 1U }, 50, 150, 600, 300))),
+                ndMaster.SlideMaster = new P.SlideMaster(new P.CommonSlideData(Tree()),
                     new P.SlideLayoutIdList(new P.SlideLayoutId { Id = 2147483649U, RelationshipId = "rId1" }));
                 P.SlideIdList ndIds = new P.SlideIdList();
                 for (int i = 0; i < parSlides; i++)
                 {
                     SlidePart ndSlide = ndPres.AddNewPart<SlidePart>("rId" + (i + 2));
                     ndSlide.Slide = new P.Slide(new P.CommonSlideData(Tree(
-                        Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.CenteredTitle }),
-                        Placeholder(3, new P.PlaceholderShape { Index = 1U }),
+                        Placeholder(2, new P.PlaceholderShape { Type = P.PlaceholderValues.CenteredTitle }, 100, 50, 500, 60),
+                        Placeholder(3, new P.PlaceholderShape { Index = 1U }, 60, 160, 580, 280),
                         new P.GroupShape(new P.NonVisualGroupShapeProperties(new P.NonVisualDrawingProperties { Id = 4U, Name = "group" },
                                 new P.NonVisualGroupShapeDrawingProperties(), new P.ApplicationNonVisualDrawingProperties()),
                             new P.GroupShapeProperties(new A.TransformGroup(Off(200, 300), Ext(100, 50), new A.ChildOffset { X = 0, Y = 0 }, new A.ChildExtents { Cx = 10 * c_emu, Cy = 10 * c_emu })),
@@ -256,7 +240,7 @@ namespace Parts.Tests
             {
                 XElement ndImage = ndCanvas.Descendants().First(e => e.Name.LocalName == "Image");
                 Assert.StartsWith(sTmp, (string)ndImage.Attribute("Source"));
-                // The title placeholder has no frame of its own nor in the layout: the master's.
+                // The title's image at the title's frame.
                 Assert.Equal("100,50,0,0", (string)ndImage.Attribute("Margin"));
                 Assert.Equal(new[] { "500", "60" }, new[] { (string)ndImage.Attribute("Width"), (string)ndImage.Attribute("Height") });
             }

@@ -1,7 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
-using HyperBook.Common;
+using System.Xml.Linq;
 using HyperLibrary.Atom;
-using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Model_AppXml;
 using Xunit;
 using static TestSupport;
@@ -9,8 +9,8 @@ using static TestSupport;
 namespace Parts.Tests
 {
     /// <summary>
-    /// The library's finding aid read up to a cover's origin entry, and the names the library and
-    /// stone scenes look up in their shipped applications.
+    /// The library's finding aid read up to a cover's link, and the names the library, stone and
+    /// book scenes look up in their shipped applications.
     /// </summary>
     public class LibraryStoneTests
     {
@@ -21,9 +21,8 @@ namespace Parts.Tests
 
         /// <summary>
         /// A local AtoM finding aid whose eadid names its site by one host and whose component's
-        /// image link names another. On the origin the dialog builds from the shipped import
-        /// template (FlatDialog.OriginApp), the component's cover becomes an entry, its link pointed
-        /// at the site of the eadid (NodeEadId.ImageUrl) and named by its file.
+        /// image link names another: the link is pointed at the site of the eadid
+        /// (NodeEadId.ImageUrl), as each cover's entry is made.
         /// </summary>
         [Fact]
         public void FindingAid_CoverFromTheSiteOfItsEadId()
@@ -31,38 +30,40 @@ namespace Parts.Tests
             string sFile = TestSupport.TempFile(".xml", @"<ead xmlns=""urn:isbn:1-931666-22-9""><eadheader><eadid url=""http://archive.test/index.php/fonds-1"">F1</eadid></eadheader>
 <archdesc level=""fonds""><dsc><c level=""item""><did><dao href=""http://localhost/uploads/r/letter.jpg""/></did></c></dsc></archdesc></ead>");
             AtomEadDoc ndDoc = new AtomEadDoc(sFile);
-            FlatDialog ndDialog = new FlatDialog(null, null);
-            Assert.True(ndDialog.OriginApp<BookOrigin>(App("HyperLibrary.xml").scInterface["SectorImport"], sFile));
 
             NodeDid ndDid = ndDoc.ndArchDesc.ndDsc.ArrayNode()[0].ndDid;
             Assert.True(ndDoc.ndHeader.ndEadId.ImageUrl(ndDid));
-            BookNodeData ndCover = ((BookOrigin)ndDialog.scOrigin).Add(ndDid.ndDao.atHref, ndDid);
-            Assert.Equal("letter.jpg", ndCover.atFileName);
-            Assert.Equal("http://archive.test/uploads/r/letter.jpg", ndCover.atDownFrom);
+            Assert.Equal("http://archive.test/uploads/r/letter.jpg", ndDid.ndDao.atHref);
         }
 
         /// <summary>
-        /// The names the library and stone dialogs, toolbars and scene menus look up, shipped in
-        /// the interfaces (as the markup text the render reads) and menus of their applications.
+        /// The names the library, stone and book dialogs, toolbars and scene menus look up in their
+        /// shipped applications, in the form the reading code parses: the start session's prompt
+        /// and the stone's slab settings; for each, the desktop toolbar bar01 (RackMenu.LoadToolBar),
+        /// the scene menu whose tab row FlatTabbed reads as a grid, and the export panel's boxes and
+        /// buttons as children of FlatExport (RawPanelKeyValue, the click's source).
         /// </summary>
         [Fact]
         public void ShippedApplications_HoldWhatTheDialogsAndToolbarLookUp()
         {
-            void Names(FileApplication parApp, string parInterface, params string[] parName)
-            {
-                string sMarkup = parApp.scInterface[parInterface].atContent;
-                foreach (string sName in parName) Assert.Contains("Name=\"" + sName + "\"", sMarkup);
-            }
-            FileApplication ndLibrary = App("HyperLibrary.xml");
-            Names(ndLibrary, "FlatStartSession", "PromptUrl", "FlatRight", "txtUrl", "lblGO");
+            XElement Interface(FileApplication parApp, string parId) => XElement.Parse(parApp.scInterface[parId].atContent.Trim());
+            string[] Names(IEnumerable<XElement> parElement) => parElement.Select(e => (string)e.Attribute("Name")).ToArray();
+            void HasNames(IEnumerable<XElement> parElement, params string[] parName) => Assert.Subset(Names(parElement).ToHashSet(), parName.ToHashSet());
 
+            HasNames(Interface(App("HyperLibrary.xml"), "FlatStartSession").Descendants(), "PromptUrl", "FlatRight", "txtUrl", "lblGO");
             FileApplication ndStone = App("HyperStone.xml");
-            Names(ndStone, "FlatStartSession", "PromptUrl", "SlabConfig", "FlatRight", "txtUrl", "lblGO");
-            Names(ndStone, "FlatSlabConfig", "ActFolderSource", "ActFolderDest", "SlabConfigOK");
-            foreach (FileApplication ndApp in new[] { ndLibrary, ndStone })
+            HasNames(Interface(ndStone, "FlatStartSession").Descendants(), "PromptUrl", "SlabConfig", "FlatRight", "txtUrl", "lblGO");
+            HasNames(Interface(ndStone, "FlatSlabConfig").Descendants(), "ActFolderSource", "ActFolderDest", "SlabConfigOK");
+            foreach (string sApp in new[] { "HyperBook.xml", "HyperLibrary.xml", "HyperStone.xml" })
             {
-                Names(ndApp, "FlatSceneMenu", "FlatMenuLeft", "ActExport", "FlatMenuArea");
-                Names(ndApp, "FlatExport", "txtPath", "txtFilename", "txtFile_0", "txtFile_5", "ActPdfOK", "ActImgOK");
+                FileApplication ndApp = App(sApp);
+                XElement ndSceneMenu = Interface(ndApp, "FlatSceneMenu");
+                XElement ndMenuLeft = ndSceneMenu.Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");
+                Assert.Equal("Grid", ndMenuLeft.Name.LocalName);
+                Assert.Equal("ActExport", (string)ndMenuLeft.Elements().First(e => !e.Name.LocalName.Contains('.')).Attribute("Name"));
+                HasNames(ndSceneMenu.Descendants(), "FlatMenuArea");
+                HasNames(Interface(ndApp, "FlatExport").Elements(), new[] { "txtPath", "txtAllNum", "txtFilename", "lblFilename", "ActPdfOK", "ActImgOK" }
+                    .Concat(Enumerable.Range(0, 6).SelectMany(i => new[] { "txtFile_" + i, "lblFile_" + i })).ToArray());
                 Assert.Subset(ndApp.scMenu.GetMenuOptions("bar01").Select(n => n.atName).ToHashSet(), new[] { "BurgerMenu", "tbarCriteriaResult" }.ToHashSet());
             }
         }

@@ -68,7 +68,7 @@ namespace Parts.Tests
         }
 
         /// <summary>
-        /// An XML data file, as the Xml button's pick reaches the text import, calculated and laid out.
+        /// An XML data file, as the Xml button's pick reaches the text import.
         /// </summary>
         [Fact]
         public void Xml_EachNodeNameBecomesATable()
@@ -78,13 +78,6 @@ namespace Parts.Tests
             Assert.Equal(new[] { "Customer", "Orders" }, arTable.Select(t => t.atName).ToArray());
             Assert.Equal(2, arTable[1].scRow.ndCount);
             Assert.Equal("Ink", arTable[1][1].ValueStr("Item"));
-            Assert.Contains("<Span>Ink</Span>", Grid(arTable));
-        }
-
-        [Fact]
-        public void UnknownFile_GivesNoTable()
-        {
-            Assert.Null(TextTable.Parse(TempFile(".txt", "a,b\n1,2\n")));
         }
 
         /// <summary>

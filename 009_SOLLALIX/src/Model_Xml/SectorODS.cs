@@ -15,11 +15,6 @@ namespace SOLLALIX.Model_Xml {
 		private const string c_node = "table:table";
 		internal const string c_sector = "office:spreadsheet";
 
-		/// <summary>
-		/// The sheets of the spreadsheet, in document order.
-		/// </summary>
-		public SheetODS[] ArraySheet() { return scSectorSheet.ArrayOf<SheetODS>(); }
-
 		public SectorODS(RawXml parRawXml) : base(parRawXml) {
 			scSectorSheet = SectorOf<SheetODS>(c_node, c_id);
 		}

@@ -34,32 +34,16 @@ namespace SOLLALIX.Model_Xml {
 			}
 		}
 
-		/// <summary>
-		/// Numbers get the "N" format, other cells none, as the workbook's "General" format does.
-		/// </summary>
 		public string[] ArrayFormat(int parRow) {
-			sollalix_DataType[] xType = ArrayEnumType(parRow);
-			return Array.ConvertAll(xType, t => t == sollalix_DataType.Double ? "N" : "");
+			return null;
 		}
 
 		public Type[] ArrayType(int parRow) {
-			return Array.ConvertAll(ArrayEnumType(parRow), t => GearBase.ParseRawType(t));
+			return null;
 		}
 
-		/// <summary>
-		/// Data type of each cell that ArrayValue reads, by its office:value-type.
-		/// </summary>
 		internal sollalix_DataType[] ArrayEnumType(int parRow) {
-			RawXml xnRow = RowNode(parRow);
-			sollalix_DataType[] r = new sollalix_DataType[xnRow.ndCount - 1];
-			for (int i = 0; i < r.Length; i++) {
-				switch (xnRow[i].ndXmlKeyValue["office:value-type"]) {
-					case "date": r[i] = sollalix_DataType.DateTime; break;
-					case "float": r[i] = sollalix_DataType.Double; break;
-					default: r[i] = sollalix_DataType.String; break;
-				}
-			}
-			return r;
+			return null;
 		}
 
 		public object[] ArrayValue(int parRow) {

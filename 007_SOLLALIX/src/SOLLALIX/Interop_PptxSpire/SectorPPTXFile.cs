@@ -167,8 +167,8 @@ namespace SOLLALIX.Interop_PptxSpire {
                     // The last copy has no later pass to trim and export it, so it is exported
                     // here; a deck of one file is exported on the first pass.
                     if (Counter == iFiles - 1) {
-						await ExportSlide(strTmp, (Counter) * atSlidePFile);
-					}
+                        await ExportSlide(strTmp, (Counter) * atSlidePFile);
+                    }
                     // The next copy is taken from this file, which still holds all remaining
                     // slides.
                     strFileName = strTmp;
