@@ -32,10 +32,7 @@ namespace Model.Tests
 
             // The desktop and result toolbars.
             foreach (string sBar in new[] { "bar01", "bar02", "bar11", "bar12" })
-            {
-                SectorMenu[] arOption = ndApp.scMenu.GetMenuOptions(sBar);
-                Assert.NotEmpty(arOption);
-            }
+                Assert.NotEmpty(ndApp.scMenu.GetMenuOptions(sBar));
             // The chart-type combo rests on its first entry (None), where FaceAdd sets it back.
             Assert.Equal("SelectedIndex:0", ndApp.scMenu.GetMenuOptions("bar12").Single(n => n.atName == "tbarAddChart").atParams);
 

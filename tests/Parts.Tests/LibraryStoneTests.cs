@@ -47,16 +47,15 @@ namespace Parts.Tests
         public void ShippedApplications_HoldWhatTheDialogsAndToolbarLookUp()
         {
             XElement Interface(FileApplication parApp, string parId) => XElement.Parse(parApp.scInterface[parId].atContent.Trim());
-            string[] Names(IEnumerable<XElement> parElement) => parElement.Select(e => (string)e.Attribute("Name")).ToArray();
-            void HasNames(IEnumerable<XElement> parElement, params string[] parName) => Assert.Subset(Names(parElement).ToHashSet(), parName.ToHashSet());
+            void HasNames(IEnumerable<XElement> parElement, params string[] parName) =>
+                Assert.Subset(parElement.Select(e => (string)e.Attribute("Name")).ToHashSet(), parName.ToHashSet());
 
-            HasNames(Interface(App("HyperLibrary.xml"), "FlatStartSession").Descendants(), "PromptUrl", "FlatRight", "txtUrl", "lblGO");
-            FileApplication ndStone = App("HyperStone.xml");
+            FileApplication ndLibrary = App("HyperLibrary.xml"), ndStone = App("HyperStone.xml");
+            HasNames(Interface(ndLibrary, "FlatStartSession").Descendants(), "PromptUrl", "FlatRight", "txtUrl", "lblGO");
             HasNames(Interface(ndStone, "FlatStartSession").Descendants(), "PromptUrl", "SlabConfig", "FlatRight", "txtUrl", "lblGO");
             HasNames(Interface(ndStone, "FlatSlabConfig").Descendants(), "ActFolderSource", "ActFolderDest", "SlabConfigOK");
-            foreach (string sApp in new[] { "HyperBook.xml", "HyperLibrary.xml", "HyperStone.xml" })
+            foreach (FileApplication ndApp in new[] { App("HyperBook.xml"), ndLibrary, ndStone })
             {
-                FileApplication ndApp = App(sApp);
                 XElement ndSceneMenu = Interface(ndApp, "FlatSceneMenu");
                 XElement ndMenuLeft = ndSceneMenu.Descendants().Single(e => (string)e.Attribute("Name") == "FlatMenuLeft");
                 Assert.Equal("Grid", ndMenuLeft.Name.LocalName);
