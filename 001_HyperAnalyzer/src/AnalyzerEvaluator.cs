@@ -307,10 +307,14 @@ namespace HyperAnalyzer
                 {
                   axDesktop.atCurrentCol = 0;
                   axDesktop.atCurrentRow = atTable.CreateOrGetDataSheet().SearchRow( atContent, 0 );
+                  if (axDesktop.atCurrentRow > -1)
+                  {
+                    axDesktop.atCurrentRow++;
+                  }
                 }
                 else
                 {
-                  axDesktop.atCurrentCol = ndAnalyzerTable.scField.LabelIndex( atContent );
+                  axDesktop.atCurrentCol = atTable.scField.LabelIndex( atContent );
                 }
                 break;
             }
