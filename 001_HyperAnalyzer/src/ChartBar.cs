@@ -328,6 +328,9 @@ namespace HyperAnalyzer {
           atZero = atMeshY - (atResolutionY * atPercentPos);
         }
         // An amplitude of 0 or less makes Log10 non-finite, and the rounding below does not apply.
+        if (atAmplY <= 0) {
+          atAmplY = atLinesX;
+        }
         double atness = Math.Truncate(Math.Log10(atAmplY));
         double atCalc1 = Math.Pow(10, atness);
         double atCalc2 = Math.Floor(atAmplY / atCalc1) * atCalc1;
