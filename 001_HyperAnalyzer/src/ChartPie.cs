@@ -103,7 +103,7 @@ namespace HyperAnalyzer {
       double atLeftOffset;
       try {
         // Moves the pie so its left edge lines up with the left edge of the viewport.
-        atLeftOffset = atMeshX - atMeshY;
+        atLeftOffset = atMeshY - atMeshX;
         Raw3DGeometry ndPieSlice = GearRaw3D.CreatePieSlice(atMeshY, atExtrude, parPercent, parStartAngle, parSerieColor);
         ndPieSlice.atOffsetX = atLeftOffset;
         if (scKey3D != null) {
