@@ -63,13 +63,10 @@ namespace HyperAnalyzer
             var noFace = -1;
             try
             {
-                // The analyzer sector is created only when the project has custom file text.
-                // Otherwise scAnalyzer keeps whatever it held before, and the indexer lookup below
-                // depends on that value.
-                if (ndLandScene.ndDiceProject.atCustomFileText != null)
-                {
-                    this.scAnalyzer = new SectorAnalyzer(this);
-                }
+                // A new analyzer sector is created for every opened project, and the sector of the
+                // previous project is closed, so the indexer lookup below reads this project.
+                this.scAnalyzer?.Close();
+                this.scAnalyzer = new SectorAnalyzer(this);
 
                 var ndFlatland = new AnalyzerChart(this);
                 foreach (var ndFace in this.rcFace.ArrayNode())
