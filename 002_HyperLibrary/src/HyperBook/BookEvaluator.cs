@@ -91,6 +91,9 @@ namespace HyperBook
                 if (atPortraitMode != EnumReadMode.None)
                     boReturn = PortraitEnable();
                 else
+                if (ndPortraitViewer == null)
+                    boReturn = false;
+                else
                 if (parMarginCommand == 1)//Start Margin push
                     boReturn = ndPortraitViewer.atEnableMargin = true;
                 else
