@@ -138,7 +138,7 @@ namespace HyperBook {
                 }
             }
             catch (Exception ndException) { ndScreen.ShowException(ndException, Name, "ImportLocalPptx"); }
-            finally { await ndPPTX.Close(); }
+            finally { if (ndPPTX != null) await ndPPTX.Close(); }
             return retValue;
         }
 
