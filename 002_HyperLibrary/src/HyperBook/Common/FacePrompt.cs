@@ -96,6 +96,7 @@ namespace HyperBook.Common
                 pdfsfImport.ArrayNode();
 
                 SOLLALIX.Interop_PdfPig.RawPdfPage pdfpage;
+                bRetVal = true;
                 // Each face row names its PDF page through atPageId. Saving stops at the first
                 // failed row, and that row's false is returned.
                 foreach (RowFace ndFace in parTableFace.ndViewer.ArrayNode<RowFace>(TableFace.FKeyWhere(parRow.atPKey)))
@@ -108,6 +109,7 @@ namespace HyperBook.Common
             }
             catch (Exception ex)
             {
+                bRetVal = false;
                 ndScreen.ShowException(ex, Name, "PdfText");
             }
             finally
