@@ -687,6 +687,7 @@ namespace HyperBook.Common
                     return true;
                 }
 
+                atByPageFile = "";
                 if (atFilename.Length > 0)
                 {
                     atByPageFile = Model_Core.GearPath.Combine(atPath, atFilename);
@@ -714,6 +715,10 @@ namespace HyperBook.Common
                     // Read again because ValidPdfImgFile has replaced the box text with the full
                     // path.
                     txArray = ValueStr(item);
+                    if (item == c_txtfilename)
+                    {
+                        atByPageFile = txArray;
+                    }
                     if (item.StartsWith(c_file))
                     {
                         // The key is the number after "txtFile_", which PDFByTag matches against
