@@ -61,7 +61,7 @@ namespace HyperBook.Common {
                 }
                 // The background is set only after the project orientation is accepted. Otherwise
                 // the result is false.
-                if (ndDiceProject.SetOrientation(atOrientation)) retValue = scOrigin.SetBackground(ndHyperApp.scInterface);
+                retValue = ndDiceProject.SetOrientation(atOrientation) && scOrigin.SetBackground(ndHyperApp.scInterface);
             }
             catch (Exception ndException) { ndScreen.ShowException(ndException, Name, "ImportImgAsync"); }
             return retValue;

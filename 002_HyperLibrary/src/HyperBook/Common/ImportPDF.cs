@@ -117,8 +117,7 @@ namespace HyperBook.Common {
                 }
 
                 if (retValue) {
-                    if (await ndPdfCore.PdfInfoBatch(ndHyperApp.scInterface.atMaxFaces)) 
-                        retValue = scOrigin.SetBackground(ndHyperApp.scInterface);
+                    retValue = await ndPdfCore.PdfInfoBatch(ndHyperApp.scInterface.atMaxFaces) && scOrigin.SetBackground(ndHyperApp.scInterface);
                 }
             }
             catch (Exception ndException) { ndScreen.ShowException(ndException, Name, "PdfScript"); }
