@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using SOLLALIX.Axis_Data;
@@ -30,6 +31,8 @@ namespace HyperBook.Common {
 
         private BookNodeData ndSourceData { get; set; }
 
+        private readonly Dictionary<Object, BookNodeData> rcSourceById = new Dictionary<Object, BookNodeData>();
+
 
         /// <summary>
         /// Callback from the PDF core for each action: open a document, deliver a page buffer, or
@@ -56,7 +59,9 @@ namespace HyperBook.Common {
                             ndLandScene.ndDiceProject.SetOrientation(atOrientation = ndPdfCore.CurPageOrientation());
 
                         ndFace = rcSceneFace.Add(atTableFaceId, atTexture, ndPdfCore.CurPageBytes());
-                        ndSourceData.FaceProperties(ndFace);
+                        BookNodeData vsSourceData;
+                        if (!rcSourceById.TryGetValue(vsCommand.atSrcFileId, out vsSourceData)) vsSourceData = ndSourceData;
+                        vsSourceData.FaceProperties(ndFace);
                         // The command's source file id ties each page to the file row recorded in
                         // ImportPdf.
                         if (ndFace != null) retValue = AddContent(ndFace, vsCommand.atSrcFileId, vsCommand.atPageNum.ToString(), "");
@@ -91,6 +96,7 @@ namespace HyperBook.Common {
                     // The file's key is saved now, because later rows may change atCurrentPKey
                     // before the pages arrive.
                     ndPdfFile.atSrcFileId = ndTableFile.atCurrentPKey;
+                    rcSourceById[ndPdfFile.atSrcFileId] = ndSourceData;
 
                     atTexture = parTexture;
 
