@@ -28,12 +28,17 @@ namespace Parts.Tests
         public void FindingAid_CoverFromTheSiteOfItsEadId()
         {
             string sFile = TestSupport.TempFile(".xml", @"<ead xmlns=""urn:isbn:1-931666-22-9""><eadheader><eadid url=""http://archive.test/index.php/fonds-1"">F1</eadid></eadheader>
-<archdesc level=""fonds""><dsc><c level=""item""><did><dao href=""http://localhost/uploads/r/letter.jpg""/></did></c></dsc></archdesc></ead>");
+<archdesc level=""fonds""><dsc><c level=""item""><did><dao href=""http://localhost/uploads/r/letter.jpg""/></did></c>
+<c level=""item""><did><dao href=""http://localhost//uploads/r/map.jpg""/></did></c></dsc></archdesc></ead>");
             AtomEadDoc ndDoc = new AtomEadDoc(sFile);
 
             NodeDid ndDid = ndDoc.ndArchDesc.ndDsc.ArrayNode()[0].ndDid;
             Assert.True(ndDoc.ndHeader.ndEadId.ImageUrl(ndDid));
             Assert.Equal("http://archive.test/uploads/r/letter.jpg", ndDid.ndDao.atHref);
+            // A doubled slash in the link keeps the eadid's host too.
+            ndDid = ndDoc.ndArchDesc.ndDsc.ArrayNode()[1].ndDid;
+            Assert.True(ndDoc.ndHeader.ndEadId.ImageUrl(ndDid));
+            Assert.Equal("http://archive.test/uploads/r/map.jpg", ndDid.ndDao.atHref);
         }
 
         /// <summary>

@@ -63,8 +63,8 @@ namespace HyperLibrary.Atom
                 if (ix > -1)
                 {
                     // Everything up to the first slash of the pair is dropped and replaced by the
-                    // scheme and daoHost; ix + 1 keeps exactly one slash.
-                    ndDao.atHref = string.Format("{0}://{1}{2}",daoUri.Scheme, daoHost, ndDao.atHref.Substring(ix + 1));
+                    // scheme and atHost; ix + 1 keeps exactly one slash.
+                    ndDao.atHref = string.Format("{0}://{1}{2}",daoUri.Scheme, atHost, ndDao.atHref.Substring(ix + 1));
                 }
                 // Result only ever becomes true. A null ndDao or ndHref, or any other failure,
                 // reaches the caller as an exception rather than a false return.
