@@ -277,16 +277,16 @@ namespace HyperRelational.HyperApp
                 NodeTable nTable;
                 foreach (RelationalTable nLandTable in parRcData.ArrayNoDetail<RelationalTable>())
                 {
-                    nTable = ndUserHyperApp.scTable[nLandTable.atName];
+                    nTable = nNewHyperApp.scTable[nLandTable.atName];
                     if (nTable == null)
                     {
                         nTable = new NodeTable(nLandTable);
-                    }
 
-                    // Ids start at 1 and follow insertion order: with 3 tables already present,
-                    // the next one gets 4.
-                    nTable.atId = nNewHyperApp.scTable.ndCount + 1;
-                    nNewHyperApp.scTable.Add(nTable);
+                        // Ids start at 1 and follow insertion order: with 3 tables already present,
+                        // the next one gets 4.
+                        nTable.atId = nNewHyperApp.scTable.ndCount + 1;
+                        nNewHyperApp.scTable.Add(nTable);
+                    }
                 }
                 retValue = GearPath.SaveUtf8TextFile(sFileName, nNewHyperApp.atXmlDocument);
             }
