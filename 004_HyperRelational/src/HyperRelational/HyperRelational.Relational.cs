@@ -26,7 +26,7 @@ namespace HyperRelational
 		private const string c_edgesql = "EdgeSql";
 		private const string c_id = "id";
 
-		internal RelationalNodeData scDataSource => (RelationalNodeData)ndRoot;
+		internal RelationalSourceData scDataSource => (RelationalSourceData)ndRoot;
 
 		internal RelationalOrigin scOrigin => scDataSource.scOrigin;
 
@@ -434,10 +434,9 @@ namespace HyperRelational
 				ndDatabase = new SOLLALIX.Axis_Data.RDBMS.DiceDatabase(ndScene, parConnection.atEdgeSql);
 				retValue = await ndDatabase.InitAsync(parProgress, parConnection);
 
-				// Only Access files are refreshed right after connecting, and the refresh result
-				// replaces the InitAsync result, so a failed init followed by a good refresh still
-				// reports true.
-				if (parConnection.atEdgeSql == "AccessFile")
+				// Only Access files are refreshed right after connecting, and only when InitAsync
+				// succeeded; the refresh result then becomes the result.
+				if (retValue && parConnection.atEdgeSql == "AccessFile")
 				{ 
 					retValue = await RefreshAsync(parProgress);
 				}
