@@ -343,7 +343,7 @@ namespace HyperRelational
 			try
 			{
 				int limit = parListIndex.ndCount - 1;
-				if (limit > 1)
+				if (limit > 2)
 				{
 					okSts = parTable.SetFullViewer(parWhere, parListIndex.ValueStr(limit));
 				}
