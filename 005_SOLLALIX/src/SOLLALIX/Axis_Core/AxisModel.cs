@@ -240,7 +240,6 @@ namespace SOLLALIX.Axis_Core
                     }
                 }
                 retValue = ndDefaultUser.ProxySettings(node);
-                retValue = true;
             }
             catch (Exception err)
             {
