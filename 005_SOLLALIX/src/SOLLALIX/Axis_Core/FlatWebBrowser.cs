@@ -240,11 +240,11 @@ namespace SOLLALIX.Axis_Core {
                 ndURL.MicroCopy(ndURL.atValue);
                 ndProgress = ndNavigation.FindByName<RawLabel>(c_progress);
 
-                // Success of the title binding still leaves R false, since R is never set to true
-                // in this method.
+                // Success of the title binding completes setup, so R is set to true.
                 if (!ndWebBrowser.BindTitle(ndTabLabel)) {
                     return R;
                 }
+                R = true;
             } catch (Exception ex) {
                 ShowException(ex, Name, "Init");
             }
