@@ -82,7 +82,7 @@ namespace SOLLALIX.Axis_Core {
 			}
 			return vrPath;
 		}
-		internal static string PathTmpGuid(string parExtension) { return SOLLALIX.Model_Core.GearPath.PathTmp(SOLLALIX.Model_Core.GearAux.CreateGuid().ToString()); }
+		internal static string PathTmpGuid(string parExtension) { return SOLLALIX.Model_Core.GearPath.PathTmp(System.IO.Path.ChangeExtension(SOLLALIX.Model_Core.GearAux.CreateGuid().ToString(), String.IsNullOrEmpty(parExtension) ? null : parExtension)); }
 		public static string PathRoaming(string parRelative) { return SOLLALIX.Model_Core.GearPath.Combine(atPathRoaming, parRelative); }
 		public static string PathMyDocs(string parRelative) { return SOLLALIX.Model_Core.GearPath.Combine(atPathMyDocs, parRelative); }
 		public static string MyDocuments(string parRelative) { return SOLLALIX.Model_Core.GearPath.Combine(SOLLALIX.Axis_Core.GearLauncher.SOFolder(System.Environment.SpecialFolder.Personal), parRelative); }
