@@ -687,8 +687,8 @@ namespace SOLLALIX.Axis_Data
                 if (GearPath.FolderExists(parTmpPath) == false && GearPath.FolderCreate(parTmpPath) == false)
                 { return rcReturn; }
 
-                atTmpPath = parFileName;
-                rcReturn = GearPath.SaveBinary(atTmpPath, parByte);
+                atTmpPath = parTmpPath;
+                rcReturn = GearPath.SaveBinary(GearPath.Combine(atTmpPath, parFileName), parByte);
             }
             catch (Exception) { throw; }
 
