@@ -236,18 +236,18 @@ namespace SOLLALIX.Cube_3D {
 			if (parInc == -(int)hcListOrder.Ascendant) {
 				// Shifting by -1 unloads the face entering beyond atLeftMax and loads the one at
 				// atRightMax + 1.
-				if ((rcFace.FirstPosition() + parInc) > atLeftMax) {
+				if ((rcFace.FirstPosition() + parInc) >= atLeftMax) {
 						return retValue;
 				}
-				iLoIndex = rcFace.PositionToIndex(atLeftMax + 1);
+				iLoIndex = rcFace.PositionToIndex(atLeftMax);
 				iGoIndex = rcFace.PositionToIndex(atRightMax + 1);
 			} else if (parInc == hcListOrder.Ascendant) {
-				// Shifting by +1 is the mirror case, using atLeftMax + 1 as the face to load.
-				if ((rcFace.LastPosition() - parInc) < atRightMax) {
+				// Shifting by +1 is the mirror case, using atLeftMax - 1 as the face to load.
+				if ((rcFace.LastPosition() + parInc) <= atRightMax) {
 						return retValue;
 				}
-				iLoIndex = rcFace.PositionToIndex(atRightMax + 1);
-				iGoIndex = rcFace.PositionToIndex(atLeftMax + 1);
+				iLoIndex = rcFace.PositionToIndex(atRightMax);
+				iGoIndex = rcFace.PositionToIndex(atLeftMax - 1);
 		  }
 			if (iGoIndex == -(int)hcListOrder.Ascendant) {
 						return retValue;
