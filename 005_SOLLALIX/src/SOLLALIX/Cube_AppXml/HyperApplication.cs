@@ -41,7 +41,7 @@ namespace SOLLALIX.Cube_AppXml
         public T CreateTable<T>(string parTable) where T : LandDataTable
         {
             T retTable;
-            try { NodeTable node = this.scTable[parTable]; if (parTable == null) retTable = GearReflection.CreateTypeT<T>(parTable); else retTable = GearReflection.CreateTypeT<T>(node); }
+            try { NodeTable node = this.scTable[parTable]; if (node == null) retTable = GearReflection.CreateTypeT<T>(parTable); else retTable = GearReflection.CreateTypeT<T>(node); }
             catch (Exception err) { retTable = null; ndScreen.ShowException(err, Name, "CreateTable"); }
             return retTable;
         }
