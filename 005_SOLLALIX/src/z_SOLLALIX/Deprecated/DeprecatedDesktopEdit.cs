@@ -54,7 +54,7 @@ namespace z_SOLLALIX.Deprecated {
                 // With no child forms there is nothing to show or hide, so this counts as success.
                 if (ndEdit.ndChildFlat.ndCount == 0) { return true; }
 
-                MenuItem curMnbn = null;
+                MenuItem curMnbn = new MenuItem { IsChecked = ndEdit.ndScroll.atVisible };
                 switch (parFormButton) {
                     case hcFormButton.tbarMasterVisible:
                         ndEdit.ndScroll.atVisible = !curMnbn.IsChecked;
