@@ -203,15 +203,15 @@ namespace SOLLALIX.Axis_Flatland
 				//----------------------------------	KEYBOARD FOCUS (listener control)			
 				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboColor) )
 				{
-					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
+					tpGrid[tpElement]?.Parse<RawComboBox>().SetKeyPreview();
 				}
 				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboFont) )
 				{
-					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
+					tpGrid[tpElement]?.Parse<RawComboBox>().SetKeyPreview();
 				}
 				foreach ( string tpElement in parScField.ArrayKey(sollalix_Input.ComboBox) )
 				{
-					tpGrid[tpElement].Parse<RawComboBox>().SetKeyPreview();
+					tpGrid[tpElement]?.Parse<RawComboBox>().SetKeyPreview();
 				}
 				tpRet = true;				
 			}

@@ -242,7 +242,7 @@ namespace z_SOLLALIX.Deprecated
 
                 // Combo inputs get a key preview, found by the field name alone.
                 foreach (NodeField item in scField.ArrayInput(sollalix_Input.ComboBox)) {
-                    parElement.FindByName<RawComboBox>(item.atName).SetKeyPreview();
+                    parElement.FindByName<RawComboBox>(item.atName)?.SetKeyPreview();
                 }
                 ((RawElement)ndScroll).SetContent(parElement);
 
