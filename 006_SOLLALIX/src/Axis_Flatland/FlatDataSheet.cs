@@ -512,7 +512,7 @@ namespace SOLLALIX.Axis_Flatland
         {
             try
             {
-                int rowLit = ndRawTable.atCurRowIndex + 1;
+                int rowLit = ndRawTable.atCurRowIndex - atRowIni + 1;
                 int rowMax = ndGrid.atRowCount;
                 int colMax = ndGrid.atColCount;
                 if (rowLit < 1)
