@@ -45,23 +45,25 @@ namespace SOLLALIX.Axis_Flatland
                 NodeSourceData[] scOrigin = this.scOrigin.ArrayNode();
                 ndProgress.ProgressTask(ActProgressAsync, ActProgressComplete, scOrigin.Length);
                 int iIndex = 0;
+                bool bAllDone = true;
                 foreach (NodeSourceData ndArchive in scOrigin)
                 {
                     // The index is passed before it is incremented, so progress is reported from 0
                     // up to Length minus 1.
                     ndProgress.ActMessage("Downloading: " + ndArchive.atDownFrom, iIndex++);
-                    // The result of each download overwrites the previous one, so the value
-                    // returned reflects only the last file. atParamString holds the last file that
-                    // succeeded, or is empty if the last one failed.
+                    // The value returned is true only if every file was downloaded. atParamString
+                    // holds the last file that succeeded, or is empty if the last one failed.
                     if (retValue = await ndEdge.DownloadFile(ndArchive.atDownFrom, ndArchive.atDownTo))
                     {
                         parCommand.atParamString = ndArchive.atFileName;
                     }
                     else
                     {
+                        bAllDone = false;
                         parCommand.atParamString = string.Empty;
                     }
                 }
+                retValue = retValue && bAllDone;
                 
             }
             catch (Exception err) { ShowException(err, Name, "GridDownloadAsync"); }
