@@ -127,7 +127,7 @@ namespace SOLLALIX.Axis_Flatland
 					}
 				}
 				// Reselecting the current tab is a no-op and does not re-run base.Execute.
-				if (atSelected == parIndex) return true;
+				if ((atSelected == parIndex) || (parIndex == -1)) return true;
 				if (atSelected > -1)
 					ndSelectedTab.SetStyle( ndRender.scTabStyle.Normal( atFlat ) );
 				atSelected = parIndex;
@@ -189,11 +189,13 @@ namespace SOLLALIX.Axis_Flatland
 			bool vrOK = false;
 			try
 			{
+				RawElement vrSelected = (atSelected > -1) ? ndSelectedTab : null;
 				if (!ndSelector.RemoveByCol( parElement, true )) return vrOK;
-				int vrIndex;
+				// A selected tab that remains keeps its selection at its new position.
+				int vrIndex = (vrSelected != null) ? ndSelector.ElementIndex( vrSelected ) : -1;
 				// If the selected index is now past the end, the selection falls back to the last
 				// tab.
-				if (ndSelector[vrIndex = atSelected] == null) vrIndex = ndCount - 1;
+				if ((vrIndex == -1) && (ndSelector[vrIndex = atSelected] == null)) vrIndex = ndCount - 1;
 				// The selection is reset so that SelectTab does not return early or restyle the
 				// removed tab.
 				atSelected = -1;
