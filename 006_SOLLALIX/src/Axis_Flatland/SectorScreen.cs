@@ -28,7 +28,7 @@ namespace SOLLALIX.Axis_Flatland
             {
                 DiceScreen ndScreen = new DiceScreen(this, parDevice, parActive);
                 retValue = ndScreen.ScreenArea(parElement);
-                retValue = Add(ndScreen);
+                if (retValue) { retValue = Add(ndScreen); }
             }
             catch (Exception err) { GearViewCore.ShowException(err, Name, "Add"); }
             return retValue;
