@@ -53,9 +53,9 @@ namespace SOLLALIX.View_Action
                         {
                             for (int nx = 0; nx < tpInvPInfo.Length; nx++)
                             {
-                                // Only the last parameter's result is kept, so earlier parameters
-                                // do not affect the match.
-                                boType = CompareType(tpInvPInfo[nx].ParameterType, tpMethPInfo[nx].ParameterType);
+                                // Every parameter must match; the loop stops at the first
+                                // parameter that does not.
+                                if (!(boType = CompareType(tpInvPInfo[nx].ParameterType, tpMethPInfo[nx].ParameterType))) { break; }
                             }
                             if (boType)
                             {
