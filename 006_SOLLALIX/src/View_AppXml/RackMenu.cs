@@ -260,7 +260,7 @@ namespace SOLLALIX.View_AppXml
                                 rawGrid.Add(0, ++nxColumn, tpContent);
                                 break;
                             default: 
-                                MenuItemImage(rawGrid, scMenu, "hover_6_44").GridCell(0, ++nxColumn);
+                                MenuItemImage(rawGrid, scMenu, "hover_6_44")?.GridCell(0, ++nxColumn);
                                 break;
                         }
                     }
@@ -299,7 +299,7 @@ namespace SOLLALIX.View_AppXml
             try
             {
                 retValue = parParent.MarkupAdd("", "MenuItem", parMenu.atName);
-                retValue.SetValue("Header", parMenu.atTooltip);
+                if (parMenu.atContent.Length == 0) { retValue.SetValue("Header", parMenu.atTooltip); }
                 retValue.KeyValueList(parMenu.atParams);
                 
                 if (!string.IsNullOrWhiteSpace(parMenu.atImage)) { MenuItemImage(retValue, parMenu, "img_20_hover"); }
