@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using SOLLALIX.Model_Core;
 using SOLLALIX.View_Core;
 
@@ -34,7 +35,12 @@ namespace SOLLALIX.View_Task
 			// Reading is allowed only when the output was redirected, which happens only without
 			// the shell, and ReadToEnd blocks until the process closes its output.
 			try { if (fwStartInfo.RedirectStandardOutput)
-					vrstText = fwProcess.StandardOutput.ReadToEnd(); }
+				{
+					Task<string> vrErrorTask = fwStartInfo.RedirectStandardError
+						? fwProcess.StandardError.ReadToEndAsync() : null;
+					vrstText = fwProcess.StandardOutput.ReadToEnd();
+					if (vrErrorTask != null) vrErrorTask.Wait();
+				} }
 			catch (Exception erException) { GearViewCore.ShowException( erException, Name, "GetOutputStr" ); }
 			return vrstText;
 		}
