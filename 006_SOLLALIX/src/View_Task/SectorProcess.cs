@@ -29,11 +29,12 @@ namespace SOLLALIX.View_Task
 				foreach (NodeProcess erNode in ArrayNode())
 				{ if (!(vrOK = erNode.Kill())) break; }
 				// Re-reads the processes by name to catch any that are still alive or were started
-				// since, and this adds to the existing entries instead of replacing them.
-				vrOK = Init( atProcessName );
+				// since, into a new collection so the entries already handled are not repeated.
+				SectorProcess vrFresh = new SectorProcess();
+				vrOK = vrFresh.Init( atProcessName );
 				// Repeats until no process of that name is left, so a process that never exits
 				// keeps the recursion going.
-				if (ndCount > 0) KillProcess();
+				if (vrFresh.ndCount > 0) vrFresh.KillProcess();
 			}
 			catch (Exception erException) { GearViewCore.ShowException( erException, Name, "KillProcess" ); }
 			return vrOK;
