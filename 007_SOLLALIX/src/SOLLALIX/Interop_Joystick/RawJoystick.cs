@@ -33,13 +33,12 @@ namespace SOLLALIX.Interop_Joystick
       try
        {this.fwTimer = new DispatcherTimer {Interval = TimeSpan.FromMilliseconds(this.scJoystick.atMiliSecs)};
         this.fwTimer.Tick -= Timer_Start; this.fwTimer.Tick += Timer_Start;
-        this.fwTimer.Start();
         if (this.fwJoystick != null)
          {this.ndJoystick = scJoystick[this.atName];
           if (this.ndJoystick == null) {this.ndJoystick = this.scJoystick[0];}
          }
         if (this.ndJoystick != null)
-         {this.fwJoystick.Acquire(); this.atStarted = retValue = true;}}
+         {this.fwJoystick.Acquire(); this.fwTimer.Start(); this.atStarted = retValue = true;}}
       catch (Exception e)
        {InteropRoot.ShowException(e, Name, "AcquireStart");}
       return retValue;}
