@@ -65,8 +65,9 @@ namespace SOLLALIX.Interop_PptxSpire
         }
         private async Task<bool> SaveBitmap(IShape parShape, string parFileName) {
             // SaveAsImage returns a Bitmap that is saved as PNG under the recorded file name.
-            Bitmap optBit = await GearAsync.WaitT<Bitmap>(parShape.SaveAsImage());
-            optBit.Save(parFileName, System.Drawing.Imaging.ImageFormat.Png);
+            using (Bitmap optBit = await GearAsync.WaitT<Bitmap>(parShape.SaveAsImage())) {
+                optBit.Save(parFileName, System.Drawing.Imaging.ImageFormat.Png);
+            }
             return await GearAsync.WaitBool(true);
         }
 
