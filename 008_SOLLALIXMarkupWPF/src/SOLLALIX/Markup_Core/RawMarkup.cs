@@ -199,7 +199,7 @@ namespace SOLLALIX.Markup_Core
               nd.atId = parId;
             MarkupAdd(parKey, nd);
           }
-          else scXaml.Add(parKey, new RawXml(rnd));
+          else scXaml.Add(parKey, nd = new RawMarkup(rnd));
         }
       }
       catch(Exception err)
