@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Const;
@@ -92,8 +93,8 @@ namespace SOLLALIX.Markup_WPF {
             bool rsFix = false;
             try {
                 // The axis is written as one "x, y, z" attribute string; the numbers are formatted
-                // with the current culture, so a decimal comma is possible.
-                string vAxis = string.Format("{0}, {1}, {2}", parX, parY, parZ);
+                // with the invariant culture, so the decimal separator is always a point.
+                string vAxis = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", parX, parY, parZ);
                 ndRotate3DAxis.SetValue("Axis", vAxis);
                 ndRotate3DAxis.SetValue("Angle", parAngle);
 

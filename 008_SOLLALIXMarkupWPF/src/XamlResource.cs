@@ -211,8 +211,9 @@ namespace SOLLALIX.Markup_WPF
             nd.Background("Setter.Value", arrColors[0], arrColors[1]);
           break;
         default :
-          // Every other value is written as its ToString text; a null value throws here.
-          nd.SetDefault("Value", parValue.ToString());
+          // A number is written with a decimal point, every other value as its ToString text;
+          // a null value throws here.
+          nd.SetDefault("Value", parValue is double vDouble ? vDouble.FormatUS() : parValue.ToString());
           break;
       }
     }

@@ -1,6 +1,7 @@
 using System;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Core;
 
 namespace SOLLALIX.Interop_PptxSpire {
 	public class NodePPTXSlide : RawXml {
@@ -50,9 +51,9 @@ namespace SOLLALIX.Interop_PptxSpire {
 			if (parIsFlipX || parIsFlipY) {
 				objShape.SetValue("Flip", String.Format("{0},{1}", parIsFlipX, parIsFlipY));
 			}
-			// Floats are formatted with the current culture, so a comma decimal separator makes
-			// the two values ambiguous.
-			objShape.SetValue("Center", String.Format("{0},{1}", parCenterX, parCenterY));
+			// Floats are formatted with a decimal point, as Left, Top, Width and Height are, so
+			// the comma only separates the two values.
+			objShape.SetValue("Center", String.Format("{0},{1}", parCenterX.FormatUS(), parCenterY.FormatUS()));
 			objShape.SetValue("Left", parLeft);
 			objShape.SetValue("Top", parTop);
 			objShape.SetValue("Width", parWidth);
