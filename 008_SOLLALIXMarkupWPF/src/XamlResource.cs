@@ -107,11 +107,14 @@ namespace SOLLALIX.Markup_WPF
         nd.atBasedOn = "GridLine";
 
         nd.AddSetter("Background", parBackground);
-        nd.AddSetter("FontFamily", parStyle.atFontFamily);
-        nd.AddSetter("FontSize", parStyle.atFontSize);
+        if (parStyle.atFontFamily.Length > 0)
+          nd.AddSetter("FontFamily", parStyle.atFontFamily);
+        if (parStyle.atFontSize > 0)
+          nd.AddSetter("FontSize", parStyle.atFontSize);
         nd.AddSetter("FontStyle", parStyle.atFontStyle);
         nd.AddSetter("FontWeight", parStyle.atFontWeight);
-        nd.AddSetter("Foreground", parStyle.atFontColor);
+        if (parStyle.atFontColor.Length > 0)
+          nd.AddSetter("Foreground", parStyle.atFontColor);
         nd.AddSetter("Opacity", parStyle.atOpacityUS1);
         // Zero or less means no limit, so no MaxHeight or MaxWidth setter is written.
         if (parStyle.atMaxHeight > 0)
