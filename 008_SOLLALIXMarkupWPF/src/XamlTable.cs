@@ -243,7 +243,7 @@ namespace SOLLALIX.Markup_WPF {
                         // style name and the line suffix.
                         if (itRow > 1) { itTd.atStyle = atRowTotal + "_" + itLine; }
                     } else {
-                        if (itRow > 0 && itRow < parRowCount - 1) {
+                        if (itRow > 0 && (itRow < parRowCount - 1 || !vIsColTotal)) {
                             stRowHeader = stDetail;
                         }
                     }

@@ -44,6 +44,8 @@ namespace Markup.Tests
             Assert.Contains("<Grid Name=\"PriceGrid\"", sXaml);
             Assert.Contains("Grid.Row=\"1\" Grid.Column=\"0\" Style=\"{StaticResource RowHeader_1}\"><Span>Pen</Span>", sXaml);
             Assert.Contains("HorizontalContentAlignment=\"Right\" Grid.Row=\"1\" Grid.Column=\"1\" Style=\"{StaticResource Detail_1}\"><Span>2.50</Span>", sXaml);
+            // With no column total, the last row's data cells are detail cells too.
+            Assert.Contains("HorizontalContentAlignment=\"Right\" Grid.Row=\"2\" Grid.Column=\"1\" Style=\"{StaticResource Detail_2}\"><Span>4.00</Span>", sXaml);
             Assert.Contains("<Style x:Key=\"Detail_2\" TargetType=\"Control\"", sXaml);
             Assert.Contains("<Grid.RowDefinitions><RowDefinition Height=\"Auto\" /><RowDefinition Height=\"Auto\" /><RowDefinition Height=\"Auto\" /></Grid.RowDefinitions>", sXaml);
         }
