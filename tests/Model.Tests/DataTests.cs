@@ -68,6 +68,11 @@ namespace Model.Tests
 
             Assert.Equal(2, new DataJoin().JoinTable(ndRel, sollalix_JoinType.Inner).scRow.ndCount);
             Assert.Equal(3, new DataJoin().JoinTable(ndRel, sollalix_JoinType.Left).scRow.ndCount);
+            Assert.Equal(3, new DataJoin().JoinTable(ndRel, sollalix_JoinType.Full).scRow.ndCount);
+
+            // A related column whose name holds a space.
+            dtOrder.Columns["CustId"].ColumnName = "Cust Id";
+            Assert.Equal(2, new DataJoin().JoinTable(ndRel, sollalix_JoinType.Inner).scRow.ndCount);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace SOLLALIX.Axis_Data {
           }
           // Column names follow the "<table>_<column>" pattern set by JoinColumns, e.g. Orders_Id
           // Is Not NULL.
-          strWhere += parRelation.ndRelatedTable.atName + "_" + parColumn.atName + " Is Not NULL";
+          strWhere += parRelation.ndRelatedTable.atName + "_" + parColumn.atNameRemoveSpecial + " Is Not NULL";
         }
         retValue.ndViewer.atWhere = strWhere;
         retValue = retValue.ndViewer.ParseTable();
@@ -97,8 +97,14 @@ namespace SOLLALIX.Axis_Data {
       RawTable retValue;
       try {
         retValue = LeftJoin(parRelation, "FullJoin_");
-        // The left-join table is initialized from the right-join result.
-        retValue.Init(RightJoin(parRelation));
+        // Related rows without a primary match are appended, with the primary columns left null.
+        foreach (RawRow scRow in parRelation.ndRelatedTable.scRow.ArrayNode()) {
+          if (parRelation.PrimaryRows(scRow).Length == 0) {
+            object[] arRow = new object[retValue.scColumn.ndCount];
+            scRow.CopyTo(ref arRow, parRelation.ndPrimaryTable.scColumn.ndCount);
+            retValue.scRow.Add(arRow);
+          }
+        }
       } catch (Exception x) {
         retValue = null;
         GearModelCore.ShowException(x, Name, "FullJoin");
