@@ -67,8 +67,8 @@ namespace SOLLALIX.Axis_Data
                 RawXml qrSearch = GoogleSearch(parSearchText, ptResultNumber);
                 RawXml qrSearchInfo = qrSearch["searchInformation"];
                 atTotalResults = qrSearchInfo.ValueInt("totalResults");
-                int ptMaxResults = (ptResultNumber + parMaxDataRows < atTotalResults) 
-                                    ? parMaxDataRows : atTotalResults - parMaxDataRows;
+                int ptMaxResults = (ptResultNumber + parMaxDataRows <= atTotalResults) 
+                                    ? ptResultNumber + parMaxDataRows : atTotalResults + 1;
 
                 RawTable rtSearch = CreateSearchTable(atSearchName);
                 while (ptResultNumber < ptMaxResults)
@@ -76,6 +76,8 @@ namespace SOLLALIX.Axis_Data
                     // Each item in the response becomes one row, and the position advances once
                     // per row.
                     RawXml[] rtItens = qrSearch.SectorOf<RawXml>("items", "").ArrayOf<RawXml>();
+                    if (rtItens.Length == 0)
+                        break;
                     foreach (RawXml argItem in rtItens)
                     {
                         RawRow qrData  = rtSearch.scRow.Create();
@@ -92,7 +94,7 @@ namespace SOLLALIX.Axis_Data
                         qrSearch = GoogleSearch(parSearchText, ptResultNumber);
                 }
 
-                atStart = ptMaxResults;
+                atStart = ptResultNumber - 1;
                 return rtSearch;
             }
             catch (Exception fnEx)
