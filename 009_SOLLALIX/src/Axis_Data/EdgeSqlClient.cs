@@ -28,12 +28,12 @@ namespace SOLLALIX.Axis_Data
         //
         private const String c_curdate = "GETDATE()" ;
         private const String c_typedatetime = "DATETIME" ;
-        private const String c_typedouble = "DOUBLE" ;
+        private const String c_typedouble = "FLOAT" ;
         private const String c_typefloat = "FLOAT" ;
         private const String c_typeint = "INT" ;
         private const String c_typelogical = "BIT" ;
         //
-        private static String c_typebinary = "BLOB" ;
+        private static String c_typebinary = "VARBINARY(MAX)" ;
         internal const String c_id = "EdgeSqlClient" ;
         internal const String c_provider = "System.Data.SqlClient" ;
         #endregion /* CONSTANT */
@@ -184,8 +184,8 @@ namespace SOLLALIX.Axis_Data
         }
         public String ParseBlob(Byte[] parByte)
         {
-            // Byte values are written as a hex literal inside x'...'.
-            return String.Format("x'{0}'", GearAux.ParseHexa(parByte)) ;
+            // Byte values are written as a hex literal with a 0x prefix.
+            return String.Format("0x{0}", GearAux.ParseHexa(parByte)) ;
         }
         public Boolean Save(RawRow parRow, SectorPrimaryKey parScPKey)
         {
@@ -347,7 +347,7 @@ namespace SOLLALIX.Axis_Data
             ndSqlSyntax.atDateCur = c_curdate ;
             // Identifiers are quoted in square brackets, as T-SQL expects.
             ndSqlSyntax.atHolder = "[{0}]" ;
-            ndSqlSyntax.atOrderBySep = " AND " ;
+            ndSqlSyntax.atOrderBySep = ", " ;
         }
         /// <summary>
         /// Safe to call more than once; the null-conditional calls skip members that are already
