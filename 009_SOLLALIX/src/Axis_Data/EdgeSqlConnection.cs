@@ -96,13 +96,12 @@ internal class EdgeSqlConnection : IDisposable { // CONNECTION INTO DATABASE
             "", "ORDINAL_POSITION");
     }
     /// <summary>
-    /// This version has no null check. If DbSchema fails and returns null, the Select call throws
-    /// here.
+    /// If DbSchema fails and returns null, null is passed on as the result.
     /// </summary>
     internal RawTable TableColumns(string parSchemaTable)
     {
         return DbSchema("Columns", new[] {null, null, parSchemaTable})
-            .Select(false, "TABLE_NAME, COLUMN_NAME, ORDINAL_POSITION, COLUMN_HASDEFAULT, COLUMN_DEFAULT, COLUMN_FLAGS, IS_NULLABLE, DATA_TYPE", "", "ORDINAL_POSITION");
+            ?.Select(false, "TABLE_NAME, COLUMN_NAME, ORDINAL_POSITION, COLUMN_HASDEFAULT, COLUMN_DEFAULT, COLUMN_FLAGS, IS_NULLABLE, DATA_TYPE", "", "ORDINAL_POSITION");
     }
     internal async Task<RawTable> TableAndViewAsync(string parWhere) {
         RawTable objRawResult;
