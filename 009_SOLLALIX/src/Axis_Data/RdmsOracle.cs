@@ -284,7 +284,7 @@ namespace SOLLALIX.Axis_Data {
       ndSqlSyntax.atDateCur = c_curdate;
       // Identifiers are wrapped in double quotes, which makes them case sensitive in Oracle.
       ndSqlSyntax.atHolder = "\"{0}\"";
-      ndSqlSyntax.atOrderBySep = " AND ";
+      ndSqlSyntax.atOrderBySep = ", ";
     }
 
     public virtual void Close() {

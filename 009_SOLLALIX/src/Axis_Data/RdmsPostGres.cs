@@ -147,7 +147,7 @@ namespace SOLLALIX.Axis_Data {
             ndSqlSyntax.atDateSql    = "'{0}'";
             ndSqlSyntax.atDateCur    = c_curdate;
             ndSqlSyntax.atHolder     = "\"{0}\"";
-            ndSqlSyntax.atOrderBySep = " AND ";
+            ndSqlSyntax.atOrderBySep = ", ";
         }
         /// <summary>
         /// After Close the syntax object is null, so any further call that uses it throws.
