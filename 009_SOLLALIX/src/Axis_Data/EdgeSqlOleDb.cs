@@ -53,7 +53,7 @@ namespace SOLLALIX.Axis_Data
             // Identifiers are wrapped in square brackets so names with spaces or reserved words
             // still parse.
             ndSqlSyntax.atHolder        = "[{0}]";
-            ndSqlSyntax.atOrderBySep    = " AND ";
+            ndSqlSyntax.atOrderBySep    = ", ";
         }
 
         public bool SetActMessage(ActProgressMessage parActProgress)
