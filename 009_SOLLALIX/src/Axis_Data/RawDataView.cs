@@ -230,9 +230,9 @@ namespace SOLLALIX.Axis_Data
             RawIndex vlIndex = new RawIndex() ;
             if (parStart == -1) { parStart = atLastRowIndex ; }
             if (parLength < 0) { parLength = parLength + ndCount - parStart + 1 ; }
-            // The end is clamped to ndCount. With 10 rows, start 8 and length 5 the end becomes 10
-            // - 8 = 2, so the loop runs no rows. Otherwise the end is start + length.
-            if (parStart + parLength > ndCount) { parLength = ndCount - parStart ; } else { parLength = parStart + parLength ; }
+            // The end is clamped to ndCount. With 10 rows, start 8 and length 5 the end becomes 10,
+            // so the loop runs rows 8 and 9. Otherwise the end is start + length.
+            if (parStart + parLength > ndCount) { parLength = ndCount ; } else { parLength = parStart + parLength ; }
             for (Int32 i = parStart; i < parLength; i = i + 1) { vlIndex.Add(this[i]) ; }
             return vlIndex.ArrayOf<RawRow>() ;
         }
