@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Text;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_AppXml;
@@ -79,11 +80,14 @@ namespace SOLLALIX.Axis_Data {
 
       try {
         RawXml[] wiArray = parRawXml.ArrayNode();
+        object[] wiValue = new object[wiArray.Length];
         foreach (RawXml wiCell in wiArray) {
-          object[] wiValue = new object[wiArray.Length];
+          wiPos = wiPos + 1;
           if (wiCell.atXmlContent.Length > 0)
-            wiValue[wiPos = wiPos + 1] = wiCell.atXmlContent;
+            wiValue[wiPos] = wiCell.atXmlContent;
         }
+        SetArray(wiValue);
+        result = true;
       } catch (Exception error) {
         GearModelCore.ShowException(error, Name, "ImportRow");
       }
@@ -99,9 +103,8 @@ namespace SOLLALIX.Axis_Data {
         RawIndex wiIndex = new RawIndex();
 
         foreach (RawColumn wiScCell in wiScArray) {
-          // Values are written without JSON escaping, so a quote or backslash in the data ends up
-          // in the output unchanged.
-          wiIndex.Add(string.Format("\"{0}\":\"{1}\"", wiScCell.atName, ValueStr(wiScCell.atName)));
+          // Values are JSON-escaped before they are written to the output.
+          wiIndex.Add(string.Format("\"{0}\":\"{1}\"", wiScCell.atName, JsonEscape(ValueStr(wiScCell.atName))));
         }
 
         result = string.Format("{{ \"{0}\":{{{1}}} }}", c_node, wiIndex.Join(", \n"));
@@ -111,6 +114,25 @@ namespace SOLLALIX.Axis_Data {
       }
 
       return result;
+    }
+
+    private static string JsonEscape(string parValue) {
+      if (parValue == null) return string.Empty;
+      StringBuilder wiSb = new StringBuilder(parValue.Length);
+      foreach (char wiChar in parValue) {
+        switch (wiChar) {
+          case '"': wiSb.Append("\\\""); break;
+          case '\\': wiSb.Append("\\\\"); break;
+          case '\n': wiSb.Append("\\n"); break;
+          case '\r': wiSb.Append("\\r"); break;
+          case '\t': wiSb.Append("\\t"); break;
+          default:
+            if (wiChar < ' ') wiSb.Append("\\u" + ((int)wiChar).ToString("x4"));
+            else wiSb.Append(wiChar);
+            break;
+        }
+      }
+      return wiSb.ToString();
     }
 
     public RawXml ParseXml(RawXml parRoot) {
