@@ -381,12 +381,11 @@ namespace SOLLALIX.Axis_Data
 
             try
             {
-                // Shared (lake) sources are filtered in memory through the string-array overload.
-                // Its split on ',' keeps the spaces around names. parMaxRows and parSetSchema do
-                // not apply on this path.
+                // Shared (lake) sources are filtered in memory through the field-list string
+                // overload. parMaxRows and parSetSchema do not apply on this path.
                 if (ndEdgeSql is EdgeSqlLake)
                 {
-                    retValue = Select(parDistinct, parFieldList.Split(','), parWhere, parOrderBy);
+                    retValue = Select(parDistinct, parFieldList, parWhere, parOrderBy);
                 }
                 else
                 {
