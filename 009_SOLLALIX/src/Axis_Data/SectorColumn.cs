@@ -448,7 +448,7 @@ namespace SOLLALIX.Axis_Data
                 else
                 {
                     fwColumnTemp = btNameOld + "_tmp";
-                    this.fwDataTable.Columns.Add(fwColumnTemp, btNewType);
+                    System.Data.DataColumn btColumnNew = this.fwDataTable.Columns.Add(fwColumnTemp, btNewType);
                     RawRow[] arRows = this.ndRawTable.scRow.ArrayNode();
                     foreach (RawRow scRow in arRows)
                     {
@@ -467,6 +467,20 @@ namespace SOLLALIX.Axis_Data
                         }
                         btRow++;
                     }
+                    btColumnNew.AllowDBNull = parColumn.AllowDBNull;
+                    btColumnNew.DefaultValue = parColumn.DefaultValue;
+                    if (btNewType == typeof(string))
+                    {
+                        btColumnNew.MaxLength = parColumn.MaxLength;
+                    }
+                    btColumnNew.Caption = parColumn.Caption;
+                    foreach (System.Collections.DictionaryEntry btProp in parColumn.ExtendedProperties)
+                    {
+                        btColumnNew.ExtendedProperties[btProp.Key] = btProp.Value;
+                    }
+                    btColumnNew.Unique = parColumn.Unique;
+                    btColumnNew.Expression = parColumn.Expression;
+                    btColumnNew.ReadOnly = parColumn.ReadOnly;
                     // Changes are committed before the old column is removed. Then the temporary
                     // column takes the old name and ordinal.
                     this.fwDataTable.AcceptChanges();
