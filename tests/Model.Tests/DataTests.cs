@@ -49,6 +49,14 @@ namespace Model.Tests
             // A hidden field (the analyzer cube's total-row marker) stays out of a transpose.
             qrCalc.scField["Qty"].atInputType = sollalix_Input.Hidden;
             Assert.Equal(new[] { "Price", "Total" }, qrCalc.Transpose(sollalix_DataType.String).scRow.ArrayNode().Select(r => r.ValueStr(0)));
+
+            // A range past the last row keeps the rows up to the end.
+            Assert.Equal(new[] { "B", "C" }, qrTable.scRow.ArrayNode(1, 5).Select(r => r.ValueStr("Name")));
+            Assert.Equal(new[] { "B", "C" }, qrTable.ndViewer.ArrayNode(1, 5).Select(r => r.ValueStr("Name")));
+
+            // A shared (lake) table selects a comma-and-space field list in memory.
+            qrTable.SetDataEdge(new EdgeSqlLake(new SectorRawTable("Shop")));
+            Assert.Equal(new[] { "Name", "Qty" }, qrTable.Select(false, "Name, Qty", "", "", -1, false).scColumn.ArrayKey());
         }
 
         [Fact]

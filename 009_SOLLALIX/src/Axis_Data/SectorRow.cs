@@ -314,7 +314,7 @@ namespace SOLLALIX.Axis_Data {
       if (parStart == -1) parStart = atLastRowIndex;
       if (parLength  < 0) parLength += ndCount - parStart + 1;
       if (parStart + parLength > ndCount) {
-        parLength = ndCount - parStart;
+        parLength = ndCount;
       } else {
         parLength = parStart + parLength;
       }
