@@ -60,6 +60,14 @@ namespace Model.Tests
         }
 
         [Fact]
+        public void Table_RowFunctionsReadThePreviousRow()
+        {
+            RawTable qrTable = Csv("Name,Price,Qty\nA,2,3\nB,4,5\nC,1,1\n");
+            qrTable.scField.Add("Prev", "Prev", sollalix_DataType.String).atExpression = "=RowPrevious(Name) + RowPrevious(Qty)";
+            Assert.Equal("A3", qrTable.Calculate(true)[1].ValueStr("Prev"));
+        }
+
+        [Fact]
         public void Join_RelatedRowsOfTwoTables()
         {
             DataSet ds = new DataSet("Shop");

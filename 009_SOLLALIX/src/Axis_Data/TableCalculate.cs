@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using SOLLALIX.Model_AppXml;
 using SOLLALIX.Model_Core;
@@ -339,7 +340,11 @@ namespace SOLLALIX.Axis_Data
                 {
                     if (objFunction.atFunction.StartsWith("Aggregate"))
                     {
-                        ndRawTable = EvalAggregate(objFunction, parVisible);
+                        RawTable objAggTable = EvalAggregate(objFunction, parVisible);
+                        if (objAggTable != null)
+                        {
+                            ndRawTable = objAggTable;
+                        }
                         scFunction.Delete<NodeFunction>(objFunction);
                     }
                     else
@@ -360,6 +365,7 @@ namespace SOLLALIX.Axis_Data
 
                 // Reset so RowPrevious starts from the type default on each run.
                 ndRowPrevious = null;
+                Dictionary<NodeFunction, RawRow> dicRowPrevious = new Dictionary<NodeFunction, RawRow>();
 
                 SectorColumn objSector = ndRawTable.scColumn;
 
@@ -374,8 +380,10 @@ namespace SOLLALIX.Axis_Data
                                 case "RowPrevious":
                                     {
                                         RawColumn objColumn = objSector[objFunction.atParam];
+                                        RawRow objPrevious;
+                                        dicRowPrevious.TryGetValue(objFunction, out objPrevious);
 
-                                        if (ndRowPrevious == null)
+                                        if (objPrevious == null)
                                         {
                                             // The first row in range has no earlier row, so it
                                             // gets the column type's default value.
@@ -383,11 +391,12 @@ namespace SOLLALIX.Axis_Data
                                         }
                                         else
                                         {
-                                            objCur[objFunction.atExpField] = GearBase.ParseObject(ndRowPrevious.Value(objFunction.atParam), objColumn.atDataType);
+                                            objCur[objFunction.atExpField] = GearBase.ParseObject(objPrevious.Value(objFunction.atParam), objColumn.atDataType);
                                         }
 
                                         // Only rows inside this function's range advance the
                                         // previous row, so gaps in the range are skipped.
+                                        dicRowPrevious[objFunction] = objCur;
                                         ndRowPrevious = objCur;
                                     }
                                     break;
@@ -581,16 +590,20 @@ namespace SOLLALIX.Axis_Data
                             continue;
                         }
 
+                        if (objFunction != arrNodeFun[0]) objFunction.atExpField += "_" + Array.IndexOf(arrNodeFun, objFunction);
                         if (!objSector.ExistKey(objFunction.atExpField))
                         {
                             objSector.Add(objFunction.atExpField, objField.atDataType);
                         }
                         
                         // Each call is replaced with the name of its helper column, which
-                        // Calculate fills row by row. Each pass starts from strExp, so with
-                        // several functions only the last replacement ends up in the stored
-                        // expression.
-                        objSector[objField.atName].atExpression = strExp.Replace(objFunction.GetFunction(), objFunction.atExpField);
+                        // Calculate fills row by row. Replacements accumulate in strExp, so
+                        // with several functions all of them end up in the stored expression.
+                        strExp = strExp.Replace(objFunction.GetFunction(), objFunction.atExpField);
+                    }
+                    if (strExp != objField.atExpression.Substring(1))
+                    {
+                        objSector[objField.atName].atExpression = strExp;
                     }
                     scFunction.AddArray(arrNodeFun);
                 }
