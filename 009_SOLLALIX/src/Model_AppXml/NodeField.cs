@@ -16,7 +16,7 @@ namespace SOLLALIX.Model_AppXml
         private const string Name = "NodeField";
         /// <summary>
         /// Cached table name taken from the second ';' part of atComboList; it is filled on first
-        /// read of ndComboTable and never cleared, so later changes to atComboList do not move it.
+        /// read of ndComboTable and cleared whenever atComboList is set.
         /// </summary>
         private string atComboTable;
 
@@ -160,7 +160,7 @@ namespace SOLLALIX.Model_AppXml
         public string atComboList
         {
             get => ValueStr(c_combolist);
-            set => SetValue(c_combolist, value);
+            set { SetValue(c_combolist, value); atComboTable = null; }
         }
         /// <summary>
         /// Gets or sets value for "FieldValid".
