@@ -1072,7 +1072,7 @@ namespace SOLLALIX.Model_AppXml
 		public RawXml(RawXml parRoot, string parNodeName)
 		//--------
 		{
-			Init(parRoot, NodeCreate(parNodeName).fwXmlNode);
+			Init(parRoot, parRoot.NodeCreate(parNodeName).fwXmlNode);
 		}
 		//--------
 
@@ -1210,10 +1210,9 @@ namespace SOLLALIX.Model_AppXml
 					 .SectorOf<RawXml>(parNodeName, c_rowidkeyvalue, "")
 					 .ArrayOf<RawXml>())
 				{
-					// Inner XML is read back, so a value holding markup comes back as escaped
-					// text.
+					// Inner text is read back, matching how SetscKeyValue writes each value.
 					scValue.Add(ndXml.ndXmlKeyValue.ValueStr(c_rowidkeyvalue) ,
-					            ndXml.atXmlContent);
+					            ndXml.atContent);
 				}
 				return (scValue);
 			}
