@@ -374,9 +374,9 @@ namespace SOLLALIX.Model_AppXml
             }
             catch (Exception ex)
             {
-                // The caught exception is only reported, and the node is still returned even if it
-                // was only partly added.
+                // The caught exception is reported, and null is returned.
                 GearModelCore.ShowException(ex, Name, "Add");
+                return null;
             }
             return parNodeField;
         }
@@ -448,8 +448,15 @@ namespace SOLLALIX.Model_AppXml
                 foreach (string atField in parKey)
                 {
                     // Keys are trimmed, so " City" works the same as "City". Fields missing from
-                    // parKey drop out of scField.
+                    // parKey are kept after the listed ones.
                     scNewList.Add(atField.Trim(), scField[atField.Trim()]);
+                }
+                foreach (NodeField ndKept in scField.ArrayOf<NodeField>())
+                {
+                    if (!scNewList.ExistKey(ndKept.atName))
+                    {
+                        scNewList.Add(ndKept.atName, ndKept);
+                    }
                 }
                 scField = scNewList;
 
