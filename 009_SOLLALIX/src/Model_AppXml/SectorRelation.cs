@@ -31,12 +31,12 @@ namespace SOLLALIX.Model_AppXml
         #region Methods
         /// <summary>
         /// If the number of relation nodes has changed since indexing, for example after Add, the
-        /// collection is rebuilt unkeyed before the array is returned.
+        /// collection is rebuilt keyed by RelationId before the array is returned.
         /// </summary>
         public NodeRelation[] ArrayNode()
         {
             //rollback
-            if (scRelation.ndCount != ndCount) { scRelation = this.SectorOf<NodeRelation>(c_node, ""); }
+            if (scRelation.ndCount != ndCount) { scRelation = this.SectorOf<NodeRelation>(c_node, c_name); }
 
             return scRelation.ArrayOf<NodeRelation>();
         }
@@ -52,7 +52,7 @@ namespace SOLLALIX.Model_AppXml
             return ArrayNode(larKey);
         }
         /// <summary>
-        /// Adds one relation per row of the table and then rebuilds the collection unkeyed, so
+        /// Adds one relation per row of the table and then rebuilds the collection keyed by RelationId, so
         /// nodes added here appear in it.
         /// </summary>
         public bool LoadRelation(Axis_Data.RawTable parTable)
@@ -65,7 +65,7 @@ namespace SOLLALIX.Model_AppXml
                     Add(loRow);
                 }
 
-                scRelation = this.SectorOf<NodeRelation>(c_node, "");
+                scRelation = this.SectorOf<NodeRelation>(c_node, c_name);
                 lbReturn = true;
             }
             catch (Exception er)
@@ -89,7 +89,7 @@ namespace SOLLALIX.Model_AppXml
         #region Contructor
         public SectorRelation(RawXml parRawXml) : base(parRawXml)
         {
-            // Relations are indexed by RelationId at construction; later rebuilds use no key.
+            // Relations are indexed by RelationId at construction; later rebuilds use the same key.
             scRelation = this.SectorOf<NodeRelation>(c_node, c_name);
         }
         public override void Close()
