@@ -92,7 +92,7 @@ namespace SOLLALIX.Model_Collection
             break;
 
           case sollalix_DataType.Logical:
-            fnArgument = string.Format("{0} = {1}", parWhere.atName, fnArgument);
+            fnArgument = string.Format("{0} = {1}", parWhere.atName, GearBase.ParseBool(fnArgument));
             break;
           
           case sollalix_DataType.String:
