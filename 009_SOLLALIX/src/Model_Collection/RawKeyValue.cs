@@ -312,7 +312,7 @@ namespace SOLLALIX.Model_Collection
   /// Unlike the XML version, this compares with object Equals, not as strings, and throws when the
   /// key is missing.
   /// </summary>
-  public bool IsEqualStr(string parKey, object parValue) => Value(parKey).Equals(parValue);
+  public bool IsEqualStr(string parKey, object parValue) => Value(parKey)?.Equals(parValue) ?? false;
    
   public bool ValueBool(int parIndex) => GearBase.ParseBool(this[parIndex]);
 

@@ -86,7 +86,7 @@ namespace SOLLALIX.Model_Collection
    /// </summary>
    public bool ValueEquals(int parIndex, object parValue) => Value(parIndex).Equals(parValue);
 
-   public bool ValueEquals(string parKey, object parValue) => Value(parKey).Equals(parValue);
+   public bool ValueEquals(string parKey, object parValue) => Value(parKey)?.Equals(parValue) ?? false;
 
    /// <summary>
    /// Both sides are compared as strings, so parValue must not be null.
