@@ -58,6 +58,15 @@ namespace Model.Tests
         }
 
         [Fact]
+        public async Task Async_FailedActionReportsError()
+        {
+            TaskCompletionSource<sollalix_StateAsync> tcsState = new TaskCompletionSource<sollalix_StateAsync>();
+            RawProgressAsync.CreateProgressAsync(cmd => throw new IOException("lost"), new AsyncCommand("Fail"), null,
+                cmd => { tcsState.TrySetResult(cmd.atStateAsync); return true; });
+            Assert.Equal(sollalix_StateAsync.Error, await tcsState.Task.WaitAsync(System.TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
         public void Crypto_RoundTripAndLogin()
         {
             string sSecret = GearCrypto.EncryptUTF8("pässword");

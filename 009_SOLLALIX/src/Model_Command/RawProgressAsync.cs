@@ -188,14 +188,14 @@ namespace SOLLALIX.Model_Command
 
       try
       {
-        // Checked in this order: IsCompleted is also true for canceled and faulted tasks, so with
-        // this order Canceled and Error are never set.
-        if (this.ndTaskRun.IsCompleted)
-          ndCommand.atStateAsync = sollalix_StateAsync.Completed;
-        else if (this.ndTaskRun.IsCanceled)
+        // Checked in this order: IsCompleted is also true for canceled and faulted tasks, so those
+        // states are checked first.
+        if (this.ndTaskRun.IsCanceled)
           ndCommand.atStateAsync = sollalix_StateAsync.Canceled;
         else if (this.ndTaskRun.IsFaulted)
           ndCommand.atStateAsync = sollalix_StateAsync.Error;
+        else if (this.ndTaskRun.IsCompleted)
+          ndCommand.atStateAsync = sollalix_StateAsync.Completed;
         else
           ndCommand.atStateAsync = sollalix_StateAsync.Executing;
      
@@ -219,7 +219,8 @@ namespace SOLLALIX.Model_Command
     {
       // On completion the values are reset before the last progress call, so listeners see an
       // empty bar, then the completion delegate runs, then everything is released.
-      if (parCommand.atStateAsync == sollalix_StateAsync.Completed)
+      if (parCommand.atStateAsync == sollalix_StateAsync.Completed || parCommand.atStateAsync == sollalix_StateAsync.Canceled
+        || parCommand.atStateAsync == sollalix_StateAsync.Error)
       {
         parCommand.atValueAsync    = 0;
         parCommand.atValueMaxAsync = 0;
