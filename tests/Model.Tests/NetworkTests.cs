@@ -58,6 +58,14 @@ namespace Model.Tests
         }
 
         [Fact]
+        public void Socket_PartialBufferKeepsWholeCommands()
+        {
+            SocketCommand ndCmd = SocketCommand.Parse("{\"Action\":\"A\",\"param\":\"1\"}{\"Action\":\"B\",\"param\":\"2\"}{\"Action\":\"C\"");
+            Assert.Equal("A", ndCmd.atAction);
+            Assert.Equal("B", ndCmd.ArrayNode()[1].atAction);
+        }
+
+        [Fact]
         public async Task Async_FailedActionReportsError()
         {
             TaskCompletionSource<sollalix_StateAsync> tcsState = new TaskCompletionSource<sollalix_StateAsync>();

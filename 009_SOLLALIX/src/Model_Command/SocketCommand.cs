@@ -80,7 +80,7 @@ namespace SOLLALIX.Model_Command
             // after the last ",{".
             if (!parContent.EndsWith("}"))
             {
-              parContent = parContent.Substring(0, parContent.LastIndexOf(",{")) + "}";
+              parContent = parContent.Substring(0, parContent.LastIndexOf(",{"));
             }
 
             parContent += "]}";
