@@ -31,5 +31,11 @@ namespace Model.Tests
             IEdgeSql ndEdge = Edge("EdgeSqlOleDb");
             Assert.Equal("SELECT TOP 10 name FROM items WHERE price > 1 ORDER BY name", ndEdge.ClauseSelect("name", "items", "price > 1", "", "", "name", 10));
         }
+
+        [Fact]
+        public void DoubleLiteral_KeepsEveryDecimal()
+        {
+            Assert.Equal("0.123456", GearBase.ParseSql(SOLLALIX.Model_Const.sollalix_DataType.Double, 0.123456));
+        }
     }
 }

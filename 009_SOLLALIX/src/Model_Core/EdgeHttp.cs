@@ -855,6 +855,7 @@ namespace SOLLALIX.Model_Core
                 {
                     retValue = new MemoryStream();
                     objStream.CopyTo(retValue);
+                    retValue.Position = 0;
                 }
             }
             catch (Exception ex)

@@ -652,6 +652,7 @@ namespace SOLLALIX.Model_Core
 			{
 				result = new MemoryStream();
 				parValue.CopyTo(result);
+				result.Position = 0;
 			}
 			catch (Exception err)
 			{
@@ -712,7 +713,7 @@ namespace SOLLALIX.Model_Core
 					case TypeCode.Single:
 					case TypeCode.Double:
 					case TypeCode.Decimal:
-						result = GearBase.FormatUS(GearBase.ParseDbl(result));
+						result = GearBase.ParseDbl(result).ToString("R", CultureInfo.InvariantCulture);
 						break;
 					default:
 						throw new NodeException(EnumStringTable.throw_object_Implemented, parTypeCode, result);
@@ -759,7 +760,7 @@ namespace SOLLALIX.Model_Core
 					case TypeCode.UInt32:
 					case TypeCode.Int64:
 					case TypeCode.UInt64:
-						result = GearBase.ParseStr(GearBase.ParseInt(result));
+						result = GearBase.ParseStr(GearBase.ParseLng(result));
 						break;
 					case TypeCode.Char:
 					case TypeCode.String:
@@ -773,7 +774,7 @@ namespace SOLLALIX.Model_Core
 					case TypeCode.Single:
 					case TypeCode.Double:
 					case TypeCode.Decimal:
-						result = GearBase.FormatUS(GearBase.ParseDbl(result));
+						result = GearBase.ParseDbl(result).ToString("R", CultureInfo.InvariantCulture);
 						break;
 				}
 			}
