@@ -32,7 +32,7 @@ namespace SOLLALIX.Model_Core
     public String[] BetweenMatches(String parExpr)
     {
       MatchRegExp[] arrMatch = ArrayNode();
-      String[] arrBetween = new String[arrMatch.Length - 1];
+      String[] arrBetween = new String[Math.Max(0, arrMatch.Length - 1)];
 
       for (int i = 0; i < arrMatch.Length - 1; i++)
         arrBetween[i] = this[i].Between(this[i + 1], parExpr);
