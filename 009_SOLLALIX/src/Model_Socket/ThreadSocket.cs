@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -77,6 +78,7 @@ namespace SOLLALIX.Model_Socket
             {
                 List<ArraySegment<byte>> arrBytes = new List<ArraySegment<byte>> { ParseSegByte(1024), ParseSegByte(1024), ParseSegByte(1024), ParseSegByte(1024) };
                 RawIndex raw = new RawIndex();
+                Decoder decoder = Encoding.UTF8.GetDecoder();
                 int plReceived = fwSocket.Receive(arrBytes);
                 if (plReceived == 0) return retValue;
                 foreach (ArraySegment<byte> array in arrBytes)
@@ -89,7 +91,9 @@ namespace SOLLALIX.Model_Socket
                     retValue = arrBuffer.Length;
                     if (plReceived < retValue) retValue = plReceived;
 
-                    raw.Add(UTF8String(arrBuffer, retValue));
+                    char[] arrChars = new char[decoder.GetCharCount(arrBuffer, 0, retValue)];
+                    decoder.GetChars(arrBuffer, 0, retValue, arrChars, 0);
+                    raw.Add(new string(arrChars));
 
                     plReceived -= retValue;
 
