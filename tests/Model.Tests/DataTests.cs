@@ -133,5 +133,13 @@ namespace Model.Tests
             Assert.Equal("", qrTable[0].ValueStr("City"));
             Assert.Equal("3", qrTable[0].ValueStr("Qty"));
         }
+
+        [Fact]
+        public void Csv_DoubledQuoteReadsAsOne()
+        {
+            ImportCSV ndCsv = new ImportCSV();
+            ndCsv.InitFile(TempFile(".csv", "Name,Note\nRossi,\"say \"\"hi\"\"\"\n"));
+            Assert.Equal("say \"hi\"", ndCsv.ParseTable("Items")[0].ValueStr("Note"));
+        }
     }
 }

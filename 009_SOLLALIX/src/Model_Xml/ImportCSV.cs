@@ -83,7 +83,7 @@ namespace SOLLALIX.Model_Xml {
 						if (atContent.IndexOf(value) != -1) {
 							string key = ndStringTable.SequentialKey("<K_{0}>");
 							atContent = atContent.Replace(value, key);
-							value = value.Replace(c_dblescapequote, c_dblquote);
+							value = value.Replace(c_dblescapequote, "\"");
 							// Drops the surrounding quotes, so "x,y" is stored as x,y.
 							ndStringTable.Add(key, value.Substring(1, value.Length - 2));
 						}
