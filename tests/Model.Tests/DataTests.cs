@@ -101,6 +101,14 @@ namespace Model.Tests
             Assert.Equal(12, ndXml.ValueInt("Pages"));
             Assert.Equal("Eco", ndXml["Author"].ValueStr("Name"));
         }
+
+        [Fact]
+        public void Json_ArrayItemsWithInnerArrays()
+        {
+            JSonParser ndJson = new JSonParser();
+            Assert.True(ndJson.Init("{\"Books\":[{\"Title\":\"A\",\"Tags\":[\"x\",\"y\"]},{\"Title\":\"B\",\"Tags\":[\"z\",\"w\"]}]}"));
+            Assert.Equal(new[] { "A", "B" }, ndJson.ParseAttributes().ArrayNode().Select(n => n.ValueStr("Title")));
+        }
     }
 }
 

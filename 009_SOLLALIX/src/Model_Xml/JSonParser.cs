@@ -61,6 +61,7 @@ namespace SOLLALIX.Model_Xml {
 		private RawXml ParseXml(string parRootName, bool parAsNode) {
 			RawXml retValue;
 			try {
+				atContent = atContent.Trim();
 				if (!ExtractString()) { return null; }	// Extract and Table All Strings and Quoted Strings
 				if (!ExtractDelimited(c_classopen, c_classclose)) { return null; }
 				if (!ExtractDelimited(c_arrayopen, c_arrayclose)) { return null; }
@@ -110,7 +111,7 @@ namespace SOLLALIX.Model_Xml {
 								// Each array item is a key; items that do not resolve are skipped.
 								lcValue = ndStringTable.ValueStr(lsRow.Trim());
 								if (lcValue != null) {
-									loTgtNode = ParseXml(retValue, lcKey, RemFirstLast(RemCrLf(lcValue)), parAsNode);
+									loTgtNode = ParseXml(retValue, lcKey, ParseClass(lcValue), parAsNode);
 									retValue.NodeAdd(loTgtNode);
 								}
 							}
