@@ -69,7 +69,10 @@ namespace SOLLALIX.Model_Xml {
 
 		public bool atKeepAspect {
 			get { return ValueEquals(c_pageaspect, "keep"); }
-			set { SetValue(c_pageaspect, value); }
+			set {
+				if (value) SetValue(c_pageaspect, "keep");
+				else if (atKeepAspect) SetValue(c_pageaspect, "full");
+			}
 		}
 
 		public string atPageAspect {
