@@ -103,7 +103,7 @@ namespace SOLLALIX.Model_Xml {
 				}
 
 				OriginData.atMime = parMime;
-				scSourceData.Add(parFileName, OriginData);
+				scSourceData.Add(OriginData.atFileName, OriginData);
 			} catch (Exception ex) {
 				OriginData = null;
 				GearModelCore.ShowException(ex, Name, "Add");
