@@ -21,7 +21,7 @@ namespace SOLLALIX.Model_Xml {
 				if (parFirstLineAsTitle) {
 					var xa = ArrayValue(0);
 					var ret = new string[xa.Length];
-					xa.CopyTo(ret, 0);
+					for (int i = 0; i < xa.Length; i++) ret[i] = Convert.ToString(xa[i]);
 					return ret;
 				} else {
 					var ret = new string[ArrayValue(0).Length];
