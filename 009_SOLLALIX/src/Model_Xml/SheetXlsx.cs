@@ -1,6 +1,7 @@
 namespace SOLLALIX.Model_Xml {
 	using System;
 	using System.Threading.Tasks;
+	using System.Text.RegularExpressions;
 	using SOLLALIX.Axis_Data;
 	using SOLLALIX.Model_AppXml;
 	using SOLLALIX.Model_Collection;
@@ -152,7 +153,7 @@ namespace SOLLALIX.Model_Xml {
 				if (atGetTitle) {
 					object[] larValue = ArrayValue(0);
 					retValue = new string[larValue.Length];
-					larValue.CopyTo(retValue, 0);
+					for (int liField = 0; liField < retValue.Length; liField++) { retValue[liField] = Convert.ToString(larValue[liField]); }
 				} else {
 					retValue = new string[ArrayValue(0).Length];
 					for (int liField = 0; liField < retValue.Length; liField++) {
@@ -244,6 +245,7 @@ namespace SOLLALIX.Model_Xml {
 					case "d":
 						// A date is held as an OLE Automation serial; for example 1.5 gives 31 Dec
 						// 1899 at 12:00.
+						if (GearAux.Length(retValue) == 0) { retValue = null; break; }
 						retValue = DateTime.FromOADate(GearBase.ParseDbl(retValue, true));
 						break;
 					case "n":
@@ -261,8 +263,14 @@ namespace SOLLALIX.Model_Xml {
 							}
 						}
 						break;
+					case "str": // Formula String Result...
+						retValue = (retValue == null ? "" : retValue.ToString());
+						break;
+					case "inlineStr":
+						retValue = (parCell["is"] != null && parCell["is"]["t"] != null ? parCell["is"]["t"].atContent : "");
+						break;
 					default: // Others as String...
-						// Any other t value, inline or error strings included, reads as empty.
+						// Any other t value, error strings included, reads as empty.
 						retValue = ""; // as empty
 						break;
 				} // depend on Data Mask...
@@ -369,8 +377,7 @@ namespace SOLLALIX.Model_Xml {
 		private string FormatNum(int parXfsId) {
 			string retValue = "";
 			try {
-				retValue = ndStyle["cellXfs"][parXfsId].ValueStr("numFmtId");
-				retValue = FmtNum(retValue);
+				retValue = FmtNum(ndStyle["cellXfs"][parXfsId].ValueStr("numFmtId"));
 			} catch (Exception aoException) { GearModelCore.ShowException(aoException, Name, "FormatNum"); }
 			return retValue;
 		} // FormatNum.
@@ -390,9 +397,9 @@ namespace SOLLALIX.Model_Xml {
 				parMask = parMask.Replace("*", "");
 				parMask = parMask.Replace("D", "d");
 				parMask = parMask.Replace("Y", "y");
-				// An m right after a colon means minutes; without one, every m is read as a month
+				// An m run right after a colon means minutes; every other m is read as a month
 				// and becomes M.
-				if (!parMask.Contains(":m")) { parMask = parMask.Replace("m", "M"); } // Minute Setting...
+				parMask = Regex.Replace(parMask, "(?<!:m*)m", "M"); // Minute Setting...
 			} catch (Exception aoException) { GearModelCore.ShowException(aoException, Name, "translateMask"); }
 			return parMask;
 		} // translateMask...
