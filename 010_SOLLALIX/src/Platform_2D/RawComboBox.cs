@@ -71,7 +71,7 @@ namespace SOLLALIX.Platform_2D
             get
             {
                 string mo = "";
-                if (fwComboBox.SelectedIndex > -1)
+                if (fwComboBox.SelectedIndex > -1 && fwSelectedItem != null)
                 {
                     mo = GearBase.ParseStr( fwSelectedItem.Tag);
                 }
@@ -105,7 +105,7 @@ namespace SOLLALIX.Platform_2D
                 object mo = "";
                 if (fwComboBox.SelectedIndex > -1)
                 {
-                    mo = fwSelectedItem.Content;
+                    mo = fwSelectedItem != null ? fwSelectedItem.Content : fwComboBox.SelectedValue;
                 }
                 return mo;
             }
@@ -251,6 +251,7 @@ namespace SOLLALIX.Platform_2D
 
                 wo = parKeyValue.ArrayKey();
                 fwComboBox.Items.Clear();
+                fwComboBox.SelectedValuePath = "Tag";
                 foreach (string ao in wo)
                 {
                     fo = new ComboBoxItem()
