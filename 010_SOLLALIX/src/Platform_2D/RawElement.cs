@@ -642,7 +642,12 @@ namespace SOLLALIX.Platform_2D {
     //----------------------------------------
 
     public bool BackgroundBrush(System.Windows.Media.Brush parBrush) {
-      (fwElement as System.Windows.Controls.Control).Background = parBrush;
+      if (fwElement is System.Windows.Controls.Border)
+        ((System.Windows.Controls.Border)fwElement).Background = parBrush;
+      else if (fwElement is System.Windows.Controls.Panel)
+        ((System.Windows.Controls.Panel)fwElement).Background = parBrush;
+      else
+        (fwElement as System.Windows.Controls.Control).Background = parBrush;
       return true;
     }
 
@@ -660,6 +665,7 @@ namespace SOLLALIX.Platform_2D {
           lbResp = GearWpfBrush.SolidColor(fwElement as System.Windows.Controls.Border, parColor, parOpacity);
           break;
         case sollalix_MarkupTag.Grid:
+        case sollalix_MarkupTag.Panel when fwElement is System.Windows.Controls.Panel:
           lbResp = GearWpfBrush.SolidColor(fwElement as System.Windows.Controls.Panel, parColor, parOpacity);
           break;
         case sollalix_MarkupTag.Panel:
@@ -1158,6 +1164,7 @@ namespace SOLLALIX.Platform_2D {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
         var lmSource = lo_Source;
+        parArgs.Handled = true;
         await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndLeftDownAsync, ParseSource(lmSource), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "left_downAsync");
@@ -1182,6 +1189,7 @@ namespace SOLLALIX.Platform_2D {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
         var lmSource = lo_Source;
+        parArgs.Handled = true;
         await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndRightDownAsync, ParseSource(lmSource), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "right_downAsync");
