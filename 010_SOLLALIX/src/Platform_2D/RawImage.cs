@@ -77,8 +77,10 @@ namespace SOLLALIX.Platform_2D
                     if (strImageNotFound.Equals(parValue))
                         return (false);
                     else
-                        blResult = SetValue(strImageNotFound);
+                        SetValue(strImageNotFound);
                 }
+                else
+                    blResult = true;
             }
             catch (Exception e_x)
             {
