@@ -229,9 +229,8 @@ namespace SOLLALIX.Platform_3D
         //
         private bool EndAnimation(DependencyProperty parProperty)
         {
-            // Removes the animation on the transform's own property, while AnimationAngle animates
-            // the rotation object.
-            this.fwRotate3D.BeginAnimation(parProperty, null);
+            // Removes the animation on the rotation object, which AnimationAngle animates.
+            this.fwRotationAxis.BeginAnimation(parProperty, null);
             return true;
         }
         //
