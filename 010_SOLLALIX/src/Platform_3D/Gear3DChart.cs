@@ -78,6 +78,8 @@ namespace SOLLALIX.Platform_3D
 
                 if (parSerieMeasure == null)
                 {
+                    if (vcIdx == parLinesY)    { break; }
+
                     vcNextScaleY += parResX / parLinesY;
                 }
                 else 
