@@ -67,6 +67,8 @@ namespace SOLLALIX.Platform_3D
         /// </summary>
         public bool ResetTransform()
         {
+            if (!(fwModel3D.Transform is Transform3DGroup))
+                return true;
             ndTranslate3D?.Reset();
             ndScale3D?.Reset();
             ndRotate3D?.Reset();
