@@ -41,9 +41,13 @@ namespace SOLLALIX.Platform_3D
 
                     if (gbLast && scFace.atPosition > 0)
                     { // если грань перемещена на последнюю позицию, то ее можно переместить в конец
-                        Model3D fwModel3D = scFace.scModel3D.fwModel3D;
-                        fw3DGroup.Children.Remove(fwModel3D);
-                        fw3DGroup.Children.Add(fwModel3D);
+                        Sector3DElement scModel3D = scFace.scModel3D;
+                        if (scModel3D != null)
+                        {
+                            Model3D fwModel3D = scModel3D.fwModel3D;
+                            fw3DGroup.Children.Remove(fwModel3D);
+                            fw3DGroup.Children.Add(fwModel3D);
+                        }
                     }
                     else if (scFace.atPosition > 0)
                     {
