@@ -73,7 +73,7 @@ namespace SOLLALIX.Platform_Chromium
 		{
 			CefSharpCmmd atCmmd;
 			if(parArgs.IsLoading) return;
-			if(ndActionEvent == null) return;
+			if(ndActionEvent == null || ndWindow == null) return;
 			atCmmd = new CefSharpCmmd(sollalix_WebBrowser.DocumentComplete);
 			atCmmd.atParamString = parArgs.Browser.MainFrame.Url;
 			InvokeActEvent(atCmmd);
@@ -114,7 +114,7 @@ namespace SOLLALIX.Platform_Chromium
 		/// </summary>
 		internal bool InvokeActEvent(CefSharpCmmd parCommand)
 		{
-			return ndWindow.InvokeActEvent(ndActionEvent, parCommand);
+			return ndWindow != null && ndWindow.InvokeActEvent(ndActionEvent, parCommand);
 		}
 		public bool LoadHtml(string parHtml,string parUrl)
 		{
