@@ -29,7 +29,7 @@ namespace LibPlugIn
         /// Captures the body of the first application/json script element; the match is multi-line
         /// and case-insensitive.
         /// </summary>
-        private const string c_RegExp = "<script type=\"application/json\">(.*)</script>";
+        private const string c_RegExp = "<script type=\"application/json\">(.*?)</script>";
         private const string c_FieldPgContent = "hbk_pagecontent";
 
         public bool Init(LandScene parScene, RackData parRcData)
