@@ -51,7 +51,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, "DocAppCheck", "Add");
+                ndScreen?.ShowException(ex, "DocAppCheck", "Add");
             }
 
             return ret;
@@ -70,7 +70,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, "DocAppCheck", "AddHyperApp");
+                ndScreen?.ShowException(ex, "DocAppCheck", "AddHyperApp");
             }
 
             return ret;

@@ -54,7 +54,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, Name, "AddFeature");
+                ndScreen?.ShowException(ex, Name, "AddFeature");
             }
 
             return ret;
@@ -95,7 +95,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, "DocDeploy", "Add");
+                ndScreen?.ShowException(ex, "DocDeploy", "Add");
             }
 
             return true;

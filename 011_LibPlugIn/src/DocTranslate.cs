@@ -48,7 +48,7 @@ namespace LibPlugIn
             catch (Exception ex)
             {
                 ret = null;
-                ndScreen.ShowException(ex, "DocTranslate", "Add");
+                ndScreen?.ShowException(ex, "DocTranslate", "Add");
             }
 
             return ret;
@@ -71,7 +71,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, "DocTranslate", "AddHyperApp");
+                ndScreen?.ShowException(ex, "DocTranslate", "AddHyperApp");
             }
 
             return ret;
