@@ -59,7 +59,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, Name, "FindComponent");
+                if (ndScreen != null) ndScreen.ShowException(ex, Name, "FindComponent");
             }
 
             return ret;
@@ -98,7 +98,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, Name, "AddFile");
+                if (ndScreen != null) ndScreen.ShowException(ex, Name, "AddFile");
             }
 
             return ret;
@@ -117,7 +117,7 @@ namespace LibPlugIn
             }
             catch (Exception ex)
             {
-                ndScreen.ShowException(ex, Name, "DirName");
+                if (ndScreen != null) ndScreen.ShowException(ex, Name, "DirName");
             }
 
             return ret;
