@@ -57,7 +57,7 @@ namespace LibPlugIn
             catch (Exception ex)
             {
                 ret = string.Empty;
-                ndScreen.ShowException(ex, Name, "InterfaceFile");
+                ndScreen?.ShowException(ex, Name, "InterfaceFile");
             }
 
             return ret;
@@ -97,7 +97,7 @@ namespace LibPlugIn
             catch (Exception ex)
             {
                 ret = string.Empty;
-                ndScreen.ShowException(ex, Name, "GetGroup");
+                ndScreen?.ShowException(ex, Name, "GetGroup");
             }
 
             return ret;
