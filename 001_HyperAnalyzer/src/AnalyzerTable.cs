@@ -668,7 +668,7 @@ namespace HyperAnalyzer
          return SelectByRow(parRow, 1);
       }
 
-      internal AnalyzerTable SelectByRow(int parRowIni, int parRowEnd)
+      internal AnalyzerTable SelectByRow(int parRowIni, int parLength)
       {
          HC4Lib_Data.RawTable vDataTable;
          AnalyzerTable vSeries;
@@ -677,7 +677,7 @@ namespace HyperAnalyzer
          {
             vDataTable = ndViewer.ParseTable(scField.ArrayKey(sollalix_Visible.Visible), "false", "");
 
-            HC4Lib_Data.RawRow[] vSelectRow = scRow.ArrayNode(parRowIni, parRowEnd);
+            HC4Lib_Data.RawRow[] vSelectRow = scRow.ArrayNode(parRowIni, parLength);
             vDataTable.scRow.AddArray(vSelectRow);
             vSeries = new AnalyzerTable(scAnalyzer, vDataTable);
          }
