@@ -327,7 +327,7 @@ namespace HyperAnalyzer {
           atPercentPos = 1 - atPercentNeg;
           atZero = atMeshY - (atResolutionY * atPercentPos);
         }
-        // An amplitude of 0 or less makes Log10 non-finite, and the rounding below does not apply.
+        // An amplitude of 0 or less would make Log10 non-finite, so it takes the number of lines instead.
         if (atAmplY <= 0) {
           atAmplY = atLinesX;
         }

@@ -231,7 +231,7 @@ namespace SOLLALIX.Platform_3D
 
             try
             {
-                // Animates the angle from parAngle to 0 over the duration.
+                // Animates the angle to parAngle over the duration, starting at once.
                 DoubleAnimation animRotate = GearWpfAnime.CreateDoubleAnim(parAngle, 0.0, duration);
                 // Compose blends with any running angle animation instead of replacing it.
                 this.atRotate3D.BeginAnimation(AxisAngleRotation3D.AngleProperty, animRotate, HandoffBehavior.Compose);
