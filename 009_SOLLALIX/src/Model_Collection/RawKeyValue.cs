@@ -309,8 +309,8 @@ namespace SOLLALIX.Model_Collection
   public bool ValueEquals(int parIndex, object parValue) => Value(parIndex).Equals(parValue);
 
   /// <summary>
-  /// Unlike the XML version, this compares with object Equals, not as strings, and throws when the
-  /// key is missing.
+  /// Unlike the XML version, this compares with object Equals, not as strings, and gives false
+  /// when the key is missing.
   /// </summary>
   public bool IsEqualStr(string parKey, object parValue) => Value(parKey)?.Equals(parValue) ?? false;
    
