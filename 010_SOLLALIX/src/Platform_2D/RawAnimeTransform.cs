@@ -266,7 +266,7 @@ namespace SOLLALIX.Platform_2D
                 // new one.
                 int intIndex = fwStoryboard.Children.Count - 1;
                 GearWpfAnime.CreateDoubleAnime(fwStoryboard, parPropertyPath.Length);
-                string[] category;
+                string[] arSegment;
                 RawAnimeDouble itemAnime;
                 foreach (string itemRead in parPropertyPath)
                 {
@@ -274,10 +274,10 @@ namespace SOLLALIX.Platform_2D
                     // The last path segment names the animation, e.g.
                     // "(UIElement.RenderTransform).Children[2].Angle" on element "box" gives
                     // "box_Angle".
-                    category = itemRead.Split(new char[] { '.', '(', ')', '[', ']' },
+                    arSegment = itemRead.Split(new char[] { '.', '(', ')', '[', ']' },
                         StringSplitOptions.RemoveEmptyEntries);
                     itemAnime.atName = string.Format("{0}_{1}",
-                        parElement.atName, category[category.Length - 1]);
+                        parElement.atName, arSegment[arSegment.Length - 1]);
                     // Sets the target object directly, so no name scope lookup is needed at run
                     // time.
                     Storyboard.SetTarget(itemAnime.fwAnimation, parElement.fwElement);

@@ -366,7 +366,7 @@ namespace SOLLALIX.Platform_2D {
 
         ndAnimeTransform.SetMiliSecs(parMiliSecs);
 
-        // MoveIn moves the element from its margin to one full size off along the chosen axes.
+        // MoveIn moves the element from one full size off along the chosen axes back to its margin.
         // ScaleOut shrinks it from 1 to 0, while the default case grows it from 0 to 1 around the
         // chosen origin.
         switch (parAnime) {
@@ -412,10 +412,10 @@ namespace SOLLALIX.Platform_2D {
 
     public bool SetMove(sollalix_AnimeX parAnimeX, sollalix_AnimeY parAnimeY) {
       bool lbResp = false;
-      double lnFromX = 0;
-      double lnFromY = 0;
       double lnToX = 0;
       double lnToY = 0;
+      double lnFromX = 0;
+      double lnFromY = 0;
 
       try {
         //==========================================
@@ -425,15 +425,15 @@ namespace SOLLALIX.Platform_2D {
         switch (parAnimeX) {
         case sollalix_AnimeX.Right:
           // atWidth returns ActualWidth, so an element not yet laid out moves by 0.
-          lnToX = atWidth;
-          lnFromX = fwElement.Margin.Left;
+          lnFromX = atWidth;
+          lnToX = fwElement.Margin.Left;
           break;
         case sollalix_AnimeX.None:
           break;
         // Any value other than Right or None moves left by the element's actual width.
         default:
-          lnToX = (atWidth * (-1)); // flat left
-          lnFromX = fwElement.Margin.Left;
+          lnFromX = (atWidth * (-1)); // flat left
+          lnToX = fwElement.Margin.Left;
           break;
         }
 
@@ -441,18 +441,18 @@ namespace SOLLALIX.Platform_2D {
         // vertical move.
         switch (parAnimeY) {
         case sollalix_AnimeY.Bottom:
-          lnToY = atHeight;
-          lnFromY = fwElement.Margin.Top;
+          lnFromY = atHeight;
+          lnToY = fwElement.Margin.Top;
           break;
         case sollalix_AnimeY.Top:
-          lnToY = atHeight * (-1);  // flat up.
-          lnFromY = fwElement.Margin.Top;
+          lnFromY = atHeight * (-1);  // flat up.
+          lnToY = fwElement.Margin.Top;
           break;
         case sollalix_AnimeY.None:
           break;
         }
 
-        lbResp = ndAnimeTransform.SetMove(lnToX, lnFromX, lnToY, lnFromY);
+        lbResp = ndAnimeTransform.SetMove(lnFromX, lnToX, lnFromY, lnToY);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "SetMove");
       }
@@ -949,8 +949,7 @@ namespace SOLLALIX.Platform_2D {
     private void key_up(object sender, KeyEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
-        GearPlatform.FindWindow(lo_Source).KeyAction(ndKeyUp, ParseSource(lmSource), GearKeyboard.ParseKey(parArgs.Key));
+        GearPlatform.FindWindow(lo_Source).KeyAction(ndKeyUp, ParseSource(lo_Source), GearKeyboard.ParseKey(parArgs.Key));
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "key_up");
       } finally {
@@ -963,8 +962,7 @@ namespace SOLLALIX.Platform_2D {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
         var lo_Window = GearPlatform.FindWindow(lo_Source);
-        var lmSource = lo_Source;
-        var lbKeyResp = lo_Window.KeyAction(ndKeyDown, ParseSource(lmSource), GearKeyboard.ParseKey(parArgs.Key));
+        var lbKeyResp = lo_Window.KeyAction(ndKeyDown, ParseSource(lo_Source), GearKeyboard.ParseKey(parArgs.Key));
         // A key press is always marked handled, except when the key arrives from a TextBox. There
         // the window action's result decides, so a false result lets the TextBox still receive the
         // typed key.
@@ -1147,8 +1145,7 @@ namespace SOLLALIX.Platform_2D {
     private void right_up(object sender, MouseButtonEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
-        GearPlatform.FindWindow(lo_Source).MouseAction(ndRightUp, ParseSource(lmSource), parArgs.ClickCount);
+        GearPlatform.FindWindow(lo_Source).MouseAction(ndRightUp, ParseSource(lo_Source), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "right_up");
       } finally {
@@ -1163,9 +1160,8 @@ namespace SOLLALIX.Platform_2D {
     private async void left_downAsync(object sender, MouseButtonEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
         parArgs.Handled = true;
-        await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndLeftDownAsync, ParseSource(lmSource), parArgs.ClickCount);
+        await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndLeftDownAsync, ParseSource(lo_Source), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "left_downAsync");
       } finally {
@@ -1176,8 +1172,7 @@ namespace SOLLALIX.Platform_2D {
     private void left_down(object sender, MouseButtonEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
-        GearPlatform.FindWindow(lo_Source).MouseAction(ndLeftDown, ParseSource(lmSource), parArgs.ClickCount);
+        GearPlatform.FindWindow(lo_Source).MouseAction(ndLeftDown, ParseSource(lo_Source), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "left_down");
       } finally {
@@ -1188,9 +1183,8 @@ namespace SOLLALIX.Platform_2D {
     private async void right_downAsync(object sender, MouseButtonEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
         parArgs.Handled = true;
-        await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndRightDownAsync, ParseSource(lmSource), parArgs.ClickCount);
+        await GearPlatform.FindWindow(lo_Source).MouseActAsync(ndRightDownAsync, ParseSource(lo_Source), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "right_downAsync");
       } finally {
@@ -1201,8 +1195,7 @@ namespace SOLLALIX.Platform_2D {
     private void right_down(object sender, MouseButtonEventArgs parArgs) {
       try {
         var lo_Source = parArgs.Source as FrameworkElement;
-        var lmSource = lo_Source;
-        GearPlatform.FindWindow(lo_Source).MouseAction(ndRightDown, ParseSource(lmSource), parArgs.ClickCount);
+        GearPlatform.FindWindow(lo_Source).MouseAction(ndRightDown, ParseSource(lo_Source), parArgs.ClickCount);
       } catch (Exception e) {
         GearPlatform.ShowException(e, Name, "right_down");
       } finally {

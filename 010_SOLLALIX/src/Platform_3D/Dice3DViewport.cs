@@ -388,7 +388,7 @@ namespace SOLLALIX.Platform_3D
         }
         #endregion
 
-        public Dice3DViewport(NodeInterface parElement, string parName) : this(GearWpfMarkup.XamlParse<Viewport3D>(((RawXml)parElement).atContent), parName) { }
+        public Dice3DViewport(NodeInterface parElement, string parName) : this(GearWpfMarkup.XamlParse<Viewport3D>(parElement.atContent), parName) { }
 
         public Dice3DViewport(Viewport3D parElement) : this(parElement, parElement.Name) { }
         internal Dice3DViewport(Viewport3D parElement, string parName) : base(parElement, parName)

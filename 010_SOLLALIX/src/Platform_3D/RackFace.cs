@@ -214,7 +214,7 @@ namespace SOLLALIX.Platform_3D
 
 			try
 			{
-				string[] lAKey = scFace.ArrayKey("ModelPosition", parPosition.ToString());
+				string[] lAKey = scFace.ArrayKey(NodeFace.c_position, parPosition.ToString());
 
 				if (lAKey.Length > 0)
 				{ f = scFace.ValueAs<DiceFace>(lAKey[0]); }
@@ -479,7 +479,7 @@ namespace SOLLALIX.Platform_3D
 
 			try
 			{
-				f = NodeCreate<T>("NodeFace");
+				f = NodeCreate<T>(c_node);
 				f.atTableId = parTableId;
 				f.atTexture = parTextureType;
 			}

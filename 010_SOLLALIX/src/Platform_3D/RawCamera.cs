@@ -352,9 +352,8 @@ namespace SOLLALIX.Platform_3D
                 // at which that width fills the view. Field 90 gives tan 1, so half width 960
                 // needs distance 960.
                 var angleTan = GearAux.AngleTan(atFieldOfView / 2.0);
-                // Despite the names, these hold half of the resolution width and height.
-                double twiceResW = atResolution.X / 2.0;
-                double twiceResH = atResolution.Y / 2.0;
+                double halfResW = atResolution.X / 2.0;
+                double halfResH = atResolution.Y / 2.0;
 
                 // The face is stored before the move, so it is recorded even if the animation
                 // fails.
@@ -365,7 +364,7 @@ namespace SOLLALIX.Platform_3D
                 if (atOrientation == sollalix_Orientation.Portrait)
                 {
                     // In portrait every face starts with Y at half the width.
-                    camPostion.Y = twiceResW;
+                    camPostion.Y = halfResW;
                 }
 
                 switch (this.atCameraMove)
@@ -380,12 +379,12 @@ namespace SOLLALIX.Platform_3D
                         {
                             // Portrait distance is scaled by height over width. Height 1920, width
                             // 1080, tan 1 gives 960 times 960/540, about 1707.
-                            Cam0Portrait(camPostion, camLook, (twiceResH / angleTan) * (twiceResH / twiceResW));
+                            Cam0Portrait(camPostion, camLook, (halfResH / angleTan) * (halfResH / halfResW));
                         }
                         else
                         {
                             // Landscape puts Z at the full width plus the fitting distance.
-                            Cam0LandScape(camPostion, camLook, twiceResW / angleTan);
+                            Cam0LandScape(camPostion, camLook, halfResW / angleTan);
                         }
                         break;
                     //
@@ -393,15 +392,15 @@ namespace SOLLALIX.Platform_3D
                         if (atOrientation == sollalix_Orientation.LandScape)
                         {
                             // Side faces look along X, so the distance is measured along X.
-                            camPostion.X = (twiceResH / angleTan);
+                            camPostion.X = (halfResH / angleTan);
                         }
                         else
                         {
-                            camPostion.X = twiceResH;
-                            nearPlane = twiceResH;
+                            camPostion.X = halfResH;
+                            nearPlane = halfResH;
                         }
 
-                        camPostion.Z = twiceResW;
+                        camPostion.Z = halfResW;
                         camLook.X = -1;
                         break;
                     //
@@ -409,17 +408,17 @@ namespace SOLLALIX.Platform_3D
                         // sqrt(2 w^2)/2 is w divided by the square root of 2, the share of the
                         // half width along each axis of a 45 degree view. Half width 960 gives
                         // about 679.
-                        var tX = Math.Sqrt(Math.Pow(twiceResW, 2) * 2) / 2;
-                        var tY = Math.Sqrt(Math.Pow(twiceResH, 2) * 2) / 2;
+                        var tX = Math.Sqrt(Math.Pow(halfResW, 2) * 2) / 2;
+                        var tY = Math.Sqrt(Math.Pow(halfResH, 2) * 2) / 2;
 
                         if (atOrientation == sollalix_Orientation.LandScape)
                         {
-                            camPostion.X = twiceResH + (tX / angleTan);
-                            camPostion.Z = twiceResH + ((tX + tY) / angleTan);
+                            camPostion.X = halfResH + (tX / angleTan);
+                            camPostion.Z = halfResH + ((tX + tY) / angleTan);
                         }
                         else
                         {
-                            camPostion.X = twiceResH + tX;
+                            camPostion.X = halfResH + tX;
                             camPostion.Z = atResolution.Y;
                         }
 
@@ -431,23 +430,23 @@ namespace SOLLALIX.Platform_3D
                         break;
                     //
                     case hcCameraMove.CamFace3://Bottom.
-                        camPostion.Z = (twiceResW / angleTan);
+                        camPostion.Z = (halfResW / angleTan);
                         camLook.Z = -1;
                         break;
                     //
                     case hcCameraMove.CamFace4:
                         // Mirror of face 2 on the negative X side.
-                        tX = Math.Sqrt(Math.Pow(twiceResW, 2) * 2) / 2;
-                        tY = Math.Sqrt(Math.Pow(twiceResH, 2) * 2) / 2;
+                        tX = Math.Sqrt(Math.Pow(halfResW, 2) * 2) / 2;
+                        tY = Math.Sqrt(Math.Pow(halfResH, 2) * 2) / 2;
 
                         if (atOrientation == sollalix_Orientation.LandScape)
                         {
-                            camPostion.X = -(twiceResH + (tX / angleTan));
-                            camPostion.Z = twiceResH + ((tX + tY) / angleTan);
+                            camPostion.X = -(halfResH + (tX / angleTan));
+                            camPostion.Z = halfResH + ((tX + tY) / angleTan);
                         }
                         else
                         {
-                            camPostion.X = -(twiceResH + tX);
+                            camPostion.X = -(halfResH + tX);
                             camPostion.Z = atResolution.Y;
                         }
 
@@ -459,15 +458,15 @@ namespace SOLLALIX.Platform_3D
                         // Mirror of face 1: camera on negative X looking along plus X.
                         if (atOrientation == sollalix_Orientation.LandScape)
                         {
-                            camPostion.X = -(twiceResH / angleTan);
+                            camPostion.X = -(halfResH / angleTan);
                         }
                         else
                         {
-                            camPostion.X = -twiceResH;
-                            nearPlane = twiceResH;
+                            camPostion.X = -halfResH;
+                            nearPlane = halfResH;
                         }
 
-                        camPostion.Z = twiceResW;
+                        camPostion.Z = halfResW;
                         camLook.X = 1;
                         break;
                 }
@@ -798,11 +797,11 @@ namespace SOLLALIX.Platform_3D
             return retProcess;
         }
         //
-        private int HandDeltaDirection(hcCameraMove parAction, int retWheel)
+        private int HandDeltaDirection(hcCameraMove parAction, int parStep)
         {
-            if (retWheel == 0)
+            if (parStep == 0)
             {
-                retWheel = 60;
+                parStep = ConstInterface.c_wheel_half;
             }
 
             switch (parAction)
@@ -810,16 +809,15 @@ namespace SOLLALIX.Platform_3D
                 case hcCameraMove.HndCamX1://Wheel Up
                 case hcCameraMove.HndCamY1:
                 case hcCameraMove.HndCamZ1:
-                    retWheel *= -1;
+                    parStep *= -1;
                     break;
                 case hcCameraMove.HndCamZ2://Wheel Down
                 default:
                     // Positive steps are kept as given.
-                    retWheel = retWheel;
                     break;
             }
 
-            return retWheel;
+            return parStep;
         }
         //
         private int StepDuration(double parDelta)

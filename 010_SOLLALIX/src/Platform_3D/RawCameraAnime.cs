@@ -85,7 +85,7 @@ namespace SOLLALIX.Platform_3D
 
             try
             {
-                // Duration by seconds:
+                // Duration in milliseconds:
                 var time_dur = GearTime.CreateMiliSecs(parDurantion);
                 // All five animations take the same duration, so position, look, planes and field
                 // of view arrive together.

@@ -15,12 +15,9 @@ namespace SOLLALIX.Platform_3D
         {
             bool f = false;
             bool gbLast = false;
-            int nIndex = -1;
             try
             {
-                // The rack is stepped to its first position and then its last position is read;
-                // the value read is what each face's position is compared with.
-                parRcFace.FirstPosition();
+                // Each face's position is compared with the rack's last position.
                 int nmLast = parRcFace.LastPosition();
 
                 int liCount = fw3DGroup.Children.Count;
@@ -37,8 +34,6 @@ namespace SOLLALIX.Platform_3D
 
                 foreach (DiceFace scFace in arFace)
                 {
-                    nIndex++;
-
                     if (gbLast && scFace.atPosition > 0)
                     { // если грань перемещена на последнюю позицию, то ее можно переместить в конец
                         Sector3DElement scModel3D = scFace.scModel3D;

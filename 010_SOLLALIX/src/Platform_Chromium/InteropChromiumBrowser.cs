@@ -95,17 +95,17 @@ namespace SOLLALIX.Platform_Chromium
 		/// </summary>
 		public SOLLALIX.Platform_Browser.RawJavascript EvalScript(string parJavaScript)
 		{
-			return new ChromiunJavaScript(this.EvaluateScriptAsync(parJavaScript).Result);
+			return new ChromiumJavaScript(this.EvaluateScriptAsync(parJavaScript).Result);
 		}
 
 		public async System.Threading.Tasks.Task<SOLLALIX.Platform_Browser.RawJavascript> EvalScriptAsync(string parJavaScript)
 		{
-			return new ChromiunJavaScript(await this.EvaluateScriptAsync(parJavaScript));
+			return new ChromiumJavaScript(await this.EvaluateScriptAsync(parJavaScript));
 		}
 
 		public async System.Threading.Tasks.Task<SOLLALIX.Platform_Browser.RawJavascript> EvalScriptAsync(string parJavaScript, params object[] parArgs)
 		{
-			return new ChromiunJavaScript(await this.EvaluateScriptAsync(parJavaScript,parArgs));
+			return new ChromiumJavaScript(await this.EvaluateScriptAsync(parJavaScript,parArgs));
 		}
 
 
@@ -162,7 +162,7 @@ namespace SOLLALIX.Platform_Chromium
 				if(BrowserSettings != null) BrowserSettings.DefaultEncoding = "UTF-8";
 				this.DisplayHandler      = new InteropDisplay();
 				this.DownloadHandler     = new InteropDownload();
-				this.LifeSpanHandler     = new InteropLifeSan();
+				this.LifeSpanHandler     = new InteropLifeSpan();
 				this.RequestHandler      = new InteropRequest();
 				this.PreviewKeyDown      += ev_KeyDown;
 				this.ContextMenuOpening  += ev_ContextMenuOpening;

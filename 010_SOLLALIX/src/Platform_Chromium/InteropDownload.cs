@@ -25,7 +25,7 @@ namespace SOLLALIX.Platform_Chromium
 		public bool OnBeforeDownload(IWebBrowser parChromium,IBrowser browser, DownloadItem downloadItem, IBeforeDownloadCallback callback)
 		{
 			bool ouResult = false;
-			string parFileName;
+			string inFileName;
 			CefSharpCmmd inCmmd;
 			InteropChromiumBrowser inBrowser = GearCefBrowser.Parse(parChromium);
 			try
@@ -44,11 +44,11 @@ namespace SOLLALIX.Platform_Chromium
 				if(callback.IsDisposed) return ouResult;
 				// With a "DownloadTo" folder the file is saved there without a dialog. Otherwise
 				// the suggested name is used and a save dialog is shown (showDialog true).
-				parFileName = inCmmd.ValueStr("DownloadTo");
-				if(!string.IsNullOrWhiteSpace(parFileName))
+				inFileName = inCmmd.ValueStr("DownloadTo");
+				if(!string.IsNullOrWhiteSpace(inFileName))
 				{
-					parFileName = GearPath.Combine(parFileName, downloadItem.SuggestedFileName);
-					callback.Continue(parFileName,false);
+					inFileName = GearPath.Combine(inFileName, downloadItem.SuggestedFileName);
+					callback.Continue(inFileName,false);
 				}
 				else
 				{

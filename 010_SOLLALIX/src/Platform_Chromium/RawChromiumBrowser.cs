@@ -22,9 +22,9 @@ namespace SOLLALIX.Platform_Chromium
 	/// <summary>
 	/// Result of a script run by the Chromium engine.
 	/// </summary>
-	public class ChromiunJavaScript : RawJavascript
+	public class ChromiumJavaScript : RawJavascript
 	{
-		private const string Name = "ChromiunJavaScript";
+		private const string Name = "ChromiumJavaScript";
 		private JavascriptResponse ndResponse => ndObject as JavascriptResponse;
 
 		/// <summary>
@@ -35,13 +35,13 @@ namespace SOLLALIX.Platform_Chromium
 			return ndResponse.Success ? Convert.ToString(ndResponse.Result) ?? "" : ndResponse.Message;
 		}
 
-		public ChromiunJavaScript(JavascriptResponse parResponse) : base(parResponse) { }
+		public ChromiumJavaScript(JavascriptResponse parResponse) : base(parResponse) { }
 	}
 
 	/// <summary>
 	/// Pop-up and closing handler of the Chromium engine.
 	/// </summary>
-	internal class InteropLifeSan : ILifeSpanHandler { }
+	internal class InteropLifeSpan : ILifeSpanHandler { }
 
 	/// <summary>
 	/// Request handler of the Chromium engine.

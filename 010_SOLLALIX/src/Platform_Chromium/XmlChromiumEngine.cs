@@ -28,7 +28,7 @@ namespace SOLLALIX.Platform_Chromium
 		{
 			// Creates the "SectorCefLineArg" section if it is missing, so ArrayNode works even
 			// with no switches configured.
-			scCefLineArg = GetOrAdd("SectorCefLineArg").SectorOf<NodeCefLineArg>("NodeCefLineArg","Id");
+			scCefLineArg = GetOrAdd("SectorCefLineArg").SectorOf<NodeCefLineArg>(NodeCefLineArg.c_node, NodeCefLineArg.c_id);
 		}
 		
 		/// <summary>

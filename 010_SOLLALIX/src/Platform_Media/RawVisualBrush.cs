@@ -17,10 +17,7 @@ namespace SOLLALIX.Platform_Media
     {
         #region Implement
 
-        /// <summary>
-        /// Its exceptions would be reported under this label, which matches the bitmap class.
-        /// </summary>
-        private const string Name = "RawBitmapImage";
+        private const string Name = "RawVisualBrush";
         #endregion
         #region Property 
 
