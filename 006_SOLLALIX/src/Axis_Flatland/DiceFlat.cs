@@ -452,7 +452,7 @@ namespace SOLLALIX.Axis_Flatland
 				this.ndElement = ndRender.Parse(parGrid);
 				if ( this.ndElement.atType==sollalix_MarkupTag.Grid )
 				{
-					this.ndGrid= ((RawElement)this.ndElement).Parse<RawGrid>();
+					this.ndGrid= this.ndElement.Parse<RawGrid>();
 				}
 				this.atFlat = parFlat;
 				tpSet = this.ndElement!=null;

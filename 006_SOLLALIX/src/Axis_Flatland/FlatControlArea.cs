@@ -51,7 +51,7 @@ namespace SOLLALIX.Axis_Flatland
                 int intFlat = (int)atFlat + 1;
                 if (intFlat > 4) { intFlat = 1; }
 
-                sollalix_Flat first_flat = (sollalix_Flat)GearBase.ParseEnum<sollalix_Flat>(intFlat);
+                sollalix_Flat first_flat = GearBase.ParseEnum<sollalix_Flat>(intFlat);
                 // The control grid is transposed first so its own rows and columns match the new
                 // orientation, and the window is resized before the animation runs; any failure
                 // stops the chain and returns false.
@@ -105,7 +105,7 @@ namespace SOLLALIX.Axis_Flatland
                 string[] cols;
                 string[] rows;
                 // Gives the control an "Auto" track sized to its content and the area a "*" track
-                // taking the rest; for example, Left_Center gives the columns Auto then *, with
+                // taking the rest; for example, Left gives the columns Auto then *, with
                 // the control in column 0 and the area in column 1.
                 switch (parFlat)
                 {
@@ -178,7 +178,7 @@ namespace SOLLALIX.Axis_Flatland
                 // ndGrid has to exist before SetControl and SetArea, since both place elements
                 // through it.
                 if(!FlatElement(GearLayout.CreateRawFlat(parName, parFlat), parFlat)){ return retValue; }
-                ndGrid = ((ModelControl)ndElement).Parse<RawGrid>();
+                ndGrid = ndElement.Parse<RawGrid>();
                 ndControl = parControl;
                 if (SetControl(ndControl))
                 {
@@ -206,7 +206,7 @@ namespace SOLLALIX.Axis_Flatland
         #region Area
         public bool SetArea(DiceFlat parFlat)
         {
-            return SetArea(((ModelControl)parFlat.ndElement).Parse<RawScrollArea>());
+            return SetArea(parFlat.ndElement.Parse<RawScrollArea>());
         }
         /// <summary>
         /// With a null element the area cell is cleared. If no grid exists yet, the area is only
@@ -265,7 +265,7 @@ namespace SOLLALIX.Axis_Flatland
         }
         /// <summary>
         /// Each cell is a {row, column} pair and matches the rows and columns set in AlterLayout;
-        /// the default, Center_Btm, puts the control in row 0.
+        /// the default, Bottom, puts the control in row 0.
         /// </summary>
         private int[] ControlCell(sollalix_Flat parFlat)
         {

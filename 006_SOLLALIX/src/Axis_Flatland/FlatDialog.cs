@@ -130,7 +130,7 @@ namespace SOLLALIX.Axis_Flatland
                 JSonParser parse = new JSonParser();
                 if (parse.InitFile(parFileName))
                 {
-                    this.scOrigin = (SectorOrigin)parse.ParseAttributes<T>();
+                    this.scOrigin = parse.ParseAttributes<T>();
                     retValue = scOrigin.DataOrigin(parFileName);
                 }
             }
@@ -143,7 +143,7 @@ namespace SOLLALIX.Axis_Flatland
             try
             {
                 JSonParser parse = DiceCommand.ParamByteJSON(parCommand);
-                this.scOrigin = (SectorOrigin)parse.ParseAttributes<T>();
+                this.scOrigin = parse.ParseAttributes<T>();
                 retValue = scOrigin.DataOrigin(parCommand.atParamString);
             }
             catch (Exception err) { ShowException(err, Name, "OriginByte"); }
@@ -157,7 +157,7 @@ namespace SOLLALIX.Axis_Flatland
                 JSonParser parse = new JSonParser();
                 if (parse.Init(parInterface.atContent))
                 {
-                    this.scOrigin = (SectorOrigin)parse.ParseAttributes<T>();
+                    this.scOrigin = parse.ParseAttributes<T>();
                     // The first parsed entry is used as the template and then removed, so only the
                     // entries after it stay as data.
                     scOrigin.SourceTemplate(scOrigin[0]);

@@ -52,7 +52,7 @@ namespace SOLLALIX.Axis_Flatland
 		protected const int c_BottomBarCol = 1;
 		#endregion
 		
-		private PlatformKeyboard ndKeyboard => (PlatformKeyboard)GearViewCore.ndKeyboard;
+		private PlatformKeyboard ndKeyboard => GearViewCore.ndKeyboard;
 
 		public hcFormViewMode atViewMode { get; set; }
 
@@ -269,8 +269,8 @@ namespace SOLLALIX.Axis_Flatland
 				tpRoot.SetDefault("CanUpdate",true);
 				tpRoot.SetDefault("CanDelete",true);
 				tpRoot.SetDefault("CanFilter",true);			
-				tpRoot.SetDefault("RecordInfo",true);
-				tpRoot.SetDefault("GridHighLightRow",false);			
+				tpRoot.SetDefault(ConstForm.DynFrmRecordInfo,true);
+				tpRoot.SetDefault(ConstForm.DynFrmHighLightRow,false);			
 				tpInit = true;
 			}
 			catch ( Exception err )

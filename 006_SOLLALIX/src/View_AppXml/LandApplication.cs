@@ -41,8 +41,8 @@ namespace SOLLALIX.View_AppXml {
         NodeEdgeUrl ldEdge = parScLauncher.scEdgeUrl[parDefaultUser.atEdgeUrlId];
         // Takes the first two characters of the culture id as the language, e.g. "de-CH" gives
         // "de". A null or shorter id throws, and the catch below turns that into a null result.
-        string      lsClut = parDefaultUser.atCultureId.Substring(0,2);
-        ldResult = new EdgeHttp(ldEdge.atServerUrl, lsClut, parDefaultUser);
+        string      lsLang = parDefaultUser.atCultureId.Substring(0,2);
+        ldResult = new EdgeHttp(ldEdge.atServerUrl, lsLang, parDefaultUser);
         ldResult.SetProgress(parCommand);
       } catch (Exception e) {
         ldResult = null;
@@ -56,7 +56,7 @@ namespace SOLLALIX.View_AppXml {
       try {
         // The menu is stored through the SectorMenu field, so rcMenu casts it back; anything else
         // assigned to scMenu would make rcMenu throw.
-        scMenu = (SectorMenu)GetOrAdd<RackMenu>(nameof(SectorMenu));
+        scMenu = GetOrAdd<RackMenu>(nameof(SectorMenu));
         base.scStartUp = GetOrAdd<SectorStartUp>(nameof(SectorStartUp));
         // ndRender is created only after base.Init succeeds; on failure it stays null and Init
         // returns false.
@@ -86,7 +86,7 @@ namespace SOLLALIX.View_AppXml {
     public override void Close() {
       scStartUp?.Close();
       base.scStartUp = null;
-      ((RawXml)ndRender)?.Close();
+      ndRender?.Close();
       ndRender = null;
       base.Close();
     } //public override void Close() {

@@ -141,7 +141,7 @@ namespace SOLLALIX.View_AppXml
             XamlGrid rawGrid;
             try
             {
-                rawGrid = ((XamlUserControl)ndRender).SetGrid(parRoot.atName + "_Container");
+                rawGrid = ndRender.SetGrid(parRoot.atName + "_Container");
                 rawGrid.Init(1, 2, false, true);
                 rawGrid.GridCell(0, 0);
                 rawGrid.Background("Transparent", "0");
@@ -188,7 +188,7 @@ namespace SOLLALIX.View_AppXml
             XamlGrid rawGrid;
             try
             {
-                rawGrid = ((XamlUserControl)ndRender).SetGrid(parRoot.atName + "_Container");
+                rawGrid = ndRender.SetGrid(parRoot.atName + "_Container");
                 rawGrid.Init(1, 2, false, true);
                 rawGrid.GridCell(0, 0);
                 rawGrid.Background("Transparent", "0");
@@ -218,7 +218,7 @@ namespace SOLLALIX.View_AppXml
             int nxColumn = -1; string tpMenu; XamlGrid rawGrid;
             try
             {
-                rawGrid = ((XamlUserControl)ndRender).SetGrid(parRoot.atName);
+                rawGrid = ndRender.SetGrid(parRoot.atName);
                 
                 rawGrid.Init(1, parMenu.Length, false, true);
                 rawGrid.atStyle = "pnl_gray_75";
@@ -279,7 +279,7 @@ namespace SOLLALIX.View_AppXml
             XamlGrid rawGrid;
             try
             {
-                rawGrid = ((XamlUserControl)ndRender).SetGrid("");
+                rawGrid = ndRender.SetGrid("");
 
                 RawMarkup rawMenu = rawGrid.MarkupAdd("", "Grid.ContextMenu", "");
                 rawMenu = rawMenu.MarkupAdd("", "ContextMenu", parRoot.atName);

@@ -9,7 +9,7 @@ using SOLLALIX.View_Control;
 namespace SOLLALIX.View_Core
 {
     /// <summary>
-    /// Window type with no behaviour of its own; everything comes from PlatShopWindow.
+    /// The borderless shop window (a PlatShopWindow) that Init sets over a main window.
     /// </summary>
     public class LandShopWindow : PlatShopWindow
     {

@@ -201,12 +201,12 @@ namespace SOLLALIX.View_Task
 			bool vrOK = false;
 			try
 			{
-				XamlSpan ncHeader = new XamlSpan( parScreen + "_subtitle" ){ atStyle = parSubTitleStyle };
-				XamlSpan fdCurrentFile = new XamlSpan( parScreen + "_progress" ){ atStyle = parProgressStyle };
+				XamlSpan vrSubTitle = new XamlSpan( parScreen + "_subtitle" ){ atStyle = parSubTitleStyle };
+				XamlSpan vrProgress = new XamlSpan( parScreen + "_progress" ){ atStyle = parProgressStyle };
 				// The "_progress" span becomes the progress element and "_subtitle" becomes the
 				// caption, in the order that Init(RawElement, RawTextSpan) expects.
-				vrOK = Init( ndRender.ParseXaml<RawTextSpan>( fdCurrentFile ),
-						     ndRender.ParseXaml<RawTextSpan>( ncHeader ) );
+				vrOK = Init( ndRender.ParseXaml<RawTextSpan>( vrProgress ),
+						     ndRender.ParseXaml<RawTextSpan>( vrSubTitle ) );
 			}
 			catch (Exception erException) { GearViewCore.ShowException( erException, Name, "Init" ); }
 			return vrOK;
