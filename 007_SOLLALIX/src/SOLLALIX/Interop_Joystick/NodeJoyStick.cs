@@ -92,11 +92,10 @@ namespace SOLLALIX.Interop_Joystick
     /// </summary>
     private bool  CtrlButton(JoystickState    parState)
      {bool   retValue = false;
-      int    aIndex;
        try 
         {bool[]   aValues    = parState.Buttons;
          foreach(NodeCtrlValue itCtrlVal in arCtrlButton)
-          {if (aValues[aIndex = itCtrlVal.atIntId])
+          {if (aValues[itCtrlVal.atIntId])
             {if (!itCtrlVal.atPressed)
               {scJoystick.EventInvoke(itCtrlVal.GetCommand()); itCtrlVal.atPressed = true;}}
            else
@@ -152,9 +151,9 @@ namespace SOLLALIX.Interop_Joystick
       SectorNode aTemp   = null;
        try
         {aSecControl   = this.GetOrAdd(c_sccrtrl);
-         aTemp         = aSecControl.GetOrAdd(c_crtrlpov).SectorOf<NodeControlPOV>("NodeControlPOV", NodeControlPOV.c_id);
+         aTemp         = aSecControl.GetOrAdd(c_crtrlpov).SectorOf<NodeControlPOV>(NodeControlPOV.c_node, NodeControlPOV.c_id);
          arCtrlPOV     = aTemp.ArrayOf<NodeControlPOV>();
-         scCtrlAxis    = aSecControl.GetOrAdd(c_crtrlaxs).SectorOf<NodeControlAxis>("NodeControlAxis", NodeControlAxis.c_id);
+         scCtrlAxis    = aSecControl.GetOrAdd(c_crtrlaxs).SectorOf<NodeControlAxis>(NodeControlAxis.c_node, NodeControlAxis.c_id);
          aTemp         = SectorJoystick.SectorCtrlValue(aSecControl.GetOrAdd(c_crtrlbtn));
          arCtrlButton  = aTemp.ArrayOf<NodeCtrlValue>();
         }

@@ -51,8 +51,7 @@ namespace SOLLALIX.Interop_Joystick
         this.fwTimer.Stop(); fwTimer = null;
         this.fwJoystick.Unacquire();
         DiceCommand aComm = new DiceCommand("Ending") {atParamString = $"{this.atName} - Stopped"};
-        DiceCommand aCommInv = aComm;
-        this.scJoystick.EventInvoke(aCommInv);
+        this.scJoystick.EventInvoke(aComm);
         this.atStarted = false; retValue = true;
        }
       catch (Exception e)
@@ -84,8 +83,7 @@ namespace SOLLALIX.Interop_Joystick
        {fwJoystick.Poll();
         ndJoystick.Init(fwJoystick.GetCurrentState());
         DiceCommand aComm = new DiceCommand("Starting") {atParamString = $"Device: {atName} - Driver: {ndJoystick.atName}"};
-        DiceCommand aCommInv = aComm;
-        this.scJoystick.EventInvoke(aCommInv);
+        this.scJoystick.EventInvoke(aComm);
         fwTimer.Tick -= Timer_Start;
         fwTimer.Tick -= Timer_Tick; fwTimer.Tick += Timer_Tick;
        }

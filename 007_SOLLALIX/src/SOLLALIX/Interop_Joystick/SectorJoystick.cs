@@ -37,7 +37,7 @@ namespace SOLLALIX.Interop_Joystick
     // Construtor ------------------------------------------------------
     public SectorJoystick(ActionEvent parEvent, RawXml parXml) : base(parXml)
      {this.ndEvent    = parEvent;
-      this.scJoystick = base.SectorOf<NodeJoyStick>("NodeJoyStick", "id");}
+      this.scJoystick = base.SectorOf<NodeJoyStick>(NodeJoyStick.c_node, "id");}
 
     public override void Close()
      {ndEvent = null;
@@ -45,6 +45,6 @@ namespace SOLLALIX.Interop_Joystick
      }
 
     internal static SectorNode    SectorCtrlValue(RawXml parXml)
-     {return parXml.SectorOf<NodeCtrlValue>("NodeCtrlValue", NodeCtrlValue.c_id);}
+     {return parXml.SectorOf<NodeCtrlValue>(NodeCtrlValue.c_node, NodeCtrlValue.c_id);}
    }
  }

@@ -109,9 +109,9 @@ namespace SOLLALIX.Interop_PDFium
            // A load error is reported through the action event instead of rendering, and the batch
            // moves on to the next file.
            if (itPdf.atException != null)
-            {PdfCommand parCommand = new PdfCommand(sollalix_PdfAction.MsgErr);
-             parCommand.ParamAdd(itPdf.atException);
-             retValue = this.ndAction((DiceCommand)parCommand);}
+            {PdfCommand aCommand = new PdfCommand(sollalix_PdfAction.MsgErr);
+             aCommand.ParamAdd(itPdf.atException);
+             retValue = this.ndAction(aCommand);}
            else
             {retValue = await itPdf.RenderPages(parMaxPages);}
           }

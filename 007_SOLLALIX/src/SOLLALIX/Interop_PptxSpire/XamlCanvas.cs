@@ -30,7 +30,7 @@ namespace SOLLALIX.Interop_PptxSpire {
 				// A layout scale is added only when pixel and point widths differ; ScaleY uses the
 				// height factor, so the two axes may scale differently.
 				if (ndRoot.FactorW() != 1) {
-					RawXml ndCanvas = (RawXml)MarkupAdd("", "Canvas.LayoutTransform", "").
+					RawXml ndCanvas = MarkupAdd("", "Canvas.LayoutTransform", "").
 										MarkupAdd("", "ScaleTransform", "");
 					ndCanvas.SetValue("ScaleX", ndRoot.FactorW());
 					ndCanvas.SetValue("ScaleY", ndRoot.FactorH());
@@ -38,9 +38,9 @@ namespace SOLLALIX.Interop_PptxSpire {
 				foreach (var item in parSlide.ArrayNode()) {
 					var image = XamlAdd<XamlImage>("", "Image", "");
 					image.atSource = item.atFileName;
-					((RawMarkup)image).atMargin = item.atMargin;
-					((RawMarkup)image).atHeight = item.atHeight;
-					((RawMarkup)image).atWidth = item.atWidth;
+					image.atMargin = item.atMargin;
+					image.atHeight = item.atHeight;
+					image.atWidth = item.atWidth;
 				}
 				// Reached only when every shape image was added; any exception leaves the result
 				// false.
