@@ -15,7 +15,7 @@ namespace SOLLALIX.Markup_WPF {
     public class Xaml3DMesh : RawMarkup {
         // 3d_mesh
         #region for Xaml3DMesh
-        private const string Name = "Xaml3DShape";
+        private const string Name = "Xaml3DMesh";
         private const string c_position = "Positions";
         private const string c_texture = "TextureCoordinates";
         private const string c_triangle = "TriangleIndices";

@@ -15,7 +15,7 @@ public class XamlBorder : RawMarkup
 
     //--------------------------------------------------------------------------
     public RawMarkup ndContent
-        { get {return (RawMarkup) this[c_content];} }
+        { get {return this[c_content];} }
 
     //----------------------------------------------------------------------
     public bool SetContent(RawMarkup parXaml)

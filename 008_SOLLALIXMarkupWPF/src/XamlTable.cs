@@ -45,7 +45,7 @@ namespace SOLLALIX.Markup_WPF {
         // ** ** ** ** ** ** ** ** ** ** ** ** = Methods
         public bool TableData(SectorField parScField,IKeyValue[] parKeyValue) {
             bool rsFix = false;
-            int itCol, itRow, scRowCount, n2;
+            int itCol, itRow, scRowCount, scColCount;
             string vRowStyleId, vStyleDetail = c_stl_detail;
             string vRowTotal;
 
@@ -76,7 +76,7 @@ namespace SOLLALIX.Markup_WPF {
                 vRowStyleId = atRowHeader;
                 vRowTotal = atRowTotal;
                 // These counts come after CreateGrid, so they already reflect any transpose.
-                scRowCount = scRow.ndCount; n2 = scCol.ndCount;
+                scRowCount = scRow.ndCount; scColCount = scCol.ndCount;
                 foreach (IKeyValue lineKV in parKeyValue) {
                     scTd.Add(scTd.SequentialKey(), vTd=RowAdd(lineKV, vFields, vRowStyleId, vStyleDetail,vRowTotal));
                     if (vTd == null) { return rsFix; }
@@ -91,13 +91,13 @@ namespace SOLLALIX.Markup_WPF {
                 // Cells are added in grid order, row by row, so SetGridStyle, which walks the
                 // labels in document order, matches them to positions.
                 for (int itRowFix = 0; itRowFix < scRowCount; itRowFix++) {
-                    for (int itColFix = 0; itColFix < n2; itColFix++) {
+                    for (int itColFix = 0; itColFix < scColCount; itColFix++) {
                         MarkupAdd("", TdGet(scTd, itRowFix, itColFix));
                     }
                 }
 
                 // Styles are assigned only after every label exists.
-                rsFix = SetGridStyle(scRowCount,n2);
+                rsFix = SetGridStyle(scRowCount,scColCount);
 
             } catch (Exception ex) { GearMarkupCore.ShowException(ex, Name, "TableData"); }
             return rsFix;

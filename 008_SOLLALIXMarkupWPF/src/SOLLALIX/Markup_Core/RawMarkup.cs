@@ -93,12 +93,12 @@ namespace SOLLALIX.Markup_Core
 
     public RawMarkup this[string key]
     {
-      get { return (RawMarkup)scXaml.ValueAs<RawMarkup>(key); }
+      get { return scXaml.ValueAs<RawMarkup>(key); }
     }
 
     public RawMarkup this[int index]
     {
-      get { return (RawMarkup)scXaml.ValueAs<RawMarkup>(index); }
+      get { return scXaml.ValueAs<RawMarkup>(index); }
     }
 
     public string atId
@@ -233,7 +233,7 @@ namespace SOLLALIX.Markup_Core
     }
     public T GetNode<T>(int index)
     {
-      return (T)scXaml.ValueAs<T>(index);
+      return scXaml.ValueAs<T>(index);
     }
 
     public RawMarkup GetNode(int index)
@@ -257,8 +257,8 @@ namespace SOLLALIX.Markup_Core
       T nd;
       try
       {
-        nd = (T)XamlCreate<T>(parTag, parId);
-        MarkupAdd(parKey, (RawMarkup)nd);
+        nd = XamlCreate<T>(parTag, parId);
+        MarkupAdd(parKey, nd);
       }
       catch (Exception err)
       {
