@@ -87,7 +87,7 @@ namespace SOLLALIX.Axis_Data
                 // Persiapan Select List
                 if (parFieldList.Length == 0) { parFieldList = "*" ; }
                 // Persiapan Limit Rows
-                if (parWhere.Length == 0 && parLimitRows < 0) { parLimitRows = 1000 ; }
+                if (parWhere.Length == 0 && parLimitRows < 0) { parLimitRows = GearConst.DbMaxRows ; }
                 // Limit Rowa - Create Top N
                 if (parLimitRows > -1) { parFieldList = String.Format("TOP {0} {1}", parLimitRows, parFieldList) ; }
                 //
@@ -104,10 +104,10 @@ namespace SOLLALIX.Axis_Data
                 // FormatList.
                 retValue = vlValue.FormatList("{0} {1}", " ") ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = String.Empty ;
-                GearModelCore.ShowException(uhOh, Name, "ClauseSelect") ;
+                GearModelCore.ShowException(ex, Name, "ClauseSelect") ;
             }
             return retValue ;
         }
@@ -126,12 +126,12 @@ namespace SOLLALIX.Axis_Data
                 if (parIdentity) { vlIdentity = "SELECT @@IDENTITY" ; }
                 retValue = ndSqlConn.Execute(parCommand, vlIdentity) ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 // On error gives -1, so a failed run is told apart only by this value and the
                 // shown exception.
                 retValue = -1 ;
-                GearModelCore.ShowException(uhOh, Name, "Execute") ;
+                GearModelCore.ShowException(ex, Name, "Execute") ;
             }
             return retValue ;
         }
@@ -162,10 +162,10 @@ namespace SOLLALIX.Axis_Data
                 vlCommand = ClauseSelect(parFieldList, parTable, parWhere, "", "", parOrderBy, parMaxRows) ;
                 retValue = ndSqlConn.ExecuteSelect(vlCommand, parSetSchema) ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "SelectCommand") ;
+                GearModelCore.ShowException(ex, Name, "SelectCommand") ;
             }
             return retValue ;
         }
@@ -197,9 +197,9 @@ namespace SOLLALIX.Axis_Data
                 if (parRow.atNewRow) { retValue = ndSqlSyntax.Insert(parRow, parScPKey) ; }
                 else { retValue = ndSqlSyntax.Update(parRow, parScPKey) ; }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
-                GearModelCore.ShowException(uhOh, Name, "Save") ;
+                GearModelCore.ShowException(ex, Name, "Save") ;
             }
             return retValue ;
         }
@@ -224,9 +224,9 @@ namespace SOLLALIX.Axis_Data
                 //
                 retValue = String.Format("CREATE TABLE {0} (\n{1})", parName, vlIndex.Join(",\n")) ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
-                GearModelCore.ShowException(uhOh, Name, "CreateTable") ;
+                GearModelCore.ShowException(ex, Name, "CreateTable") ;
             }
             return retValue ;
         }
@@ -254,10 +254,10 @@ namespace SOLLALIX.Axis_Data
                     default: throw new NotSupportedException() ;
                 }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "DbSchema") ;
+                GearModelCore.ShowException(ex, Name, "DbSchema") ;
             }
             return retValue ;
         }
@@ -272,9 +272,9 @@ namespace SOLLALIX.Axis_Data
                 // Gives true only when the connection test passes; creation errors give false.
                 retValue = await ndSqlConn.TestAsync() ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
-                GearModelCore.ShowException(uhOh, Name, "InitAsync") ;
+                GearModelCore.ShowException(ex, Name, "InitAsync") ;
             }
             return retValue ;
         }
@@ -287,9 +287,9 @@ namespace SOLLALIX.Axis_Data
                 ndSqlConn.CreateConnection(parNodeSql.atConnString, parFileName) ;
                 retValue = ndSqlConn.Test() ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
-                GearModelCore.ShowException(uhOh, Name, "Init") ;
+                GearModelCore.ShowException(ex, Name, "Init") ;
             }
             return retValue ;
         }
@@ -326,10 +326,10 @@ namespace SOLLALIX.Axis_Data
                 retValue = ExecuteSelect(vlRelation, true) ;
                 retValue.atName = "MsSqlRelations" ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "Relation") ;
+                GearModelCore.ShowException(ex, Name, "Relation") ;
             }
             return retValue ;
         }

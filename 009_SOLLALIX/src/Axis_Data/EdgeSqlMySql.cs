@@ -145,7 +145,7 @@ namespace SOLLALIX.Axis_Data {
             // With no WHERE and no explicit limit (negative), the result is capped at 1000 rows so
             // an unfiltered select cannot return a whole table; an explicit limit of zero or more
             // is kept as given.
-            if (parWhere.Length == 0 && parLimitRows < 0) parLimitRows = 1000;
+            if (parWhere.Length == 0 && parLimitRows < 0) parLimitRows = GearConst.DbMaxRows;
             rawSelStatement.Add("SELECT", parFieldList);
             // Without a FROM source only the SELECT part is emitted, so WHERE, GROUP BY, HAVING,
             // ORDER BY and LIMIT are dropped even when given; this allows expression-only selects.

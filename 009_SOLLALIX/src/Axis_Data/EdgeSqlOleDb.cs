@@ -111,7 +111,7 @@ namespace SOLLALIX.Axis_Data
                 // An unfiltered query with no explicit limit is capped at 1000 rows. This must
                 // come before the next check so such a call is not turned into WHERE false.
                 if (parWhere.Length == 0 && parLimitRows < 0)
-                    parLimitRows = 1000;
+                    parLimitRows = GearConst.DbMaxRows;
 
                 // A limit of 0 with no WHERE yields "WHERE false", which returns no rows. A
                 // positive limit becomes TOP, e.g. limit 50 on "Id, Name" gives "TOP 50 Id, Name".
@@ -153,11 +153,11 @@ namespace SOLLALIX.Axis_Data
         {
             try
             {
-                string incronization = "";
+                string strIdentity = "";
                 if (parIdentity)
-                    incronization = "SELECT @@IDENTITY";
+                    strIdentity = "SELECT @@IDENTITY";
 
-                return ndSqlConn.Execute(parCommand, incronization);
+                return ndSqlConn.Execute(parCommand, strIdentity);
             }
             catch (Exception fnEx)
             {

@@ -79,10 +79,10 @@ namespace SOLLALIX.Axis_Data
                 String[] vlKey = ndRawTable.scField.ArrayKey(parVisible) ;
                 retValue = ParseTable(vlKey, parWhere, parOrderBy) ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ParseTable") ;
+                GearModelCore.ShowException(ex, Name, "ParseTable") ;
             }
             return retValue ;
         }
@@ -117,10 +117,10 @@ namespace SOLLALIX.Axis_Data
                     retValue = ParseTable(GearAux.SyntaxSplit(parKeyList, true), parWhere, parOrderBy) ;
                 }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ParseTable") ;
+                GearModelCore.ShowException(ex, Name, "ParseTable") ;
             }
             return retValue ;
         }
@@ -139,10 +139,10 @@ namespace SOLLALIX.Axis_Data
                 SectorField vlScField = new SectorField(ndRawTable.scField.Duplicate().ArrayNode(parKey)) ;
                 retValue = ParseTable(vlTable, vlScField) ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ParseTable") ;
+                GearModelCore.ShowException(ex, Name, "ParseTable") ;
             }
             return retValue ;
         }
@@ -162,10 +162,10 @@ namespace SOLLALIX.Axis_Data
                 //
                 if (ndRawTable.ndEdgeSql != null) { retValue.SetDataEdge(ndRawTable.ndEdgeSql) ; }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ParseTable") ;
+                GearModelCore.ShowException(ex, Name, "ParseTable") ;
             }
             return retValue ;
         }
@@ -190,10 +190,10 @@ namespace SOLLALIX.Axis_Data
                     retValue[++vlCounter] = GearReflection.CreateRawRow<T>(item) ;
                 }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ArrayNode") ;
+                GearModelCore.ShowException(ex, Name, "ArrayNode") ;
             }
             return retValue ;
         }
@@ -209,10 +209,10 @@ namespace SOLLALIX.Axis_Data
                 atWhere = parWhere ;
                 retValue = ArrayNode() ;
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ArrayNode") ;
+                GearModelCore.ShowException(ex, Name, "ArrayNode") ;
             }
             finally
             {
@@ -248,10 +248,10 @@ namespace SOLLALIX.Axis_Data
                     retValue[++vlCounter] = new RawRow(item.Row) ;
                 }
             }
-            catch (Exception uhOh)
+            catch (Exception ex)
             {
                 retValue = null ;
-                GearModelCore.ShowException(uhOh, Name, "ArrayNode") ;
+                GearModelCore.ShowException(ex, Name, "ArrayNode") ;
             }
             return retValue ;
         }

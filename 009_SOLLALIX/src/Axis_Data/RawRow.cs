@@ -163,7 +163,7 @@ namespace SOLLALIX.Axis_Data {
       return result;
     }
     private DateTime atStateData {
-      set { fwDataTable.ExtendedProperties["state_data"] = value; }
+      set { fwDataTable.ExtendedProperties[RawTable.c_state_data] = value; }
     }
     #endregion
 
@@ -179,7 +179,7 @@ namespace SOLLALIX.Axis_Data {
       try {
         if (atNewRow) {
           fwDataTable.Rows.Add(fwDataRow);
-          fwDataTable.ExtendedProperties["current_row"] = fwDataTable.Rows.IndexOf(fwDataRow);
+          fwDataTable.ExtendedProperties[RawTable.c_cur_row] = fwDataTable.Rows.IndexOf(fwDataRow);
           atNewRow = false;
         } else {
           fwDataTable.AcceptChanges();

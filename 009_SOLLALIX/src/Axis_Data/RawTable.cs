@@ -464,11 +464,11 @@ namespace SOLLALIX.Axis_Data
         {
             // The default row cap is 1000 records. This boolean form always merges the result into
             // this table.
-            return ReloadData(true, parWhere, parOrderBy, 1000) != null;
+            return ReloadData(true, parWhere, parOrderBy, GearConst.DbMaxRows) != null;
         }
         public RawTable ReloadData(bool parMerge, string parWhere, string parOrderBy)
         {
-            return ReloadData(parMerge, parWhere, parOrderBy, 1000);
+            return ReloadData(parMerge, parWhere, parOrderBy, GearConst.DbMaxRows);
         }
         private RawTable ReloadData(bool parMerge, string parWhere, string parOrderBy, int parMaxRecords)
         {
@@ -846,10 +846,9 @@ namespace SOLLALIX.Axis_Data
             try
             {
                 ndKeyValue = new RawKeyValue();
-                int aux = 1;
-                // All three lock scenes start at the enum value cast from 1 and filtering starts
+                // All three lock scenes start at NoLock and filtering starts
                 // enabled. After that, parUpdate overwrites any keys it carries.
-                atSceneDEL = atSceneUPD = atSceneINS = (sollalix_LockScene)aux;
+                atSceneDEL = atSceneUPD = atSceneINS = sollalix_LockScene.NoLock;
                 atCanFilter = true;
                 if (parUpdate != null)
                 {

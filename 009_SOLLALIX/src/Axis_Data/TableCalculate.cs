@@ -373,7 +373,7 @@ namespace SOLLALIX.Axis_Data
                 {
                     foreach (NodeFunction objFunction in arrFunction)
                     {
-                        if (objFunction.IsInRage(i))
+                        if (objFunction.IsInRange(i))
                         {
                             switch (objFunction.atFunction)
                             {

@@ -245,7 +245,7 @@ namespace SOLLALIX.Model_AppXml
         public SectorInterface scInterface { get; protected set; }
         protected bool InitInterface<T>() where T: SectorInterface
         {
-            scInterface = (SectorInterface)GetOrAdd<T>(c_sectorinterface);
+            scInterface = GetOrAdd<T>(c_sectorinterface);
             return true;
         }
         protected bool Init()

@@ -172,13 +172,13 @@ namespace SOLLALIX.Model_AppXml
 			{
 				RawIndex scXml = new RawIndex();
 
-				foreach (XmlNode ndXmlKondition in fwXmlNode.ChildNodes)
+				foreach (XmlNode ndXmlChild in fwXmlNode.ChildNodes)
 				{
 					// Whitespace text nodes are skipped so indexes and JSON follow only the real
 					// children; comment nodes are still kept.
-					if (!ndXmlKondition.Name.IsEqualStr("#whitespace"))
+					if (!ndXmlChild.Name.IsEqualStr("#whitespace"))
 					{
-						scXml.Add(new RawXml(this, ndXmlKondition));
+						scXml.Add(new RawXml(this, ndXmlChild));
 					}
 				}
 
@@ -202,11 +202,11 @@ namespace SOLLALIX.Model_AppXml
 			{
 				RawIndex scXml = new RawIndex();
 
-				foreach (XmlNode ndXmlKondition in fwXmlNode.ChildNodes)
+				foreach (XmlNode ndXmlChild in fwXmlNode.ChildNodes)
 				{
-					if (ndXmlKondition.Name != "#whitespace")
+					if (ndXmlChild.Name != "#whitespace")
 					{
-						scXml.Add(GearReflection.CreateRawXml<T>(this, ndXmlKondition));
+						scXml.Add(GearReflection.CreateRawXml<T>(this, ndXmlChild));
 					}
 				}
 
@@ -295,13 +295,13 @@ namespace SOLLALIX.Model_AppXml
 				var scXmlFilter = new XmlRawFilter(parWhere);
 				var scXml      = new SectorNode();
 
-				foreach (XmlNode ndXmlKondition in fwXmlNode.ChildNodes)
+				foreach (XmlNode ndXmlChild in fwXmlNode.ChildNodes)
 				{
 					// Only children whose name matches parKey are taken; the where filter is then
 					// applied to each wrapped node.
-					if (ndXmlKondition.Name.IsEqualStr(parKey))
+					if (ndXmlChild.Name.IsEqualStr(parKey))
 					{
-						T ndXml = GearReflection.CreateRawXml<T>(this, ndXmlKondition);
+						T ndXml = GearReflection.CreateRawXml<T>(this, ndXmlChild);
 
 						if (scXmlFilter.IsMatch(ndXml))
 						{

@@ -40,7 +40,7 @@ namespace SOLLALIX.Model_AppXml
     }
     
     public NodeFace NodeCreate()
-    { return (NodeFace)base.NodeCreate<NodeFace>(c_node); }
+    { return base.NodeCreate<NodeFace>(c_node); }
     
     public static SectorFace CreateNode(RawXml parRoot)
     { return new SectorFace(parRoot.NodeCreate(c_sector), true); }

@@ -688,7 +688,7 @@ namespace SOLLALIX.Model_AppXml
             scField = new SectorNode();
             // A new sector always starts as the base sector; NodeTable changes this id when it
             // assigns the sector.
-            atId = "base";
+            atId = NodeTable.c_baseid;
         }
         //=========================================
         /// <summary>CleanUp objects document and class values</summary>

@@ -4,7 +4,7 @@ namespace SOLLALIX.Model_Collection
 {
   public class SectorWhere:RawIndex
   {
-    const string Name = "SectorNode";
+    const string Name = "SectorWhere";
     
     public bool Add(NodeField parField, string parValue, string parOperator, string parConnector)
     { return Add(new NodeWhere(parField.atName, parValue, parOperator, parField.atDataType, parConnector)); }

@@ -15,11 +15,11 @@ namespace SOLLALIX.Model_Collection
     IEdgeSql ndEdgeSql;
     const string c_Operators = "><!=";
 
-    internal string atLikeCard { get { return ValueStr("LikeCard"); } set { SetValue("LikeCard", value); } }
-    internal string atHolder { get { return ValueStr("holder"); } set { SetValue("holder", value); } }
-    internal string atDateMsk { get { return ValueStr("DateMsk"); } set { SetValue("DateMsk", value); } }
-    internal string atDateSql { get { return ValueStr("DateSql"); } set { SetValue("DateSql", value); } }
-    internal string atDateCur { get { return ValueStr("=CurrentDate()"); } set { SetValue("=CurrentDate()", value); } }
+    internal string atLikeCard { get { return ValueStr(GearRdms.c_likecard); } set { SetValue(GearRdms.c_likecard, value); } }
+    internal string atHolder { get { return ValueStr(GearRdms.c_holder); } set { SetValue(GearRdms.c_holder, value); } }
+    internal string atDateMsk { get { return ValueStr(GearRdms.c_mskdate); } set { SetValue(GearRdms.c_mskdate, value); } }
+    internal string atDateSql { get { return ValueStr(GearRdms.c_sqldate); } set { SetValue(GearRdms.c_sqldate, value); } }
+    internal string atDateCur { get { return ValueStr(GearRdms.c_curdate); } set { SetValue(GearRdms.c_curdate, value); } }
     internal string atOrderBySep { get; set; }
     internal ActProgressMessage ndActProgress { get; private set; }
 
@@ -277,7 +277,7 @@ namespace SOLLALIX.Model_Collection
     internal bool Update(RawRow parRow, SectorPrimaryKey parScPKey)
     {
       bool fnResult = false;
-      string fnIndexq = "";
+      string fnWhere = "";
       string fnCommand = "";
 
       try
@@ -287,21 +287,21 @@ namespace SOLLALIX.Model_Collection
         if (fnField == null)
           return false;
 
-        fnIndexq = parScPKey.Where(parRow, null);
+        fnWhere = parScPKey.Where(parRow, null);
         foreach (var item in parScPKey.ArrayKey())
           fnField.Delete(item);
 
-        if (fnIndexq.Length == 0)
+        if (fnWhere.Length == 0)
         {
           var fnAutoInc = parScPKey.AutoInc().atName;
           if (fnAutoInc != null)
           {
-            fnIndexq = string.Format("{0} = {1}", fnAutoInc, fnField[fnAutoInc]);
+            fnWhere = string.Format("{0} = {1}", fnAutoInc, fnField[fnAutoInc]);
             fnField.Delete(fnAutoInc);
           }
         }
 
-        fnCommand = GearRdms.ClauseUpdate(parRow.atName, fnField, fnIndexq);
+        fnCommand = GearRdms.ClauseUpdate(parRow.atName, fnField, fnWhere);
         fnResult = ndEdgeSql.Execute(fnCommand, false) > 0;
       }
       catch (Exception ex) 

@@ -277,7 +277,7 @@ namespace SOLLALIX.Model_Command
 
         // The continuation runs when the task ends in any state and pushes the final state through
         // the progress event.
-        ndTaskRun.ContinueWith((DiceCommand) => this.TaskContinue(ndCommand));
+        ndTaskRun.ContinueWith((parTask) => this.TaskContinue(ndCommand));
         b_ret = true;
       }
       catch (Exception e_rr)

@@ -586,7 +586,6 @@ namespace SOLLALIX.Model_Core
             try
             {
                 HttpClient hcClient = CreateHttpClient(true);
-                HttpRequestMessage hrRequest = new HttpRequestMessage(HttpMethod.Get, parUrl);
                 
                 // Make request Message Asynchronusly
                 objResponse = await hcClient.GetAsync(parUrl);
@@ -778,7 +777,6 @@ namespace SOLLALIX.Model_Core
             {
                 // Create request message
                 HttpClient hcClient = CreateHttpClient(true);
-                HttpRequestMessage hrRequest = new HttpRequestMessage(HttpMethod.Post, atBaseUrl);
                 FormUrlEncodedContent fuCodeContent = new FormUrlEncodedContent(parHttpForm.ArrayHttpPost());
                 // Make request Message Asynchronusly
                 atAddress = CreateUrl(parHttpForm);

@@ -37,7 +37,7 @@ namespace SOLLALIX.Model_Core
         };
 
         web.DownloadFileCompleted += http_FileCompleted;
-        web.DownloadProgressChanged += RetValue_DownloadProgressChanged;
+        web.DownloadProgressChanged += http_DownloadProgressChanged;
         web.DownloadDataCompleted += http_DownloadCompleted;
         // The progress and finished flags are shared by every client of this instance and are
         // reset on each creation.
@@ -54,7 +54,7 @@ namespace SOLLALIX.Model_Core
       return web;
     }
 
-    private void RetValue_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs parArgs)
+    private void http_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs parArgs)
     {
       atLastProgress = parArgs.ProgressPercentage;
     }

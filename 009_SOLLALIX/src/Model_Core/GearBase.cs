@@ -96,7 +96,7 @@ namespace SOLLALIX.Model_Core
 			string result;
 			try
 			{
-				CultureInfo ci = new CultureInfo("en-US");
+				CultureInfo ci = new CultureInfo(GearConst.CultureNeutral);
 				result = parFloat.ToString("0.####",
 					ci.NumberFormat);
 			}
@@ -112,7 +112,7 @@ namespace SOLLALIX.Model_Core
 			string result;
 			try
 			{
-				CultureInfo ci = new CultureInfo("en-US");
+				CultureInfo ci = new CultureInfo(GearConst.CultureNeutral);
 				result = parDouble.ToString("0.####",
 					ci.NumberFormat);
 			}
@@ -334,8 +334,7 @@ namespace SOLLALIX.Model_Core
 			bool result = false;
 			if (parValue is bool)
 			{
-				bool unk = (bool)parValue;
-				result = unk;
+				result = (bool)parValue;
 			}
 			else if (GearAux.Length(parValue) != 0)
 			{
@@ -378,7 +377,7 @@ namespace SOLLALIX.Model_Core
 
 		public static double ParseDbl(this object parValue, bool parNeutral)
 		{
-			var curCulture=parNeutral?new CultureInfo("en-US"): Thread.CurrentThread.CurrentCulture;
+			var curCulture=parNeutral?new CultureInfo(GearConst.CultureNeutral): Thread.CurrentThread.CurrentCulture;
 			return ParseDbl(parValue, curCulture, -1);
 		}
 

@@ -168,9 +168,9 @@ namespace SOLLALIX.Model_Core
         /// <summary>
         /// Must be called before PathTmp; until then atPathTmp is null.
         /// </summary>
-        public static void AppTmpFolder(string c_appfolder)
+        public static void AppTmpFolder(string parFolder)
         {
-            atPathTmp = TmpFolder(c_appfolder);
+            atPathTmp = TmpFolder(parFolder);
         }
         public static string PathTmp(string parRelative)
         {

@@ -351,7 +351,7 @@ namespace SOLLALIX.Model_Core
 		/// searched in order and the first match wins. If no folder has the file, the result is
 		/// null.
 		/// </summary>
-		public static Assembly ResolveAssembly(String parAssemblyName, String[] arPath)
+		public static Assembly ResolveAssembly(String parAssemblyName, String[] parPath)
 		{
 			String fileName;
 			Assembly result = null;
@@ -362,9 +362,9 @@ namespace SOLLALIX.Model_Core
 				{
 					fileName = fileName + ".dll";
 				}
-				foreach (String parFolder in arPath)
+				foreach (String strFolder in parPath)
 				{
-					String curFile = GearPath.Combine(GearPath.FullPath(parFolder), fileName);
+					String curFile = GearPath.Combine(GearPath.FullPath(strFolder), fileName);
 					if (GearPath.FileExists(curFile))
 					{
 						result = LoadAssembly(curFile);

@@ -34,28 +34,28 @@ namespace SOLLALIX.Model_Core
         public static object EvalFormula(string parFormula)
         {
             object objRet;
-            string err;
+            string strName;
                  
             try
             {
-                err = FormulaName(parFormula);
+                strName = FormulaName(parFormula);
 
-                if (err.Length == 0) { return parFormula; } // does not formula
+                if (strName.Length == 0) { return parFormula; } // does not formula
 
-                switch (err.ToLower())
+                switch (strName.ToLower())
                 {
                     case ("now"):
                     case ("getdate"):
                         objRet = GearBase.GetDate(); break;
 
                     default:
-                        objRet = err; break;
+                        objRet = strName; break;
                 }
             }
-            catch (Exception err1)
+            catch (Exception err)
             {
                 objRet = string.Empty;
-                GearModelCore.ShowException(err1, Name, nameof(EvalFormula));
+                GearModelCore.ShowException(err, Name, nameof(EvalFormula));
             }
 
             return objRet;

@@ -243,13 +243,9 @@ namespace SOLLALIX.Model_Core {
             // This method has no catch of its own; if XmlReader.Create throws, for example on a
             // null stream, the exception reaches the caller, while load errors are caught inside
             // XmlNodeReader.
-            XmlNode umm;
-
             // The reader created here is never disposed by this method, so the underlying stream
             // is left open for the caller to manage.
-            umm = XmlNodeReader(XmlReader.Create(parStream));
-
-            return umm;
+            return XmlNodeReader(XmlReader.Create(parStream));
         }
         /// <summary>
         /// Create XmlNode based on XmlReader

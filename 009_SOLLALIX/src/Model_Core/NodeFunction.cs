@@ -107,7 +107,7 @@ namespace SOLLALIX.Model_Core
     /// <summary>
     /// Both ends are inclusive.
     /// </summary>
-    internal Boolean IsInRage(Int32 parIndex)
+    internal Boolean IsInRange(Int32 parIndex)
     {
       return (parIndex >= atRangeIni && parIndex <= atRangeEnd);
     }
@@ -119,19 +119,19 @@ namespace SOLLALIX.Model_Core
     /// </summary>
     public void CalcRange(int parRowCount)
     {
-      Int32[] arrRage;
+      Int32[] arrRange;
 
       if (atExpRange.Length > 0)
       {
         // Expects both parts of "a:b"; a value without ":" has no second element.
-        String[] arrRagExp = GearAux.Split(atExpRange, ":");
-        arrRage = new[] { GearBase.ParseInt(arrRagExp[0]), GearBase.ParseInt(arrRagExp[1]) };
+        String[] arrRangeExp = GearAux.Split(atExpRange, ":");
+        arrRange = new[] { GearBase.ParseInt(arrRangeExp[0]), GearBase.ParseInt(arrRangeExp[1]) };
       }
       else
-        arrRage = new[] { 0, -1 };
+        arrRange = new[] { 0, -1 };
 
-      atRangeIni = arrRage[0];
-      atRangeEnd = parRowCount + arrRage[1];
+      atRangeIni = arrRange[0];
+      atRangeEnd = parRowCount + arrRange[1];
     }
 
     // Construtor

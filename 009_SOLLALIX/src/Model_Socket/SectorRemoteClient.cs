@@ -55,9 +55,8 @@ namespace SOLLALIX.Model_Socket
             // The same key is used as the collection key and as atId, so Delete(atId) in UserLeft
             // finds the entry.
             string plKey = SequentialKey();
-            string skKey = plKey;
-            NodeRemoteClient remoteClient = new NodeRemoteClient(parSocketClient) { atId = plKey };
-            Add(skKey, remoteClient);
+                  NodeRemoteClient remoteClient = new NodeRemoteClient(parSocketClient) { atId = plKey };
+            Add(plKey, remoteClient);
             return remoteClient;
         }
 

@@ -136,9 +136,9 @@ namespace SOLLALIX.Model_Xml {
 		#region constructor/destructor
 
 		private void Init() {
-			scLocation = (SectorLocation)GetOrAdd<SectorLocation>("SectorLocation");
-			scDeployInfo = (SectorDeployInfo)GetOrAdd<SectorDeployInfo>("SectorDeployInfo");
-			scRecover = (SectorRecover)GetOrAdd<SectorRecover>("SectorRecover");
+			scLocation = GetOrAdd<SectorLocation>("SectorLocation");
+			scDeployInfo = GetOrAdd<SectorDeployInfo>("SectorDeployInfo");
+			scRecover = GetOrAdd<SectorRecover>("SectorRecover");
 
 			SetDefault(c_edgeurlid, "CallaLin");
 			SetDefault(c_appmode, "User");

@@ -33,7 +33,7 @@ namespace SOLLALIX.Model_Xml {
 
 		#region constructor/destructor
 		public NodeDocSpan(RawXml parRawXml) : base(parRawXml) {
-			ndSpanStyle = (NodeSpanStyle)GetOrAdd<NodeSpanStyle>(NodeSpanStyle.c_node);
+			ndSpanStyle = GetOrAdd<NodeSpanStyle>(NodeSpanStyle.c_node);
 		}
 		#endregion
 	}

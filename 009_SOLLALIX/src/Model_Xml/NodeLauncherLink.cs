@@ -68,7 +68,7 @@ namespace SOLLALIX.Model_Xml
         /// </summary>
         public bool IsSessionData()
         {
-            return GearAux.IsEqualStr(GearPath.FileExtension(ndHyperApp.atStartData), ".sollalix");
+            return GearAux.IsEqualStr(GearPath.FileExtension(ndHyperApp.atStartData), FileProject.c_hc4xext);
         }
 
         public NodeLauncherLink(string parId) : base("root", sollalix_NodeType.XmlNodeName)

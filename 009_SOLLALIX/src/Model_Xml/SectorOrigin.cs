@@ -206,7 +206,7 @@ namespace SOLLALIX.Model_Xml {
 		}
 
 		public void InitSourceData<T>() where T : SectorSourceData {
-			scSourceData = (SectorSourceData)GetOrAdd<T>(SectorSourceData.c_sector);
+			scSourceData = GetOrAdd<T>(SectorSourceData.c_sector);
 		}
 
 		#endregion

@@ -43,7 +43,7 @@ namespace SOLLALIX.Model_Xml {
 		}
 
 		public void InitSourceData<T>() where T : NodeSourceData {
-			scSourceData = (SectorNode)SectorOf<T>(NodeSourceData.c_node, NodeSourceData.c_id);
+			scSourceData = SectorOf<T>(NodeSourceData.c_node, NodeSourceData.c_id);
 		}
 
 		#endregion

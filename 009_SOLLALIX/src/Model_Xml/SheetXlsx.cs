@@ -113,16 +113,16 @@ namespace SOLLALIX.Model_Xml {
 				// Column letters come from row 0, so a cell missing there leaves its column out of
 				// the field list.
 				string[] larCol = ColRef(0);						// Get Column
-				string[] larType = ArrayTitle();				// Get Title
-				sollalix_DataType[] larDAT;
+				string[] larTitle = ArrayTitle();				// Get Title
+				sollalix_DataType[] larType;
 				// Without type detection every entry starts as None and becomes String below.
-				if (atGetType) { larDAT = ArrayType(liStart, larCol); } else { larDAT = new sollalix_DataType[larCol.Length]; }
+				if (atGetType) { larType = ArrayType(liStart, larCol); } else { larType = new sollalix_DataType[larCol.Length]; }
 				string[] larFmt = ArrayFormat(liStart, larCol); // Get Data Format
 				for(loIdx = 0; loIdx < larCol.Length; loIdx++) {
-					if (larDAT[loIdx] == sollalix_DataType.None) { larDAT[loIdx] = sollalix_DataType.String; }
+					if (larType[loIdx] == sollalix_DataType.None) { larType[loIdx] = sollalix_DataType.String; }
 					// "General" becomes "N" for numbers and the empty string for any other type.
 					if (GearAux.IsEqualStr(larFmt[loIdx], "General")) {
-						switch (larDAT[loIdx]) {
+						switch (larType[loIdx]) {
 							case sollalix_DataType.Integer:
 							case sollalix_DataType.Double:
 							case sollalix_DataType.Decimal:
@@ -134,8 +134,8 @@ namespace SOLLALIX.Model_Xml {
 						}
 					}
 					NodeField loField = new NodeField(larCol[loIdx]) {
-						atLabel = larType[loIdx],
-						atDataType = larDAT[loIdx],
+						atLabel = larTitle[loIdx],
+						atDataType = larType[loIdx],
 						atFormat = larFmt[loIdx],
 					}; // New Column...
 					retValue.Add(loField);
