@@ -23,7 +23,7 @@ namespace HyperCube.Scene
 
 		internal const int
 			c_New = 0,
-			c_Save = 2;
+			c_Help = 2;
 
 		private SollaLixInteract
 			ndSollaLixInteract
@@ -434,17 +434,17 @@ namespace HyperCube.Scene
 
 			try
 			{
-				string lcT = GearFileDialog.SaveFile(ndSollaLixInteract.GetStringTable(hcStringTable.SaveDlgTitle), Environment.CurrentDirectory, "",
+				string lcFileName = GearFileDialog.SaveFile(ndSollaLixInteract.GetStringTable(hcStringTable.SaveDlgTitle), Environment.CurrentDirectory, "",
 					ndSollaLixInteract.GetStringTable(hcStringTable.SaveDlgFilter, ".sollalix"));
 
 				// An empty path means the user cancelled the dialog; that counts as success so
 				// callers do not treat it as an error.
-				if (lcT.Length == 0)
+				if (lcFileName.Length == 0)
 				{
 					return true;
 				}
 
-				if (axProject.Save(lcT, parProject))
+				if (axProject.Save(lcFileName, parProject))
 				{
 					// The window title is taken from the project's file name after the save, so it
 					// shows the path just written.

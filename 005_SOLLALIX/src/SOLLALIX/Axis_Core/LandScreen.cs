@@ -66,31 +66,31 @@ namespace SOLLALIX.Axis_Core {
 		/// in every other mode. It returns null if the server is missing or throws.
 		/// </summary>
 		internal SocketCommand SocketHello() {
-			SocketCommand findes ;
+			SocketCommand retValue ;
 			try {
-				string lato0 = "StartMenu" ;
+				string sMode = "StartMenu" ;
 				if (atLauncher == sollalix_Launcher.Viewport) {
-					lato0 = "hcApplication" ;
+					sMode = "hcApplication" ;
 				}
-				findes = scSocket.ndServer.GetHello(lato0) ;
-			} catch ( Exception texro ) {
-				findes = null ;
-				this.ShowException (texro, Name, "SocketHello") ;
+				retValue = scSocket.ndServer.GetHello(sMode) ;
+			} catch ( Exception err ) {
+				retValue = null ;
+				this.ShowException (err, Name, "SocketHello") ;
 			}
-			return findes ;
+			return retValue ;
 
 		}
 		internal bool InitSocket(RawXml parXml, SocketStatus parSocketStatus) {
-			bool findes ;
+			bool retValue ;
 			try {
 				scSocket = new SectorSocket (parXml) ;
 				ndServer = new ThreadSocketServer (parSocketStatus) ;
-				findes = true ;
-			} catch ( Exception texro ) {
-				findes = false ;
-				this.ShowException (texro, Name, "InitSocket") ;
+				retValue = true ;
+			} catch ( Exception err ) {
+				retValue = false ;
+				this.ShowException (err, Name, "InitSocket") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		/// <summary>
 		/// The socket is closed before the server. Both are set to null, so calling this a second
@@ -119,36 +119,36 @@ namespace SOLLALIX.Axis_Core {
 		public sollalix_Launcher atLauncher { get ; private set ; }
 
 		public bool Resize(ResizeCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// The base screen, the shop window and the current flat are resized in that order.
 				// A failure at an earlier step skips the later ones.
 				if ( base.Resize (parCommand) && ndShopWindow.SizeMax(parCommand.atMaxWidth, parCommand.atMaxHeight) ) {
-					findes = base.ndCurrent.Resize (parCommand) ;
+					retValue = base.ndCurrent.Resize (parCommand) ;
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "SizeMax") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "SizeMax") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		internal bool SetFlat(DiceFlat parFlat) {
-			bool findes = false ;
-			RawElement lato0 = null ;
+			bool retValue = false ;
+			RawElement ndFlatElement = null ;
 			try {
 				base.SetCurrentFlat (parFlat) ;
 				if ( parFlat != null ) {
-					lato0 = parFlat.ndElement ;
+					ndFlatElement = parFlat.ndElement ;
 				}
-				findes = ShopWindowAdd (lato0) ;
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "SetFlat") ;
+				retValue = ShopWindowAdd (ndFlatElement) ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "SetFlat") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal string atJoyStick { get ; private set ; }
 		internal bool JoystickInit() {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				atJoyStick = string.Empty ;
 				// Every joystick found is started if needed and reports through JoystickEval. When
@@ -160,72 +160,72 @@ namespace SOLLALIX.Axis_Core {
 					}
 					atJoyStick = element.atName ;
 				}
-				findes = true ;
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "JoystickInit") ;
+				retValue = true ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "JoystickInit") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal bool JoystickEval(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// Action prefixes pick the route: "sollalix_mv." moves the mouse, "sollalix_clk." clicks,
 				// and "sollalix_Key.<key>" is split on "." so the part after the first dot becomes the
 				// key.
 				if ( parCommand.atAction.StartsWith("sollalix_mv.")) {
-					findes = GearMouseInterop.Move (parCommand) ;
+					retValue = GearMouseInterop.Move (parCommand) ;
 				} else if ( parCommand.atAction.StartsWith("sollalix_clk.")) {
-					findes = GearMouseInterop.Click (parCommand) ;
+					retValue = GearMouseInterop.Click (parCommand) ;
 				} else if ( parCommand.atAction.StartsWith("sollalix_Key")) {
-					var texro = GearAux.Split (parCommand.atAction, ".") ;
-					parCommand.SetKey (texro [1]) ;
-					findes = ndMapKeyAction.ViewportKeyDown (parCommand) ;
+					var arKey = GearAux.Split (parCommand.atAction, ".") ;
+					parCommand.SetKey (arKey [1]) ;
+					retValue = ndMapKeyAction.ViewportKeyDown (parCommand) ;
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "JoystickEval") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "JoystickEval") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal bool MouseCursor(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// "CurNormal" restores the default cursors. Any other action loads a PNG cursor
 				// from the element's image source and keeps the arrow on the desktop border.
 				if ( parCommand.atAction == "CurNormal" ) {
 					axDesktop.ndDesktopBorder.SetCursor(null);
-					findes = ndShopWindow.SetCursor(null);
+					retValue = ndShopWindow.SetCursor(null);
 				} else {
 					axDesktop.ndDesktopBorder.SetCursor(System.Windows.Input.Cursors.Arrow) ;
-					var texro = new Uri (parCommand.GetElement<RawImage>().atSource);
-					findes = GearMouse.CursorPNG(ndShopWindow, GearPath.FullPath(texro.AbsolutePath)) ;
+					var uriCursor = new Uri (parCommand.GetElement<RawImage>().atSource);
+					retValue = GearMouse.CursorPNG(ndShopWindow, GearPath.FullPath(uriCursor.AbsolutePath)) ;
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "MouseCursor") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "MouseCursor") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		/// <summary>
 		/// The word "none" for either alignment leaves that axis as it is. Returns null if the
 		/// holder cannot be found or created.
 		/// </summary>
 		internal RawBorder WebCamPos(string parAlignV, string parAlignH) {
-			RawBorder findes ;
+			RawBorder retValue ;
 			try {
-				findes = WebCamHolder ();
-				if ( findes == null ) {
+				retValue = WebCamHolder ();
+				if ( retValue == null ) {
 					return null;
 				}
 				if ( GearAux.IsEqualStr(parAlignH, "none") == false ) {
-					findes.atHorizontalAlign = GearWpfElement.ParseAlignH(parAlignH) ;
+					retValue.atHorizontalAlign = GearWpfElement.ParseAlignH(parAlignH) ;
 				}
 				if ( GearAux.IsEqualStr(parAlignV, "none") == false ) {
-					findes.atVerticalAlign = GearWpfElement.ParseAlignV(parAlignV) ;
+					retValue.atVerticalAlign = GearWpfElement.ParseAlignV(parAlignV) ;
 				}
-			} catch ( Exception texro ) {
-				findes = null ;
-				this.ShowException (texro, Name, "WebCamPos") ;
+			} catch ( Exception err ) {
+				retValue = null ;
+				this.ShowException (err, Name, "WebCamPos") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		/// <summary>
@@ -233,22 +233,22 @@ namespace SOLLALIX.Axis_Core {
 		/// transparent background, and reuses it afterwards.
 		/// </summary>
 		internal RawBorder WebCamHolder() {
-			RawBorder findes ;
+			RawBorder retValue ;
 			try {
-				RawElement lato0 = ndShopWindow ["WebCamHolder"] ;
-				if ( lato0 == null ) {
-					findes = new RawBorder("WebCamHolder") ;
-					findes.SetMargin(2.0, 2.0, 2.0, 2.0) ;
-					findes.BackgroundColor("Transparent") ;
-					ndShopWindow.Add (findes) ;
+				RawElement ndHolder = ndShopWindow ["WebCamHolder"] ;
+				if ( ndHolder == null ) {
+					retValue = new RawBorder("WebCamHolder") ;
+					retValue.SetMargin(2.0, 2.0, 2.0, 2.0) ;
+					retValue.BackgroundColor("Transparent") ;
+					ndShopWindow.Add (retValue) ;
 				} else {
-					findes = lato0.Parse<RawBorder>() ;
+					retValue = ndHolder.Parse<RawBorder>() ;
 				}
-			} catch ( Exception texro ) {
-				findes = null ;
-				this.ShowException (texro, Name, "WebCamHolder") ;
+			} catch ( Exception err ) {
+				retValue = null ;
+				this.ShowException (err, Name, "WebCamHolder") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		/// <summary>
@@ -256,17 +256,17 @@ namespace SOLLALIX.Axis_Core {
 		/// reaches parActClick.
 		/// </summary>
 		internal bool WebCamOver(ActionEvent parActClick, string parBackColor, double parOpacity) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
-				var texro = WebCamPos("Center", "Center") ;
-				texro.BackgroundColor(parBackColor, parOpacity) ;
-				texro.atWidth = atWidth;
-				texro.atHeight = atHeight;
-				findes = texro.MouseClick(parActClick) ;
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "WebCamOver") ;
+				var ndHolder = WebCamPos("Center", "Center") ;
+				ndHolder.BackgroundColor(parBackColor, parOpacity) ;
+				ndHolder.atWidth = atWidth;
+				ndHolder.atHeight = atHeight;
+				retValue = ndHolder.MouseClick(parActClick) ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "WebCamOver") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		internal bool WebCamHide() {
@@ -284,37 +284,37 @@ namespace SOLLALIX.Axis_Core {
 		/// interface, and applies the image followed by the lens colour.
 		/// </summary>
 		internal bool SceneBackGround() {
-			bool findes = false ;
-			bool texro = false ;
+			bool retValue = false ;
+			bool bFromApp = false ;
 			try {
-				string lato1  ;
-				string lato2  ;
-				double lato3  ;
-				SectorInterface lato0 = ndScene.ndDiceProject.GetBackGround() ;
-				if ( lato0 == null ) {
-					lato0 = ndScene.ndHyperApp.scInterface ;
-					texro = true ;
+				string sImage  ;
+				string sLensColor  ;
+				double dOpacity  ;
+				SectorInterface scBack = ndScene.ndDiceProject.GetBackGround() ;
+				if ( scBack == null ) {
+					scBack = ndScene.ndHyperApp.scInterface ;
+					bFromApp = true ;
 				}
-				lato1 = lato0.atBackImage ;
+				sImage = scBack.atBackImage ;
 				// A background with an empty image path falls back to the application interface's
 				// image. The lens colour and opacity are still read from the chosen interface,
 				// which may now be the application's.
-				if ( lato1.Length == 0 ) {
-					lato0 = ndSollaLixApp.scInterface ;
-					lato1 = lato0.atBackImage ;
+				if ( sImage.Length == 0 ) {
+					scBack = ndSollaLixApp.scInterface ;
+					sImage = scBack.atBackImage ;
 				}
-				lato2 = lato0.atBackLensColor ;
-				lato3 = lato0.atBackOpacity ;
+				sLensColor = scBack.atBackLensColor ;
+				dOpacity = scBack.atBackOpacity ;
 				// The background is only stored in the project when it came from the fallback
 				// interface. If storing it fails, nothing is drawn and false is returned.
-				if ( texro && ndScene.ndDiceProject.SetBackground(lato1, lato2, lato3) == false ) {
-					return findes ;
+				if ( bFromApp && ndScene.ndDiceProject.SetBackground(sImage, sLensColor, dOpacity) == false ) {
+					return retValue ;
 				}
-				findes = SetBackGround (lato1, lato2, lato3) ;
-			} catch ( Exception lato4 ) {
-				this.ShowException (lato4, Name, "SceneBackGround") ;
+				retValue = SetBackGround (sImage, sLensColor, dOpacity) ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "SceneBackGround") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		/// <summary>
 		/// Runs in the background. The lens is only applied after the image loads, so a failed
@@ -330,45 +330,45 @@ namespace SOLLALIX.Axis_Core {
 		} // SetBackGround
 
 		internal async Task<bool> SetBackLens(string parColor, double parOpacity) {
-			bool findes = true ;
+			bool retValue = true ;
 			// An empty colour means no lens; this reports success without touching the brush.
 			if ( parColor.Length > 0 ) {
-				findes = await GearAsync.WaitBool(ndElement.BackgroundBrush(GearWpfBrush.SolidColor(parColor, parOpacity)));
+				retValue = await GearAsync.WaitBool(ndElement.BackgroundBrush(GearWpfBrush.SolidColor(parColor, parOpacity)));
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		public bool SwitchScreen(sollalix_Launcher parLauncher) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				atLauncher = parLauncher ;
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
-						DiceCommand lato0 = new DiceCommand(EnumLauncherAction.TabScene);
-						findes = ndSollaLixInteract.SceneCommand(lato0);
+						DiceCommand ndCommand = new DiceCommand(EnumLauncherAction.TabScene);
+						retValue = ndSollaLixInteract.SceneCommand(ndCommand);
 						// The value from SceneCommand is overwritten, so the result only reflects
 						// whether splash removal was scheduled.
-						findes = GearAction.BackgroundAction(async () => await ndWindow.RemoveSplash());
+						retValue = GearAction.BackgroundAction(async () => await ndWindow.RemoveSplash());
 						break;
 					}
 					case sollalix_Launcher.Viewport : {
-						DiceCommand lato0 = new DiceCommand (EnumLauncherAction.hcStartMenuHide) ;
+						DiceCommand ndCommand = new DiceCommand (EnumLauncherAction.hcStartMenuHide) ;
 						// The steps run in order and short-circuit. The start menu is hidden, then
 						// the window goes full screen, then mouse events are bound and the desktop
 						// becomes the current flat. The mode is only announced if every step
 						// succeeded.
-						if ( ndSollaLixInteract.SceneCommand(lato0) && axWindow.FullScreen() && BindEvents() && SetFlat(axDesktop) ) {
-							findes = SocketSwitch () ;
+						if ( ndSollaLixInteract.SceneCommand(ndCommand) && axWindow.FullScreen() && BindEvents() && SetFlat(axDesktop) ) {
+							retValue = SocketSwitch () ;
 						}
 						break;
 					}
 					default:
 						break;
 				} // switch
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "SwitchScreen") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "SwitchScreen") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		/// <summary>
@@ -376,7 +376,7 @@ namespace SOLLALIX.Axis_Core {
 		/// restored later. When the new scene is inactive, it is only attached and not shown.
 		/// </summary>
 		internal bool SetScene(LandScene parScene, bool parActive) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				if ( ndScene != null) {
 					atLastScene = ndScene.atId ;
@@ -389,39 +389,39 @@ namespace SOLLALIX.Axis_Core {
 				}
 				axProject.CurScene(ndScene.atId) ;
 				if ( SceneBackGround() == false ) {
-					return findes;
+					return retValue;
 				}
 				// Slot 0 of the content grid is reserved for the viewport. It is inserted when the
 				// grid is empty or slot 0 holds an unknown tag, and replaced otherwise, so the
 				// viewport never piles up.
 				if ( ndContentGrid.ndCount == 0 || ndContentGrid [0].atType == sollalix_MarkupTag.None ) {
-					findes = ndContentGrid.Insert(0, axViewPort);
+					retValue = ndContentGrid.Insert(0, axViewPort);
 				} else {
-					findes = ndContentGrid.Replace(0, axViewPort);
+					retValue = ndContentGrid.Replace(0, axViewPort);
 				}
-			} catch ( Exception lato0 ) {
-				this.ShowException (lato0, Name, "SetScene") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "SetScene") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal T FindByName<T>(string parId)
 				where T : RawElement {
 			return ndShopWindow.FindByName<T>(parId);
 		}
 		public bool CloseShopWindow() {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// When no detached shop window exists, this returns true without doing anything.
-				if ( (findes = axShopWindow == null) == false ) {
-					findes = EjectShopWindow () ;
+				if ( (retValue = axShopWindow == null) == false ) {
+					retValue = EjectShopWindow () ;
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "CloseShopWindow") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "CloseShopWindow") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal bool EjectShopWindow() {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// Toggles the desktop. If its border is hosted in a window, it goes back to the
 				// screen's shop window grid and that window is closed. Otherwise a new shop window
@@ -435,11 +435,11 @@ namespace SOLLALIX.Axis_Core {
 					axShopWindow.Init (axWindow.ndCurrent, axDesktop.ndDesktopBorder) ;
 					axShopWindow.Show () ;
 				}
-				findes = true;
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "EjectShopWindow") ;
+				retValue = true;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "EjectShopWindow") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		bool ShopWindowAdd(RawElement parElement) {
@@ -447,64 +447,64 @@ namespace SOLLALIX.Axis_Core {
 		} // ShopWindowAdd
 
 		/// <summary>
-		/// Opens the desktop if it is closed, then opens launcher menu 2 on it.
+		/// Opens the desktop if it is closed, then opens the launcher menu's help tab on it.
 		/// </summary>
 		bool ShowDesktopHelp() {
-			bool lato0 = false ;
+			bool retValue = false ;
 			try {
 				if ( axDesktop.atIsOpen == false ) {
 					axDesktop.ShowDesktop () ;
 				}
-				lato0 = ndSollaLixInteract.ndEvaluator.LauncherMenu (2) ;
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "ShowDesktopHelp") ;
+				retValue = ndSollaLixInteract.ndEvaluator.LauncherMenu (SceneEvaluator.c_Help) ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "ShowDesktopHelp") ;
 			}
-			return lato0 ;
+			return retValue ;
 		} // ShowDesktopHelp
 
 		bool ShowDesktop() {
-			bool findes = false ;
-			if ( (findes = axDesktop.atIsOpen) == false ) {
-				findes = ToggleDesktop () ;
+			bool retValue = false ;
+			if ( (retValue = axDesktop.atIsOpen) == false ) {
+				retValue = ToggleDesktop () ;
 			}
-			return findes ;
+			return retValue ;
 		} // ShowDesktop
 
 		bool ToggleDesktop() {
-			bool findes = false ;
+			bool retValue = false ;
 			if ( axDesktop.atIsOpen ) {
-				findes = axDesktop.HideDesktop () ;
+				retValue = axDesktop.HideDesktop () ;
 			} else {
-				findes = axDesktop.ShowDesktop () ;
+				retValue = axDesktop.ShowDesktop () ;
 			}
-			return findes ;
+			return retValue ;
 		} // ToggleDesktop
 
 		/// <summary>
 		/// Always returns false, even when the face info is shown.
 		/// </summary>
 		bool ShowFaceInfo(RawPoint parPoint) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
-				RawPoint lato0 = axViewPort.ClickSelectModel(parPoint);
-				ndScene.ndInteract.FaceInfo(lato0);
+				RawPoint ptFace = axViewPort.ClickSelectModel(parPoint);
+				ndScene.ndInteract.FaceInfo(ptFace);
 				ndScene.ndInteract.ShowDesktop(parPoint);
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "ShowFaceInfo") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "ShowFaceInfo") ;
 			}
-			return findes ;
+			return retValue ;
 		} // ShowFaceInfo
 		/// <summary>
-		/// In editor and local modes, plain keys are never handled here. In application mode, Enter
+		/// In editor mode, plain keys are never handled here. In application mode, Enter
 		/// and Space go to an open web browser flat first, and focused input fields keep the
 		/// navigation keys.
 		/// </summary>
 		public override bool KeyDown(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
-						findes = false;
+						retValue = false;
 					break;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -512,15 +512,15 @@ namespace SOLLALIX.Axis_Core {
 							case sollalix_Key.Enter:
 							case sollalix_Key.Oem5 : {
 								 if ( axDesktop.atIsOpen ) {
-									 if ( axDesktop.ndCurrent is FlatWebBrowser texro ) {
-										 findes = texro.KeyDown (parCommand) ;
+									 if ( axDesktop.ndCurrent is FlatWebBrowser ndBrowser ) {
+										 retValue = ndBrowser.KeyDown (parCommand) ;
 										 break;
 									 }
 								 }
 								 if ( ndKeyboard.IsFocusInput() ) {
 									 break;
 								 }
-								 findes = ToggleDesktop () ;
+								 retValue = ToggleDesktop () ;
 								 break;
 							 }
 							case sollalix_Key.Escape : {
@@ -528,13 +528,13 @@ namespace SOLLALIX.Axis_Core {
 								 // the desktop when no flat is current, so an open flat keeps the
 								 // key.
 								 if ( axDesktop.atIsOpen == false ) {
-									 findes = ShowDesktopHelp () ;
+									 retValue = ShowDesktopHelp () ;
 									 break;
 								 }
 								 if ( axDesktop.ndCurrent != null ) {
 									 break;
 								 }
-								 findes = axDesktop.HideDesktop () ;
+								 retValue = axDesktop.HideDesktop () ;
 								 break;
 							 }
 							case sollalix_Key.Home : {
@@ -583,40 +583,40 @@ namespace SOLLALIX.Axis_Core {
 							case sollalix_Key.Down :
 							case sollalix_Key.Insert :
 							default : {
-								 findes = ndMapKeyAction.ViewportFocusKey (parCommand) ;
+								 retValue = ndMapKeyAction.ViewportFocusKey (parCommand) ;
 								 break;
 							 }
 						} // switch
 					break;
 					}
 				} // switch
-			} catch ( Exception lato0 ) {
-				this.ShowException (lato0, Name, "KeyDown") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "KeyDown") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		public bool KeyDownFN(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
 						switch ( parCommand.atKey ) {
 							case sollalix_Key.F5: {
-								findes = axWindow.ToggleScreen ();
+								retValue = axWindow.ToggleScreen ();
 								break;
 							}
 							case sollalix_Key.F12: {
-								findes = true;
+								retValue = true;
 								// Ctrl+Shift+F12 copies the page template. F12 and every other
-								// function key count as handled in these modes.
+								// function key count as handled in this mode.
 								if ( parCommand.atKeyCtrl && parCommand.atKeyShift ) {
 									GearClipboard.SetCleanText(XamlConstant.atPageTemplate);
 								}
 								break;
 							}
 							default: {
-								findes = true;
+								retValue = true;
 								break;
 							}
 						} // switch
@@ -625,46 +625,46 @@ namespace SOLLALIX.Axis_Core {
 					case sollalix_Launcher.Viewport : {
 						switch ( parCommand.atKey ) {
 							case sollalix_Key.F3: {
-								findes = ShowDesktopHelp();
+								retValue = ShowDesktopHelp();
 								break;
 							}
 							case sollalix_Key.F6: {
 								if ( ShowDesktop() ) {
-									GridViewport lato0 = axViewPort.GetSpaceTable().ndDiceGrid;
+									GridViewport ndViewGrid = axViewPort.GetSpaceTable().ndDiceGrid;
 									// F6 opens the desktop and shows the viewport's flat view
 									// there, but only if the viewport grid refills its rows and
 									// builds its flat.
-									if ( lato0.ActionViewport(new DiceCommand(hcFormButton.hcPromptSearch)) ) {
-										axDesktop.SetFlat(lato0);
+									if ( ndViewGrid.ActionViewport(new DiceCommand(hcFormButton.hcPromptSearch)) ) {
+										axDesktop.SetFlat(ndViewGrid);
 									} // viewport
 								}
-								findes = true;
+								retValue = true;
 								break;
 							}
 							case sollalix_Key.F9: {
-								findes = LoadXamlEditor (parCommand);
+								retValue = LoadXamlEditor (parCommand);
 								break;
 							}
 							case sollalix_Key.F10: {
-								RawElement lato0 ;
+								RawElement ndCopy ;
 								// Shift+F10 copies the whole desktop border as XAML; plain F10
 								// copies only the viewer grid.
 								if ( parCommand.atKeyShift ) {
-									lato0 = axDesktop.ndDesktopBorder ;
+									ndCopy = axDesktop.ndDesktopBorder ;
 								} else
 								{
-									lato0 = axDesktop.ndDesktopViewerGrid ;
+									ndCopy = axDesktop.ndDesktopViewerGrid ;
 								}
-								GearClipboard.SetCleanText(lato0.XamlSave());
+								GearClipboard.SetCleanText(ndCopy.XamlSave());
 								break;
 							}
 							case sollalix_Key.F5: {
-								findes = axWindow.ToggleScreen ();
+								retValue = axWindow.ToggleScreen ();
 								break;
 							}
 							default: {
 								if ( axDesktop.atIsOpen ) {
-									findes = ndMapKeyAction.ViewportKeyDown (parCommand) ;
+									retValue = ndMapKeyAction.ViewportKeyDown (parCommand) ;
 								}
 								break;
 							}
@@ -672,52 +672,52 @@ namespace SOLLALIX.Axis_Core {
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "KeyDownFN") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "KeyDownFN") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		public bool KeyDownCtrl(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
 						if ( parCommand.atKey == sollalix_Key.Tab ) {
-							findes = ndSollaLixInteract.KeyDown (parCommand) ;
+							retValue = ndSollaLixInteract.KeyDown (parCommand) ;
 						} else if ( ndKeyboard.IsFocusInput() == false ) {
-							findes = true;
+							retValue = true;
 						}
 					break;
 					}
 					case sollalix_Launcher.Viewport : {
 						switch ( parCommand.atKey ) {
 							case sollalix_Key.Oem3: {
-								findes = ndSollaLixInteract.ndEvaluator.DialogSaveSession () ;
+								retValue = ndSollaLixInteract.ndEvaluator.DialogSaveSession () ;
 								break;
 							}
 							case sollalix_Key.Tab: {
 								if ( axDesktop.atIsOpen ) {
-									findes = axDesktop.SelectTab (parCommand.atKeyShift) ;
+									retValue = axDesktop.SelectTab (parCommand.atKeyShift) ;
 								}
 								break;
 							}
 							case sollalix_Key.OemPlus:
 							case sollalix_Key.OemMinus: {
 								if ( axDesktop.atIsOpen ) {
-									findes = axDesktop.Zoom (parCommand.atKey) ;
+									retValue = axDesktop.Zoom (parCommand.atKey) ;
 								}
 								break;
 							}
 							case sollalix_Key.OemOpenBrackets:
 							case sollalix_Key.Oem6: {
 								if ( axDesktop.atIsOpen ) {
-									findes = axDesktop.Zoom (parCommand.atKey) ;
+									retValue = axDesktop.Zoom (parCommand.atKey) ;
 								}
 								break;
 							}
 							case sollalix_Key.L: {
 								if ( axDesktop.atIsOpen ) {
-									findes = axDesktop.Zoom (parCommand.atKey) ;
+									retValue = axDesktop.Zoom (parCommand.atKey) ;
 								}
 								break;
 							}
@@ -725,26 +725,26 @@ namespace SOLLALIX.Axis_Core {
 								// This result is overwritten by the desktop's own key handling, so
 								// only that result is returned.
 								if ( ndKeyboard.IsFocusInput() == false ) {
-									findes = true;
+									retValue = true;
 								}
-								findes = axDesktop.KeyDown (parCommand) ;
+								retValue = axDesktop.KeyDown (parCommand) ;
 							break;
 							}
 						} // switch
 					break;
 					}
 				} // switch
-			} catch ( Exception lato0 ) {
-				this.ShowException (lato0, Name, "KeyDownCtrl") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "KeyDownCtrl") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		public bool KeyDownAlt(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
-						findes = true;
+						retValue = true;
 					break;
 					}
 					case sollalix_Launcher.Viewport : {
@@ -753,41 +753,41 @@ namespace SOLLALIX.Axis_Core {
 							if ( parCommand.atKeyShift ) {
 								// Alt+Shift with a direction key moves the open desktop; a zero
 								// result means no direction key is down.
-								sollalix_Key lato0 = ndKeyboard.IsDirectionKey () ;
-								if ( lato0 != 0 ) {
-									findes = axDesktop.ndDesktopState.TogglePosition(lato0);
+								sollalix_Key kDirection = ndKeyboard.IsDirectionKey () ;
+								if ( kDirection != 0 ) {
+									retValue = axDesktop.ndDesktopState.TogglePosition(kDirection);
 								}
 							} else {
-								findes = ndMapKeyAction.ViewportKeyDown (parCommand) ;
+								retValue = ndMapKeyAction.ViewportKeyDown (parCommand) ;
 							}
 						} else {
-							findes = ndMapKeyAction.ViewportKeyDown (parCommand) ;
+							retValue = ndMapKeyAction.ViewportKeyDown (parCommand) ;
 						}
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "KeyDownAlt") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "KeyDownAlt") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		internal bool BindEvents() {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				ndContent.MouseClick(new ActionEvent(LeftClick), new ActionEvent(RightClick));
 				ndContent.MouseUp(new ActionEvent(LeftUp), new ActionEvent(RightUp));
 				ndContent.MouseWheel(new ActionEvent(MouseWheel));
 				ndContent.MouseMove(new ActionEvent(MouseMove));
-				findes = true ;
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "BindEvents") ;
+				retValue = true ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "BindEvents") ;
 			}
-			return findes ;
+			return retValue ;
 		} // BindEvents
 
 		bool MouseWheel(DiceCommand parCommand) {
-			bool findes = false ;
-			bool texro = false ;
+			bool retValue = false ;
+			bool bScrollControl = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
@@ -797,71 +797,71 @@ namespace SOLLALIX.Axis_Core {
 						if ( parCommand.atAction != "ShopWindow" ) {
 							if ( parCommand.atAction == "BrowserPanel" || GearMouse.CaptureComboBox() || GearMouse.IsParentScrollViewer(parCommand.GetElement())) {
 								parCommand.atAction = "wheel_scroll" ;
-								texro = true;
+								bScrollControl = true;
 							}
 						}
 						// A wheel over the browser panel, an open combo box or a scroll viewer
 						// scrolls that control. It only moves the camera when Alt is held. When
 						// this returns false, the scroll is left to the control.
-						if ( texro && ndKeyboard.IsKeyAlt() == false ) {
+						if ( bScrollControl && ndKeyboard.IsKeyAlt() == false ) {
 							return false;
 						}
-						hcCameraMove lato0 ;
+						hcCameraMove camMove ;
 						// Ctrl takes precedence over Shift: Ctrl zooms, Shift moves forward, and a
 						// plain wheel moves vertically.
 						if ( parCommand.atKeyCtrl ) {
-							lato0 = hcCameraMove.CameraMoveZoom ;
+							camMove = hcCameraMove.CameraMoveZoom ;
 						} else if ( parCommand.atKeyShift ) {
-							lato0 = hcCameraMove.CameraMoveForward ;
+							camMove = hcCameraMove.CameraMoveForward ;
 						} else {
-							lato0 = hcCameraMove.CameraMoveVertical ;
+							camMove = hcCameraMove.CameraMoveVertical ;
 						}
-						parCommand.SetAction (lato0) ;
-						findes = axViewPort.MoveCamera (parCommand) ;
+						parCommand.SetAction (camMove) ;
+						retValue = axViewPort.MoveCamera (parCommand) ;
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "MouseWheel") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "MouseWheel") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		bool LeftUp(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
-						DiceFace lato0 ;
+						DiceFace ndFace ;
 						// A release with no mouse action pending is ignored. This stops a
 						// button-up that follows a completed face drag from acting a second time.
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.None ) {
 							return true;
 						}
-						findes = ndMouse.LeftButtonUp () ;
-						lato0 = axViewPort.ndCurrentFace ;
-						if ( (findes = lato0 == null) == false ) {
+						retValue = ndMouse.LeftButtonUp () ;
+						ndFace = axViewPort.ndCurrentFace ;
+						if ( (retValue = ndFace == null) == false ) {
 							// Faces at positions -1, 0 and 1 are near enough for the camera to fly
 							// to them; faces at position 2 or beyond, or -2 or below, show their
 							// info and the desktop instead.
-							if ( lato0.atPosition > -2 && lato0.atPosition < 2 ) {
-								findes = axViewPort.CameraFaceGoto ();
+							if ( ndFace.atPosition > -2 && ndFace.atPosition < 2 ) {
+								retValue = axViewPort.CameraFaceGoto ();
 							} else {
-								findes = ShowFaceInfo(axViewPort.GetMousePosition());
+								retValue = ShowFaceInfo(axViewPort.GetMousePosition());
 							}
 						}
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				this.ShowException (lato1, Name, "LeftUp") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "LeftUp") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		bool RightUp(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
@@ -870,7 +870,7 @@ namespace SOLLALIX.Axis_Core {
 						return true;
 					}
 					case sollalix_Launcher.Viewport : {
-						RawPoint lato0 ;
+						RawPoint ptMouse ;
 						// A right drag only moved the camera: its release ends it.
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.DragCamera ) {
 							return ndMouse.LeftButtonUp () ;
@@ -879,42 +879,42 @@ namespace SOLLALIX.Axis_Core {
 							return true;
 						}
 						ndMouse.LeftButtonUp () ;
-						lato0 = axViewPort.GetMousePosition () ;
+						ptMouse = axViewPort.GetMousePosition () ;
 						if ( axViewPort.ndCurrentFace != null ) {
-							findes = ShowFaceInfo(lato0);
+							retValue = ShowFaceInfo(ptMouse);
 						} else if ( axDesktop.atIsOpen ) {
 							axDesktop.HideDesktop () ;
 						} else {
-							axDesktop.ShowDesktop(lato0.X, lato0.Y) ;
+							axDesktop.ShowDesktop(ptMouse.X, ptMouse.Y) ;
 						}
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				findes = false;
-				this.ShowException (lato1, Name, "RightUp") ;
+			} catch ( Exception err ) {
+				retValue = false;
+				this.ShowException (err, Name, "RightUp") ;
 			}
-			return findes ;
+			return retValue ;
 		} // RightUp
 
 		bool MouseMove(DiceCommand parCommand) {
-			bool findes = false ;
-			int topnw = 1 ;
-			RawPoint findes2 = new RawPoint();
+			bool retValue = false ;
+			int iDirection = 1 ;
+			RawPoint ptMouse = new RawPoint();
 			try {
 				if ( axViewPort != null ) {
-					findes2 = axViewPort.GetMousePosition () ;
+					ptMouse = axViewPort.GetMousePosition () ;
 				}
-				RawPoint lato0 ;
-				RawPoint lato1 ;
+				RawPoint ptCenter ;
+				RawPoint ptDelta ;
 				switch ( ndMouse.atMouseAction ) {
 					case sollalix_MouseAction.None: {
 						// With no drag in progress, the open desktop takes the hover position
 						// before the viewport does.
 						if ( axDesktop.atIsOpen ) {
-							axDesktop.MouseMove (findes2) ;
+							axDesktop.MouseMove (ptMouse) ;
 						} else if ( axViewPort != null ) {
-							axViewPort.MouseMove (findes2) ;
+							axViewPort.MouseMove (ptMouse) ;
 						}
 						break;
 					}
@@ -924,7 +924,7 @@ namespace SOLLALIX.Axis_Core {
 						if ( GearMouse.IsButtonLeft() == false ) {
 							ndMouse.atMouseAction = sollalix_MouseAction.None ;
 						} else {
-							ndMouse.DesktopPosition (axDesktop.ndDesktopBorder, findes2) ;
+							ndMouse.DesktopPosition (axDesktop.ndDesktopBorder, ptMouse) ;
 						}
 						break;
 					}
@@ -933,33 +933,33 @@ namespace SOLLALIX.Axis_Core {
 						if ( axViewPort == null ) {
 							return true;
 						}
-						lato0 = axViewPort.ParseCenter (findes2) ;
-						lato1 = ndMouse.DeltaCenter (lato0, false) ;
+						ptCenter = axViewPort.ParseCenter (ptMouse) ;
+						ptDelta = ndMouse.DeltaCenter (ptCenter, false) ;
 						// Each move drags the camera by the step since the last one; a right
 						// press that moves becomes a camera drag.
-						ndMouse.ndPos3DStart = lato0 ;
-						if ( lato1.LengthSquared > 0.0 ) {
+						ndMouse.ndPos3DStart = ptCenter ;
+						if ( ptDelta.LengthSquared > 0.0 ) {
 							ndMouse.atMouseAction = sollalix_MouseAction.DragCamera ;
 						}
-						axViewPort.ndCamera.MoveByDrag (lato1) ;
+						axViewPort.ndCamera.MoveByDrag (ptDelta) ;
 						break;
 					}
 					case sollalix_MouseAction.DragFace: {
 						if ( axViewPort == null ) {
 							return true;
 						}
-						lato0 = axViewPort.ParseCenter (findes2) ;
-						lato1 = ndMouse.DeltaCenter (lato0, true) ;
+						ptCenter = axViewPort.ParseCenter (ptMouse) ;
+						ptDelta = ndMouse.DeltaCenter (ptCenter, true) ;
 						// Ignores drags shorter than about 7 units (a squared length under 50), so
 						// a slightly shaky click does not flip faces. The sign of X picks the
 						// direction: -1 for a leftward drag, 1 otherwise.
-						if ( lato1.LengthSquared < 50.0 ) {
+						if ( ptDelta.LengthSquared < 50.0 ) {
 							return true;
 						}
-						if ( lato1.X < 0.0 ) {
-							topnw = -1 ;
+						if ( ptDelta.X < 0.0 ) {
+							iDirection = -1 ;
 						}
-						ndScene.MoveFace (topnw) ;
+						ndScene.MoveFace (iDirection) ;
 						// Ending the drag after a single MoveFace makes one drag gesture step
 						// exactly one face, however far the mouse keeps moving.
 						_ = ndMouse.LeftButtonUp () ;
@@ -969,14 +969,14 @@ namespace SOLLALIX.Axis_Core {
 						break;
 					}
 				} // switch
-				findes = true;
-			} catch ( Exception lato2 ) {
-				this.ShowException (lato2, Name, "MouseMove") ;
+				retValue = true;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "MouseMove") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		bool LeftClick(DiceCommand parCommand) {
-			bool findes = true ;
+			bool retValue = true ;
 			try {
 				switch ( atLauncher ) {
 					case sollalix_Launcher.lcEditor : {
@@ -990,9 +990,9 @@ namespace SOLLALIX.Axis_Core {
 						if ( ndMouse.atMouseAction == sollalix_MouseAction.FaceSelect ) {
 							ndScene.ndInteract.FaceClick (ndMouse.ndMouse) ;
 						} else {
-							RawPoint lato0 = axViewPort.GetMousePosition () ;
-							axViewPort.ClickSelectModel (lato0) ;
-							ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+							RawPoint ptMouse = axViewPort.GetMousePosition () ;
+							axViewPort.ClickSelectModel (ptMouse) ;
+							ndMouse.ndPos3DStart = axViewPort.ParseCenter (ptMouse) ;
 							if ( axViewPort.ndCurrentFace != null ) {
 								ndMouse.atMouseAction = sollalix_MouseAction.DragFace ;
 							}
@@ -1000,41 +1000,41 @@ namespace SOLLALIX.Axis_Core {
 					break;
 					}
 				} // switch
-			} catch ( Exception lato1 ) {
-				findes = false;
-				this.ShowException (lato1, Name, "LeftClick") ;
+			} catch ( Exception err ) {
+				retValue = false;
+				this.ShowException (err, Name, "LeftClick") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		bool RightClick(DiceCommand parCommand) {
-			bool findes = true ;
+			bool retValue = true ;
 			try {
-				RawPoint lato0 = axViewPort.GetMousePosition () ;
-				axViewPort.ClickSelectModel (lato0) ;
+				RawPoint ptMouse = axViewPort.GetMousePosition () ;
+				axViewPort.ClickSelectModel (ptMouse) ;
 				// A right press that moves drags the camera until the button is released (RightUp).
-				ndMouse.ndPos3DStart = axViewPort.ParseCenter (lato0) ;
+				ndMouse.ndPos3DStart = axViewPort.ParseCenter (ptMouse) ;
 				ndMouse.atMouseAction = sollalix_MouseAction.RightClick ;
-			} catch ( Exception lato1 ) {
-				findes = false;
-				this.ShowException (lato1, Name, "RightClick") ;
+			} catch ( Exception err ) {
+				retValue = false;
+				this.ShowException (err, Name, "RightClick") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		FlatXamlEditor ndXamlEditor { get ; set ; }
 		bool LoadXamlEditor(DiceCommand parCommand) {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				// The editor is created only once. Later calls return false and leave the existing
 				// editor untouched.
 				if ( ndXamlEditor == null ) {
 					ndXamlEditor = new FlatXamlEditor(ndRender);
-					findes = ndXamlEditor.FlatElement();
+					retValue = ndXamlEditor.FlatElement();
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "LoadXamlEditor") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "LoadXamlEditor") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 
 		/// <summary>
@@ -1043,23 +1043,23 @@ namespace SOLLALIX.Axis_Core {
 		/// scroll bar adjustment succeeds.
 		/// </summary>
 		public bool Init() {
-			bool findes = false ;
+			bool retValue = false ;
 			try {
 				axDesktop = new AxisDesktop(this) ;
 				ndShopWindow = new RawGrid("ShopWindow");
-				findes = ndContentGrid.Add(ndShopWindow) ;
+				retValue = ndContentGrid.Add(ndShopWindow) ;
 				ndRender = ndSollaLixApp.ndRender ;
 				ndStateMessage = new RawStateMessage(ndSollaLixApp.ndRender);
 				if ( ndStateMessage.Init(atName, "screen_subtitle", "screen_progress") ) {
 					ndStateMessage.SetToGrid(ndContentGrid);
 				}
 				if ( AjustScrollBar() ) {
-					findes = JoystickInit();
+					retValue = JoystickInit();
 				}
-			} catch ( Exception texro ) {
-				this.ShowException (texro, Name, "Init") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "Init") ;
 			}
-			return findes ;
+			return retValue ;
 		}
 		/// <summary>
 		/// Links the window back to this screen before the content grid named "grd" plus the
@@ -1076,8 +1076,8 @@ namespace SOLLALIX.Axis_Core {
 				SetContent("grd"+ this.ndElement.atName);
 				ndMapKeyAction = new MapKeyAction(this);
 				ndMouse = new DiceMouse();
-			} catch ( Exception lato0 ) {
-				this.ShowException (lato0, Name, "LandScreen::Constructor") ;
+			} catch ( Exception err ) {
+				this.ShowException (err, Name, "LandScreen::Constructor") ;
 			}
 		}
 		/// <summary>
