@@ -7,7 +7,6 @@ using SOLLALIX.Axis_Flatland;
 using SOLLALIX.Axis_Flatland.Form;
 using SOLLALIX.Model_Command;
 using System;
-using System.Windows.Controls;
 using Microsoft.Win32;
 using SOLLALIX.Platform_Core;
 using SOLLALIX.Model_Core;
@@ -54,18 +53,18 @@ namespace z_SOLLALIX.Deprecated {
                 // With no child forms there is nothing to show or hide, so this counts as success.
                 if (ndEdit.ndChildFlat.ndCount == 0) { return true; }
 
-                MenuItem curMnbn = new MenuItem { IsChecked = ndEdit.ndScroll.atVisible };
+                bool curVisible = ndEdit.ndScroll.atVisible;
                 switch (parFormButton) {
                     case hcFormButton.tbarMasterVisible:
-                        ndEdit.ndScroll.atVisible = !curMnbn.IsChecked;
+                        ndEdit.ndScroll.atVisible = !curVisible;
                         // The title, status bar and bottom toolbar take the opposite visibility of
                         // the scroll area.
-                        ndEdit.ndFormTitle.atVisible = curMnbn.IsChecked;
+                        ndEdit.ndFormTitle.atVisible = curVisible;
                         if (ndEdit.ndStatusInfo != null) {
-                            ndEdit.ndStatusInfo.atVisible = curMnbn.IsChecked;
+                            ndEdit.ndStatusInfo.atVisible = curVisible;
                         }
                         if (ndEdit.ndTBarBottom != null) {
-                            ndEdit.ndTBarBottom.atVisible = curMnbn.IsChecked;
+                            ndEdit.ndTBarBottom.atVisible = curVisible;
                         }
                         retVar = true;
                         break;

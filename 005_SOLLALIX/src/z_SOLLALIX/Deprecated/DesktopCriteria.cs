@@ -37,8 +37,7 @@ namespace z_SOLLALIX.Deprecated
             int curRow = -1;
             XamlGrid retVar;
             try {
-                XamlGrid curGrid = new XamlGrid("FlatWhere") { atStyle = parStyle };
-                retVar = curGrid;
+                retVar = new XamlGrid("FlatWhere") { atStyle = parStyle };
                 // The grid has one row per field, with columns for label, input and the AND/OR
                 // choice.
                 retVar.Init(parField.Length, 3, false, false);
@@ -46,7 +45,7 @@ namespace z_SOLLALIX.Deprecated
                 retVar.scCol[1].atMinWidth = "300";
 
                 // A single fixed height of 24 is used for every input control.
-                string curHeight = 24d.ToString();
+                string curHeight = ConstCube.ControlHeight.ToString();
 
                 foreach (NodeField item in parField) {
                     FormField curAxis = new FormField(ndRender, item);
@@ -114,15 +113,14 @@ namespace z_SOLLALIX.Deprecated
             int curRow = -1;
             XamlGrid retVar;
             try {
-                XamlGrid curGrid = new XamlGrid("FlatOrderBy") { atStyle = parStyle };
-                retVar = curGrid;
+                retVar = new XamlGrid("FlatOrderBy") { atStyle = parStyle };
                 retVar.Init(parField.Length, 2, false, false);
                 retVar.scCol[0].atWidth = "Auto";
 
                 foreach (NodeField item in parField) {
                     // The label style is read from the render control's styles under the FormLabel
                     // key.
-                    NodeStyle curStyle = ((RawKeyValue)((XamlUserControl)ndRender).scStyle)
+                    NodeStyle curStyle = ndRender.scStyle
                         .ValueAs<NodeStyle>(hcCtrlStyle.FormLabel.ToString());
                     XamlLabel curLabel = axMarkup.GetLabel(item, $"lbl_orderby_{item.atName}",
                         curStyle, sollalix_Alignment.Right);
@@ -226,7 +224,7 @@ namespace z_SOLLALIX.Deprecated
                 XamlGrid curFlatOrder = PanelOrderBy(parField, "pnl_gray_75");
                 curStack.AddTitle("OrderByTitle", ndSollaLixApp.GetString(hcStringTable.OrderOptions), ConstStyle.c_font_bo_14);
                 curStack.MarkupAdd("", curFlatOrder);
-                retVar = ((PlatformRender)ndRender).Parse(curStack);
+                retVar = ndRender.Parse(curStack);
             } catch (Exception e) {
                 retVar = null;
                 ShowException(e, Name, "CreateFlatWhereSort");
@@ -244,7 +242,7 @@ namespace z_SOLLALIX.Deprecated
                 foreach (NodeField item in scField.ArrayInput(sollalix_Input.ComboBox)) {
                     parElement.FindByName<RawComboBox>(item.atName)?.SetKeyPreview();
                 }
-                ((RawElement)ndScroll).SetContent(parElement);
+                ndScroll.SetContent(parElement);
 
                 string curCommand = atIsDetail ?
                     "cmDynFilterCriteriaDetail" : "cmDynFilterCriteria";

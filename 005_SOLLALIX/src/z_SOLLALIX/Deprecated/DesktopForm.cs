@@ -27,7 +27,7 @@ namespace z_SOLLALIX.Deprecated
         private RawTable ndRawTable => ndForm.ndRawTable;
         private LandApplication ndLandApp => ndForm.ndLandApp;
         private LandApplication ndSollaLixApp => ndForm.ndSollaLixApp;
-        internal RawGrid ndToolBar => ((RawPanel)ndForm.ndGrid)[0].Parse<RawGrid>();
+        internal RawGrid ndToolBar => ndForm.ndGrid[0].Parse<RawGrid>();
 
         bool SetMenuButton(string parContextMenu, ActionEvent parMenuClick)
         {

@@ -204,8 +204,6 @@ namespace z_SOLLALIX.Deprecated
 
                 hcFormButton curCMD;
                 var curFlat = ndParent;
-                // This variable is not read within this method.
-                var curDesktop = ndParent as AxisDesktop; //Used by others
 
                 curCMD = parCommand.ParseAction<hcFormButton>();
                 switch (curCMD) {
@@ -353,7 +351,7 @@ namespace z_SOLLALIX.Deprecated
                 } else {
                     object[] curPK = curTable.scPrimaryKey.ArrayValue(curRow);
                     RawRow curMatch = curTable.scRow.Find(curPK);
-                    curMatch.SetArray((object[])curRow.ArrayValue());
+                    curMatch.SetArray(curRow.ArrayValue());
                     curMatch.SaveRow();
                 }
             } catch (Exception e) {
@@ -383,7 +381,7 @@ namespace z_SOLLALIX.Deprecated
                         break;
                     case "primarykey":
                         // Only the first primary key column is used.
-                        retVar = ((object[])ndRawTable.scPrimaryKey.ArrayValue())[0];
+                        retVar = ndRawTable.scPrimaryKey.ArrayValue()[0];
                         break;
                     case "foreignkey":
                         retVar = ndRawTable.ndMaster.scPrimaryKey.atPKeyValue;

@@ -44,7 +44,7 @@ namespace z_SOLLALIX.Deprecated {
     /// <summary>
     /// Moves the border so the grab point stays under the cursor. The new left and top margins are
     /// the position minus the stored anchor. Example: position (300, 200) with anchor (20, 10)
-    /// gives a margin of 20 on the left... that is, left 280 and top 190.
+    /// gives left 280 and top 190.
     /// </summary>
     internal void DesktopPosition(RawBorder parDesktopBorder, RawPoint parPosition) {
       try {

@@ -20,13 +20,13 @@ namespace z_SOLLALIX.Deprecated {
       bool              rsFlag = false;
 
       try {
-        DiceScreen[] arVole = ArrayNode();
+        DiceScreen[] arScreen = ArrayNode();
         ResizeCommand ltResize = new ResizeCommand();
         ltResize.atMaxWidth = parPoint.X;
         ltResize.atMaxHeight = parPoint.Y;
         // Every node is cast to LandScreen; a node of another DiceScreen type would throw, and
         // that is caught below.
-        foreach (LandScreen screen in arVole) {
+        foreach (LandScreen screen in arScreen) {
           if (screen.atActive) {
             rsFlag = screen.Resize(ltResize);
             if (!rsFlag) {
@@ -43,8 +43,8 @@ namespace z_SOLLALIX.Deprecated {
     /// Child screens are closed before the base close.
     /// </summary>
     public override void Close() {
-      DiceScreen[] arVole = ArrayNode();
-      foreach (LandScreen screen in arVole) {
+      DiceScreen[] arScreen = ArrayNode();
+      foreach (LandScreen screen in arScreen) {
         screen.Close();
       }
       base.Close();
