@@ -65,7 +65,7 @@ namespace HyperCube.Program
 				// answered with OK.
 				if (GearPath.IsSollaLixProtocol(sParameters))
 				{
-					((PlatformWindow)AxisMundi.axWindow.ndMainWindow).InitProtocol(sParameters);
+					AxisMundi.axWindow.ndMainWindow.InitProtocol(sParameters);
 				}
 				// The reply tells the second copy that its line was taken, so it ends.
 				return "<srv Action=\"Shutdown\" />";
@@ -266,7 +266,7 @@ namespace HyperCube.Program
 				}
 
 				// This reads the default user from the model, so it must follow LibModelInit.
-				if (!(GearLauncher.SetCulture(((VirtualAxisModel)AxisMundi.axModel).scLauncher.ndDefaultUser)))
+				if (!(GearLauncher.SetCulture(AxisMundi.axModel.scLauncher.ndDefaultUser)))
 				{
 					LauncherExit(4004);
 				}

@@ -89,7 +89,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "Init");
+				ndScreen.ShowException(ex, Name, "Init");
 			}
 			return ax_res;
 		}
@@ -121,7 +121,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "ActProgressComplete");
+				ndScreen.ShowException(ex, Name, "ActProgressComplete");
 			}
 			return ax_res;
 		}
@@ -154,7 +154,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "ExecuteMsi");
+				ndScreen.ShowException(ex, Name, "ExecuteMsi");
 			}
 			return ax_res;
 		}
@@ -186,7 +186,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "DownloadMsi");
+				ndScreen.ShowException(ex, Name, "DownloadMsi");
 			}
 			return ax_res;
 		}
@@ -252,7 +252,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "CompareVersion");
+				ndScreen.ShowException(ex, Name, "CompareVersion");
 			}
 			return ax_res;
 		}
@@ -273,7 +273,7 @@ namespace HyperCube.Scene
 			}
 			catch (Exception ex)
 			{
-				((DiceFlat)ndScreen).ShowException(ex, Name, "CheckUpdate");
+				ndScreen.ShowException(ex, Name, "CheckUpdate");
 			}
 			return ax_res;
 		}
@@ -291,7 +291,7 @@ namespace HyperCube.Scene
 			catch (Exception ex)
 			{
 				ax_pack = null;
-				((DiceFlat)ndScreen).ShowException(ex, Name, "LoadPackage");
+				ndScreen.ShowException(ex, Name, "LoadPackage");
 			}
 			return ax_pack;
 		}

@@ -148,7 +148,7 @@ namespace HyperCube.Scene {
 
       try {
         ActionEvent     ltSAction, ltVAction;
-        RawElement      ltExit = ndRender.ParseInterface("FlatLauncherSave");
+        RawElement      ltSave = ndRender.ParseInterface("FlatLauncherSave");
         // The tabbed flat is found by climbing from the clicked element. If none is found, ltFlat
         // is null and its Execute throws, which is caught below.
         FlatTabbed      ltFlat = parCommand.GetElement<RawElement>().ParentOfTypeName<FlatTabbed>();
@@ -159,8 +159,8 @@ namespace HyperCube.Scene {
         ltVAction = new ActionEvent(((DiceFlat)ltFlat).Execute);
         // The two handlers differ: one goes to this menu and the other to the owning tab. The
         // return value of MouseClick is ignored, so the page is shown whatever it returns.
-        ltExit.MouseClick(ltSAction, ltVAction);
-        rsFlag = SetContent(ltExit);
+        ltSave.MouseClick(ltSAction, ltVAction);
+        rsFlag = SetContent(ltSave);
       } catch (Exception ex) { ndScreen.ShowException(ex, nameof(FlatLauncherMenu), nameof(hctbSave));
       }
       return rsFlag;
@@ -175,11 +175,11 @@ namespace HyperCube.Scene {
             if (parCommand.atAction == "lblGO") {
               // Reads txtUrl from the panel that holds the clicked button; an empty entry opens
               // about:blank.
-              string prCommand = new RawPanelKeyValue(parCommand.GetElement<RawElement>().Parent()).ValueStr("txtUrl");
-              if (prCommand.Length == 0) { 
-                prCommand = "about:blank";
+              string prUrl = new RawPanelKeyValue(parCommand.GetElement<RawElement>().Parent()).ValueStr("txtUrl");
+              if (prUrl.Length == 0) { 
+                prUrl = "about:blank";
               }
-              rsFlag = axDesktop.SetWebBrowser(prCommand);
+              rsFlag = axDesktop.SetWebBrowser(prUrl);
             }
             break;
           case c_flatwebcam:

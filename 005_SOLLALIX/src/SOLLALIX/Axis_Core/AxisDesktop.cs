@@ -208,8 +208,8 @@ namespace SOLLALIX.Axis_Core {
 
         internal bool Zoom(sollalix_Key parKey) {
             bool @return = false;
-            // One key press changes zoom by 0.05; keyUp sends 0 and keyDown or keyPageDown send
-            // -0.05.
+            // One key press changes zoom by 0.05; Up sends 0, Down or PageDown send -0.05 and any
+            // other key 0.05.
             double inc = 0.05;
             try {
                 switch (parKey) {

@@ -141,9 +141,8 @@ namespace SOLLALIX.Axis_Core
         /// </summary>
         public override IEdgeSql CreateEdgeSql(string parConnId, string parFileName, string parRemoteConnId)
         {
-            var retValue = Task.Run(async () => 
+            return Task.Run(async () => 
             { return await CreateEdgeSqlAsync(parConnId, parFileName, parRemoteConnId); }).Result;
-            return retValue;
         }
 
         public override async Task<IEdgeSql> CreateEdgeSqlAsync(string parConnId, string parFileName, string parRemoteConnId)

@@ -145,7 +145,7 @@ namespace SOLLALIX.Axis_Core
 			bool retValue = false;
 			try
 			{
-				// Each Create step returns false once startup is Aborted, which stops the chain in
+				// Each Create step returns false once startup is LoadFail, which stops the chain in
 				// Init.
 				if (atStateLoad == sollalix_AppState.LoadFail) { return retValue; }
 				scInterop = await GearAsync.WaitT<CoreInterop>(new CoreInterop());
@@ -327,7 +327,7 @@ namespace SOLLALIX.Axis_Core
 		{
 			try
 			{
-				// Closing is set before the installer runs. If the state is already EndApp
+				// Closing is set before the installer runs. If the state is already Closed
 				// afterwards, the teardown below is skipped.
 				atStateLoad = sollalix_AppState.Closing;
 				if (ndPackage != null) { ExecuteMsi(ndPackage); }

@@ -101,8 +101,8 @@ public class AxisScenery : SectorNode
         {
             // Several scenes can share one link name, each with its own instance; this counts all
             // of them.
-            foreach(LandScene ndFace in ArrayNode())
-                if(ndFace.atName.Equals(parLink))
+            foreach(LandScene ndScene in ArrayNode())
+                if(ndScene.atName.Equals(parLink))
                     nCount++;
         }
         catch(Exception ex)

@@ -82,7 +82,7 @@ namespace SOLLALIX.Axis_Core
             return retValue;
         }
 
-        public void Delete(LandScreen parWindow)
+        public void Delete(LandScreen parScreen)
         {
 
         }
@@ -91,20 +91,20 @@ namespace SOLLALIX.Axis_Core
         {
             SetCurrent(this[parIndex]);
         }
-        public bool SetCurrent(LandScreen parWindow)
+        public bool SetCurrent(LandScreen parScreen)
         {
             bool retValue = false;
             try
             {
                 // Making the already current screen current again is a no-op that reports success.
-                if (parWindow.ndWindow.Equals(ndCurrent))
+                if (parScreen.ndWindow.Equals(ndCurrent))
                 {
                     return true;
                 }
                 // ndCurrent may be null here. The null-conditional call guards only the
                 // OnLostCurrent notification.
                 ndCurrent?.OnLostCurrent();
-                retValue = parWindow.ndWindow.OnCurrent();
+                retValue = parScreen.ndWindow.OnCurrent();
             }
             catch (Exception)
             { throw; }

@@ -408,8 +408,7 @@ namespace SOLLALIX.Axis_Core {
 
         private string[] NextTab(int parId) {
             // For id 3 this gives key "Tab_3" and caption "Tab 3".
-            string[] lsKey = new string[] { $"Tab_{parId}", $"Tab {parId}" };
-            return lsKey;
+            return new string[] { $"Tab_{parId}", $"Tab {parId}" };
         }
 
         public override void Close() {

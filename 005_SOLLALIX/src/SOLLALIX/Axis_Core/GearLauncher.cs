@@ -38,7 +38,7 @@ namespace SOLLALIX.Axis_Core {
 		/// Evaluate the command-line argument.
 		/// </summary>
 		internal static string EvalLineArgs() {
-			bool vrUseByte = false;
+			bool vrFromClipboard = false;
 			string vrAnswer = "";
 			try {
 				string[] vrLines = Environment.GetCommandLineArgs();
@@ -50,14 +50,14 @@ namespace SOLLALIX.Axis_Core {
 					if (String.IsNullOrWhiteSpace(vrAnswer)) { return vrAnswer; }
 					// Marks that the value came from the clipboard, so it gets cleared once
 					// accepted and is not picked up again on the next launch.
-					vrUseByte = true;
+					vrFromClipboard = true;
 				} else { vrAnswer = vrLines[1]; }
 
 				if (GearPath.IsRooted(vrAnswer) && vrAnswer.EndsWith(".sollalix")) {
 					vrAnswer = "file://" + vrAnswer;
-					if (vrUseByte) { GearClipboard.SetCleanText(String.Empty); }
+					if (vrFromClipboard) { GearClipboard.SetCleanText(String.Empty); }
 				} else if (GearPath.IsSollaLixProtocol(vrAnswer)) {
-					if (vrUseByte) { GearClipboard.SetCleanText(String.Empty); }
+					if (vrFromClipboard) { GearClipboard.SetCleanText(String.Empty); }
 				} else { vrAnswer = ""; }
 			} catch (Exception vrErr) { AxisMundi.ShowException(vrErr, Name, "EvalLineArgs"); }
 			return vrAnswer;
@@ -131,16 +131,16 @@ namespace SOLLALIX.Axis_Core {
 			EnumVersion vrAnswer = EnumVersion.None;
 			try {
 				int vrT;
-				string[] vrNew = GearAux.Split(Version(), ".");
-				string[] vrOld = GearAux.Split(parNewVer, ".");
+				string[] vrRun = GearAux.Split(Version(), ".");
+				string[] vrArg = GearAux.Split(parNewVer, ".");
 				// Loops over the parts of parNewVer, so a longer argument than the running version
 				// throws and leaves None; an empty argument also leaves None.
-				for (vrT = 0; vrT < vrOld.Length; vrT++) {
-					int vrOldNum = GearBase.ParseInt(vrOld[vrT]);
-					int vrNewNum = GearBase.ParseInt(vrNew[vrT]);
+				for (vrT = 0; vrT < vrArg.Length; vrT++) {
+					int vrArgNum = GearBase.ParseInt(vrArg[vrT]);
+					int vrRunNum = GearBase.ParseInt(vrRun[vrT]);
 					// Newer when the running part is larger, Older when the argument's part is
 					// larger; e.g. running 1.4 against 1.3 gives Newer.
-					if (vrNewNum > vrOldNum) { vrAnswer = EnumVersion.Newer; break; } else if (vrOldNum > vrNewNum) { vrAnswer = EnumVersion.Older; break; } else { vrAnswer = EnumVersion.Same; }
+					if (vrRunNum > vrArgNum) { vrAnswer = EnumVersion.Newer; break; } else if (vrArgNum > vrRunNum) { vrAnswer = EnumVersion.Older; break; } else { vrAnswer = EnumVersion.Same; }
 				}
 			} catch (Exception vrErr) { AxisMundi.ShowException(vrErr, Name, "NewerVersion"); }
 			return vrAnswer;

@@ -175,12 +175,12 @@ namespace SOLLALIX.Axis_Data
         /// </summary>
         public bool SetFullViewer(SectorWhere parWhere, string parOrderBy)
         {
-            bool parHasVariable = false;
+            bool bHasVariable = false;
             bool rcReturn = false;
 
             try
             {
-                string whereClause = ndEdgeSql.WhereClause(parWhere.ArrayNode(), ref parHasVariable);
+                string whereClause = ndEdgeSql.WhereClause(parWhere.ArrayNode(), ref bHasVariable);
 
                 rcReturn = SetFullViewer(whereClause, parOrderBy);
             }
@@ -226,9 +226,7 @@ namespace SOLLALIX.Axis_Data
 
 		public bool CreateTexture(AxisViewPort parViewPort, RackFace rcFace, int parNumFaces, string parExtraName, object parExtraValue)
         {
-			bool rcReturn = Gear_old_Texture.CreateTexture(parViewPort.atResolution, rcFace, this, parNumFaces, parExtraName, parExtraValue);
-
-			return rcReturn;
+			return Gear_old_Texture.CreateTexture(parViewPort.atResolution, rcFace, this, parNumFaces, parExtraName, parExtraValue);
 
 		}
         /// <summary>
@@ -417,7 +415,7 @@ namespace SOLLALIX.Axis_Data
         private bool TieTable(NodeTable parTable)
         {
             // The owning application is the root two levels up in the node's XML tree.
-            return TieTable(((RawXml)parTable).ndRoot.ndRoot as HyperApplication);
+            return TieTable(parTable.ndRoot.ndRoot as HyperApplication);
         }
         /// <summary>
         /// Binds the table to the application: sets the owner scene if blank, then the SQL edge.
@@ -721,7 +719,7 @@ namespace SOLLALIX.Axis_Data
         /// </summary>
         public RowFile[] ArrayNode()
         {
-            int at = -1;
+            int iIndex = -1;
             RowFile[] rcReturn;
             try
             {
@@ -729,8 +727,8 @@ namespace SOLLALIX.Axis_Data
                 rcReturn = new RowFile[arRow.Length];
                 foreach (var item in arRow)
                 {
-                    // at begins at -1, so the pre-increment fills index 0 first.
-                    rcReturn[at += 1] = ParseRow(item);
+                    // iIndex begins at -1, so the pre-increment fills index 0 first.
+                    rcReturn[iIndex += 1] = ParseRow(item);
                 }
             }
             catch (Exception e)
@@ -841,8 +839,8 @@ namespace SOLLALIX.Axis_Data
             string rcReturn;
             try
             {
-                string fileCompactado = GearPath.FileExtension(parFileName);
-                rcReturn = string.Format("{0}/{1}{2}", parFolder, GearBase.RemoveSpecial(parFileName.Replace(fileCompactado, "")), fileCompactado);
+                string sExtension = GearPath.FileExtension(parFileName);
+                rcReturn = string.Format("{0}/{1}{2}", parFolder, GearBase.RemoveSpecial(parFileName.Replace(sExtension, "")), sExtension);
             }
             catch (Exception e)
             {

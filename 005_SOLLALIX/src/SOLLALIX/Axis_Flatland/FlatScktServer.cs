@@ -41,7 +41,7 @@ namespace SOLLALIX.Axis_Flatland
     {
       get
       {
-        return ((PlatformRender)ndRender).ndRoot as HyperApplication;
+        return ndRender.ndRoot as HyperApplication;
       }
     }
     private LandScene ndLandScene

@@ -92,9 +92,9 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DicePrompt {
             T retValue = null;
             try {
-                // The cast throws when the stored table is a different LandDataTable type; the
-                // catch reports it and null is returned.
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTabName);
+                // A stored table of another LandDataTable type gives null (ValueAs), so null is
+                // returned through the ?. chain.
+                var dt = this.DataTable<Lndtbl>(parTabName);
                 retValue = dt?.CreateOrGetPrompt<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormDataGrid");
@@ -106,7 +106,7 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DicePrompt {
             T retValue = null;
             try {
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTableId);
+                var dt = this.DataTable<Lndtbl>(parTableId);
                 retValue = dt?.CreateOrGetPrompt<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormDataGrid");
@@ -119,7 +119,7 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DiceDataGrid {
             T retValue = null;
             try {
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTabName);
+                var dt = this.DataTable<Lndtbl>(parTabName);
                 retValue = dt?.CreateOrGetDataGrid<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormDataGrid");
@@ -131,7 +131,7 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DiceDataGrid {
             T retValue = null;
             try {
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTableId);
+                var dt = this.DataTable<Lndtbl>(parTableId);
                 retValue = dt?.CreateOrGetDataGrid<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormDataGrid");
@@ -144,7 +144,7 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DiceEdit {
             T retValue = null;
             try {
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTabName);
+                var dt = this.DataTable<Lndtbl>(parTabName);
                 retValue = dt?.CreateOrGetEdit<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormEdit");
@@ -156,7 +156,7 @@ namespace SOLLALIX.Axis_Flatland {
             where T : DiceEdit {
             T retValue = null;
             try {
-                var dt = (Lndtbl)this.DataTable<Lndtbl>(parTableId);
+                var dt = this.DataTable<Lndtbl>(parTableId);
                 retValue = dt?.CreateOrGetEdit<T>();
             } catch (Exception ex) {
                 this.ndScreen.ShowException(ex, Name, "FormEdit");
@@ -217,7 +217,7 @@ namespace SOLLALIX.Axis_Flatland {
             bool retValue = false;
             try {
                 if (this.ndSceneMenu == null) {
-                    this.ndSceneMenu = (FlatSceneMenu)GearReflection.CreateTypeT<T>(this.ndHyperScene);
+                    this.ndSceneMenu = GearReflection.CreateTypeT<T>(this.ndHyperScene);
                 }
                 if (this.ndSceneMenu.FlatElement()) {
                     retValue = this.axDesktop.SetFlat(this.ndSceneMenu, true);

@@ -79,7 +79,7 @@ namespace SOLLALIX.Axis_Flatland {
         /// </summary>
         public virtual bool SceneCommand(DiceCommand parCommand) {
             bool retValue = false;
-            var cmd = (sollalix_WebBrowser)parCommand.TestAction<sollalix_WebBrowser>();
+            var cmd = parCommand.TestAction<sollalix_WebBrowser>();
             if (cmd == sollalix_WebBrowser.DocumentComplete) {
                 retValue = true;
             } else {

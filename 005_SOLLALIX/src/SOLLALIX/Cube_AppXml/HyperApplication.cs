@@ -133,7 +133,7 @@ namespace SOLLALIX.Cube_AppXml
         void Init()
         {
             if (GearAux.Length(atStartData) > 0) atStartData = GearShell.ResolveLink(atStartData);
-            scPlugIn = (SectorPlugIn)GetOrAdd<RackPlugIn>("SectorPlugIn");
+            scPlugIn = GetOrAdd<RackPlugIn>("SectorPlugIn");
             ndAppData = new RackData();
             base.Init();
         }

@@ -313,7 +313,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                         };
 
                     wLabel = wFormField.InputLabel("fr_ed_", sollalix_Alignment.Right);
-                    wInput = wFormField.InputElement(24d);
+                    wInput = wFormField.InputElement(ConstCube.ControlHeight);
                     wPairInput.Add(wFormField.atName, new RawIndex(new RawMarkup[] { wLabel, wInput }));
                 };
             }
@@ -348,8 +348,7 @@ namespace SOLLALIX.Axis_Flatland.Form
                 // With no detail tables the bar is left empty but still created.
                 if (ndLandTable.scDetail != null)
                 {
-                    var wNdTables = ndLandTable.scDetail.ArrayNode();
-                    warNdTables = wNdTables;
+                    warNdTables = ndLandTable.scDetail.ArrayNode();
                 }
                 ndlrTabbed.DeleteAll();
                 foreach (var wNdTable in warNdTables)
