@@ -79,7 +79,7 @@ namespace HyperAnalyzer
                 RawBitmapImage _image = GearWpfImaging.RenderBitmap(_sheet.ndElement, new RawSize(_faceWidth, this.atResolution.Y), _wth, _hgt);
                 // The pie face passes the uniform scale as its X scale, where the bar face passes
                 // 1.
-                z = GearScene.CreateFace(parRcFace, parAnalyzerTable.atName, sollalix_Texture.Flat, _image, 0, parAnalyzerTable.scField.ndCount, _hgt, parAnalyzerTable.atLastUpdate, "ModelType", EnumFaceType.FacePie);
+                z = GearScene.CreateFace(parRcFace, parAnalyzerTable.atName, sollalix_Texture.Flat, _image, 0, parAnalyzerTable.scField.ndCount, _hgt, parAnalyzerTable.atLastUpdate, ConstScene.ModelType, EnumFaceType.FacePie);
                 _geometry = GearWpf3DModel.Create3DGeometry(_image.GetBitmap(), _faceWidth, this.atResolution.Y, new RawPoint3D(0d, 0d, 0d), 0d);
                 // Centres the sheet image in the left part of the screen: -X/2 + w/2. With X 1920
                 // and w 839 the offset is about -540.5.
@@ -159,7 +159,7 @@ namespace HyperAnalyzer
                 _chart.CreateBarChart(parAnalyzerTable, true);
                 Raw3DGeometry _geometry;
                 RawBitmapImage _image = GearWpfImaging.RenderBitmap(_sheet.ndElement, _imageSize, _wth, _hgt);
-                z = GearScene.CreateFace(parRcFace, parAnalyzerTable.atName, sollalix_Texture.Flat, _image, 0, parAnalyzerTable.scField.ndCount, 1, parAnalyzerTable.atLastUpdate, "ModelType", parChartType);
+                z = GearScene.CreateFace(parRcFace, parAnalyzerTable.atName, sollalix_Texture.Flat, _image, 0, parAnalyzerTable.scField.ndCount, 1, parAnalyzerTable.atLastUpdate, ConstScene.ModelType, parChartType);
                 _geometry = GearWpf3DModel.Create3DGeometry(_image.GetBitmap(), _imageSize.atWidth, _imageSize.atHeight, new RawPoint3D(0d, 0d, 0d), 0d);
                 if (_orientation == sollalix_Orientation.Portrait)
                 {

@@ -195,7 +195,7 @@ namespace HyperAnalyzer
         /// </summary>
         private bool FileStreamComplete(AsyncCommand parCommand)
         {
-            return CreateProgressAsync(OpenLocalAsync, parCommand = new AsyncCommand("OpenLocal"));
+            return CreateProgressAsync(OpenLocalAsync, new AsyncCommand("OpenLocal"));
         }
 
         private bool OpenRemoteComplete(AsyncCommand parCommand)
@@ -466,7 +466,7 @@ namespace HyperAnalyzer
             {
                 this.atDataSource = EnumSource.Remote;
                 var aeHttp = this.ndHyperApp.OpenEdgeHttp(parCommand);
-                var ndControl = await base.FileListAsync(aeHttp, ((XamlUserControl)ndCubeRender).scStyle, "");
+                var ndControl = await base.FileListAsync(aeHttp, ndCubeRender.scStyle, "");
                 if (ndControl == null)
                 {
                     return noReturn;
@@ -488,7 +488,7 @@ namespace HyperAnalyzer
             try
             {
                 this.atDataSource = EnumSource.Axis;
-                var ndControl = base.DataAxisFileList((SectorRawTable)base.rcData, ((XamlUserControl)base.ndCubeRender).scStyle);
+                var ndControl = base.DataAxisFileList(base.rcData, base.ndCubeRender.scStyle);
                 if (ndControl != null)
                 {
                     noReturn = SetContent(c_flatFileArea, this.ndRender.CreateGrid(ndControl), this.Execute);

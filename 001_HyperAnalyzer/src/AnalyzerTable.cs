@@ -399,7 +399,7 @@ namespace HyperAnalyzer
 
             // Quantity series
             HC4Lib_AppXml.NodeField vCount =
-               scField.Add("hpa_cc_cnt_0001", ndHyperApp.GetString(EnumStringTable.colLabelCnt), sollalix_DataType.Double);
+               scField.Add(ConstScene.CountCol, ndHyperApp.GetString(EnumStringTable.colLabelCnt), sollalix_DataType.Double);
             // Count groups by vKey. Avg groups by vKey as well but averages the sheet's atAggKey.
             if (!scColumn.AddAggregate("Count", vCount, vParentSheet, vKey, vKey))
             {
@@ -408,7 +408,7 @@ namespace HyperAnalyzer
 
             // Average of the values
             HC4Lib_AppXml.NodeField vAvg =
-               scField.Add("hpa_cc_med_0001", ndHyperApp.GetString(EnumStringTable.colLabelAvg), sollalix_DataType.Double);
+               scField.Add(ConstScene.MediaCol, ndHyperApp.GetString(EnumStringTable.colLabelAvg), sollalix_DataType.Double);
             vAvg.atFormat = "N";
             vResult = scColumn.AddAggregate("Avg", vAvg, vParentSheet, vKey, ndSheet.atAggKey);
          }
@@ -433,7 +433,7 @@ namespace HyperAnalyzer
 
             vField = scField[parColumn].atName;
 
-            vRow = new HC4Lib_AppXml.NodeField("hpa_cc_per_0001");
+            vRow = new HC4Lib_AppXml.NodeField(ConstScene.PercentCol);
             vRow.atLabel = "%";
             vRow.atDataType = sollalix_DataType.Double;
             vRow.atFormat = "P";
@@ -457,7 +457,7 @@ namespace HyperAnalyzer
 
          try
          {
-            vRow = new HC4Lib_AppXml.NodeField("hpa_cc_pes_0001");
+            vRow = new HC4Lib_AppXml.NodeField(ConstScene.PercentSumCol);
             vRow.atLabel = ndHyperApp.GetString(EnumStringTable.colLabelSum);
             vRow.atDataType = sollalix_DataType.Double;
             vRow.atFormat = "P";
@@ -485,7 +485,7 @@ namespace HyperAnalyzer
             // Total sums only the numeric fields that come before it in ArrayNumeric order. A row
             // of 2 and 3 gets 5.
             HC4Lib_AppXml.NodeField vColNode =
-               scField.Add("hpa_cc_tcl_0001", "Total", sollalix_DataType.Double);
+               scField.Add(ConstScene.TotalCol, "Total", sollalix_DataType.Double);
             vColNode.atFormat = "N";
             scColumn.Add(vColNode);
 
@@ -498,7 +498,7 @@ namespace HyperAnalyzer
 
                foreach (HC4Lib_AppXml.NodeField vColNodeItem in vColArray)
                {
-                  if (vColNodeItem.atName == "hpa_cc_tcl_0001")
+                  if (vColNodeItem.atName == ConstScene.TotalCol)
                   {
                      vRowItem[vColNodeItem.atName] = vSum;
                   }
@@ -572,13 +572,13 @@ namespace HyperAnalyzer
          try
          {
             // Adding the color column twice is a no-op that still reports success.
-            if (scField.ExistNode("hpa_cc_co_0001"))
+            if (scField.ExistNode(ConstScene.ColorCol))
             {
                return true;
             }
 
             HC4Lib_AppXml.NodeField vColumn =
-               scField.Add("hpa_cc_co_0001", ndHyperApp.GetString(EnumStringTable.Color), sollalix_DataType.String);
+               scField.Add(ConstScene.ColorCol, ndHyperApp.GetString(EnumStringTable.Color), sollalix_DataType.String);
 
             vColumn.atInputType = sollalix_Input.ComboColor;
             {
@@ -593,7 +593,7 @@ namespace HyperAnalyzer
 
             foreach (HC4Lib_Data.RawRow vRowItem in vRow)
             {
-               vRowItem["hpa_cc_co_0001"] = vConfig.PieColorTheme()[++vCounter];
+               vRowItem[ConstScene.ColorCol] = vConfig.PieColorTheme()[++vCounter];
                vRowItem.SaveRow();
             }
 
@@ -705,15 +705,15 @@ namespace HyperAnalyzer
             // when column = -1 sorting found "Field Per" or "Field Pes"
             if ( parColumn == -1 )
             {
-               if ( vSortTable.scField.ExistKey("hpa_cc_per_0001") )
+               if ( vSortTable.scField.ExistKey(ConstScene.PercentCol) )
                {
-                  vColumn = vSortTable.scField["hpa_cc_per_0001"].atName;
+                  vColumn = vSortTable.scField[ConstScene.PercentCol].atName;
                }
-               else if ( vSortTable.scField.ExistKey("hpa_cc_pes_0001") )
+               else if ( vSortTable.scField.ExistKey(ConstScene.PercentSumCol) )
                {
                   // Without a percent column, the sort uses the field just before the cumulative
                   // column.
-                  vColumn = vSortTable.scField[vSortTable.scField["hpa_cc_pes_0001"].atOrder-1].atName;
+                  vColumn = vSortTable.scField[vSortTable.scField[ConstScene.PercentSumCol].atOrder-1].atName;
                }
                else
                {
@@ -733,7 +733,7 @@ namespace HyperAnalyzer
             // The sorted copy shares this table's key-value object; it is not a duplicate of it.
             vSortTable.ndKeyValue = ndKeyValue;
 
-            if ( vSortTable.scField.ExistKey("hpa_cc_pes_0001") )
+            if ( vSortTable.scField.ExistKey(ConstScene.PercentSumCol) )
             {
                // The cumulative column depends on row order, so it is recalculated after the sort.
                vSortTable.Calculate(true);
@@ -766,10 +766,8 @@ namespace HyperAnalyzer
 
       private void Init(SectorAnalyzer parAnalyzer)
       {
-         sollalix_LockScene vLock;
-         // Update, delete and insert are all locked to ToAll on the scene.
-         atSceneUPD = atSceneDEL = vLock = sollalix_LockScene.Locked;
-         atSceneINS = vLock;
+         // Update, delete and insert are all Locked on the scene.
+         atSceneUPD = atSceneDEL = atSceneINS = sollalix_LockScene.Locked;
 
          scAnalyzer = parAnalyzer;
 
@@ -799,7 +797,7 @@ namespace HyperAnalyzer
       {
          Init(scAnalyzer);
          
-         // Every column after the first is shown as Real with format "N", whatever its source
+         // Every column after the first is shown as Double with format "N", whatever its source
          // type.
          SectorField vSchemaView = scField.Duplicate();
          foreach(var vField in vSchemaView.ArrayNode(1, -1))

@@ -120,68 +120,68 @@ namespace HyperAnalyzer {
       int atCatOrder = -1;
       int atColOffset = 0;
       double[] atValue;
-      double[] atSeriePortrait;
+      double[] atSerieWidth;
       double atX = atThickX / 4;
       try {
-        if (parAnalyzerTable.scField.ExistKey("hpa_cc_tcl_0001")) {
-          atCatOrder = parAnalyzerTable.scField["hpa_cc_tcl_0001"].atOrder;
+        if (parAnalyzerTable.scField.ExistKey(ConstScene.TotalCol)) {
+          atCatOrder = parAnalyzerTable.scField[ConstScene.TotalCol].atOrder;
         } // Fill atCatOrder
         // With no category field, the first table column is used.
         if (atCatOrder == -1) {
           atCatOrder = 0;
         }
-        object[] parTable;
+        object[] arCategory;
         if (atOrientation == sollalix_Orientation.Portrait) {
           if (parAnalyzerTable.atTransposed) {
             // In a transposed table the category column index shifts down by one.
             if (atCatOrder > 0) {
               atCatOrder--;
             }
-            parTable = parAnalyzerTable[atCatOrder].ArrayValue();
+            arCategory = parAnalyzerTable[atCatOrder].ArrayValue();
           } else {
             if (atCatOrder == 0) {
               atCatOrder++;
             }
             // Index 0 is left empty so the values start at 1, matching the landscape layout where
             // slot 0 holds the category.
-            parTable = new object[parAnalyzerTable.scRow.ndCount + 1];
-            parAnalyzerTable.scRow.ArrayValue<object>(atCatOrder).CopyTo(parTable, 1);
+            arCategory = new object[parAnalyzerTable.scRow.ndCount + 1];
+            parAnalyzerTable.scRow.ArrayValue<object>(atCatOrder).CopyTo(arCategory, 1);
           }
           // In portrait every bar gets an equal share of the width, and columns are numbered one
           // lower for face registration.
-          atSeriePortrait = SeriePortrait(parTable.Length);
+          atSerieWidth = SeriePortrait(arCategory.Length);
           atColOffset = -1;
         } else { //Landscape
           if (parAnalyzerTable.atRange == EnumRange.ByRow && parAnalyzerTable.atTransposed && atCatOrder > 0) {
             atCatOrder--;
           }
 
-          atSeriePortrait = parAnalyzerTable.CreateOrGetDataSheet().SerieWidth();
-          parTable = parAnalyzerTable[atCatOrder].ArrayValue();
+          atSerieWidth = parAnalyzerTable.CreateOrGetDataSheet().SerieWidth();
+          arCategory = parAnalyzerTable[atCatOrder].ArrayValue();
         }
 
         // Slot 0 and the last table entry (the total) are not values. Slot 0 of atValue stays 0
         // but still takes part in min and max.
-        atValue = new double[parTable.Length - 1];
+        atValue = new double[arCategory.Length - 1];
         for (aa = 1; aa < atValue.Length; aa++) {
-          atValue[aa] = GearBase.ParseDbl(parTable[aa]);
+          atValue[aa] = GearBase.ParseDbl(arCategory[aa]);
         }
         CalcAxisValues(atValue);
         // The last table entry is passed as the total used for the average.
-        CalcAvgStdDev(parTable[parTable.Length - 1], atValue);
-        Raw3DGeometry ndMainGrid = CreateMainGrid(atLinesX, atSeriePortrait, atValue.Length,
+        CalcAvgStdDev(arCategory[arCategory.Length - 1], atValue);
+        Raw3DGeometry ndMainGrid = CreateMainGrid(atLinesX, atSerieWidth, atValue.Length,
                                                   ndChartConfig.atGridThickness, ndChartConfig.atGridColor);
         ndChartBar.Add(ndMainGrid);
         Raw3DGeometry ndZeroLine = CreateChartElement(Gear3DChart.HorizontalLine(atMeshX, atZero, ndChartConfig.ndBarSerie.atBorderThickness),
                                                      Gear3DChart.LineTriangles(0),
                                                      ndChartConfig.ndBarSerie.atBorderColor);
         ndChartBar.Add(ndZeroLine);
-        MediaStdDevLines(parShowLabel, atSeriePortrait[0]);
-        if (parShowLabel && !CreateLabelsY(atSeriePortrait[atSeriePortrait.Length - 1])) {
+        MediaStdDevLines(parShowLabel, atSerieWidth[0]);
+        if (parShowLabel && !CreateLabelsY(atSerieWidth[atSerieWidth.Length - 1])) {
           return z;
         }
         for (aa = 1; aa < atValue.Length; aa++) {
-          atX += atSeriePortrait[aa - 1];
+          atX += atSerieWidth[aa - 1];
           // Bars are placed cumulatively. Each bar's x is the sum of the widths before it, plus a
           // quarter of the bar thickness.
           if (!(z = CreateBarSerie(aa + atColOffset, atX, atValue[aa], ndChartConfig.atBarColor))) {
@@ -280,12 +280,12 @@ namespace HyperAnalyzer {
       bool z = false;
       try {
         double atYValue;
-        double atMeshXVal;
+        double atMeshYVal;
         Raw3DGeometry ndLabelChild;
         for (int aa = 0; aa < atLinesX; aa++) {
           atYValue = aa * (atAmplY / atLinesX);
-          atMeshXVal = atZero + (atYValue / atAmplY) * atResolutionY;
-          ndLabelChild = CreateLabelElement(atMeshX, atMeshXVal, $"{atYValue:N}", ndChartConfig.ndBarLabel_Grid, parMaxLabelWidth);
+          atMeshYVal = atZero + (atYValue / atAmplY) * atResolutionY;
+          ndLabelChild = CreateLabelElement(atMeshX, atMeshYVal, $"{atYValue:N}", ndChartConfig.ndBarLabel_Grid, parMaxLabelWidth);
           ndChartBar.Add(ndLabelChild);
         }
         z = true;
@@ -331,11 +331,11 @@ namespace HyperAnalyzer {
         if (atAmplY <= 0) {
           atAmplY = atLinesX;
         }
-        double atness = Math.Truncate(Math.Log10(atAmplY));
-        double atCalc1 = Math.Pow(10, atness);
+        double atExponent = Math.Truncate(Math.Log10(atAmplY));
+        double atCalc1 = Math.Pow(10, atExponent);
         double atCalc2 = Math.Floor(atAmplY / atCalc1) * atCalc1;
         while (atCalc2 < atAmplY) {
-          atCalc2 += Math.Pow(10, atness - 1);
+          atCalc2 += Math.Pow(10, atExponent - 1);
         }
         atAmplY = atCalc2;
       } catch (Exception ex) { ndScreen.ShowException(ex, Name, nameof(CalcAxisValues)); }
@@ -373,7 +373,7 @@ namespace HyperAnalyzer {
         ndChartBar.Add(ndBarSerie);
         if (scKey3D != null) {
           // Registers the bar as a selectable face keyed by its column number.
-          scKey3D.Add(ndBarSerie, GearScene.CreateFace(rcFace, atTabName, sollalix_Texture.ZCubeTypeXMin, null, parColumn, 1, 1, "", "ModelType", EnumFaceType.ChartBar));
+          scKey3D.Add(ndBarSerie, GearScene.CreateFace(rcFace, atTabName, sollalix_Texture.ZCubeTypeXMin, null, parColumn, 1, 1, "", ConstScene.ModelType, EnumFaceType.ChartBar));
         }
         z = true;
       } catch (Exception ex) { ndScreen.ShowException(ex, Name, nameof(CreateBarSerie)); }

@@ -60,8 +60,8 @@ namespace HyperAnalyzer {
       int atCatOrder = -1;
       double atAngle = 0;
       try {
-        if (parAnalyzerTable.scField.ExistKey("hpa_cc_per_0001")) {
-          atCatOrder = parAnalyzerTable.scColumn["hpa_cc_per_0001"].atOrder;
+        if (parAnalyzerTable.scField.ExistKey(ConstScene.PercentCol)) {
+          atCatOrder = parAnalyzerTable.scColumn[ConstScene.PercentCol].atOrder;
         }
         // With no percentage column, fields are searched from last to first for one containing the
         // text "100,00%". The column before it is taken as the slice values.
@@ -75,7 +75,7 @@ namespace HyperAnalyzer {
           }
           // If no such column is found, an exception is raised through the application.
           if (atCatOrder == -1) {
-            parAnalyzerTable.ndHyperApp.CreateException(EnumStringTable.throw_column_exist, "hpa_cc_per_0001");
+            parAnalyzerTable.ndHyperApp.CreateException(EnumStringTable.throw_column_exist, ConstScene.PercentCol);
           }
         }
         atCat = 0;
@@ -107,7 +107,7 @@ namespace HyperAnalyzer {
         Raw3DGeometry ndPieSlice = GearRaw3D.CreatePieSlice(atMeshY, atExtrude, parPercent, parStartAngle, parSerieColor);
         ndPieSlice.atOffsetX = atLeftOffset;
         if (scKey3D != null) {
-          scKey3D.Add(ndPieSlice, GearScene.CreateFace(rcFace, atTabName, sollalix_Texture.ZCubeTypeXMin, null, parColumn, 1, 1, "", "ModelType", EnumFaceType.ChartPie));
+          scKey3D.Add(ndPieSlice, GearScene.CreateFace(rcFace, atTabName, sollalix_Texture.ZCubeTypeXMin, null, parColumn, 1, 1, "", ConstScene.ModelType, EnumFaceType.ChartPie));
         }
         ndChartPie.Add(ndPieSlice);
       } catch (Exception ex) { ndScreen.ShowException(ex, Name, nameof(CreatePieSerie)); }

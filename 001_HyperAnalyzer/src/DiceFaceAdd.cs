@@ -106,8 +106,8 @@ namespace HyperAnalyzer
 
                 // Drops the hpa_cc_co_0001 column, if there is one, before the branches below pick
                 // range and orientation, so it is not carried into the new face.
-                if (scTable.scField.ExistKey("hpa_cc_co_0001"))
-                    scTable.ColumnRemove("hpa_cc_co_0001");
+                if (scTable.scField.ExistKey(ConstScene.ColorCol))
+                    scTable.ColumnRemove(ConstScene.ColorCol);
                 if (faceChart==EnumFaceType.None)
                     bResult = AddFaceTable(scTable);
                 else
@@ -153,16 +153,16 @@ namespace HyperAnalyzer
                         // to get the index the renames after the transpose use.
                         int colper = 2;
                         int coltcl = 1;                        
-                        if (scTable.scField.ExistKey("hpa_cc_per_0001"))
-                            colper = scTable.scField["hpa_cc_per_0001"].atOrder - 1;
-                        if (scTable.scField.ExistKey("hpa_cc_tcl_0001"))
-                            coltcl = scTable.scField["hpa_cc_tcl_0001"].atOrder - 1;
+                        if (scTable.scField.ExistKey(ConstScene.PercentCol))
+                            colper = scTable.scField[ConstScene.PercentCol].atOrder - 1;
+                        if (scTable.scField.ExistKey(ConstScene.TotalCol))
+                            coltcl = scTable.scField[ConstScene.TotalCol].atOrder - 1;
                         // After the transpose the rows become columns and the total and percent
                         // lose their key names. The renames put those keys back at the saved
                         // positions, so later lookups by key still find them.
                         scTable = scTable.Transpose(sollalix_DataType.String);
-                        scTable.ColumnRename(colper, "hpa_cc_per_0001");
-                        scTable.ColumnRename(coltcl, "hpa_cc_tcl_0001");
+                        scTable.ColumnRename(colper, ConstScene.PercentCol);
+                        scTable.ColumnRename(coltcl, ConstScene.TotalCol);
                         // For this branch a FaceBar pick ends as a bar chart read by row, and any
                         // other pick ends as a pie read by column.
                         bTranspose = faceChart == EnumFaceType.FaceBar;

@@ -86,8 +86,8 @@ namespace HyperAnalyzer
         /// </summary>
         internal static bool IsSerieChart(DiceFace parFace)
         {
-            EnumFaceType _fictl = GetFaceType(parFace);
-            return (_fictl == EnumFaceType.ChartBar || _fictl == EnumFaceType.ChartPie);
+            EnumFaceType faceType = GetFaceType(parFace);
+            return (faceType == EnumFaceType.ChartBar || faceType == EnumFaceType.ChartPie);
         }
         internal static bool IsChart(EnumFaceType parFace)
         {
@@ -103,7 +103,7 @@ namespace HyperAnalyzer
         }
         internal static EnumFaceType GetFaceType(NodeFace parFace)
         {
-            return parFace.ValueEnum<EnumFaceType>("ModelType");
+            return parFace.ValueEnum<EnumFaceType>(ConstScene.ModelType);
         }
 
         // ini

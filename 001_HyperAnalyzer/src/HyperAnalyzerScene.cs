@@ -68,30 +68,30 @@ namespace HyperAnalyzer
                 this.scAnalyzer?.Close();
                 this.scAnalyzer = new SectorAnalyzer(this);
 
-                var ndFlatland = new AnalyzerChart(this);
+                var ndChart = new AnalyzerChart(this);
                 foreach (var ndFace in this.rcFace.ArrayNode())
                 {
                     noFace++;
                     var aeFaceType = GearScene.GetFaceType(ndFace);
                     if (GearScene.IsFaceChart(aeFaceType))
                     {
-                        var atTableId = ((NodeFace)ndFace).atTableId;
+                        var atTableId = ndFace.atTableId;
                         // The position is read before the face is replaced, because the new chart
                         // node does not carry it over.
-                        var noPosition = ((NodeFace)ndFace).atPosition;
+                        var noPosition = ndFace.atPosition;
                         var ndTable = this.scAnalyzer[atTableId];
                         switch (aeFaceType)
                         {
                             case EnumFaceType.FaceBar:
-                                this.rcFace[noFace] = ndFlatland.CreateChartBar(this.rcFace, ndTable, EnumFaceType.FaceBar);
+                                this.rcFace[noFace] = ndChart.CreateChartBar(this.rcFace, ndTable, EnumFaceType.FaceBar);
                                 break;
                             case EnumFaceType.FaceBar2:
-                                this.rcFace[noFace] = ndFlatland.CreateChartBar(this.rcFace, ndTable, EnumFaceType.FaceBar2);
+                                this.rcFace[noFace] = ndChart.CreateChartBar(this.rcFace, ndTable, EnumFaceType.FaceBar2);
                                 break;
                             // Every chart face type other than the two bar types is rebuilt as a
                             // pie chart.
                             default:
-                                this.rcFace[noFace] = ndFlatland.CreateChartPie(this.rcFace, ndTable);
+                                this.rcFace[noFace] = ndChart.CreateChartPie(this.rcFace, ndTable);
                                 break;
                         }
 
@@ -102,7 +102,7 @@ namespace HyperAnalyzer
                             return noReturn;
                         }
 
-                        ((NodeFace)this.rcFace[noFace]).atPosition = noPosition;
+                        this.rcFace[noFace].atPosition = noPosition;
                     }
                 }
 
@@ -139,15 +139,15 @@ namespace HyperAnalyzer
                 var aeFaceType = GearScene.GetFaceType(this.axViewPort.ndCurrentFace);
                 if (GearScene.IsFaceChart(aeFaceType))
                 {
-                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar01");
+                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, ConstScene.tBarFace);
                 }
                 else if (GearScene.IsChart(aeFaceType))
                 {
-                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar02");
+                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, ConstScene.tBarChart);
                 }
                 else
                 {
-                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar01");
+                    noReturn = this.axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, ConstScene.tBarFace);
                 }
             }
             catch (Exception e)
@@ -170,7 +170,7 @@ namespace HyperAnalyzer
             {
                 if (axViewPort.atCurrentModel)
                 {
-                    atTableId = ((NodeFace)this.axViewPort.ndCurrentFace).atTableId;
+                    atTableId = this.axViewPort.ndCurrentFace.atTableId;
                 }
 
                 switch (parCommand.TestAction<EnumSceneBar>())

@@ -268,7 +268,7 @@ namespace HyperAnalyzer
 
                 // The total columns are added to the definition only after the rows are filled, so
                 // they are computed by Calculate and not by the loop above.
-                objColumn = new NodeField("hpa_cc_tcl_0001");
+                objColumn = new NodeField(ConstScene.TotalCol);
                 objColumn.atLabel = "Total";
                 objColumn.atDataType = sollalix_DataType.Double;
                 objColumn.atInputType = sollalix_Input.TextBox;
@@ -342,10 +342,10 @@ namespace HyperAnalyzer
         {
             ndHyperScene = parHyperScene;
 
-            AnalyzerDlgNew us = parHyperScene.ndDlgNew;
-            atRowIndex = us.atFieldRow;
-            atColIndex = us.atFieldCol;
-            atAggIndex = us.atFieldAgg;
+            AnalyzerDlgNew ndDlgNew = parHyperScene.ndDlgNew;
+            atRowIndex = ndDlgNew.atFieldRow;
+            atColIndex = ndDlgNew.atFieldCol;
+            atAggIndex = ndDlgNew.atFieldAgg;
         }
 
         internal NodeSheet (String parContent)

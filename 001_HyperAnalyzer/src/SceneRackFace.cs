@@ -44,7 +44,7 @@ namespace HyperAnalyzer
                 axViewPort,
                 rcFace,
                 parNumFaces, 
-                "ModelType", 
+                ConstScene.ModelType, 
                 EnumFaceType.FaceTable));
         }
 
