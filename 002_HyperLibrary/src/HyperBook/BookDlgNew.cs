@@ -425,9 +425,9 @@ namespace HyperBook
         /// <summary>
         /// Get All images from a folder
         /// </summary>
-        /// <param name="parFileName"></param>
+        /// <param name="parFolder"></param>
         /// <returns></returns>
-        private string[] AllImages(string parFileName)
+        private string[] AllImages(string parFolder)
         {
             string[] straReturn;
 
@@ -444,7 +444,7 @@ namespace HyperBook
                     // JSON files match the image filter but are skipped so they are not imported
                     // as pages.
                     if (strFilter != "*.json")
-                        ndTreeResult.AddArray(GearPath.ArrayFile(parFileName, strFilter));
+                        ndTreeResult.AddArray(GearPath.ArrayFile(parFolder, strFilter));
                 }
 
                 // Results of all patterns are gathered in one index before being turned into the

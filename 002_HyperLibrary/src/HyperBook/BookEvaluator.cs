@@ -255,7 +255,7 @@ namespace HyperBook
 
             try
             {
-                string[] straInfo = rcData.ValueAs<TableFace>("hbt_face").GetInfo(parFace.atRowInit);
+                string[] straInfo = rcData.ValueAs<TableFace>(TableFace.c_id).GetInfo(parFace.atRowInit);
 
                 boReturn = axDesktop.ShowInfo(straInfo);
             }

@@ -235,14 +235,14 @@ namespace HyperBook {
                     String vsUrl = ndSourceData.ValueStr(viUrlIndex);
                     String vsLocalFile = vsFolder + ndSourceData.ValueStr(viSaveAsIndex);
 
-                    String vsLocalJpg = vsLocalFile + ".png";
+                    String vsLocalPng = vsLocalFile + ".png";
                     String vsLocalHtml = vsLocalFile + ".html";
 
                     // When the PNG already exists, the page is not captured again. The browser
                     // only navigates, and the HTML is read from the cache.
-                    if (!GearPath.FileExists(vsLocalJpg)) {
+                    if (!GearPath.FileExists(vsLocalPng)) {
                         if (!ndWebBrowser.Navigate(vsUrl)) return retValue;
-                        if (!GearPath.SaveBinary(vsLocalJpg, ndWebBrowser.RenderPage())) return retValue;
+                        if (!GearPath.SaveBinary(vsLocalPng, ndWebBrowser.RenderPage())) return retValue;
                         if (!ndWebBrowser.SavePage(vsLocalHtml)) return retValue;
                     }
                     else {
@@ -254,7 +254,7 @@ namespace HyperBook {
                     rcSceneFace.Count();
 
                     DiceFace ndFace = rcSceneFace.Add(atTableFaceId, sollalix_Texture.image_diffuse);
-                    ndFace.SetTexture(vsLocalJpg);
+                    ndFace.SetTexture(vsLocalPng);
                     ndFace.atRowInit = rcSceneFace.Last();
                     // Any failure returns false at once. Faces added before it remain in the
                     // scene.
@@ -325,11 +325,10 @@ namespace HyperBook {
                 Int32 vcID;
                 // Copies the face table template under a new sequential name built from
                 // "hbt_face_{0}". The name is also kept as the scene's current face table id.
-                NodeTable ndNodeTable = parScTable.RenameTable("hbt_face", atTableFaceId = rcData.SequentialKey("hbt_face_{0}", out vcID));
-                FileApplication ndApp = ndHyperApp;
+                NodeTable ndNodeTable = parScTable.RenameTable(TableFace.c_id, atTableFaceId = rcData.SequentialKey("hbt_face_{0}", out vcID));
                 // Points the first relation at the renamed table, so face rows join against this
                 // import's table.
-                ndApp.scRelation[0].atTabName2 = ndNodeTable.atName;
+                ndHyperApp.scRelation[0].atTabName2 = ndNodeTable.atName;
                 ndTableFace = new TableFace(ndNodeTable, ndScene);
                 retValue = ndTableFace != null;
             }

@@ -30,7 +30,7 @@ namespace HyperBook
         private const string Name = "BookSceneMenu";
 
         internal new HyperBookScene ndHyperScene { get { return base.ndHyperScene as HyperBookScene; } }
-        private DiceRender ndCubeRender { get { return ((LandApplication)((LandScene)ndHyperScene.ndSollaLixScene).ndHyperApp).ndRender; } }
+        private DiceRender ndCubeRender { get { return ndHyperScene.ndSollaLixScene.ndHyperApp.ndRender; } }
 
         /// <summary>
         /// Does nothing and always reports success.

@@ -133,7 +133,7 @@ namespace HyperBook
             bool Result = false;
 
             // Always true, so FormMoveRow is always called with it set.
-            bool ctlKey = true;
+            bool moveRow = true;
 
             try
             {
@@ -147,7 +147,7 @@ namespace HyperBook
                 if (ndFaceEdit != null)
                 {
                     // The form's result is also written to the ref Cancel, which the caller sees.
-                    Result = Cancel = ndFaceEdit.FormMoveRow(parInc, ctlKey);
+                    Result = Cancel = ndFaceEdit.FormMoveRow(parInc, moveRow);
                     return Result;
                 }
 
@@ -262,7 +262,7 @@ namespace HyperBook
             bool Result = false;
             try
             {
-                // Browser actions are checked first. hcWebNone means the command belongs to the
+                // Browser actions are checked first. sollalix_WebBrowser.None means the command belongs to the
                 // scene bar.
                 sollalix_WebBrowser webAction = parCommand.TestAction<sollalix_WebBrowser>();
                 if (webAction != sollalix_WebBrowser.None)

@@ -346,7 +346,7 @@ namespace HyperLibrary
         // A direct ".ead.xml" link is replaced by the browser's current address with
         // ";ead?sf_format=xml" appended, requesting the same record as XML.
         if(GearAux
-            . sollalixEndsWith(atUrl, ".ead.xml"))
+            . sollalixEndsWith(atUrl, GearLibrary.c_eadmodif))
           atUrl 
             = parCommand .ValueStr("CefAddress")
               + ";ead?sf_format=xml";
@@ -434,9 +434,8 @@ namespace HyperLibrary
         ndCommand.atParamString 
           = ndUrl . atValue;
 
-        parCommand = ndCommand;
         ndResult 
-         = HttpTextStart(parCommand) != null;
+         = HttpTextStart(ndCommand) != null;
       }
       catch(Exception ex ) 
         { ndScreen . ShowException( ex, Name ); }
@@ -540,7 +539,7 @@ namespace HyperLibrary
         if( ndImport . TableFileCover() )
           ndResult = CreateProgressAsync
               ( LandScapeSetAsync, 
-                ( DiceCommand ) new AsyncCommand( "ImportCoverSet" ) );
+                new AsyncCommand( "ImportCoverSet" ) );
       } 
       catch( Exception ex ) 
       { ndScreen.ShowException(ex, Name);  }
@@ -759,7 +758,7 @@ namespace HyperLibrary
         )
         {
           InitAction
-            ( ( object )this, new ActionEvent( ExecuteAction ) );
+            ( this, new ActionEvent( ExecuteAction ) );
         }
       }
       catch(Exception ex ) { ndScreen . ShowException( ex, Name, "LibraryDlgNew: Constructor" ); }

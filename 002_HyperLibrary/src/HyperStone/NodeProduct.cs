@@ -24,14 +24,14 @@ namespace HyperStone
 		/// Stores the URL in the NodeSlab child and adds it to the slab list under the next
 		/// sequential key.
 		/// </summary>
-		internal NodeSlab Add(string atParamString)
+		internal NodeSlab Add(string parUrl)
 		{
 			NodeSlab oRetValue;
 
 			try
 			{
 				oRetValue = GetOrAdd<NodeSlab>(NodeSlab.c_node);
-				oRetValue.atUrl = atParamString;
+				oRetValue.atUrl = parUrl;
 
 				scSlab.Add(scSlab.SequentialKey("0000"), oRetValue);
 			}

@@ -57,7 +57,7 @@ namespace HyperStone
 			try
 			{
 				// -1 means use the file that is current in the file table.
-				if (parSrcFileId == -1) parSrcFileId = (int)ndTableFile.atCurrentPKey;
+				if (parSrcFileId == -1) parSrcFileId = ndTableFile.atCurrentPKey;
 
 				string sKeyName;
 				RowFace oRowFace = ndTableFace.CreateRow();

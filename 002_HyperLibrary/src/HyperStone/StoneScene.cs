@@ -52,8 +52,8 @@ namespace HyperStone
     public SectorProduct( RawXml parXml) : base( parXml )
       => scProduct  = SectorOf<NodeProduct>
                   ( 
-                    "NodeProduct", 
-                    "pkeyStoneProduct"); 
+                    NodeProduct . c_node, 
+                    NodeProduct . c_id); 
   }
 
   public class FileNaturalStone : RawXml
@@ -107,7 +107,7 @@ namespace HyperStone
     /// LandApplication.
     /// </summary>
     DiceRender ndCubeRender
-      => ( ( LandApplication )( ( LandScene )ndHyperScene . ndSollaLixScene ) . ndHyperApp ) . ndRender;
+      => ndHyperScene . ndSollaLixScene . ndHyperApp . ndRender;
 
 
     public StoneSceneMenu( HyperStoneScene parHyperScene) 

@@ -37,12 +37,12 @@ namespace HyperBook.Common {
             try {
                 // Any parameter ending in .mp4 becomes a video face and never reaches the
                 // scene-routing checks below.
-                if(((NodeCommand)parCommand).atParamString.sollalixEndsWith(".mp4")) {
+                if(parCommand.atParamString.sollalixEndsWith(".mp4")) {
                     GearAction.BackgroundAction(()=> {
                         // The parameter string is handed on unchanged as the video URL.
-                        CreateVideoFace(((NodeCommand)parCommand).atParamString);
+                        CreateVideoFace(parCommand.atParamString);
                     });
-                } else if(!(((NodeCommand)parCommand).atAction.Equals(((FileApplication)ndHyperApp).atName, StringComparison.InvariantCultureIgnoreCase))) {
+                } else if(!(parCommand.atAction.Equals(ndHyperApp.atName, StringComparison.InvariantCultureIgnoreCase))) {
                     // An action naming a different application is always opened as a work scene,
                     // whatever the viewport holds.
                     rzResult = GearAction.BackgroundAction(()=> {
@@ -51,7 +51,7 @@ namespace HyperBook.Common {
                 } else if(axViewPort.sc3DKeyValue.ndCount == 0) {
                     // CreateDlgNew returns null here, so this branch needs a subclass that
                     // overrides it.
-                    SetDlgNew((DialogNew)CreateDlgNew());
+                    SetDlgNew(CreateDlgNew());
                     ndDlgNew.HttpTextStart(parCommand);
                 } else {
                     rzResult = GearAction.BackgroundAction(()=> {
@@ -67,9 +67,9 @@ namespace HyperBook.Common {
         protected virtual bool OnNavigate4x(DiceCommand parCommand) {
             bool rzResult = false;
             try {
-                string rzNavi = ((NodeCommand)parCommand).atParamString;
+                string rzNavi = parCommand.atParamString;
                 if(rzNavi.StartsWith("sollalix://", StringComparison.CurrentCultureIgnoreCase)) {
-                    ((NodeCommand)parCommand).atCancel = true;
+                    parCommand.atCancel = true;
                     DiceCommand rzCommand = ndSollaLixInteract.ProtocolUrl(rzNavi);
                     rzNavi = rzNavi.Replace("sollalix://", "");
                     // When Start4x reports failure, the result is false and the caller sees the
@@ -93,7 +93,7 @@ namespace HyperBook.Common {
         protected virtual bool OnNavigate(DiceCommand parCommand) {
             bool rzResult = false;
             try {
-                string rzNavi = ((NodeCommand)parCommand).atParamString;
+                string rzNavi = parCommand.atParamString;
                 if(string.IsNullOrWhiteSpace(rzNavi))
                     return true;
 
@@ -117,14 +117,14 @@ namespace HyperBook.Common {
         protected virtual bool DownloadFile(DiceCommand parCommand) {
             bool rzResult = false;
             try {
-                if(((NodeCommand)parCommand).TestAction<sollalix_WebBrowser>() == sollalix_WebBrowser.LandBrowser) {
-                    DiceCommand rzCommand = new DiceCommand(((FileApplication)ndHyperApp).atName);
-                    ((NodeCommand)rzCommand).atParamString = GearPath.Combine(((RawXml)parCommand).ValueStr("DownloadTo"), ((RawXml)parCommand).ValueStr("FileName"));
+                if(parCommand.TestAction<sollalix_WebBrowser>() == sollalix_WebBrowser.LandBrowser) {
+                    DiceCommand rzCommand = new DiceCommand(ndHyperApp.atName);
+                    rzCommand.atParamString = GearPath.Combine(parCommand.ValueStr("DownloadTo"), parCommand.ValueStr("FileName"));
                     if(!Start4x(rzCommand)) {
                         return rzResult;}
                 } else {
-                    ((NodeCommand)parCommand).atAction = "UserDownload";
-                    ((RawXml)parCommand).SetValue("DownloadTo", ((LandApplication)ndHyperApp).TmpPath());}
+                    parCommand.atAction = "UserDownload";
+                    parCommand.SetValue("DownloadTo", ndHyperApp.TmpPath());}
 
                 rzResult = true;
             } catch(Exception ex) {
@@ -157,7 +157,7 @@ namespace HyperBook.Common {
                 if(rzFace == null)
                     return true;
                 // -1 is passed as LoadFace's second argument.
-                rzResult = ndEvaluator.FormEdit<TableFace, FaceEdit>(((NodeFace)rzFace).atTableId).LoadFace(rzFace, -1);
+                rzResult = ndEvaluator.FormEdit<TableFace, FaceEdit>(rzFace.atTableId).LoadFace(rzFace, -1);
             } catch(Exception ex) {
                 ndScreen.ShowException(ex, Name, "FaceEdit");
             }

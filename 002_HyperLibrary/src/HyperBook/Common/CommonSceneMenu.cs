@@ -112,7 +112,7 @@ namespace HyperBook.Common {
         public override bool ExecuteAction(DiceCommand parCommand) {
             bool rzResult = false;
             try {
-                switch(((NodeCommand)parCommand).atSource) {
+                switch(parCommand.atSource) {
                     case c_export:
                         if(parCommand.atAction == "ActPdfOK")
                             rzResult = ActPdfOK(parCommand);

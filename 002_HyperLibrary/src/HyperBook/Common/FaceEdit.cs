@@ -140,7 +140,7 @@ namespace HyperBook.Common
 
         /// <summary>
         /// The return value always comes from CustomConfig, so it overwrites the result of loading
-        /// the row. The MOVIED_CURRENT case reloads the current row, a given face loads that face,
+        /// the row. The sollalix_Row.Current case reloads the current row, a given face loads that face,
         /// and with no face the first row is loaded.
         /// </summary>
         internal bool LoadFace(DiceFace parFace, int parCurrentRow)

@@ -130,7 +130,7 @@ namespace HyperBook.Common
             bool bRetVal = false;
             try
             {
-                RowFile[] rsFile = rcData.ValueAs<TableFile>("sollalix_File").ArrayNode();
+                RowFile[] rsFile = rcData.ValueAs<TableFile>(TableFile.c_id).ArrayNode();
                 TableFace tfFace = ndRawTable as TableFace;
                 foreach (RowFile ndFile in rsFile)
                 {

@@ -465,10 +465,10 @@ namespace HyperBook.Common
         {
             bool blValue = false;
             string txFilename;
-            Interop_PDFium.libPdfFile JtSource, JtTarget = null;
+            Interop_PDFium.libPdfFile JtTarget, JtSource = null;
             try
             {
-                JtSource = ndPdfCore.CreatePDF(parFileName);
+                JtTarget = ndPdfCore.CreatePDF(parFileName);
 
                 Axis_Data.RowFace rwTable;
                 foreach (Platform_3D.DiceFace jtFace in parFace)
@@ -480,10 +480,10 @@ namespace HyperBook.Common
                     {
                         continue;
                     }
-                    JtTarget = ndPdfCore.GetPDF(txFilename);
+                    JtSource = ndPdfCore.GetPDF(txFilename);
                     // atPageInt is 1-based while PageAdd takes a 0-based page index. For example,
                     // page 3 is passed as 2.
-                    blValue = JtSource.PageAdd(JtTarget, rwTable.atPageInt - 1);
+                    blValue = JtTarget.PageAdd(JtSource, rwTable.atPageInt - 1);
                     if (!blValue)
                     {
                         break;
@@ -493,7 +493,7 @@ namespace HyperBook.Common
                 {
                     return blValue;
                 }
-                blValue = JtSource.SaveFile();
+                blValue = JtTarget.SaveFile();
             }
             #region Error Handler
 
@@ -697,11 +697,11 @@ namespace HyperBook.Common
                 string[] arInput = new string[] { c_txtfilename, c_txtfile_0, c_txtfile_1, c_txtfile_2, c_txtfile_3, c_txtfile_4, c_txtfile_5 };
 
                 ndFileTag = new Model_Collection.RawKeyValue();
-                string txArray;
+                string txValue;
                 foreach (string item in arInput)
                 {
-                    txArray = ValueStr(item);
-                    if (txArray.Length == 0)
+                    txValue = ValueStr(item);
+                    if (txValue.Length == 0)
                     {
                         continue;
                     }
@@ -714,16 +714,16 @@ namespace HyperBook.Common
 
                     // Read again because ValidPdfImgFile has replaced the box text with the full
                     // path.
-                    txArray = ValueStr(item);
+                    txValue = ValueStr(item);
                     if (item == c_txtfilename)
                     {
-                        atByPageFile = txArray;
+                        atByPageFile = txValue;
                     }
                     if (item.StartsWith(c_file))
                     {
                         // The key is the number after "txtFile_", which PDFByTag matches against
                         // the face colour values.
-                        ndFileTag.Add(item.Replace(c_file, ""), txArray);
+                        ndFileTag.Add(item.Replace(c_file, ""), txValue);
 
                     }
 

@@ -142,7 +142,7 @@ namespace HyperBook.Common
         {
             get
             {
-                return (BookNodeData)scSourceData[index];
+                return scSourceData[index];
             }
         }
 
@@ -150,7 +150,7 @@ namespace HyperBook.Common
         {
             get
             {
-                return (BookNodeData)scSourceData[key];
+                return scSourceData[key];
             }
         }
 

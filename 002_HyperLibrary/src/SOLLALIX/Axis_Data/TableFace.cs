@@ -40,7 +40,7 @@ namespace SOLLALIX.Axis_Data
 
 		internal FacePrompt ndDicePrompt => base.CreateOrGetPrompt<FacePrompt>();
 
-		public RawRelation GetRelation() { return scRoot.scRelation.RelationByTable("sollalix_File", c_id); }
+		public RawRelation GetRelation() { return scRoot.scRelation.RelationByTable(TableFile.c_id, c_id); }
 
 		/// <summary>
 		/// Returns null when the lookup throws, after the exception has been shown on screen.
@@ -51,7 +51,7 @@ namespace SOLLALIX.Axis_Data
 
 			try
 			{
-				oRetValue = rcFace.FindByKey<DiceFace>("pk_face", parPKey);
+				oRetValue = rcFace.FindByKey<DiceFace>(RowFace.c_pk_face, parPKey);
 			}
 			catch (Exception oExcept)
 			{
@@ -68,7 +68,7 @@ namespace SOLLALIX.Axis_Data
 
 			try
 			{
-				RawRow oTemp = scRow.GetByPKey(parFace.ValueStr("pk_face"));
+				RawRow oTemp = scRow.GetByPKey(parFace.ValueStr(RowFace.c_pk_face));
 
 				oRetValue = ParseRow(oTemp);
 			}
