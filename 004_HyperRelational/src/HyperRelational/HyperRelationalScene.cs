@@ -78,7 +78,7 @@ namespace HyperRelational
                         // The new-table dialog is created on first use and reused afterwards, so
                         // the ndDlgNew cast in the property always sees a RelationalDlgNew.
                         if (ndDlgNew == null)
-                            SetDlgNew((DialogNew)new RelationalDlgNew(this));
+                            SetDlgNew(new RelationalDlgNew(this));
                         // The dialog is returned only when FlatElement succeeds, but HttpTextStart
                         // below runs in either case.
                         if (ndDlgNew.FlatElement())
@@ -170,7 +170,7 @@ namespace HyperRelational
             bool ndResult = false;
             try
                 {
-                ndResult = axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, "bar01");
+                ndResult = axDesktop.ShowDesktop(parPoint.X, parPoint.Y, ndHyperApp, GearScene.tBarFace);
                 }
             catch (Exception e)
                 {
@@ -353,7 +353,7 @@ namespace HyperRelational
                         // The hyper application of the current scene (the command's parameter) must
                         // be read before the dialog and view port are set up.
                         scFlatApp.GetHyperApp(parCommand);
-                        SetDlgNew((DialogNew)new RelationalDlgNew(this));
+                        SetDlgNew(new RelationalDlgNew(this));
                         // A failed view port setup cancels the shift, and then no shared manager
                         // is created.
                         parCommand.atCancel = !axScenery.InitViewPort(false);

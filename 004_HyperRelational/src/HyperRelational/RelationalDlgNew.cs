@@ -115,7 +115,7 @@ namespace HyperRelational
                 XamlTable ndXamlTable = DiceCommand.ParamFindByType<XamlTable>(parCommand);
                 // The remote table is drawn as a grid in the file area, and its clicks go to
                 // Execute.
-                lcStatus = this.SetContent(RelationalDlgNew.c_flatFileArea, this.ndCubeRender.CreateGrid((XamlGrid)ndXamlTable), this.Execute);
+                lcStatus = this.SetContent(RelationalDlgNew.c_flatFileArea, this.ndCubeRender.CreateGrid(ndXamlTable), this.Execute);
             }
             catch (Exception p_ex)
             {
@@ -188,7 +188,7 @@ namespace HyperRelational
             bool lcStatus = false;
             RelationalNodeData ndSector = null;
 
-            ndSector = ((RelationalOrigin)this.scOrigin)[0];
+            ndSector = this.scOrigin[0];
             lcStatus = await ndImport.ConnectDbAsync(parCommand.ndProgressAsync.ActMessage, ndSector);
             // The completion (IsAutoFill) reads how the connection went and its type.
             parCommand.SetValue("ConnStatus", lcStatus ? "Connected" : "Failed");

@@ -45,11 +45,11 @@ namespace HyperRelational
 		{
 			get 
 			{
-				return (this.ndScene.ndSollaLixScene as LandScene).ndHyperApp.ndRender;
+				return this.ndScene.ndSollaLixScene.ndHyperApp.ndRender;
 			}
 		}
 
-		SectorInterface scInterface => (ndHyperApp as FileApplication).scInterface;
+		SectorInterface scInterface => ndHyperApp.scInterface;
 
 		HyperRelational.HyperApp.RackUserApp rcUserApp => ndScene.rcUserApp;
 
@@ -116,7 +116,7 @@ namespace HyperRelational
 			{
 				// SetDefault keeps any toolbar already chosen for this grid and only fills in
 				// "bar13" when none is set.
-				parDiceGrid.ndKeyValue.SetDefault("ToolBarResult", "bar13");
+				parDiceGrid.ndKeyValue.SetDefault("ToolBarResult", GearScene.tBarResult);
 				if (parDiceGrid.atFiltered)
 				{
 					okSts = FormClose(parDiceGrid);
@@ -172,21 +172,21 @@ namespace HyperRelational
 
 			try
 			{
-				RelationalDiceGrid dtPrompt;
+				RelationalDiceGrid dtGrid;
 				DicePrompt dmPrompt = parDesktopForm as DicePrompt;
 				
 				if (dmPrompt != null)
 				{
-					dtPrompt = (dmPrompt.ndLandTable as RelationalTable).ndDiceGrid;
+					dtGrid = (dmPrompt.ndLandTable as RelationalTable).ndDiceGrid;
 				}
 				else
 				{
-					dtPrompt = parDesktopForm as RelationalDiceGrid;
+					dtGrid = parDesktopForm as RelationalDiceGrid;
 				}
-				dtPrompt.ndKeyValue.SetDefault("ToolBarResult", "bar13");
-				if (dtPrompt.ActionButton(parFilterAction))
+				dtGrid.ndKeyValue.SetDefault("ToolBarResult", GearScene.tBarResult);
+				if (dtGrid.ActionButton(parFilterAction))
 				{
-					okSts = SetFlat(dtPrompt);
+					okSts = SetFlat(dtGrid);
 				}
 			}
 			catch (Exception exc)
@@ -206,11 +206,11 @@ namespace HyperRelational
 
 			try
 			{
-				RelationalDiceGrid dtPrompt = (RelationalDiceGrid)parDesktop;
+				RelationalDiceGrid dtGrid = (RelationalDiceGrid)parDesktop;
 
-				if (dtPrompt.ActionButton(hcFormButton.HideFilter))
+				if (dtGrid.ActionButton(hcFormButton.HideFilter))
 				{
-					okSts = SetFlat(dtPrompt);
+					okSts = SetFlat(dtGrid);
 				}
 			}
 			catch (Exception exc)
@@ -236,7 +236,7 @@ namespace HyperRelational
 
 			try
 			{
-				parEdit.ndKeyValue.SetDefault("ToolBarEdit", "bar11");
+				parEdit.ndKeyValue.SetDefault("ToolBarEdit", GearScene.tBarEdit);
 
 				switch (parRow)
 				{
@@ -509,15 +509,10 @@ namespace HyperRelational
 		{
 			bool okSts = false;
 			ConfigWorkScene cgConfig;
-			DiceBurgerMenu cgMenu = null;
 
 			try
 			{
-				DiceBurgerMenu dcMenu = parCommand.GetFlat<DiceBurgerMenu>();
-				if (dcMenu != null)
-				{
-					cgMenu = dcMenu;
-				}
+				DiceBurgerMenu cgMenu = parCommand.GetFlat<DiceBurgerMenu>();
 				// A settings request from the burger menu is shown inside that menu; any other
 				// request uses the current surface.
 				cgConfig = new ConfigWorkScene(ndScene.ndLandScene, ndCubeRender);

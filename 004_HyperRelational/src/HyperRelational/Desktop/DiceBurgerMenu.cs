@@ -203,8 +203,8 @@ namespace HyperRelational.Desktop
 
 			try
 			{
-				((RawMarkup)((RawMarkup)parMenuTree).XamlAdd<XamlScroll>("", sollalix_MarkupTag.ScrollViewer, "MainMenuArea")).GridCell(0, 1);
-				RawGrid grdParse = ndRender.Parse<RawGrid>((RawMarkup)parMenuTree);
+				parMenuTree.XamlAdd<XamlScroll>("", sollalix_MarkupTag.ScrollViewer, "MainMenuArea").GridCell(0, 1);
+				RawGrid grdParse = ndRender.Parse<RawGrid>(parMenuTree);
 				RawScrollArea scParse = grdParse.FindByName<RawScrollArea>("MainMenuArea");
 				okSts = base.FlatElement("", sollalix_Flat.Content, grdParse, scParse);
 

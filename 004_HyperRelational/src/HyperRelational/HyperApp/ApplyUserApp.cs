@@ -189,9 +189,7 @@ namespace HyperRelational.HyperApp
             bool retValue = false;
             try
             {
-                SOLLALIX.Axis_Data.Relational.RelationalTable relTable = parTable;
-
-                if (!relTable.LoadSectorData(ndUserHyperApp.rcMenu.ArrayNode(), true))
+                if (!parTable.LoadSectorData(ndUserHyperApp.rcMenu.ArrayNode(), true))
                     return retValue;
 
                 if (parFilter)

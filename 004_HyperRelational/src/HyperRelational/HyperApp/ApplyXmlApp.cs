@@ -130,7 +130,7 @@ namespace HyperRelational.HyperApp
             bool retValue = false;
             try
             {
-                foreach (NodeTable nodeTable in ((FileApplication)ndHyperApp).scTable.ArrayAutoLoad())
+                foreach (NodeTable nodeTable in ndHyperApp.scTable.ArrayAutoLoad())
                 {
                     SOLLALIX.Axis_Data.Relational.RelationalTable relTable = new SOLLALIX.Axis_Data.Relational.RelationalTable(nodeTable);
                     relTable.SetDataEdge(sollalix_TableSource.None);

@@ -150,7 +150,7 @@ namespace HyperRelational.HyperApp
         }
 
         /// <summary>
-        /// LandTableMenu
+        /// LandAppMenu
         /// </summary>
         internal LandAppMenu AppMenuMan()
         {

@@ -113,9 +113,9 @@ namespace SOLLALIX.Axis_Data.RDBMS
                 ndFlatDatabase = ndFlatDatabase ?? new FlatDatabase(ndScene, this);
                 retValue = ndFlatDatabase.ConsolePanel();
             }
-            catch (Exception registryException)
+            catch (Exception e)
             {
-                ndScreen.ShowException(registryException, Name, "FlatDatabaseInit");
+                ndScreen.ShowException(e, Name, "FlatDatabaseInit");
             }
 
             return retValue;

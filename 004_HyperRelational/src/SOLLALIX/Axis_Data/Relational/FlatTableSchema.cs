@@ -192,7 +192,7 @@ namespace SOLLALIX.Axis_Data.Relational
         }
 
         /// <summary>
-        /// Clears the current field's expression. For the display, checkbox and button input types
+        /// Clears the current field's expression. For the read-only text and checkbox input types
         /// it first replaces the column with a text copy of the formatted values.
         /// </summary>
         internal bool ParseExpression()

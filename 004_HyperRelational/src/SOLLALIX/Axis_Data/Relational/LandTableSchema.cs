@@ -86,11 +86,9 @@ namespace SOLLALIX.Axis_Data.Relational
             {
                 ndFlatSchema = parFlatSchema;
 
-                var _keyValue = ndKeyValue;
-
                 // Appends the table name to the existing title. Calling Init twice would append
                 // the name a second time.
-                _keyValue["FormTitle"] = _keyValue["FormTitle"] + ndLandTable.atName;
+                ndKeyValue["FormTitle"] = ndKeyValue["FormTitle"] + ndLandTable.atName;
 
                 // Create Edit Control
                 CreateOrGetEdit<SchemaEdit>();

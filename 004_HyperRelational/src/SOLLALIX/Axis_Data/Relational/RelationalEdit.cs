@@ -151,7 +151,7 @@ namespace SOLLALIX.Axis_Data.Relational
 
         protected override bool RefreshTexture()
         {
-            return ndEvaluator.RefreshTexture((RawTable)ndLandTable);
+            return ndEvaluator.RefreshTexture(ndLandTable);
         }
 
         public RelationalEdit(RelationalTable parTable)

@@ -53,7 +53,7 @@ namespace SOLLALIX.Axis_Data.Relational
                         retValue = ndFlatSchema.DistinctTable();
                         break;
                     default:
-                        // Post applies the changes directly; every other command goes to the base
+                        // EditApply applies the changes directly; every other command goes to the base
                         // edit handler.
                         if (parCommand.TestAction<hcFormButton>() == hcFormButton.EditApply)
                             retValue = ApplyChanges();
