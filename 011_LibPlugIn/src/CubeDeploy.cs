@@ -157,7 +157,7 @@ namespace LibPlugIn
                 string fFolder;
                 string fFile;
 
-                int count;
+                int last;
 
                 fFolder = GearPath.Combine(atPath, "LauncherMenu");
 
@@ -169,11 +169,11 @@ namespace LibPlugIn
                         scLauncherLink.LoadFile(fFile);
                     }
 
-                    count = scLauncherLink.ndCount - 1;
+                    last = scLauncherLink.ndCount - 1;
 
-                    TestFile(atPath, scLauncherLink[count].atImage);
+                    TestFile(atPath, scLauncherLink[last].atImage);
 
-                    fFile = TestFile(atPath, scLauncherLink[count].atAppFile);
+                    fFile = TestFile(atPath, scLauncherLink[last].atAppFile);
 
                     ret = EvalHyperApp(fFile, c_neutral_lang);
                 }

@@ -68,26 +68,26 @@ namespace LibPlugIn
         internal bool Add(string parPath, string parFileName)
         {
             string[] Arr;
-            string fileName;
+            string lastSegment;
             SectorDeployDirectory dir = null;
 
             try
             {
                 Arr = GearAux.Split(GearPath.FolderPart(parFileName).Replace(parPath, ""), "\\");
-                fileName = Arr[Arr.Length - 1];
+                lastSegment = Arr[Arr.Length - 1];
 
-                foreach (string script in Arr)
+                foreach (string segment in Arr)
                 {
                     if (dir == null)
                     {
-                        dir = FindDirectory(this, script);
+                        dir = FindDirectory(this, segment);
                     }
                     else
                     {
-                        dir = FindDirectory(dir, script);
+                        dir = FindDirectory(dir, segment);
                     }
 
-                    if (script.Equals(fileName))
+                    if (segment.Equals(lastSegment))
                     {
                         dir.AddFile(this, parFileName);
                     }

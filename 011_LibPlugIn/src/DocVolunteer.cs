@@ -281,8 +281,7 @@ namespace LibPlugIn
 
 				// The whole document, with every sector and the session data, is sent on each
 				// post, not only the sector just filled.
-				string w_json = atNodeContent;
-				var w_res = w_http.UxTest(atStorage, atSessionId, w_json);
+				var w_res = w_http.UxTest(atStorage, atSessionId, atNodeContent);
 				if (w_res == null) { return ok; }
 
 				ok = w_res.ValueEquals("Message", "Form Saved");

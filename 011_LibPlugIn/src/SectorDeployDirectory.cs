@@ -41,16 +41,16 @@ namespace LibPlugIn
                 if (ndComponent == null)
                 {
                     ndComponent = NodeCreate<SectorDeployComponent>(SectorDeployComponent.c_sector);
-                    string parId = this.atName.ToLower();
+                    string sId = this.atName.ToLower();
                     if (ndRoot.atNodeName == SectorDeployDirectory.c_sector)
                     {
-                        parId = ndDirectory.atName.ToLower() + "_" + parId;
+                        sId = ndDirectory.atName.ToLower() + "_" + sId;
                     }
 
-                    ret = ndComponent.SetId(parId);
+                    ret = ndComponent.SetId(sId);
                     NodeAdd(ndComponent);
 
-                    parDeploy.AddFeature(parId);
+                    parDeploy.AddFeature(sId);
                 }
                 else
                 {
