@@ -363,8 +363,7 @@ namespace SOLLALIX.Axis_Data
                     return true;
                 }
 
-                // Reset so RowPrevious starts from the type default on each run.
-                ndRowPrevious = null;
+                // A new map on each run, so each RowPrevious function starts from the type default.
                 Dictionary<NodeFunction, RawRow> dicRowPrevious = new Dictionary<NodeFunction, RawRow>();
 
                 SectorColumn objSector = ndRawTable.scColumn;
@@ -397,7 +396,6 @@ namespace SOLLALIX.Axis_Data
                                         // Only rows inside this function's range advance the
                                         // previous row, so gaps in the range are skipped.
                                         dicRowPrevious[objFunction] = objCur;
-                                        ndRowPrevious = objCur;
                                     }
                                     break;
                                 case "AbsoluteRow":
@@ -616,15 +614,6 @@ namespace SOLLALIX.Axis_Data
 
             return blnReturn;
         }
-
-        #region [ Private Data ]
-
-        /// <summary>
-        /// Last row that RowPrevious handled during the current Calculate run.
-        /// </summary>
-        RawRow ndRowPrevious { get; set; }
-
-        #endregion
 
         #region [ Constructor ]
 
