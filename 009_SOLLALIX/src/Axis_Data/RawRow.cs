@@ -1,7 +1,8 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_AppXml;
@@ -104,7 +105,7 @@ namespace SOLLALIX.Axis_Data {
 
         foreach (RawColumn wiScCell in wiScArray) {
           // Values are JSON-escaped before they are written to the output.
-          wiIndex.Add(string.Format("\"{0}\":\"{1}\"", wiScCell.atName, JsonEscape(ValueStr(wiScCell.atName))));
+          wiIndex.Add(string.Format("\"{0}\":\"{1}\"", wiScCell.atName, JsonEncodedText.Encode(ValueStr(wiScCell.atName) ?? "", JavaScriptEncoder.UnsafeRelaxedJsonEscaping).Value));
         }
 
         result = string.Format("{{ \"{0}\":{{{1}}} }}", c_node, wiIndex.Join(", \n"));
@@ -114,25 +115,6 @@ namespace SOLLALIX.Axis_Data {
       }
 
       return result;
-    }
-
-    private static string JsonEscape(string parValue) {
-      if (parValue == null) return string.Empty;
-      StringBuilder wiSb = new StringBuilder(parValue.Length);
-      foreach (char wiChar in parValue) {
-        switch (wiChar) {
-          case '"': wiSb.Append("\\\""); break;
-          case '\\': wiSb.Append("\\\\"); break;
-          case '\n': wiSb.Append("\\n"); break;
-          case '\r': wiSb.Append("\\r"); break;
-          case '\t': wiSb.Append("\\t"); break;
-          default:
-            if (wiChar < ' ') wiSb.Append("\\u" + ((int)wiChar).ToString("x4"));
-            else wiSb.Append(wiChar);
-            break;
-        }
-      }
-      return wiSb.ToString();
     }
 
     public RawXml ParseXml(RawXml parRoot) {
