@@ -73,7 +73,7 @@ namespace SOLLALIX.Platform_Chromium
 		{
 			CefSharpCmmd atCmmd;
 			if(parArgs.IsLoading) return;
-			if(ndActionEvent == null || ndWindow == null) return;
+			if(ndActionEvent == null) return;
 			atCmmd = new CefSharpCmmd(sollalix_WebBrowser.DocumentComplete);
 			atCmmd.atParamString = parArgs.Browser.MainFrame.Url;
 			InvokeActEvent(atCmmd);
@@ -110,7 +110,7 @@ namespace SOLLALIX.Platform_Chromium
 
 
 		/// <summary>
-		/// ndWindow must be non-null, so this call must not happen after Close.
+		/// After Close ndWindow is null, and nothing is sent.
 		/// </summary>
 		internal bool InvokeActEvent(CefSharpCmmd parCommand)
 		{
