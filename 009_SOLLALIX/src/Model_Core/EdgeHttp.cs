@@ -414,8 +414,6 @@ namespace SOLLALIX.Model_Core
             bool retValue = false;
 
             retValue = sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
-            if (!retValue)
-                retValue = (certificate.Subject == "CN=www.data-server.example");
             return retValue;
         }
 
