@@ -108,11 +108,17 @@ namespace SOLLALIX.Model_Xml {
 							lcValue = RemFirstLast(RemCrLf(lcValue));
 							larValue = GearAux.SyntaxSplit(lcValue);
 							foreach (string lsRow in larValue) {
-								// Each array item is a key; items that do not resolve are skipped.
+								// An object item is a key and becomes a child node; a string item
+								// (a key too) or a plain number, logic or null item, which is no
+								// key and resolves to "", is added as a value under the array's
+								// key. Empty items are skipped.
 								lcValue = ndStringTable.ValueStr(lsRow.Trim());
-								if (lcValue != null) {
+								if (lcValue.Length > 0 && lcValue[0] == c_classopen) {
 									loTgtNode = ParseXml(retValue, lcKey, ParseClass(lcValue), parAsNode);
 									retValue.NodeAdd(loTgtNode);
+								}
+								else if (lsRow.Trim().Length > 0) {
+									Add(retValue, lcKey, lcValue.Length == 0 ? lsRow.Trim() : RemFirstLast(lcValue), parAsNode);
 								}
 							}
 							break;
