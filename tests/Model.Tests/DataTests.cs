@@ -108,6 +108,15 @@ namespace Model.Tests
             JSonParser ndJson = new JSonParser();
             Assert.True(ndJson.Init("{\"Books\":[{\"Title\":\"A\",\"Tags\":[\"x\",\"y\"]},{\"Title\":\"B\",\"Tags\":[\"z\",\"w\"]}]}"));
             Assert.Equal(new[] { "A", "B" }, ndJson.ParseAttributes().ArrayNode().Select(n => n.ValueStr("Title")));
+
+            // Plain numbers and strings in an array are kept as values, read from a file whose
+            // two-byte character crosses the first 4096-byte read.
+            ndJson = new JSonParser();
+            string sFile = TempFile(".json", "{\"Nums\":[1,2],\"Tags\":[\"x\",\"y\"],\"Note\":\"" + new string('a', 4056) + "\u00e9\"}");
+            Assert.True(ndJson.InitFileAsync(sFile).Result);
+            RawXml[] arNode = ndJson.ParseNodes().ArrayNode();
+            Assert.Equal(new[] { "1", "2", "x", "y" }, arNode.Take(4).Select(n => n.atContent));
+            Assert.EndsWith("a\u00e9", arNode[4].atContent);
         }
     }
 }

@@ -311,11 +311,13 @@ namespace SOLLALIX.Model_Core
 
                 using (objFileStream = new FileStream(parFileName, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, true))
                 {
-                    // Each 4096-byte chunk is decoded on its own, so a multi-byte UTF-8 character
-                    // split across two reads becomes replacement characters.
+                    // One decoder reads every 4096-byte chunk, so a multi-byte UTF-8 character
+                    // split across two reads is kept until its last byte arrives.
+                    System.Text.Decoder objDecoder = System.Text.Encoding.UTF8.GetDecoder();
                     while ((intLen = await objFileStream.ReadAsync(buffer, 0, buffer.Length)) != 0)
                     {
-                        string objBuffer = System.Text.Encoding.UTF8.GetString(buffer, 0, intLen);
+                        char[] objBuffer = new char[objDecoder.GetCharCount(buffer, 0, intLen)];
+                        objDecoder.GetChars(buffer, 0, intLen, objBuffer, 0);
                         objStrBuilder.Append(objBuffer);
                     }
                 }
