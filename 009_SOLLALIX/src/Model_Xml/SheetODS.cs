@@ -49,9 +49,8 @@ namespace SOLLALIX.Model_Xml {
 		public object[] ArrayValue(int parRow) {
 			try {
 				RawXml xnRow = RowNode(parRow);
-				// The cell array is one shorter than the row's child count, so the row's last
-				// child node is never read.
-				object[] r = new object[xnRow.ndCount - 1];
+				// One cell for each child of the row.
+				object[] r = new object[xnRow.ndCount];
 				// Each cell keeps its position in the row, so column i of every row lines up with
 				// title i.
 				for (int i = 0; i < r.Length; i++) r[i] = Cell(xnRow[i]);
