@@ -469,8 +469,7 @@ namespace SOLLALIX.Model_Core
         }
         public static bool FileExists(string parFileName)
         {
-            // Relative names are resolved against the launcher path, whereas File.Delete in
-            // FileDelete uses the raw name, which resolves against the current directory.
+            // Relative names are resolved against the launcher path, as FileDelete does.
             return File.Exists(FullPath(parFileName));
         }
         public static string FileName(string parFullPath)
@@ -496,7 +495,7 @@ namespace SOLLALIX.Model_Core
         public static bool FileDelete(string parFileName)
         {
             if (FileExists(parFileName))
-                File.Delete(parFileName);
+                File.Delete(FullPath(parFileName));
 
             return true;
         }
