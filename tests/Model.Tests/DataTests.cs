@@ -31,6 +31,13 @@ namespace Model.Tests
 
             ZipFileProject ndBack = new ZipFileProject(sFile);
             Assert.Equal("Zip", ndBack.ndProject.ValueStr("Title"));
+
+            // A project whose entry is stored without compression reads back the same.
+            string sStored = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".zip");
+            using (System.IO.Compression.ZipArchive zaStored = System.IO.Compression.ZipFile.Open(sStored, System.IO.Compression.ZipArchiveMode.Create))
+            using (StreamWriter swEntry = new StreamWriter(zaStored.CreateEntry(FileProject.c_hc4xfile, System.IO.Compression.CompressionLevel.NoCompression).Open()))
+                swEntry.Write("<Project Title=\"Stored\"/>");
+            Assert.Equal("Stored", new ZipFileProject(sStored).ndProject.ValueStr("Title"));
         }
 
         [Fact]

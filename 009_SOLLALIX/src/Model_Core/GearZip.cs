@@ -114,7 +114,7 @@ namespace SOLLALIX.Model_Core {
         /// </summary>
         /// <param name="parKeyValue">key-value with value of Type ZipEntry</param>
         /// <param name="parIndex">index of file</param>
-        internal static DeflateStream EntryStream(RawKeyValue parKeyValue, int parIndex) {
+        internal static Stream EntryStream(RawKeyValue parKeyValue, int parIndex) {
             return EntryStream(parKeyValue.ValueAs<ZipArchiveEntry>(parIndex));
         }
         /// <summary>
@@ -122,7 +122,7 @@ namespace SOLLALIX.Model_Core {
         /// </summary>
         /// <param name="parKeyValue">key-value with value of Type ZipEntry</param>
         /// <param name="parKey">key of file</param>
-        internal static DeflateStream EntryStream(RawKeyValue parKeyValue, string parKey) {
+        internal static Stream EntryStream(RawKeyValue parKeyValue, string parKey) {
             return EntryStream(parKeyValue.ValueAs<ZipArchiveEntry>(parKey));
         }
 
@@ -175,12 +175,12 @@ namespace SOLLALIX.Model_Core {
         /// create Stream based on unzipped file
         /// </summary>
         /// <param name="parZipEntry">unzipped file</param>
-        private static DeflateStream EntryStream(ZipArchiveEntry parZipEntry) {
-            DeflateStream result = null;
+        private static Stream EntryStream(ZipArchiveEntry parZipEntry) {
+            Stream result = null;
             try {
-                // The cast holds only for entries whose open stream is a DeflateStream; any other
-                // stream type throws, is reported, and null is returned.
-                result = (DeflateStream)parZipEntry.Open();
+                // A compressed entry opens as a deflate stream and a stored one as a plain read
+                // stream; either is returned as it is.
+                result = parZipEntry.Open();
             }
             catch (Exception ex) {
                 if (result != null) result.Dispose();
