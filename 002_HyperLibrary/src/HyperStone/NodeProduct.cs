@@ -21,7 +21,7 @@ namespace HyperStone
 		public NodeSlab[] ArrayNode() { return scSlab.ArrayOf<NodeSlab>(); }
 
 		/// <summary>
-		/// Stores the URL in the NodeSlab child and adds it to the slab list under the next
+		/// Stores the URL in a new NodeSlab child and adds it to the slab list under the next
 		/// sequential key.
 		/// </summary>
 		internal NodeSlab Add(string parUrl)
@@ -30,7 +30,7 @@ namespace HyperStone
 
 			try
 			{
-				oRetValue = GetOrAdd<NodeSlab>(NodeSlab.c_node);
+				oRetValue = NodeAdd<NodeSlab>(NodeSlab.c_node);
 				oRetValue.atUrl = parUrl;
 
 				scSlab.Add(scSlab.SequentialKey("0000"), oRetValue);
