@@ -75,6 +75,17 @@ namespace Model.Tests
         }
 
         [Fact]
+        public void Relation_DetailGetsItsHiddenForeignKey()
+        {
+            NodeTable ndMaster = new NodeTable(true) { atName = "Customer", atPrimaryKey = "Id" };
+            ndMaster.scField.Add("Id", "Id", sollalix_DataType.Integer);
+            NodeRelation ndRelation = new NodeRelation(new RawXml("<NodeRelation RelationId=\"1\" TabName1=\"Customer\" PKey=\"Id\" TabName2=\"Orders\" FKey=\"CustId\"/>", sollalix_NodeType.XmlContent));
+            NodeTable ndDetail = new NodeTable(true);
+            Assert.True(ndRelation.CreateDetail(new RawTable(ndMaster), ndDetail));
+            Assert.Equal("=ForeignKey()", ndDetail.scField["CustId"].atDefault);
+        }
+
+        [Fact]
         public void Join_RelatedRowsOfTwoTables()
         {
             DataSet ds = new DataSet("Shop");

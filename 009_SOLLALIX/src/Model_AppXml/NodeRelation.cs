@@ -145,9 +145,9 @@ namespace SOLLALIX.Model_AppXml
                         // A foreign key field missing from the table is created with the data type
                         // of the primary table's first key column, whichever key it stands for.
                         var loCol = parPrimaryTable.scPrimaryKey[0];
-                        // The created field is only set up here; it is not added to
-                        // parTable.scField.
-                        loNFld = new NodeField(lsFName) { atLabel = lsFName, atDataType = loCol.atDataType };
+                        // The created field is added to parTable.scField, so the settings below
+                        // reach the table.
+                        loNFld = parTable.scField.Add(new NodeField(lsFName) { atLabel = lsFName, atDataType = loCol.atDataType });
                     }
                     // The field's default becomes the "=ForeignKey()" expression text and the
                     // field is hidden from input and view, so the key is not entered by hand.
