@@ -407,12 +407,12 @@ namespace HyperRelational.HyperApp
                 }
                 nLandTable = rcData.ValueAs<RelationalTable>(nLandTable.ndCurRow.ValueStr("TableName"));
 
-                // An SQL table with no viewer rows is reloaded first; when ReloadData returns
-                // true, the method returns false before the texture is created. Otherwise the
-                // source is switched to a collection.
+                // An SQL table with no viewer rows is reloaded first; when ReloadData fails, the
+                // method returns false before the texture is created. Otherwise the table, with the
+                // loaded rows, moves to the project's content edge.
                 if (nLandTable.atContentType == sollalix_TableSource.Connected && nLandTable.ndViewerCur.ndCount == 0)
                 {
-                    if (nLandTable.ReloadData("", ""))
+                    if (!nLandTable.ReloadData("", ""))
                     { return retValue; }
                     nLandTable.SetDataEdge(sollalix_TableSource.ContentFile);
                 }
