@@ -585,8 +585,9 @@ namespace HyperRelational
 			{
 				RelationalEdit dce = (RelationalEdit)sender;
 
-				// The rename uses atTableName as the old name, and nothing in this class ever
-				// assigns it.
+				// SharedSectorTable lists the project's tables first, in their order, so the
+				// edited row's index names the table that is renamed.
+				atTableName = rcData.ArrayOf<SOLLALIX.Axis_Data.LandDataTable>()[dce.ndRowEdit.atRowIndex].atName;
 				rcData.Rename(atTableName, dce.ndRowEdit.ValueStr("TableName"));
 			}
 			catch (Exception err)
