@@ -92,7 +92,11 @@ namespace HyperAnalyzer
                 {
                     szFileName = ndNode.FullFileName();
                     objProgressAsync.ActMessage("Importing: " + szFileName, Counter);
-                    objIndex.Add(await GearAsync.WaitT<RawTable>(ImportSheet(ndNode.FullFileName(), null)));
+                    // ImportSheet has already shown why a file failed; the import stops there.
+                    RawTable rtSheet = await GearAsync.WaitT<RawTable>(ImportSheet(ndNode.FullFileName(), null));
+                    if (rtSheet == null)
+                        return null;
+                    objIndex.Add(rtSheet);
                 }
 
 
