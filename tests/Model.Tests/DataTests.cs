@@ -75,6 +75,16 @@ namespace Model.Tests
         }
 
         [Fact]
+        public void Table_WrittenToXmlKeepsWideIntegers()
+        {
+            DataSet ds = new DataSet("Stats");
+            DataTable dtHits = ds.Tables.Add("Hits");
+            dtHits.Columns.Add("Total", typeof(long));
+            dtHits.Rows.Add(5000000000L);
+            Assert.Contains(">5000000000<", SectorRawTable.Create(ds)["Hits"].ParseXml().atNodeContent);
+        }
+
+        [Fact]
         public void Relation_DetailGetsItsHiddenForeignKey()
         {
             NodeTable ndMaster = new NodeTable(true) { atName = "Customer", atPrimaryKey = "Id" };

@@ -670,9 +670,9 @@ namespace SOLLALIX.Model_Core
 		}
 
 		/// <summary>
-		/// Byte arrays become Base64. Integers are passed through ParseInt, which rounds to int, so
-		/// an Int64 beyond the int range is not preserved. Floating values are written in en-US
-		/// form. A TypeCode missing from the switch throws, and the exception is reported.
+		/// Byte arrays become Base64. Integers up to 32 bits wide are passed through ParseInt; the
+		/// wider ones, which the int range cannot hold, are written as they are. Floating values
+		/// are written in en-US form. A TypeCode missing from the switch throws, and the exception is reported.
 		/// </summary>
 		internal static string ParseXml(TypeCode parTypeCode, object parValue)
 		{
@@ -695,11 +695,11 @@ namespace SOLLALIX.Model_Core
 					case TypeCode.Int16:
 					case TypeCode.UInt16:
 					case TypeCode.Int32:
+						result = ParseInt(result).ToString();
+						break;
 					case TypeCode.UInt32:
 					case TypeCode.Int64:
 					case TypeCode.UInt64:
-						result = ParseInt(result).ToString();
-						break;
 					case TypeCode.Char:
 					case TypeCode.String:
 						break;
