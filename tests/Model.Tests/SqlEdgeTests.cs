@@ -8,9 +8,9 @@ using static TestSupport;
 namespace Model.Tests
 {
     /// <summary>
-    /// The SQL edges' error paths against the live servers (.ci/run starts them); their jobs run
-    /// through the relational scene's tests (RelationalTests.DatabaseJob). Connection strings come
-    /// from HC_MYSQL and HC_PGSQL, with a localhost default.
+    /// The SQL edges' error paths and literals against the live servers (.ci/run starts them);
+    /// their jobs run through the relational scene's tests (RelationalTests.DatabaseJob).
+    /// Connection strings come from HC_MYSQL and HC_PGSQL, with a localhost default.
     /// </summary>
     public class SqlEdgeTests
     {
@@ -27,6 +27,14 @@ namespace Model.Tests
             IEdgeSql ndPg = GearReflection.CreateEdgeSql("SOLLALIX.Axis_Data.RdmsPostGres");
             Assert.True(ndPg.Init(Node("x", PgSqlConn), ""));
             Assert.Throws<SOLLALIX.Model_Exception.NodeException>(() => ndPg.ExecuteSelect("SELECT * FROM hc_missing", false));
+        }
+
+        [Fact]
+        public void PostgreSql_BlobLiteralIsBytes()
+        {
+            IEdgeSql ndPg = GearReflection.CreateEdgeSql("SOLLALIX.Axis_Data.RdmsPostGres");
+            Assert.True(ndPg.Init(Node("x", PgSqlConn), ""));
+            Assert.Equal("4142", ndPg.ExecuteSelect($"SELECT encode({ndPg.ParseBlob("AB")}, 'hex') AS h", false)[0].ValueStr("h"));
         }
     }
 }

@@ -23,6 +23,7 @@ namespace Model.Tests
             IEdgeSql ndEdge = Edge("RdmsOracle");
             Assert.Equal("SELECT name FROM items WHERE (price > 1) AND ROWNUM <= 10 ORDER BY name", ndEdge.ClauseSelect("name", "items", "price > 1", "", "", "name", 10));
             Assert.Equal("SELECT name FROM items ORDER BY name", ndEdge.ClauseSelect("name", "items", "", "name"));
+            Assert.Equal("HEXTORAW('4142')", ndEdge.ParseBlob("AB"));
         }
 
         [Fact]

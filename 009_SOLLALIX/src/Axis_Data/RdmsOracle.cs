@@ -189,9 +189,9 @@ namespace SOLLALIX.Axis_Data {
     /// <param name="parByte">Tableau d'octets à parser</param>
     /// <returns>La string de l'équivalant en code hexa au format utilité par le moteur SQL</returns>
     public string ParseBlob(byte[] parByte) {
-      // The hex text is wrapped in x'...', for example bytes 0x01 0xFF give x'01ff' if the hex
-      // helper writes lowercase.
-      return string.Format("x'{0}'", GearAux.ParseHexa(parByte));
+      // The hex text is wrapped in Oracle's HEXTORAW('...'), for example bytes 0x01 0xFF give
+      // HEXTORAW('01ff').
+      return string.Format("HEXTORAW('{0}')", GearAux.ParseHexa(parByte));
     }
 
     /// <summary>

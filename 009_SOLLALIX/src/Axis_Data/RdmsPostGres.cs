@@ -108,7 +108,8 @@ namespace SOLLALIX.Axis_Data {
         }
         /// <inheritdoc/>
         public string ParseBlob(byte[] parByte) {
-            return $"x'{parByte.ParseHexa()}'";
+            // A bytea value from its hex text; x'...' would be a bit string in PostgreSQL.
+            return $"decode('{parByte.ParseHexa()}', 'hex')";
         }
         /// <inheritdoc/>
         public string CreateTable(string parName, SectorField parScField) {
