@@ -264,8 +264,8 @@ namespace SOLLALIX.Axis_Flatland
             return ndGrid.SetGrid(parElement, parCell[0], parCell[1]);
         }
         /// <summary>
-        /// Each cell is a {row, column} pair and matches the rows and columns set in AlterLayout;
-        /// the default, Bottom, puts the control in row 0.
+        /// Each cell is a {row, column} pair and matches the "Auto" track set in AlterLayout;
+        /// the default, Bottom, puts the control in row 1.
         /// </summary>
         private int[] ControlCell(sollalix_Flat parFlat)
         {
@@ -273,7 +273,7 @@ namespace SOLLALIX.Axis_Flatland
             switch (parFlat)
             {
                 case sollalix_Flat.Top:
-                    retValue = new int[2] { 1 , 0};
+                    retValue = new int[2];
                     break;
                 case sollalix_Flat.Left:
                     retValue = new int[2];
@@ -282,7 +282,7 @@ namespace SOLLALIX.Axis_Flatland
                     retValue = new int[2] { 0 , 1 };
                     break;
                 default:
-                    retValue = new int[2];
+                    retValue = new int[2] { 1 , 0};
                     break;
             }
 
@@ -298,7 +298,7 @@ namespace SOLLALIX.Axis_Flatland
             switch (parFlat)
             {
                 case sollalix_Flat.Top:
-                    retValue = new int[2]; 
+                    retValue = new int[2] { 1, 0 };
                     break;
                 case sollalix_Flat.Left:
                     retValue = new int[2] { 0, 1 };
@@ -307,7 +307,7 @@ namespace SOLLALIX.Axis_Flatland
                     retValue = new int[2]; 
                     break;
                 default:
-                    retValue = new int[2] { 1, 0 };
+                    retValue = new int[2];
                     break;
             }
 
