@@ -40,12 +40,9 @@ namespace SOLLALIX.Platform_2D
         {
             VisualBrush vrReturn = new VisualBrush(parElement);
 
-            // Stretch.None is never set, so the VisualBrush keeps its default of Fill. As a
-            // result, both overloads stretch the element.
-            if (parStretch != Stretch.None)
-            {
-                vrReturn.Stretch = parStretch;
-            }
+            // The requested mode is set whatever it is, so Stretch.None, which the one-argument
+            // overload asks for, keeps the element unstretched.
+            vrReturn.Stretch = parStretch;
 
             return vrReturn;
         }
