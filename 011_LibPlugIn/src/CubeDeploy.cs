@@ -34,6 +34,8 @@ namespace LibPlugIn
             {
                 ndLandScene = parScene;
                 rcData = parRcData;
+                // The report shows its own errors on the scene's screen.
+                scAppCheck.ndScreen = ndScreen;
                 ret = true;
             }
             catch (Exception ex)

@@ -14,7 +14,7 @@ namespace LibPlugIn
     /// </summary>
     internal class DocAppCheck : RawXml
     {
-        private LandScreen ndScreen { get; set; }
+        internal LandScreen ndScreen { private get; set; }
         internal RawXml ndHyperApp { get; private set; }
 
         private const string Name = "DocAppCheck";
