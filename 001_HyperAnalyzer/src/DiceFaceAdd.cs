@@ -169,8 +169,9 @@ namespace HyperAnalyzer
                         bChartPie = !bTranspose;
                         scTable.atRange = bTranspose ? EnumRange.ByRow : EnumRange.ByCol;
                     }
-                    // FaceBar2 always ends as a bar chart with the range inverted, whatever the
-                    // branch above set; this overrides bChartPie.
+                    // FaceBar2 always ends as a bar chart with the range the branch above set
+                    // inverted; this overrides bChartPie. A pie face's branch inverted it first,
+                    // so a pie keeps its own range and is not transposed.
                     if (faceChart == EnumFaceType.FaceBar2)
                     {
                         bChartPie = false;
