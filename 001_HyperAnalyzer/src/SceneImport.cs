@@ -93,7 +93,7 @@ namespace HyperAnalyzer
                     szFileName = ndNode.FullFileName();
                     objProgressAsync.ActMessage("Importing: " + szFileName, Counter);
                     // ImportSheet has already shown why a file failed; the import stops there.
-                    RawTable rtSheet = await GearAsync.WaitT<RawTable>(ImportSheet(ndNode.FullFileName(), null));
+                    RawTable rtSheet = await GearAsync.WaitT<RawTable>(ImportSheet(szFileName, null));
                     if (rtSheet == null)
                         return null;
                     objIndex.Add(rtSheet);

@@ -672,7 +672,8 @@ namespace SOLLALIX.Model_Core
 		/// <summary>
 		/// Byte arrays become Base64. Integers up to 32 bits wide are passed through ParseInt; the
 		/// wider ones, which the int range cannot hold, are written as they are. Floating values
-		/// are written in en-US form. A TypeCode missing from the switch throws, and the exception is reported.
+		/// are written in en-US form. A TypeCode missing from the switch throws, and the exception
+		/// is reported.
 		/// </summary>
 		internal static string ParseXml(TypeCode parTypeCode, object parValue)
 		{

@@ -112,13 +112,14 @@ namespace SOLLALIX.Model_Xml {
 								// (a key too) or a plain number, logic or null item, which is no
 								// key and resolves to "", is added as a value under the array's
 								// key. Empty items are skipped.
-								lcValue = ndStringTable.ValueStr(lsRow.Trim());
+								string lsItem = lsRow.Trim();
+								lcValue = ndStringTable.ValueStr(lsItem);
 								if (lcValue.Length > 0 && lcValue[0] == c_classopen) {
 									loTgtNode = ParseXml(retValue, lcKey, ParseClass(lcValue), parAsNode);
 									retValue.NodeAdd(loTgtNode);
 								}
-								else if (lsRow.Trim().Length > 0) {
-									Add(retValue, lcKey, lcValue.Length == 0 ? lsRow.Trim() : RemFirstLast(lcValue), parAsNode);
+								else if (lsItem.Length > 0) {
+									Add(retValue, lcKey, lcValue.Length == 0 ? lsItem : RemFirstLast(lcValue), parAsNode);
 								}
 							}
 							break;
