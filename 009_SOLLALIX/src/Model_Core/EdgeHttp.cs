@@ -436,8 +436,8 @@ namespace SOLLALIX.Model_Core
                 objMultipartForm.Add(new StreamContent(objMemStream), parFileField, parFileName);
 
                 // Send an Http Client request
-                await CreateHttpClient(true).PostAsync(parUrl, objMultipartForm);
-                retValue = true;
+                HttpResponseMessage objResponse = await CreateHttpClient(true).PostAsync(parUrl, objMultipartForm);
+                retValue = objResponse.IsSuccessStatusCode;
             }
             catch (Exception ex)
             {
