@@ -832,7 +832,7 @@ namespace SOLLALIX.Model_Core
         // Return byte[] data
         public byte[] ValueBinary(string parFileName)
         {
-                return ValueStream(parFileName).ToArray();
+                return ValueStream(parFileName)?.ToArray();
         }
 
         // Read file to download service
