@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using SOLLALIX.Model_AppXml;
+using SOLLALIX.Model_Collection;
 using SOLLALIX.Model_Core;
 using SOLLALIX.Model_Xml;
 using Xunit;
@@ -50,6 +51,10 @@ namespace Model.Tests
             EdgeHttp ndHttp = new EdgeHttp(sUrl, "en", User());
 
             Assert.Equal(new byte[] { 80, 75, 3, 4, 9 }, await ndHttp.ValueBinaryAsync("sales.xlsx"));
+            // A file the server lacks (404) reads as nothing, and an upload it refuses fails.
+            Assert.Null(await ndHttp.GetByteArrayAsync(sUrl + "missing.xlsx", 0));
+            Assert.Null(ndHttp.ValueBinary("missing.xlsx"));
+            Assert.False(await ndHttp.MultipartFormUpload(sUrl + "rest/en/upload", new RawKeyValue(), "File", Path.Combine(sDir, "sales.xlsx")));
 
             string sHelp = ShippedPath("Help");
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(sDir, sHelp)));

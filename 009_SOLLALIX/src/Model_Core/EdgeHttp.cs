@@ -590,7 +590,7 @@ namespace SOLLALIX.Model_Core
                 if (!objResponse.IsSuccessStatusCode)
                 {
                     ProgressMsg(string.Format("Error: {0}, {1}", (int)objResponse.StatusCode, objResponse.ReasonPhrase), 0);
-                    return objResponse;
+                    return null;
                 }
                 ProgressMsg(parUrl + " ...", 0);
             }
