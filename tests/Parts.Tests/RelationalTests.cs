@@ -162,7 +162,7 @@ namespace Parts.Tests
                 "xl/_rels/workbook.xml.rels", $"<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\">{Rel(1)}{Rel(2)}</Relationships>",
                 "xl/sharedStrings.xml", $"<sst {c_main}><si><t>Item</t></si><si><t>Price</t></si><si><t>Pen</t></si><si><t>Day</t></si></sst>",
                 "xl/styles.xml", $"<styleSheet {c_main}><numFmts><numFmt numFmtId=\"164\" formatCode=\"#,##0.00_);(#,##0.00)\"/></numFmts><cellXfs><xf numFmtId=\"0\"/><xf numFmtId=\"14\"/><xf numFmtId=\"164\"/></cellXfs></styleSheet>",
-                "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c></row></sheetData></worksheet>",
+                "xl/worksheets/sheet1.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>0</v></c><c r=\"B1\" t=\"s\"><v>1</v></c></row><row r=\"2\"><c r=\"A2\" t=\"s\" s=\"0\"><v>2</v></c><c r=\"B2\" s=\"2\"><v>1234.5</v></c><c r=\"C2\" s=\"0\"/></row></sheetData></worksheet>",
                 "xl/worksheets/sheet2.xml", $"<worksheet {c_main}><sheetData><row r=\"1\"><c r=\"A1\" t=\"s\"><v>3</v></c></row><row r=\"2\"><c r=\"A2\" s=\"1\"><v>45293</v></c></row></sheetData></worksheet>");
             WithModel(ndModel =>
             {
@@ -171,6 +171,7 @@ namespace Parts.Tests
                 zpBook.Close();
                 Assert.Equal(new[] { "Prices", "Dates" }, arTable.Select(t => t.atName));
                 Assert.Equal("Item", arTable[0].scField["A"].atLabel);
+                // A blank cell in a column that row 0 lacks is left out with its column.
                 Assert.Equal("Pen", arTable[0][0].ValueStr("A"));
                 Assert.Equal(new DateTime(2024, 1, 2), arTable[1][0].Value("A"));
                 // The workbook's own mask: its first section, thousands comma kept, "_)" only a pad.

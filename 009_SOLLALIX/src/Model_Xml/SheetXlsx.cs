@@ -58,6 +58,7 @@ namespace SOLLALIX.Model_Xml {
 					RawXml[] larCel = larRowList[liRow].ArrayNode();
 					RawRow loData = retValue.scRow.Create(); // Data Row...
 					foreach(RawXml loCel in larCel) {
+						if (retValue.scField[ColRef(loCel)] == null) { continue; } // Column not in row 0...
 						object loValue = Cell(loCel); // by Parse Data Type...
 						// A blank number cell falls back to its column's default value rather than
 						// null.
@@ -91,6 +92,7 @@ namespace SOLLALIX.Model_Xml {
 					RawXml[] larCel = larRowList[liRow].ArrayNode();
 					RawRow loData = retValue.scRow.Create(); // Data Row...
 					foreach(RawXml loCel in larCel) {
+						if (retValue.scField[ColRef(loCel)] == null) { continue; } // Column not in row 0...
 						object loValue = Cell(loCel); // by Parse Data Type...
 						if (loValue == null) { loValue = GearAux.TypeDefault(retValue.scField[ColRef(loCel)].atDataType); }
 						loData.SetValue(ColRef(loCel), loValue);
@@ -111,7 +113,7 @@ namespace SOLLALIX.Model_Xml {
 				if (atGetTitle) { liStart = 1; }
 				retValue = new SectorField();
 				// Column letters come from row 0, so a cell missing there leaves its column out of
-				// the field list.
+				// the field list, and the rows' cells in it are skipped.
 				string[] larCol = ColRef(0);						// Get Column
 				string[] larTitle = ArrayTitle();				// Get Title
 				sollalix_DataType[] larType;
