@@ -314,11 +314,10 @@ namespace SOLLALIX.Model_Core
                     // One decoder reads every 4096-byte chunk, so a multi-byte UTF-8 character
                     // split across two reads is kept until its last byte arrives.
                     System.Text.Decoder objDecoder = System.Text.Encoding.UTF8.GetDecoder();
+                    char[] objBuffer = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buffer.Length)];
                     while ((intLen = await objFileStream.ReadAsync(buffer, 0, buffer.Length)) != 0)
                     {
-                        char[] objBuffer = new char[objDecoder.GetCharCount(buffer, 0, intLen)];
-                        objDecoder.GetChars(buffer, 0, intLen, objBuffer, 0);
-                        objStrBuilder.Append(objBuffer);
+                        objStrBuilder.Append(objBuffer, 0, objDecoder.GetChars(buffer, 0, intLen, objBuffer, 0));
                     }
                 }
                 strValue = objStrBuilder.ToString();
